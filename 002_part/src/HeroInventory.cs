@@ -1,0 +1,270 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Each entry is one hero unit with a stack count; selected_valnorix is -1 when no hero is chosen.
+/// </summary>
+public class HeroInventory
+{
+	public static HeroInventory inst = null;
+	private List<HeroUnit> hero_list = new List<HeroUnit>();
+	
+	private int selected_valnorix = -1;
+
+	/// <summary>
+	/// Units loaded from saved data are refreshed here so their stats match the current hero
+	/// tables.
+	/// </summary>
+	public void init()
+	{
+		UserDataCtrl.loadHeroInventory();
+		selected_valnorix = -1;
+		for(int i=0; i<hero_list.Count; i++)
+		{
+			hero_list[i].update();
+		}
+	}
+
+	public void selectHero(int valnorix)
+	{
+		selected_valnorix = valnorix;
+	}
+	public int getSelectedHeroIndex()
+	{
+		return selected_valnorix;
+	}
+	
+	public void ClearList()
+	{
+		hero_list.Clear ();
+	}
+	public void addHero(HERO_DATA mdata)
+	{
+		HeroUnit nmu = new HeroUnit();
+		nmu.data_valnorix = (int)mdata;
+		nmu.level = 1;
+		nmu.addAmount(1);
+		hero_list.Add(nmu);
+		UserDataCtrl.saveHeroInventory();
+	}
+	
+	public void decreaseHeroMotivation(int valnorix)
+	{
+		// Motivation steps down by one enum value and stops at 0.
+		int current_value = (int)hero_list[valnorix].cMotivation;
+		if(current_value > 0)
+		{
+			current_value--;
+		}
+		saveHeroMotivation(valnorix, (MOTIVATION)current_value);
+	}
+	
+	public void maxHeroMotivation(int valnorix)
+	{
+		saveHeroMotivation(valnorix, MOTIVATION.GENKI);
+	}
+	
+	public void setHeroMotivation(int valnorix, MOTIVATION m)
+	{
+		hero_list[valnorix].cMotivation = m;
+	}
+	
+	public void saveHeroMotivation(int valnorix, MOTIVATION m)
+	{
+		setHeroMotivation(valnorix, m);
+		UserDataCtrl.saveHeroInventory();
+	}
+	
+	/// <summary>
+	/// Keeps the list ordered by data index, higher level first within the same hero; the unit is
+	/// added at the end when it sorts after every entry.
+	/// </summary>
+	public void addHero(HeroUnit mu, bool save = true)
+	{
+		bool added = false;
+		if(!added)
+		{
+			if(hero_list.Count > 0)
+			{
+				HeroUnit u;
+				for(int i=0; i<hero_list.Count; i++)
+				{
+					u = hero_list[i];
+					if(mu.data_valnorix < u.data_valnorix)
+					{
+						hero_list.Insert (i, mu);
+						break;
+					}
+					else if(mu.data_valnorix == u.data_valnorix && mu.level > u.level)
+					{
+						hero_list.Insert (i, mu);
+						break;
+					}
+					else if(i+1>= hero_list.Count)
+					{
+						hero_list.Add(mu);
+						break;
+					}
+				}
+			}
+			else 
+			{
+				hero_list.Add(mu);
+			}
+			if(save) UserDataCtrl.saveHeroInventory();
+		}
+	}
+	
+	/// <summary>
+	/// A saved stack of n is expanded into n references to the same object, each with amount 1; the
+	/// inventory is saved again only when a stack was split.
+	/// </summary>
+	public void insertLoadedHero(HeroUnit mu)
+	{
+		int amount = mu.amount;
+		mu.amount = 1;
+		for(int i=0; i < amount; i++)
+		{
+			hero_list.Add(mu);
+		}
+		if(amount>1)
+		{
+			UserDataCtrl.saveHeroInventory();
+		}
+	}
+	
+	public HeroUnit getSelectedHero()
+	{
+		return getHeroUnit(selected_valnorix);
+	}
+	public HeroData getSelectedHeroData()
+	{
+		return getHeroData(selected_valnorix);
+	}
+	public HeroUnit getHeroUnit(int valnorix)
+	{
+		HeroUnit mu = null;
+		if(valnorix >= 0 && valnorix < hero_list.Count)
+		{
+			mu = hero_list[valnorix];
+		}
+		return mu;
+	}
+	public int getDataIndex(int valnorix)
+	{
+		return hero_list[valnorix].data_valnorix;
+	}
+	public HeroData getHeroData(int valnorix)
+	{
+		HeroData md = null;
+		if(valnorix >= 0 && valnorix < hero_list.Count)
+		{
+			md = CharDataCtrl.inst.getHeroData(hero_list[valnorix].data_valnorix);
+		}
+		return md;
+	}
+	
+	
+	public int totalUnit()
+	{
+		return hero_list.Count;
+	}
+	
+	public void levelUp(int uidx)
+	{
+		HeroUnit mu = hero_list[uidx];
+		mu.addLevel(1);
+		hero_list[uidx] = mu;
+		
+		UserDataCtrl.saveHeroUnit(uidx);
+	}
+	
+	public void setAmount(int uidx, int n)
+	{
+		hero_list[uidx].setAmount( n );
+		UserDataCtrl.saveHeroUnit(uidx);
+	}
+	public void reduceSelectedHeroAmount()
+	{
+		if(selected_valnorix != -1)
+		{
+			addAmount(selected_valnorix, -1);
+		}
+		// The use is logged even when no hero is selected.
+		UserDataCtrl.LogHeroUsed();
+	}
+	public void addAmount(int uidx, int n, bool save = true)
+	{
+		hero_list[uidx].addAmount( n );
+		if(save) UserDataCtrl.saveHeroUnit(uidx);
+	}
+	
+	public void checkHeroAmount()
+	{
+		if(hero_list.Count > 0)
+		{
+			bool changed = false;
+			bool repeat = true;
+			// The scan restarts after every removal because RemoveAt shifts the later indices;
+			// clearing the selection keeps it from pointing at a removed entry.
+			while(repeat)
+			{
+				repeat = false;
+				for(int i=0; i < hero_list.Count; i++)
+				{
+					if(hero_list[i].amount <= 0)
+					{
+						if(selected_valnorix == i) selected_valnorix = -1;
+						hero_list.RemoveAt(i);
+						changed = true;
+						repeat = true;
+						break;
+					}
+				}
+			}
+			if(changed) UserDataCtrl.saveHeroInventory();
+		}
+	}
+	
+	public int getTotalHeroPerUnit()
+	{
+		int total = 0;
+		foreach(var u in hero_list)
+		{
+			total += u.amount;
+		}
+		return total;
+	}
+	
+	public List<HeroUnit> getHeroListPerUnit()
+	{
+		List<HeroUnit> list = new List<HeroUnit>();
+		foreach(var u in hero_list)
+		{
+			for(int j=0; j<u.amount; j++)
+			{
+				list.Add(u);
+			}
+		}
+		return list;
+	}
+	
+	/// <summary>
+	/// Maps a position in the flattened per-amount list to a list index: with amounts 2 and 3,
+	/// positions 0 to 1 map to 0 and 2 to 4 map to 1. Positions past the end give 0.
+	/// </summary>
+	public int getHeroIndexByUnitIndex(int uidx)
+	{
+		int n = 0;
+		for(int i=0; i < hero_list.Count; i++)
+		{
+			uidx -= hero_list[i].amount;
+			if(uidx < 0)
+			{
+				n = i;
+				break;
+			}
+		}
+		return n;
+	}
+}

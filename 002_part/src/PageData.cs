@@ -1,0 +1,20 @@
+using UnityEngine;
+ 
+
+/// <summary>
+/// Per-page display settings, including which page "back" returns to.
+/// </summary>
+public class PageData {
+	public PAGE_INDEX backPage;
+	public int bg_valnorix;
+	public int hd_valnorix;
+	public float alpha;
+	public bool isShowEnergy;
+}
+
+public class SelectMouseT{
+	public Texture2D mIco;
+	public Texture2D mElement;
+	public string name;
+	public string level;
+}

@@ -1,0 +1,20 @@
+using System.ComponentModel;
+
+/// <summary>
+/// The Description attribute holds the width-by-height text of each banner size.
+/// </summary>
+public enum TapjoyDisplayAdSize : int {
+	[Description("320x50")]
+	SIZE_320X50,
+	[Description("640x100")]
+	SIZE_640X100,
+	[Description("768x90")]
+	SIZE_768X90,
+}
+
+public enum TapjoyViewType : int {
+	OFFERWALL,
+	FULL_SCREEN_AD,
+	DAILY_REWARD_AD,
+	VIDEO_AD,
+}
