@@ -52,7 +52,7 @@ public partial class SpriteManagerBehaviour : MonoBehaviour {
   }
   
   
-  protected Sprite makeSprite(float offX, float offY, float sizeW, float sizeH, float uvX, float uvY){ 
+  protected Sprite makeSprite(float offX, float offY, float sizeW, float sizeH, float uvX = 0, float uvY = 0){ 
     // Init clears gameMain, so it must be set after Init and before any sprite is made.
     if (gameMain == null){
       Debug.Log("please set your parent game object");
@@ -198,6 +198,13 @@ public partial class SpriteManagerBehaviour : MonoBehaviour {
   
   protected void MenuAnimateOpen(ref Rect r, ref Texture2D tex, float lowscale, float opentime){
     MenuAnimateOpen(ref r, ref tex, lowscale, opentime, 0f, opentime);
+  }
+
+  protected void MenuAnimateOpen(ref Rect r, ref Texture2D tex, float lowscale, float opentime, float start, float end){
+    menu_animate_t += Time.deltaTime;
+    anim_c = r.center;
+    anim_s = Vector2.one * Mathf.Lerp(lowscale, 1f, Mathf.Clamp01((menu_animate_t - start) / (end - start)));
+    menu_animate_finished = menu_animate_t >= end;
   }
 
 }

@@ -45,7 +45,7 @@ public class AuraStrikeSkill : SkillBase {
 
 		goCamPos = target.gobj.transform.position+ target.gobj.transform.forward*7 +Vector3.up*5;
 		
-		float anim = attacker.getCharType() == HERO_TYPE.SIEL ? 5f : 2f;
+		float anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 5f : 2f;
 		// Run speed covers len in MOVE_TIME; with len 12.3 the attacker moves 41 units per second
 		// for 0.3 seconds.
 		speed = attacker.gobj.transform.forward * (len/MOVE_TIME);
@@ -58,7 +58,7 @@ public class AuraStrikeSkill : SkillBase {
 		{
 		case 0:
 			sk_timer+=Time.deltaTime;
-			int anim = attacker.getCharType() == HERO_TYPE.SIEL ? 1 : 1;
+			int anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 1 : 1;
 			attacker.animate(anim,0);
 			if(sk_timer >= 1f)
 			{
@@ -72,11 +72,11 @@ public class AuraStrikeSkill : SkillBase {
 		case 1:
 			sk_timer+=Time.deltaTime;
 			attacker.gobj.transform.position += speed*Time.deltaTime;
-			anim = attacker.getCharType() == HERO_TYPE.SIEL ? 1 : 1;
+			anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 1 : 1;
 			attacker.animate(anim,0);
 			attacker.updateHp();
 			if(sk_timer>=MOVE_TIME){
-				anim = attacker.getCharType() == HERO_TYPE.SIEL ? 2 : 2;
+				anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 2 : 2;
 				attacker.animate(anim,0);
 				// One extra step of twenty frames' worth of movement lunges the attacker forward
 				// as the strike animation starts.

@@ -87,7 +87,7 @@ public class BeforeTitleCtrl : SpriteManagerBehaviour {
      * 毎フレーム呼ばれる
      */
     void Update (){
-    	base.csound.Prepare();	// ボイス
+    	csound.Prepare();	// ボイス
    		// Back key only acts while idle, and waits while the page body reports it is busy.
    		if(state == PAGE_STATE.IDLE && Input.GetKeyDown(KeyCode.Escape) == true){
    			if(back[(int)currentPage] != BF_PAGE_INDEX.NONE){

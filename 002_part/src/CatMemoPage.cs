@@ -251,7 +251,7 @@ public class CatMemoPage : BodyPage
 			float cat_name_x	= (wt - 546f) * 0.5f + 170f;
 			float cat_name_y	= (ht - 578f) * 0.5f - 4f;
 			
-			drawNumber(cat_name_x, cat_name_y, 1, cmdata[selected_sidx].no, TEXT_ALIGN.LEFT);
+			drawNumber(cat_name_x, cat_name_y, 1, cmdata[selected_sidx].no);
 			
 			GUI.DrawTexture(cat_name_rect, cat_name);
 
@@ -308,10 +308,10 @@ public class CatMemoPage : BodyPage
 			// Number positions are in unscaled units, so the rect is multiplied back by sdp.
 			float nx = memo_page_num_bg_rect.x*sdp + 146f;
 			float ny = memo_page_num_bg_rect.y*sdp + 16f;
-			drawNumber(nx, ny, 0.6f, page_num, TEXT_ALIGN.LEFT);
+			drawNumber(nx, ny, 0.6f, page_num);
 			
 			nx += 54f;
-			drawNumber(nx, ny, 0.6f, max_page_num, TEXT_ALIGN.LEFT);
+			drawNumber(nx, ny, 0.6f, max_page_num);
 			
 			GUI.EndGroup();
 		}
@@ -347,7 +347,7 @@ public class CatMemoPage : BodyPage
 			float n_x	= cmdata[sidx].num_rect.x * sdp + 72f;
 			float n_y	= cmdata[sidx].num_rect.y * sdp + (num_bg.height - 40) * 0.5f;
 			
-			drawNumber(n_x, n_y + 8f, 0.6f, cmdata[sidx].no, TEXT_ALIGN.LEFT);
+			drawNumber(n_x, n_y + 8f, 0.6f, cmdata[sidx].no);
 		}
 	}
 	

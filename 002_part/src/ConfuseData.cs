@@ -61,7 +61,7 @@ public class ConfuseData : ItemData
 				// Exactly zero only on the state's first frame, so one tornado spawns.
 				if(item_timer == 0.0f)
 				{
-					tornadogob = Instantiate( GamePrefabController.Load("Prefabs/special/item/tornado") ) as GameObject;
+					tornadogob = GameObject.Instantiate( GamePrefabController.Load("Prefabs/special/item/tornado") ) as GameObject;
 					tornadogob.transform.position = tpos;
 
 					csound.SeReq(24);
@@ -121,7 +121,7 @@ public class ConfuseData : ItemData
 					// remove tornado
 					if(tornadogob != null)
 					{
-						Destroy(tornadogob);
+						GameObject.Destroy(tornadogob);
 						tornadogob = null;
 						for(int i=0; i<targets.Count; i++)
 						{

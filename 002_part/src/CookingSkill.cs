@@ -44,8 +44,8 @@ public class CookingSkill : EffectSkill {
 			}
 		}
 
-		// Only a SIEL attacker also sets the attack modifier on the puzzle board.
-		if(attacker.getCharType() == HERO_TYPE.SIEL)
+		// Only a mouse attacker also sets the attack modifier on the puzzle board.
+		if(attacker.getCharType() == CHAR_TYPE.MOUSE)
 		{
 			GameCtrl.inst.puzzle.SetMod(MOD_NAME.ATTACK);
 

@@ -17,6 +17,6 @@ public class CorkscrewAttackSkill : ChargeAttackSkill
 	
 	protected override float getAnimHitTime( int cmbn ) { return 0.8f; }
 	protected override int GetSE(){
-		return (int)SE.HIT;	
+		return csound.SE_HIT_PUNCH;	
 	}
 }

@@ -20,9 +20,9 @@ public class DancerAttackSkill : ChargeAttackSkill
 	protected override float getAnimHitTime( int cmbn ) { return 0.1f; }
 	protected override string getAnimStartPrefabName(){ return "Prefabs/special/magick/whisper";	}
 	protected override int GetSE(){
-		return (int)SE.EFF_UNKO;	
+		return csound.SE_HIT_SAMBA;	
 	}
 	protected override int GetCriticalSE(){
-		return (int)SE.EFF_UNKO;
+		return csound.SE_HIT_SAMBA;
    	}
 }

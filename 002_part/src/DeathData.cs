@@ -102,7 +102,7 @@ public class DeathData : ItemData
 					}
 				}
 				
-				death_gobj = Instantiate( Resources.Load("Prefabs/power/Death") as GameObject) as GameObject;
+				death_gobj = GameObject.Instantiate( Resources.Load("Prefabs/power/Death") as GameObject) as GameObject;
 				roll_speed = 0.0f;
 				item_state = 1;
 				break;
@@ -200,7 +200,7 @@ public class DeathData : ItemData
 						c_target.AddDamage(999.9f, DAMAGE_TYPE.HIT_CAT);
 					}
 					
-					Destroy(death_gobj);
+					GameObject.Destroy(death_gobj);
 					
 					item_state = 3;
 				}

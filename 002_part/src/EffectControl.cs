@@ -298,7 +298,7 @@ public class EffectControl : SpriteManagerBehaviour {
 		if (hm == null || hm.isJoinBig) {
 			return;
 		}
-		if(hm.state == HeroMouse.MOUSE_STATE.ATTACK){
+		if(hm.state == MOUSE_STATE.ATTACK){
 			return;
 		}
 		Vector3 scrPos = Camera.main.WorldToScreenPoint (hm.gobj.transform.position);
@@ -324,7 +324,7 @@ public class EffectControl : SpriteManagerBehaviour {
 	public void JewelPowerDisplay(int index, float dy, float powpct){
 
 		HeroMouse hm = GameCtrl.inst.heroctl.GetHeroByIndex (index);
-		if(hm == null || hm.state == HeroMouse.MOUSE_STATE.ATTACK || hm.isJoinBig){
+		if(hm == null || hm.state == MOUSE_STATE.ATTACK || hm.isJoinBig){
 			return;
 		}
 		// Two jewel sprites are made on first use. One is a faint full jewel, and the other is

@@ -98,7 +98,7 @@ public class EffectSkill : SkillBase {
 		// attack_anim_valnorix of -1 means not set; a preset value is kept.
 		if(attack_anim_valnorix == -1)
 		{
-			attack_anim_valnorix = attacker.getCharType()==HERO_TYPE.SIEL ? 2 : 2;
+			attack_anim_valnorix = attacker.getCharType()==CHAR_TYPE.MOUSE ? 2 : 2;
 		}
 	}
 
@@ -124,7 +124,7 @@ public class EffectSkill : SkillBase {
 		if(getEffectName() ==null){
 			yield break;
 		}
-		GameObject effectGO = Instantiate(GamePrefabController.Load(getEffectName())) as GameObject;
+		GameObject effectGO = GameObject.Instantiate(GamePrefabController.Load(getEffectName())) as GameObject;
 		effectGO.transform.position = target.gobj.transform.position+Vector3.up*GetYUp()-Vector3.forward*GetZForward();
 		csound.SeReq(getSE());
 
@@ -132,7 +132,7 @@ public class EffectSkill : SkillBase {
 			for( int ix=0; ix<numTargets-1; ix++){
 				// Extra targets get their effect one after another, 0.01 seconds apart.
 				yield return new WaitForSeconds(0.01f);
-				GameObject effectGO2 = Instantiate(GamePrefabController.Load(getEffectName())) as GameObject;
+				GameObject effectGO2 = GameObject.Instantiate(GamePrefabController.Load(getEffectName())) as GameObject;
 				effectGO2.transform.position = otherTargets[ix].gobj.transform.position+Vector3.up*GetYUp()-Vector3.forward*GetZForward();
 				
 			}
@@ -161,7 +161,7 @@ public class EffectSkill : SkillBase {
 		case 0:
 			sk_timer+=Time.deltaTime;
 			attacker.gobj.transform.position += speed*Time.deltaTime;
-			int anim = attacker.getCharType() == HERO_TYPE.SIEL ? 1 : 1;
+			int anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 1 : 1;
 			attacker.animate(anim,0);
 			attacker.updateHp();
 			if(sk_timer>=MOVE_TIME){
@@ -199,7 +199,7 @@ public class EffectSkill : SkillBase {
 				attacker.gobj.transform.position = start_pos;
 				attacker.gobj.transform.rotation = start_rot;
 				attacker.animate(0,0f);
-				if(attacker.getCharType()==HERO_TYPE.SIEL)
+				if(attacker.getCharType()==CHAR_TYPE.MOUSE)
 				{
 					attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].speed = 1f;
 				}

@@ -32,18 +32,18 @@ public class FireSkill : SkillBase {
 		switch(sk_state)
 		{
 		case -1:
-			if(attacker.getCharType() == HERO_TYPE.SIEL)
+			if(attacker.getCharType() == CHAR_TYPE.MOUSE)
 			{
 				attacker.animate(7,0f);
-				// The power ring is shown only for SIEL and is destroyed in state 1 under the same
+				// The power ring is shown only for a mouse and is destroyed in state 1 under the same
 				// check.
-				power_ring = (GameObject)Instantiate(Resources.Load("Prefabs/PowerRingP")) as GameObject;
+				power_ring = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/PowerRingP")) as GameObject;
 				Attacher ring_attacher = power_ring.GetComponentInChildren<Attacher>();
 				power_ring.transform.position = attacker.gobj.transform.position;
 				ring_attacher.Alpha = 1.0f;
 				ring_attacher.color = attacker.getElement();
 			}
-			fireball = (GameObject)Instantiate(Resources.Load("fx/fireballplane")) as GameObject;
+			fireball = (GameObject)GameObject.Instantiate(Resources.Load("fx/fireballplane")) as GameObject;
 			fireball.transform.position = attacker.gobj.transform.position;
 			fireball.transform.rotation = attacker.gobj.transform.rotation;
 			fireball.transform.Translate(0.5f,1,0.5f);
@@ -68,9 +68,9 @@ public class FireSkill : SkillBase {
 			}
 			break;
 		case 1:
-			int anim = attacker.getCharType() == HERO_TYPE.SIEL ? 2 : 2;
+			int anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 2 : 2;
 			attacker.animate(2,0f);
-			if(attacker.getCharType() == HERO_TYPE.SIEL)Destroy(power_ring);
+			if(attacker.getCharType() == CHAR_TYPE.MOUSE)GameObject.Destroy(power_ring);
 			fireball.renderer.enabled = true;
 			sk_state = 2;
 			break;
@@ -106,11 +106,11 @@ public class FireSkill : SkillBase {
 			if(sk_timer>=0.5f){
 				sk_state = 5;
 				sk_timer = 0;
-				Destroy(fireball);
+				GameObject.Destroy(fireball);
 			}
 			break;
 		case 5:
-			explode = (GameObject)Instantiate(Resources.Load("Prefabs/onhit_particle/explode")) as GameObject;
+			explode = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/onhit_particle/explode")) as GameObject;
 			explode.transform.position = target.gobj.transform.position+Vector3.up*2;
 			explode.transform.rotation = target.gobj.transform.rotation;
 			sk_state = 6;
@@ -129,9 +129,9 @@ public class FireSkill : SkillBase {
 		case 7:
 			sk_timer +=Time.deltaTime;
 			if(sk_timer >=0.5f){
-				anim = attacker.getCharType() == HERO_TYPE.SIEL ? 0 : 0;
+				anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 0 : 0;
 				attacker.animate(anim,0);
-				Destroy(explode);
+				GameObject.Destroy(explode);
 				Camera.main.transform.position = start_cam_pos;
 				Camera.main.transform.rotation = start_cam_rot;
 				HeroCtl.inst.updateHP();

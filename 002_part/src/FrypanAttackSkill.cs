@@ -6,9 +6,9 @@ using UnityEngine;
 public class FrypanAttackSkill : NormalAttackSkill
 {
 	protected override int GetSE(){
-		return (int)SE.DOG_SMACK;	
+		return csound.SE_FRYPAN;	
 	}
 	protected override int GetCriticalSE(){
-		return (int)SE.PD_CRITICAL;
+		return csound.SE_FRYPAN_CRITICAL;
    	}
 }

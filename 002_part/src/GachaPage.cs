@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.Line.Core;
 
 /// <summary>
 /// Prize-draw page: phase 0 picks single or multiple draw, phase 1 runs a single draw, phase 2 a

@@ -358,7 +358,7 @@ public class GameCtrl : MonoBehaviour {
 		if(UserDataCtrl.game_event != null) {
 			yield return StartCoroutine(ServerControl.GetEventObject(UserDataCtrl.game_event.id, UserDataCtrl.game_event.level, "Scene"));
 			GameObject sceneo = Instantiate(((GameObject)AssetBunTool.instObject)) as GameObject;
-			yield return StartCoroutine(ServerControl.SendEventStats(UserDataCtrl.game_event.id));
+			yield return StartCoroutine(ServerControl.SendEventStats(UserDataCtrl.game_event.id, null, null));
 		} else {
 			GameObject sceneo = Instantiate(Resources.Load("Stage/" + UserDataCtrl.getCurrentStageScenePath())) as GameObject;
 		}
@@ -1728,11 +1728,11 @@ public class GameCtrl : MonoBehaviour {
 	/// stages are not saved as stage stats.
 	/// </summary>
 	private void saveDataEndStage(STAGE_STAT stat) {
-		if(stat == STAGE_STAT.NONE) return;
+		if(stat == STAGE_STAT.NOT_CLEAR) return;
 		UserDataCtrl.addCoins(config.coins);
 		if(UserDataCtrl.game_event == null) {
-			STAGE_STAT prevstat = UserDataCtrl.getStageStat((int)UserDataCtrl.current_subarea, (int)UserDataCtrl.current_stage);
-			if(prevstat > STAGE_STAT.NONE) {
+			STAGE_STAT prevstat = UserDataCtrl.getStageStat(UserDataCtrl.current_subarea, UserDataCtrl.current_stage);
+			if(prevstat > STAGE_STAT.NOT_CLEAR) {
 				// reduce exp if already win
 				switch (stat) {
 					case STAGE_STAT.ONE_STAR:

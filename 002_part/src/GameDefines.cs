@@ -1,5 +1,9 @@
 using UnityEngine;
 
+public enum CalendarUnit_X : int {
+	Nothing,
+}
+
 /// <summary>
 /// Implicit values run from 0 in declaration order, so inserting or reordering entries shifts every
 /// later hero id; append new heroes just before TOTAL.
@@ -275,6 +279,7 @@ public enum MOUSE_DATA : int {
 
 public enum MOUSE_STATE : int {
 	STANDING,
+	WAIT = STANDING,
 	POWERUP,
 	ATTACK,
 	DAMAGE,
@@ -285,7 +290,6 @@ public enum MOUSE_STATE : int {
 	ADVANCE,
 	MOVE,
 	SCALE,
-	WAIT,
 	VICTORY,
 	REMOVE,
 }

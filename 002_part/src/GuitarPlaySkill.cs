@@ -28,7 +28,7 @@ public class GuitarPlaySkill : ViolinPlaySkill {
 			}
 		}
 		
-		if(attacker.getCharType() == HERO_TYPE.SIEL)
+		if(attacker.getCharType() == CHAR_TYPE.MOUSE)
 		{
 			GameCtrl.inst.puzzle.SetMod(MOD_NAME.AGILITY);
 		}

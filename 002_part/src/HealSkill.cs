@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Heals one target with a ring for SIEL, a heal effect and a random amount, then restores the
+/// Heals one target with a ring for a mouse, a heal effect and a random amount, then restores the
 /// camera.
 /// </summary>
 public class HealSkill : SkillBase {
@@ -28,9 +28,9 @@ public class HealSkill : SkillBase {
 		switch(sk_state)
 		{
 		case -1:
-			if(attacker.getCharType() == HERO_TYPE.SIEL)
+			if(attacker.getCharType() == CHAR_TYPE.MOUSE)
 			{
-				power_ring = (GameObject)Instantiate(Resources.Load("Prefabs/PowerRingP")) as GameObject;
+				power_ring = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/PowerRingP")) as GameObject;
 				Attacher ring_attacher = power_ring.GetComponentInChildren<Attacher>();
 				power_ring.transform.position = attacker.gobj.transform.position;
 				ring_attacher.Alpha = 1.0f;
@@ -41,10 +41,10 @@ public class HealSkill : SkillBase {
 		case 0:
 			sk_timer +=Time.deltaTime;
 			if(sk_timer >=0.1f){
-				float anim = attacker.getCharType() == HERO_TYPE.SIEL ? 9f : 2f;
+				float anim = attacker.getCharType() == CHAR_TYPE.MOUSE ? 9f : 2f;
 				attacker.animate(7,0f);
-				// The ring exists only for SIEL, so only SIEL destroys it.
-				if(attacker.getCharType() == HERO_TYPE.SIEL)Destroy(power_ring);
+				// The ring exists only for a mouse, so only a mouse destroys it.
+				if(attacker.getCharType() == CHAR_TYPE.MOUSE)GameObject.Destroy(power_ring);
 				sk_state = 1;
 				sk_timer = 0;
 			}
@@ -55,7 +55,7 @@ public class HealSkill : SkillBase {
 			{
 				attacker.updateHp();
 				target.updateHp();
-				heal_obj = (GameObject)Instantiate(Resources.Load("Prefabs/power/Heal")) as GameObject;
+				heal_obj = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/power/Heal")) as GameObject;
 				heal_obj.transform.position = target.gobj.transform.position;
 				sk_state = 2;
 				sk_timer = 0;
@@ -77,7 +77,7 @@ public class HealSkill : SkillBase {
 			// Unlike the damage skills, this finishes after a fixed 0.5 seconds without waiting
 			// for HP bars.
 			if(sk_timer >=0.5f){
-				Destroy(heal_obj);
+				GameObject.Destroy(heal_obj);
 				Camera.main.transform.position = start_cam_pos;
 				Camera.main.transform.rotation = start_cam_rot;
 				HeroCtl.inst.updateHP();

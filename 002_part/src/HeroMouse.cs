@@ -89,7 +89,7 @@ public class HeroMouse : CharBase {
 		switch(state){
 		case MOUSE_STATE.HEAL:
 			if(powerupTime==3){
-				GameObject ob=Instantiate(GamePrefabController.Load("Prefabs/special/magick/cure")) as GameObject;
+				GameObject ob=GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/magick/cure")) as GameObject;
 				ob.transform.position=gobj.transform.position;
 				heal(25);
 				csound.SeReq(50);
@@ -210,7 +210,7 @@ public class HeroMouse : CharBase {
 					leader.bigmouse_stack=0;
 					
 					Vector3 ofs=new Vector3(0,4,GameCtrl.inst.heroctl.heroZ()+5);
-					HeroCtl.inst.bigMouseEmblem=Instantiate(Resources.Load("Prefabs/special/bigmouseemblem") as GameObject,ofs,Quaternion.identity) as GameObject;
+					HeroCtl.inst.bigMouseEmblem=GameObject.Instantiate(Resources.Load("Prefabs/special/bigmouseemblem") as GameObject,ofs,Quaternion.identity) as GameObject;
 				}else if(leader.lane<lane){
 					bm_move_step--;
 					move_delay=((float)bm_move_step)*0.2f;
@@ -233,7 +233,7 @@ public class HeroMouse : CharBase {
 					attackMult=0;SetPowerDisp(false);
 				
 					if(led.bigmouse_stack==2){
-						GameObject child = Instantiate(GamePrefabController.Load("Prefabs/power/BigMouseImpact")) as GameObject;
+						GameObject child = GameObject.Instantiate(GamePrefabController.Load("Prefabs/power/BigMouseImpact")) as GameObject;
 						child.transform.position=new Vector3(0,0,GameCtrl.inst.heroctl.battleLineZ);
 					}
 				}
@@ -356,7 +356,7 @@ public class HeroMouse : CharBase {
 				GameCtrl.inst.gameWait=false;
 				join_step++;
 				state=MOUSE_STATE.STANDING;//計算が終わったら
-				Destroy(HeroCtl.inst.bigMouseEmblem);
+				GameObject.Destroy(HeroCtl.inst.bigMouseEmblem);
 				HeroCtl.inst.bigMouseEmblem=null;
 			}else if(join_step==9){//つぶれる
 				Vector3 toEdit=gobj.transform.localScale;
@@ -548,7 +548,7 @@ public class HeroMouse : CharBase {
 		index=valnorix;
 		lane=valnorix;
 		
-		gobj=Instantiate(Resources.Load("mouse/"+cdata.cname)) as GameObject;//mchwkr2001_C1
+		gobj=GameObject.Instantiate(Resources.Load("mouse/"+cdata.cname)) as GameObject;//mchwkr2001_C1
 		gobj.name=cdata.cname+valnorix;
 		gobj.transform.parent=GameObject.Find("unit_obj").transform;
 		gobj.transform.localScale=new Vector3(0.35f,0.35f,0.35f);
@@ -577,13 +577,13 @@ public class HeroMouse : CharBase {
 		idle_anim=ANIM_ID_IDLE;
 		animate(idle_anim,0);
 		
-		GameObject cobj=(GameObject)Instantiate(GamePrefabController.Load("Prefabs/charge"));
+		GameObject cobj=(GameObject)GameObject.Instantiate(GamePrefabController.Load("Prefabs/charge"));
 		charge=cobj.GetComponent<FireChargeController>();
 		charge.StopCharge();
 		charge.gameObject.transform.parent=gobj.transform;
 		charge.gameObject.SetActiveRecursively(false);
 		
-		GameObject prefab=Instantiate(GamePrefabController.Load("Prefabs/PowerRingP")) as GameObject;
+		GameObject prefab=GameObject.Instantiate(GamePrefabController.Load("Prefabs/PowerRingP")) as GameObject;
 		PowerRing=prefab.GetComponentInChildren(typeof(Attacher)) as Attacher;
 		prefab.transform.parent=gobj.transform;
 		PowerRing.gameObject.SetActiveRecursively(false);
@@ -719,7 +719,7 @@ public class HeroMouse : CharBase {
 	public override void doDefense() {
 		if(battleMode==BATTLE_MODE.DEFEND && attackMult>0){
 			gobj.animation.CrossFade(anim_name[ANIM_ID_DEFEND01],0.2f);
-			Instantiate(GamePrefabController.Load("Prefabs/ShieldP"),gobj.transform.position,Quaternion.identity);
+			GameObject.Instantiate(GamePrefabController.Load("Prefabs/ShieldP"),gobj.transform.position,Quaternion.identity);
 		}
 	}
 	public override void AddDamage(float dmg, DAMAGE_TYPE dtype=DAMAGE_TYPE.HIT_MOUSE) {
@@ -740,7 +740,7 @@ public class HeroMouse : CharBase {
 
 		DamageNOCtrl.inst.setDamage(gobj.transform.position,(int)(dmg*10), dtype);
 		if(dtype==DAMAGE_TYPE.POISON){
-			Instantiate(GamePrefabController.Load("Prefabs/special/magick/poisontake"),gobj.transform.GetChild(0).position+Vector3.up*1.5f,Quaternion.identity);
+			GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/magick/poisontake"),gobj.transform.GetChild(0).position+Vector3.up*1.5f,Quaternion.identity);
 		}
 		
 		if(dmg>0){//攻撃力が０なら画面を震わせない。
@@ -817,7 +817,7 @@ public class HeroMouse : CharBase {
 	}
 
 	void Charging() {
-		GameObject child = Instantiate(GamePrefabController.Load("Prefabs/SCharge")) as GameObject;
+		GameObject child = GameObject.Instantiate(GamePrefabController.Load("Prefabs/SCharge")) as GameObject;
 		SCharge sc=child.GetComponent<SCharge>();
 		sc.color=cdata.element;
 		child.transform.parent=gobj.transform;
@@ -1011,7 +1011,7 @@ public class HeroMouse : CharBase {
 	}
 	private void CleanBadStat() {
 		if(badstatobj!=null){
-			Destroy(badstatobj);
+			GameObject.Destroy(badstatobj);
 			badstatobj=null;
 		}
 		bad_stat_turn=0;
@@ -1044,7 +1044,7 @@ public class HeroMouse : CharBase {
 				if(badstatus==1){//poison
 					CleanBadStat();
 					
-					GameObject ob=Instantiate(GamePrefabController.Load("Prefabs/special/magick/cure")) as GameObject;
+					GameObject ob=GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/magick/cure")) as GameObject;
 					ob.transform.position=gobj.transform.position;
 					csound.SeReq(29);
 				}else{
@@ -1072,24 +1072,24 @@ public class HeroMouse : CharBase {
 		bad_stat_turn=0;
 		switch(badstatus){
 		case 1://poison
-			badstatobj=Instantiate(GamePrefabController.Load("Prefabs/special/magick/poison")) as GameObject;
+			badstatobj=GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/magick/poison")) as GameObject;
 			badstatobj.transform.parent=gobj.transform;
 			badstatobj.transform.localPosition=new Vector3(0,3,3);
 			break;
 		case 3://stun
 			idle_anim=ANIM_ID_WEAK;
 			gobj.animation.CrossFade(anim_name[idle_anim],0.2f);
-			badstatobj=Instantiate(GamePrefabController.Load("Prefabs/special/item/StunRingP")) as GameObject;
+			badstatobj=GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/item/StunRingP")) as GameObject;
 			badstatobj.transform.parent=gobj.transform;
 			badstatobj.transform.localPosition=new Vector3(0,5,0);
 			
-			GameObject ss=Instantiate(GamePrefabController.Load("Prefabs/special/explode/bindhit")) as GameObject;
+			GameObject ss=GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/explode/bindhit")) as GameObject;
 			ss.transform.parent=gobj.transform;
 			ss.transform.localPosition=new Vector3(0,4,2);
 			
 			break;
 		case 2://charm
-			badstatobj=Instantiate(GamePrefabController.Load("Prefabs/special/item/charmed")) as GameObject;
+			badstatobj=GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/item/charmed")) as GameObject;
 			badstatobj.transform.parent=gobj.transform;
 			badstatobj.transform.localPosition=new Vector3(0,3,-3);
 			csound.SeReq(26);

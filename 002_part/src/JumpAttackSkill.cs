@@ -48,12 +48,12 @@ public class TripleSlashSkill : NormalAttackSkill
 	
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_Omote_stan;
+			return csound.SE_SLASH_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_Omote_stan;
+			return csound.SE_SLASH_CRITICAL_HIT;
 		}
 	}
 	
@@ -71,12 +71,12 @@ public class TripleSlashSkill : NormalAttackSkill
 		
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_IMPACT_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_IMPACT_CRITICAL_HIT;
 		}
 	}
 	
@@ -89,7 +89,7 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_06;
+			return csound.SE_MONKEY_ATTACK;
 		}
 	}
 	
@@ -102,7 +102,7 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_06;
+			return csound.SE_MONKEY_ATTACK;
 		}
 	}
 	
@@ -121,12 +121,12 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_Omote_stan;
+			return csound.SE_SLASH_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_Omote_stan;
+			return csound.SE_SLASH_CRITICAL_HIT;
 		}
 		
 		public override bool skillActive()
@@ -271,12 +271,12 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_02;
+			return csound.SE_BEE_ATTACK;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_02;
+			return csound.SE_BEE_ATTACK;
 		}
 	}
 	///////////////////
@@ -294,12 +294,12 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_IMPACT_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_IMPACT_CRITICAL_HIT;
 		}
 	}
 	
@@ -317,12 +317,12 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_HIT_FIRE;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_HIT_FIRE;
 		}
 	}
 	
@@ -379,12 +379,12 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_HIT_FIRE;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_03;
+			return csound.SE_HIT_FIRE;
 		}
 	}
 	//////////////////////
@@ -409,12 +409,12 @@ public class TripleSlashSkill : NormalAttackSkill
 		
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_hit_snake;
+			return csound.SE_SLASH_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_hit_snake;
+			return csound.SE_SLASH_CRITICAL_HIT;
 		}
 	}
 	////////////////////////
@@ -461,12 +461,12 @@ public class TripleSlashSkill : NormalAttackSkill
 	{
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_Omote_stan;
+			return csound.SE_IMPACT_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_Omote_stan;
+			return csound.SE_IMPACT_CRITICAL_HIT;
 		}
 	}
 
@@ -486,12 +486,12 @@ public class TripleSlashSkill : NormalAttackSkill
 		}
 		protected override int GetSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_death;
+			return csound.SE_IMPACT_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return (int)SoundPath.SoundKey.SE_attack_death;
+			return csound.SE_IMPACT_CRITICAL_HIT;
 		}
 		protected override void executeHit()
 		{

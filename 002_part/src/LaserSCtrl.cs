@@ -77,10 +77,10 @@ public class LaserSCtrl : HeroAttack {
                 // explode.
                 if (isCrit) {
                     Instantiate(GetCritObj(), new Vector3(tgt_v.x, exprise, tgt_v.z - 3), Quaternion.identity);
-                    target.AddDamage(setPower * 3, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+                    target.AddDamage(setPower * 3, DAMAGE_TYPE.HIT_CAT);
                 } else {
                     Instantiate(explode, new Vector3(tgt_v.x, exprise, tgt_v.z - 3), Quaternion.identity);
-                    target.AddDamage(setPower, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+                    target.AddDamage(setPower, DAMAGE_TYPE.HIT_CAT);
                 }
                 if (statusbad != -1) {
                     // statusbadRatio is a percent chance, because Random.Range(0, 100) returns 0

@@ -53,10 +53,10 @@ public class LeafCtl : HeroAttack {
             if (distTrav >= totdist) {
                 if (isCrit) {
                     Instantiate(GetCritObj(), transform.position + Vector3.up * exprise, Quaternion.identity);
-                    target.AddDamage(setPower * 3, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+                    target.AddDamage(setPower * 3, DAMAGE_TYPE.HIT_CAT);
                 } else {
                     Instantiate(explode, transform.position + Vector3.up * exprise, Quaternion.identity);
-                    target.AddDamage(setPower, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+                    target.AddDamage(setPower, DAMAGE_TYPE.HIT_CAT);
                 }
                 // The leaf is deactivated here; reset only turns off the renderer.
                 arrow.SetActiveRecursively(false);

@@ -267,7 +267,7 @@ public class MapCtrl : MonoBehaviour
 		}
 
 		MapScrollOffset = MapSavePos - tf_map.transform.position;
-		if (TitleSceneCtrl.currentPage == PAGE_INDEX.MAP)
+		if (TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_AREA)
 		{
 			FacebookManager.inst.UpdateMapPositions(current_state,ref MapScrollOffset);
 		}

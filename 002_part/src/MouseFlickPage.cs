@@ -374,7 +374,7 @@ public class MouseFlickPage : BodyPage
 			// Release speed is the pixels per second of that last stroke scaled by 0.005; a zero
 			// elapsed time would make this infinite.
 			gesture_spd = gesture_x / (Time.realtimeSinceStartup - gesture_time) * 0.005f;
-			csound.SeReq(csound.SE.se_swipe);
+			csound.SeReq(csound.SE_TAP_MICE);
 			break;
 		}
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using jp.quavinex.sound;
 
 public class MousePowerUpPage : MouseFlickPage {
 
@@ -108,8 +107,8 @@ public class MousePowerUpPage : MouseFlickPage {
 
 			// Clear the click so a single press spends experience only once.
 			powerup_btn.isClick = false;
-			if(UserDataCtrl.tutorialPhase == (int)TutorialDialog.POINT.MOUSE) {
-				TutorialCtrl.OnWorkDone((int)TutorialWork.WORK.TITLE_MOUSE_UPGRADE);
+			if(UserDataCtrl.tutorialPhase == TutorialCtrl.TUTORIAL_TITLE2_START) {
+				TutorialCtrl.OnWorkDone(2);
 			}
 		}
 		
@@ -155,9 +154,9 @@ public class MousePowerUpPage : MouseFlickPage {
 		}
 		
 		// Any finished touch ends this tutorial step once the upgrade work is waiting to close.
-		if(phase == TouchPhase.Ended && UserDataCtrl.tutorialPhase == (int)TutorialDialog.POINT.MOUSE &&
-			TutorialCtrl.worki == (int)TutorialWork.WORK.TITLE_MOUSE_UPGRADE_END) {
-				TutorialCtrl.OnWorkDone((int)TutorialWork.WORK.TITLE_MOUSE_UPGRADE_END);
+		if(phase == TouchPhase.Ended && UserDataCtrl.tutorialPhase == TutorialCtrl.TUTORIAL_TITLE2_START &&
+			TutorialCtrl.worki == 3) {
+				TutorialCtrl.OnWorkDone(3);
 		}
 		
 		touchBase(touch, phase);
@@ -309,8 +308,8 @@ public class MousePowerUpPage : MouseFlickPage {
 		cri = calDigit((int)(data.mdata.getCriticalRate(data.mu.level)));
 		class_num = calDigit(data.mu.getClassNumber());
 		max_class_num = calDigit(2);
-		// A TC code is added after the turn digits, so the list holds more than digits.
-		turns.Add((int)MouseUnit.TC.SPECIAL_ATTACK);
+		// Glyph 14 is added after the turn digits, so the list holds more than digits.
+		turns.Add(14);
 		// With maxLevel 10, stored levels 0 to 8 can still go up; 9 is the top.
 		isLevelNotMax = data.mu.level + 1 < data.mdata.maxLevel;
 		classNo = data.mu.getClassNumber();
@@ -330,7 +329,7 @@ public class MousePowerUpPage : MouseFlickPage {
 			next_sp_pow = calDigit((int)(data.mdata.getSpecialPower(data.mu.level + 1) * 10.0f));
 			next_def = calDigit((int)(data.mdata.getDef(data.mu.level + 1)));
 			next_turns = calDigit((int)(data.mdata.getTurns(data.mu.level + 1)));
-			next_turns.Add((int)MouseUnit.TC.SPECIAL_ATTACK);
+			next_turns.Add(14);
 			req_exp = calDigit(lv1exp);
 			isEnoughExp = UserDataCtrl.getExp() >= lv1exp;
 		}

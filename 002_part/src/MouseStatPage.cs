@@ -81,10 +81,10 @@ public class MouseStatPage : BodyPage {
 		next_exp = calDigit(mdata.getReqExp(mu.level));
 		class_num = calDigit(mu.getClassNumber());
 		max_class_num = calDigit(2);
-		// TC codes go with the digits: SPECIAL_ATTACK after turns and CRITICAL in front of the
+		// Glyphs go with the digits: 14 after turns and 13 in front of the
 		// critical rate.
-		turns.Add((int)MouseUnit.TC.SPECIAL_ATTACK);
-		cri.Insert(0, (int)MouseUnit.TC.CRITICAL);
+		turns.Add(14);
+		cri.Insert(0, 13);
 
 		isLevelMax = mu.isLevelMax();
 

@@ -180,7 +180,7 @@ public class MultiGachaPage : BodyPage
                     ani_timer += Time.deltaTime;
                     if (ani_timer > ani_time)
                     {
-                        csound.SeReq(SoundData.SE.GACHA_MULTI_OPEN);
+                        csound.SeReq(csound.SE_START_LAB);
                         pstate = PAGE_STATE.ZOOMIN;
                         ani_timer = 0;
                     }
@@ -279,7 +279,7 @@ public class MultiGachaPage : BodyPage
                         }
                         if (hose_y > 60f)
                         {
-                            csound.SeReq(SoundData.SE.GACHA_MULTI_RING);
+                            csound.SeReq(csound.SE_LAB_ENGINE);
                             hose_y = 60f;
                             isHoseUp = true;
                         }
@@ -473,7 +473,7 @@ public class MultiGachaPage : BodyPage
                         {
                             // The discovery sound plays once, on the frame the white flash
                             // finishes fading out.
-                            csound.SeReq(SoundData.SE.GACHA_MULTI_HAKKEN);
+                            csound.SeReq(csound.SE_LAB_RESULT);
                             hero_alpha = 0f;
                         }
                     }

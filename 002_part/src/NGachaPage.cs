@@ -192,7 +192,7 @@ public class NGachaPage : BodyPage {
                         // the box is full. The check stops a repeat tap from replaying the sound
                         // and stacking dialogs, but only while this button's own code is set.
                         if(animateNumber != 1){
-                            csound.SeReq(SELabel.NONE_GOLD);
+                            csound.SeReq(csound.SE_COINS_NOT_ENOUGH);
                             needCheese = false;
 
                             // Funds are enough on this path, so this test always holds and the
@@ -209,7 +209,7 @@ public class NGachaPage : BodyPage {
                     }
                 }else{
                     if(animateNumber != 1){
-                        csound.SeReq(SELabel.NONE_GOLD);
+                        csound.SeReq(csound.SE_COINS_NOT_ENOUGH);
                         needCheese = false;
                         if(total_hero + 1 > max_hero){
                             heroBoxFull = true;
@@ -241,7 +241,7 @@ public class NGachaPage : BodyPage {
                         }
                     }else{
                         if(animateNumber != 2){
-                            csound.SeReq(SELabel.NONE_GOLD);
+                            csound.SeReq(csound.SE_COINS_NOT_ENOUGH);
                             if(total_hero + 3 > max_hero){
                                 heroBoxFull = true;
                                 animateNumber = 4;
@@ -258,7 +258,7 @@ public class NGachaPage : BodyPage {
                     }
 			    }else{
                     if(animateNumber != 2){
-                        csound.SeReq(SELabel.NONE_GOLD);
+                        csound.SeReq(csound.SE_COINS_NOT_ENOUGH);
                         if(total_hero + 3 > max_hero){
                             heroBoxFull = true;
                             animateNumber = 4;
@@ -289,7 +289,7 @@ public class NGachaPage : BodyPage {
 				        TitleSceneCtrl.inst.changePage(PAGE_INDEX.SINGLE_GACHA);
                     }else{
                         if(animateNumber != 3){
-                            csound.SeReq(SELabel.NONE_GOLD);
+                            csound.SeReq(csound.SE_COINS_NOT_ENOUGH);
     
                             if(total_hero + 1 > max_hero){
                                 heroBoxFull = true;
@@ -306,7 +306,7 @@ public class NGachaPage : BodyPage {
                     }
 			    }else{
                     if(animateNumber != 3){
-                        csound.SeReq(SELabel.NONE_GOLD);
+                        csound.SeReq(csound.SE_COINS_NOT_ENOUGH);
 
                         if(total_hero + 1 > max_hero){
                             heroBoxFull = true;
@@ -400,7 +400,7 @@ public class NGachaPage : BodyPage {
         isDialog = false;
         PAGE_INDEX pi = PAGE_INDEX.CHEESE_SHOP;
         // The shop chosen matches the currency that was short when the dialog opened.
-        pi = (needCheese ?PAGE_INDEX.CHEESE_SHOP:PAGE_INDEX.COIN_SHOP);
+        pi = (needCheese ?PAGE_INDEX.CHEESE_SHOP:PAGE_INDEX.ITEM_SHOP);
         TitleSceneCtrl.inst.setBackPage(pi, PAGE_INDEX.GACHA);
         TitleSceneCtrl.inst.changePage(pi);
     }

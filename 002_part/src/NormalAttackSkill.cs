@@ -134,10 +134,10 @@ public class NormalAttackSkill : SkillBase {
 	}
 
 	protected virtual int GetSE(){
-		return (int)SE.HIT;	
+		return csound.SE_HIT_PUNCH;	
 	}
 	protected virtual int GetCriticalSE(){
-		return (int)SE.HIT_CRITICAL;
+		return csound.SE_CRITICAL;
    	}
 		
 	/// <summary>

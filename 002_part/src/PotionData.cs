@@ -32,7 +32,7 @@ public class PotionData : ItemData
 		case 1:
 			if(selectChar()){
 				item_state = 2;
-				GameObject gobj = (GameObject)Instantiate(Resources.Load("Prefabs/power/Heal") as GameObject);
+				GameObject gobj = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/power/Heal") as GameObject);
 				gobj.transform.position = m_target.gobj.transform.position;
 
 				// The camera pose is saved here so state 3 can put it back after the close-up.

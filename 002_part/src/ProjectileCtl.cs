@@ -49,10 +49,10 @@ public class ProjectileCtl : HeroAttack {
 				if (isCrit) {
 					Instantiate(GetCritObj(), transform.position + Vector3.up * exprise, Quaternion.identity);
 					// Critical damage is three times setPower.
-					target.AddDamage(setPower * 3, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+					target.AddDamage(setPower * 3, DAMAGE_TYPE.HIT_CAT);
 				} else {
 					Instantiate(explode, transform.position + Vector3.up * exprise, Quaternion.identity);
-					target.AddDamage(setPower, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+					target.AddDamage(setPower, DAMAGE_TYPE.HIT_CAT);
 				}
 				isReady = true;
 			}

@@ -261,7 +261,7 @@ public class PuzzleGUICtrl : SpriteManagerBehaviour {
 			if(readyLeft <= 0.0f){
 				readyLeft = 0.0f;
 				
-				GameCtrl.inst.jewelctl.StartInit();
+				GameCtrl.inst.jewelctl.StartInit(false);
 				GameCtrl.inst.jewelctl.FadeJewels(false);
 				
 				isPuzzleOpen = true;
@@ -336,7 +336,7 @@ public class PuzzleGUICtrl : SpriteManagerBehaviour {
 					}
 				}
 				
-				if(mou.state == MOUSE_STATE.NORMAL || mou.state == MOUSE_STATE.MOVE) {
+				if(mou.state == MOUSE_STATE.STANDING || mou.state == MOUSE_STATE.MOVE) {
 					if(!mou.isJoinBig) {
 						GameCtrl.inst.statusUI.DrawMouseUI(mou.lane);
 					}

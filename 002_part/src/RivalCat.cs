@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using NGUI_ex;
 
 public class RivalCat : CharBase
 {
@@ -64,12 +63,12 @@ public class RivalCat : CharBase
 		// come from Resources by the data index.
 		if( prefabname != null ) {
 			yield return GameCtrl.inst.StartCoroutine( ServerControl.GetEventObject( UserDataCtrl.game_event.id, UserDataCtrl.game_event.level, prefabname ));
-			gobj = Instantiate( AssetBunTool.instObject as GameObject ) as GameObject;
+			gobj = GameObject.Instantiate( AssetBunTool.instObject as GameObject ) as GameObject;
 			CatDescriptor cd = gobj.GetComponent<CatDescriptor>();
 			cdata = cd.GetData();
 		} else {
 			cdata = CharDataCtrl.inst.getCatData( index );
-			gobj = Instantiate (Resources.Load ("cats/" + cdata.cname)) as GameObject;	
+			gobj = GameObject.Instantiate (Resources.Load ("cats/" + cdata.cname)) as GameObject;	
 		}
 
 		CatData cat_data = cdata as CatData;
@@ -498,7 +497,7 @@ public class RivalCat : CharBase
 
 	public bool IsReady()
 	{
-		if (state == RIVAL_STATE.INIT || state == RIVAL_STATE.DEAD || state == RIVAL_STATE.VICTORY)
+		if (state == RIVAL_STATE.STANDING || state == RIVAL_STATE.DEAD || state == RIVAL_STATE.VICTORY)
 			return true;
 		return false;
 	}
@@ -535,7 +534,7 @@ public class RivalCat : CharBase
 		}
 	}
 
-	public override void AddDamage( float d, DAMAGE_TYPE dtype = DAMAGE_TYPE.NORMAL )
+	public override void AddDamage( float d, DAMAGE_TYPE dtype = DAMAGE_TYPE.HIT_CAT )
 	{
 		// Hits on a dead or not-yet-visible cat are ignored. This means a cat still walking in
 		// hidden takes no damage.
@@ -582,7 +581,7 @@ public class RivalCat : CharBase
 	public void onDead()
 	{
 		csound.SeReq(55);
-		Instantiate( GamePrefabController.Load("Prefabs/CoinFX"), gobj.transform.position, Quaternion.Euler( -90, 0, 0));
+		GameObject.Instantiate( GamePrefabController.Load("Prefabs/CoinFX"), gobj.transform.position, Quaternion.Euler( -90, 0, 0));
 		doDeadFX();
 		state = RIVAL_STATE.DYING;
 	}
@@ -609,7 +608,7 @@ public class RivalCat : CharBase
 		bool isTeamSkill =  SkillManager.IsTeamSkill( cdata.skill_valnorix );
 		if( badstatus == 2 ) {
 			// チャーム状態なら
-			if( current_active_skill == ISpecialSkill.VALNORIX_ACTIVE_SKILL && isTeamSkill ) {
+			if( current_active_skill == 1 && isTeamSkill ) {
 				// 必殺かつチーム攻撃都市
 				target = GameCtrl.inst.heroctl.GetRandomTarget();
 				return target;
@@ -626,7 +625,7 @@ public class RivalCat : CharBase
 				targetR = restRivals[Random.Range(0, restRivals.Length)];
 			}
 			return targetR;
-		} else if( current_active_skill == ISpecialSkill.VALNORIX_ACTIVE_SKILL && isTeamSkill ) {
+		} else if( current_active_skill == 1 && isTeamSkill ) {
 			// The team skill picks a rival in a window of RIVAL_ATTACK_DIST centred on this cat's
 			// z. The cat targets itself when none is found.
 			target = RivalCtl.inst.GetRandomTarget(gobj.transform.position.z-GameCtrl.RIVAL_ATTACK_DIST/2.0f, GameCtrl.RIVAL_ATTACK_DIST);
@@ -641,7 +640,7 @@ public class RivalCat : CharBase
 
 	public override float getAttackPow()
 	{
-		if( current_active_skill == ISpecialSkill.VALNORIX_ACTIVE_SKILL ) {
+		if( current_active_skill == 1 ) {
 			return ( getSkillPow() ) * influenceAttack;
 		} else {
 			return ( cdata.cATB[level].attack_power ) * influenceAttack;
@@ -655,10 +654,10 @@ public class RivalCat : CharBase
 
 	public override bool DoItem(int itemtype)
 	{
-		// The item works only while IsReady is true, that is in INIT, DEAD or VICTORY, and only
+		// The item works only while IsReady is true, that is in STANDING, DEAD or VICTORY, and only
 		// for item type 0.
 		if( IsReady() && 0 == itemtype ) {
-			SetBadStat(BAD_STATUS_NOISY);
+			SetBadStat((int)BAD_STATUS.CHARM);
 			return true;
 		}
 		return false;
@@ -671,75 +670,75 @@ public class RivalCat : CharBase
 		switch( cdata.cname )
 		{
 		case "GuanYu":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/GuanYu_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/GuanYu_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Alien":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Alien_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Alien_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "K_Pop1":
 		case "K_Pop2":
 		case "K_Pop3":
 		case "K_Pop4":
 		case "K_Pop5":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Kara_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Kara_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Samba1":
 		case "Samba2":
 		case "Samba3":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Samba_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Samba_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Bruce":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Bruce_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Bruce_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Hijikata":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Hijikata_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Hijikata_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Bibimbap":
 			pos += Vector3.up*2.5f+gobj.transform.forward*4.5f;
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Bibimbap_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Bibimbap_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Chamis":
 			pos = gobj.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck/Bip001 Head").position-Vector3.forward*5.0f + Vector3.right*1.6f + Vector3.up * 1.0f;
-				GameObject t = Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Chamis_DeadFX"), pos, Quaternion.Euler(210.0f, 0.0f, 0.0f) ) as GameObject;
+				GameObject t = GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Chamis_DeadFX"), pos, Quaternion.Euler(210.0f, 0.0f, 0.0f) ) as GameObject;
 			break;
 		case "Duna":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Duna_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Duna_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Okami_Han":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Okami_Han_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Okami_Han_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Captain":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Hijikata_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Hijikata_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Jing_Ju":
 		case "Lucha_Libre":
 		case "Bora":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/HeavyHit_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/HeavyHit_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		case "Liberty":
-			Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Poof_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
+			GameObject.Instantiate( GamePrefabController.Load("Prefabs/DeadFX/Poof_DeadFX"), pos, Quaternion.Euler(0.0f, 0.0f, 0.0f) );
 			break;
 		}
 	}
 
 	GameObject badstatobj;
 	/// <summary>
-	/// Setting the same status again is a no-op. Once BAD_STATUS_NOISY is set, no other status can
+	/// Setting the same status again is a no-op. Once CHARM is set, no other status can
 	/// replace it until Clean clears it.
 	/// </summary>
 	public override void SetBadStat(int s) {
 		if( s == badstatus ) return;
-		if( badstatus == BAD_STATUS_NOISY ) return;
+		if( badstatus == (int)BAD_STATUS.CHARM ) return;
 		Clean();
 		badstatus = s;
 		bad_stat_turn = 0;
 		switch( badstatus ) {
-		case BAD_STATUS_POISON:
+		case (int)BAD_STATUS.POISON:
 			badstatobj = (GameObject)GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/magick/poison"));
 			badstatobj.transform.parent = gobj.transform;
 			badstatobj.transform.localPosition = new Vector3(0.0f, 3.0f, -3.0f);
 			break;
-		case BAD_STATUS_BIND:
+		case (int)BAD_STATUS.BIND:
 			idle_anim = ANIM_ID_WEAK;
 			gobj.animation.CrossFade(anim_name[idle_anim], 0.2f);	
 			ResetTurn();
@@ -751,7 +750,7 @@ public class RivalCat : CharBase
 			unsoku.transform.parent = gobj.transform;
 			unsoku.transform.localPosition = new Vector3(0.0f, 4.0f, 2.0f);
 			break;
-		case BAD_STATUS_NOISY:
+		case (int)BAD_STATUS.CHARM:
 			badstatobj = (GameObject)GameObject.Instantiate(GamePrefabController.Load("Prefabs/special/item/charmed"));
 			badstatobj.transform.parent = gobj.transform;
 			badstatobj.transform.localPosition = new Vector3(0.0f, 4.0f, 3.0f);
@@ -767,7 +766,7 @@ public class RivalCat : CharBase
 	/// </summary>
 	public void Clean() {
 		if( badstatobj != null ) {
-			Destroy(badstatobj);
+			GameObject.Destroy(badstatobj);
 			badstatobj = null;
 			badstatus = -1;
 		}

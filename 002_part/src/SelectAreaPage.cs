@@ -654,8 +654,8 @@ public class SelectAreaPage : BodyPage
 			if (doPicButton(presentR, ann_presicon, !isDialogLocked) && !TitleSceneCtrl.inst.isDialog)
 			{
 				OpenDialog(1);
-				int totalPresentCt = numPresent + numInvite + UserDataCtrl.xtraPresents.Count;
-				if (totalPresentCt < 10) MAX_GROUP = totalPresentCt;
+				int presentCt = numPresent + numInvite + UserDataCtrl.xtraPresents.Count;
+				if (presentCt < 10) MAX_GROUP = presentCt;
 				else MAX_GROUP = 10;
 			}
 

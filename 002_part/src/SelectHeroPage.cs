@@ -536,7 +536,7 @@ public class SelectHeroPage : BodyPage
 			UserDataCtrl.addCheese(-10);
 			//モチベーション最大
 			HeroInventory.inst.maxHeroMotivation(selected_uidx);
-			csound.SeReq((int)NowLoadingData.SE_LIST.SYS_DEC);
+			csound.SeReq(csound.SE_RECHARGE_ENERGY);
 
 			// The rows are rebuilt so the new motivation shows, and selection follows a second
 			// later.
@@ -559,7 +559,7 @@ public class SelectHeroPage : BodyPage
 	
 	public void SelectHeroConfirm()
 	{
-		csound.SeReq((int)NowLoadingData.SE_LIST.SYS_OK);
+		csound.SeReq(csound.SE_SELECT_HERO);
 		
 		HeroInventory.inst.selectHero(selected_uidx);
 
@@ -592,7 +592,7 @@ public class SelectHeroPage : BodyPage
 				
 				if(doPicButton(fixSize(323, yy +8, 99.75f, 42), sort_btn, true))
 				{
-					csound.SeReq((int)NowLoadingData.SE_LIST.SYS_START);
+					csound.SeReq(csound.SE_SORT_BTN);
 					nextSort(); 
 				}
 				if(current_sort_tex != null)

@@ -485,7 +485,7 @@ public class SellHeroPage : BodyPage {
 					all_udata[i].mo_tex = motivation_tex[hero_list[sorted_unit_valnorix].cMotivation];
 				}
 				else {
-					all_udata[i].unit_element = ELEMENT.NULL;
+					all_udata[i].unit_element = 0;
 					all_udata[i].lv = calDigit(1);
 				}
 			}

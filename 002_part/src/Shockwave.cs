@@ -109,11 +109,11 @@ public class Shockwave : HeroAttack {
 					GameObject effect = Instantiate(GetCritObj()) as GameObject;
 					// The hit effect is put at height 1, 3 units nearer on z than the target.
 					effect.transform.position = new Vector3(tgt_v.x, 1, tgt_v.z - 3);
-					target.AddDamage(setPower * 3, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+					target.AddDamage(setPower * 3, DAMAGE_TYPE.HIT_CAT);
 				} else {
 					GameObject effect = Instantiate(explode) as GameObject;
 					effect.transform.position = new Vector3(tgt_v.x, 1, tgt_v.z - 3);
-					target.AddDamage(setPower, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+					target.AddDamage(setPower, DAMAGE_TYPE.HIT_CAT);
 				}
 				if (statusbad != -1) {
 					// Unlike LaserSCtrl, the ailment is always applied, with no chance roll.

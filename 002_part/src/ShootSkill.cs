@@ -123,7 +123,7 @@ public class ShootSkill : SkillBase
 	}
 	
 	public virtual int getHitSE(){
-		return (int)SoundPath.SoundKey.SE_attack_03;
+		return csound.SE_IMPACT_HIT;
 	}
 	
 	public virtual string getAttackerEffect(){
@@ -135,7 +135,7 @@ public class ShootSkill : SkillBase
 	}
 	
 	public virtual int getSE(){
-		return (int)SoundPath.SoundKey.SE_attack_01;
+		return csound.SE_SHOOT_LIGHT;
 	}
 	
 	public virtual int getBadStat(){
@@ -147,7 +147,7 @@ public class ShootSkill : SkillBase
 	}
 	
 	public virtual void initFireball(){
-		GameObject go = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+		GameObject go = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 		fireball = go.GetComponent<HeroAttack>();
 		fireball.transform.parent = attacker.gobj.transform;
 		// Each missile spawns at a fixed offset on the attacker, about 1.76 units up.
@@ -159,7 +159,7 @@ public class ShootSkill : SkillBase
 		
 		if(numTargets > 1){
 			for(int i = 0; i < numTargets - 1; i++){
-				GameObject otherGo = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+				GameObject otherGo = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 				otherFireball[i] = otherGo.GetComponent<HeroAttack>();
 				otherFireball[i].transform.parent = attacker.gobj.transform;
 				otherFireball[i].transform.localPosition = new Vector3(0, 1.755882f, 0.02999979f);
@@ -231,7 +231,7 @@ public class ShootSkill : SkillBase
 				attacker.animate( attack_anim_valnorix, 0.0f);
 				string attackEff = getAttackerEffect();
 				if(attackEff != null){
-					GameObject xEff = Instantiate( GamePrefabController.Load(attackEff)) as GameObject;
+					GameObject xEff = GameObject.Instantiate( GamePrefabController.Load(attackEff)) as GameObject;
 					xEff.transform.position = attacker.gobj.transform.position + getAttackerOffset();
 				}
 				speed.y = 0.0f;
@@ -330,12 +330,12 @@ public class ShootSkill : SkillBase
 			// On completion every missile object is destroyed and the camera is put back at its
 			// starting pose.
 			if(fireball != null){
-				Destroy( fireball.gameObject);
+				GameObject.Destroy( fireball.gameObject);
 			}
 			if(numTargets > 1){
 				for(int i = 0; i < numTargets - 1; i++){
 					if(otherFireball[i] != null){
-						Destroy(otherFireball[i].gameObject);
+						GameObject.Destroy(otherFireball[i].gameObject);
 					}
 				}
 			}
@@ -367,7 +367,7 @@ public class TornadoSkill : ShootSkill
 	}
 	
 	public override int getSE(){
-		return (int)SoundPath.SoundKey.SE_attack_04;
+		return csound.SE_SHOOT_WHIRLWIND;
 	}
 	
 	public override float GetPrefabDelay(){
@@ -390,11 +390,11 @@ public class PoisonSkill : ShootSkill
 	}
 	
 	public override int getSE(){
-		return (int)SoundPath.SoundKey.SE_attack_seamagick;
+		return csound.SE_SHOOT_POISON;
 	}
 	
 	public override int getHitSE(){
-		return (int)SoundPath.SoundKey.SE_attack_hit_poison;
+		return csound.SE_SHOOT_POISON_HIT;
 	}
 	
 	public override float GetPrefabDelay(){
@@ -417,11 +417,11 @@ public class BossPoisonSkill : ShootSkill
 	}
 	
 	public override int getSE(){
-		return (int)SoundPath.SoundKey.SE_attack_seamagick;
+		return csound.SE_SHOOT_POISON;
 	}
 	
 	public override int getHitSE(){
-		return (int)SoundPath.SoundKey.SE_attack_hit_poison;
+		return csound.SE_SHOOT_POISON_HIT;
 	}
 	
 	public override float GetPrefabDelay(){
@@ -435,7 +435,7 @@ public class WindSlashSkill : ShootSkill{
 	}
 	
 	public override void initFireball(){		
-		GameObject go = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+		GameObject go = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 		// Flattened on x to form a thin blade, then turned to face its target.
 		go.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
 		fireball = go.GetComponent<HeroAttack>();
@@ -451,7 +451,7 @@ public class WindSlashSkill : ShootSkill{
 		
 		if(numTargets > 1){
 			for(int i = 0; i < numTargets - 1; i++){
-				GameObject otherGo = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+				GameObject otherGo = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 				otherGo.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
 				otherFireball[i] = otherGo.GetComponent<HeroAttack>();
 				otherFireball[i].transform.parent = attacker.gobj.transform;
@@ -475,7 +475,7 @@ public class KappaSkill : ShootSkill
 {
 	
 	public override void initFireball(){		
-		GameObject go = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+		GameObject go = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 		// The main missile is scaled 0.0005 on x and y, the extra missiles 0.001.
 		go.transform.localScale = new Vector3(0.0005f, 0.0005f, 0.3f);
 		fireball = go.GetComponent<HeroAttack>();
@@ -487,7 +487,7 @@ public class KappaSkill : ShootSkill
 		
 		if(numTargets > 1){
 			for(int i = 0; i < numTargets - 1; i++){
-				GameObject otherGo = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+				GameObject otherGo = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 				otherGo.transform.localScale = new Vector3(0.001f, 0.001f, 0.3f);
 				otherFireball[i] = otherGo.GetComponent<HeroAttack>();
 				otherFireball[i].transform.parent = attacker.gobj.transform;
@@ -500,11 +500,11 @@ public class KappaSkill : ShootSkill
 	}
 	
 	public override int getSE(){
-		return (int)SoundPath.SoundKey.SE_arrow_01;
+		return csound.SE_SHOOT_CUMBER;
 	}
 	
 	public override int getHitSE(){
-		return (int)SoundPath.SoundKey.SE_attack_hit_rock;
+		return csound.SE_HIT_ARROW;
 	}
 	
 	public override string getPrefabname() {
@@ -519,7 +519,7 @@ public class KappaSkill : ShootSkill
 public class ArrowSkill : ShootSkill
 {
 	public override void initFireball(){		
-		GameObject go = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+		GameObject go = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 		go.transform.localScale = new Vector3(0.3f,0.3f,0.3f);
 		fireball = go.GetComponent<HeroAttack>();
 		fireball.transform.parent = attacker.gobj.transform;
@@ -532,7 +532,7 @@ public class ArrowSkill : ShootSkill
 		
 		if(numTargets > 1){
 			for(int i = 0; i < numTargets - 1; i++){
-				GameObject otherGo = Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
+				GameObject otherGo = GameObject.Instantiate( GamePrefabController.Load(getPrefabname())) as GameObject;
 				otherGo.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
 				otherFireball[i] = otherGo.GetComponent<HeroAttack>();
 				otherFireball[i].transform.parent = attacker.gobj.transform;
@@ -547,12 +547,12 @@ public class ArrowSkill : ShootSkill
 	}
 	
 	public override int getSE(){
-		return (int)SoundPath.SoundKey.SE_arrow_01;
+		return csound.SE_SHOOT_ARROW;
 	}
 	
 	public override int getHitSE(){
 		// A crit uses a different hit sound from a normal hit.
-		return (isCrit)? (int)SoundPath.SoundKey.SE_attack_hit_snake: (int)SoundPath.SoundKey.SE_attack_hit_bow;
+		return (isCrit)? csound.SE_ARROW_CRITICAL: csound.SE_HIT_ARROW;
 	}
 	
 	public override string getPrefabname() {

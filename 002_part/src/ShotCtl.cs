@@ -51,7 +51,7 @@ public class ShotCtl : HeroAttack {
 			killTime = 0;
 			// The explosion spawns 1 unit nearer on z than the target, raised by exprise.
 			Instantiate(explode, tgt_v+Vector3.up * exprise-Vector3.forward, Quaternion.identity);
-			target.AddDamage(setPower, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+			target.AddDamage(setPower, DAMAGE_TYPE.HIT_CAT);
 			isReady = true;
 		}
 

@@ -142,7 +142,7 @@ public class SpriteAnimate : SpriteManagerBehaviour{
                 if (sprites[i].visible)
                 {
                     bool change_idle = false;
-                    if (sprites[i].STATE == SPRITE_ANIM_STATE.IDLE_ANIM) {
+                    if (sprites[i].STATE == SPRITE_ANIM_STATE.SPRITE_ANIM_STATE_PLAYING) {
                         sprites[i].stepTime += Time.deltaTime;
                         if (sprites[i].stepTime > sprites[i].animStepTime) {
                             sprites[i].step++;

@@ -65,7 +65,7 @@ public class StealSkill : ChargeAttackSkill
 
 		// Adds one item to the battle stock and one to the inventory.
 		GameCtrl.inst.battleUI.setItemStock( dropItem, GameCtrl.inst.battleUI.getItemStock(dropItem)+1 );
-		csound.SeReq( (int)SE.GET_ITEM );
+		csound.SeReq( csound.SE_STEAL );
 		// Deals a fixed 0.5 damage, whatever the attack power.
 		target.AddDamage( 0.5f, DAMAGE_TYPE.HIT_CAT );
 		ItemInventory.inst.addItem( BattleUI.GetWeaponIndex(dropItem), 1);

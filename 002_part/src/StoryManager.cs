@@ -21,8 +21,8 @@ public class StoryManager : SpriteManagerBehaviour
 		
 		// The prefab path is built from area, subarea and stage, so each stage needs a matching
 		// prefab under Resources or the Instantiate below gets null.
-		string story = Utility.sConcat ( "Prefabs/Stories/Story_", UserDataCtrl.current_area_no, "_", UserDataCtrl.current_subarea_no, "_", UserDataCtrl.current_stage );
-		UserDataCtrl.SetStoryViewed( Utility.sConcat ( UserDataCtrl.current_area_no, "_", UserDataCtrl.current_subarea_no, "_", UserDataCtrl.current_stage ) );
+		string story = string.Concat ( "Prefabs/Stories/Story_", UserDataCtrl.current_area_no, "_", UserDataCtrl.current_subarea_no, "_", UserDataCtrl.current_stage );
+		UserDataCtrl.SetStoryViewed( string.Concat ( UserDataCtrl.current_area_no, "_", UserDataCtrl.current_subarea_no, "_", UserDataCtrl.current_stage ) );
 		storyobj = GameObject.Instantiate ( Resources.Load ( story ) ) as GameObject;
 		inst = this;
 		scontrol	= storyobj.GetComponent<StoryCtrl> ();
@@ -33,7 +33,7 @@ public class StoryManager : SpriteManagerBehaviour
 		tapcont	= Resources.Load ( "GUIs/tutorial/taptocont" ) as Texture2D;
 		tapcontR= fixSize ( 20f, ht-tapcont.height-2f, tapcont.width, tapcont.height );
 		
-		Debug.Log(Utility.sConcat("enableStory ", story));
+		Debug.Log(string.Concat("enableStory ", story));
 		UserDataCtrl.enableStory ( story );
 		
 		sbgm.Init("bgm05",null);

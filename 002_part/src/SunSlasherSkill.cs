@@ -17,9 +17,9 @@ public class SunSlasherSkill : ChargeAttackSkill{
 	
 	protected override string getExplodeString(){ return "Prefabs/special/magick/TripleSlash";	}
 	protected override int GetSE(){
-		return (int)SE.PD_NORMAL;	
+		return csound.SE_SLASH_HIT;	
 	}
 	protected override int GetCriticalSE(){
-		return (int)SE.PD_NORMAL;
+		return csound.SE_SLASH_CRITICAL_HIT;
    	}	
 }

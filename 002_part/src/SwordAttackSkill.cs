@@ -6,9 +6,9 @@ using UnityEngine;
 public class SwordAttackSkill : NormalAttackSkill
 {
 	protected override int GetSE(){
-		return (int)SE.PD_NORMAL;	
+		return csound.SE_SLASH_HIT;	
 	}
 	protected override int GetCriticalSE(){
-		return (int)SE.PD_NORMAL;
+		return csound.SE_SLASH_CRITICAL_HIT;
    	}
 }

@@ -869,13 +869,13 @@ public class TitleCtrl : SpriteManagerBehaviour
 	}
 
 	/// <summary>
-	/// Returns true when no stage is still in the NONE state, which includes an empty array.
+	/// Returns true when no stage is still NOT_CLEAR, which includes an empty array.
 	/// </summary>
 	private bool CheckAllMissionsClear()
 	{
 		for (int i = 0; i < MissionIsCleared.Length; i++)
 		{
-			if (MissionIsCleared[i] == STAGE_STAT.NONE)
+			if (MissionIsCleared[i] == STAGE_STAT.NOT_CLEAR)
 				return false;
 		}
 

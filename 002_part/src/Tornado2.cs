@@ -40,7 +40,7 @@ public class Tornado2 : HeroAttack {
 			// If a frame's step passes over the 1-unit zone, no hit happens, and the tornado runs
 			// on until the attackMaxDist reset.
 			if(Vector3.Distance(tgt_v,transform.position)<1){
-				target.AddDamage(setPower, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+				target.AddDamage(setPower, DAMAGE_TYPE.HIT_CAT);
 				GO.renderer.enabled = false;
 				isReady = true;
 				GameObject tornadoHit = Instantiate(GamePrefabController.Load("Prefabs/special/explode/windexp")) as GameObject;

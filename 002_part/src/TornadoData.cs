@@ -47,7 +47,7 @@ public class TornadoData : ItemData
 			// item_timer is exactly 0 only on the first call after init or after a finish, so the
 			// prefab and sound are created once per use.
 			if(item_timer==0){
-                tornadogob = (GameObject)Instantiate(Resources.Load("Prefabs/special/item/tornado"));
+                tornadogob = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/special/item/tornado"));
 				tornadogob.transform.position = tpos;
 
 				csound.SeReq(24);
@@ -90,7 +90,7 @@ public class TornadoData : ItemData
 			}
 			else{
 				if(tornadogob!=null){
-					Destroy(tornadogob);
+					GameObject.Destroy(tornadogob);
 					tornadogob = null;
 					for(int i=0; i<targets.Count;i++){
 						RivalCat rc = targets[i];

@@ -746,7 +746,7 @@ public class TutorialCtrl : SpriteManagerBehaviour {
 
         JewelPiece jw = GameCtrl.inst.jewelctl.GetJewel(pos);
 		if (jw != null) {
-			jw.color = jw.disp_color = JEWEL_COLOR.PLUS;
+			jw.color = jw.disp_color = JEWEL_COLOR.JEWEL_SPECIAL_ADD10;
             GameCtrl.inst.jewelctl.SetSprite(ref jw);
         } else {
 			endPhase();
@@ -997,7 +997,7 @@ public class TutorialCtrl : SpriteManagerBehaviour {
 		Vector2 pos = new Vector2(GameCtrl.inst.board.margin + 4*GameCtrl.inst.board.board_cell_w + 10, GameCtrl.inst.board.margin + 3*GameCtrl.inst.board.board_cell_w + 10);
 		JewelPiece jw = GameCtrl.inst.jewelctl.GetJewel(pos);
 		if (jw != null) {
-			jw.color = jw.disp_color = JEWEL_COLOR.PLUS2x;
+			jw.color = jw.disp_color = JEWEL_COLOR.JEWEL_SPECIAL_ADD15;
 			GameCtrl.inst.jewelctl.SetSprite(ref jw);
         } else {
 			endPhase();

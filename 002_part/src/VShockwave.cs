@@ -107,11 +107,11 @@ public class VShockwave : HeroAttack {
                 if (isCrit) {
                     GameObject effect = Instantiate(GetCritObj()) as GameObject;
                     effect.transform.position = new Vector3(tgt_v.x, 1, tgt_v.z - 3);
-                    target.AddDamage(setPower * 3, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+                    target.AddDamage(setPower * 3, DAMAGE_TYPE.HIT_CAT);
                 } else {
                     GameObject effect = Instantiate(explode) as GameObject;
                     effect.transform.position = new Vector3(tgt_v.x, 1, tgt_v.z - 3);
-                    target.AddDamage(setPower, HeroAttack.DAMAGE_TYPE.HIT_CAT);
+                    target.AddDamage(setPower, DAMAGE_TYPE.HIT_CAT);
                 }
                 if (statusbad != -1) {
                     target.SetBadStat(statusbad);

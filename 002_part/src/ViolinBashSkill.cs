@@ -18,9 +18,9 @@ public class ViolinBashSkill : ChargeAttackSkill
 	
 	protected override float getAnimHitTime( int cmbn ) { return 0.5f; }
 	protected override int GetSE(){
-		return (int)SE.EFF_UNKO;	
+		return csound.SE_VIOLIN_HIT;	
 	}
 	protected override int GetCriticalSE(){
-		return (int)SE.EFF_UNKO;
+		return csound.SE_VIOLIN_CRITICAL_HIT;
    	}
 }

@@ -40,8 +40,8 @@ public class ViolinPlaySkill : EffectSkill {
 			}
 		}
 		
-		// Only a SIEL attacker also sets the agility modifier on the puzzle board.
-		if(attacker.getCharType() == HERO_TYPE.SIEL)
+		// Only a mouse attacker also sets the agility modifier on the puzzle board.
+		if(attacker.getCharType() == CHAR_TYPE.MOUSE)
 		{
 			GameCtrl.inst.puzzle.SetMod(MOD_NAME.AGILITY);
 		}

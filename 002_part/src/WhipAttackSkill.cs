@@ -6,9 +6,9 @@ using UnityEngine;
 public class WhipAttackSkill : SwordAttackSkill{
 	protected override float getAnimHitTime( int cmbn ) { return 0.45f; }
 	protected override int GetSE(){
-		return (int)SE.LIZ_WHIP;	
+		return csound.SE_HIT_WHIP;	
 	}
 	protected override int GetCriticalSE(){
-		return (int)SE.LIZ_WHIP;
+		return csound.SE_HIT_WHIP;
    	}
 }

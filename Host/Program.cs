@@ -1,0 +1,71 @@
+// The start: does the engine's part for this game. It runs the game server and phone stand-ins,
+// builds each scene the game loads (Scenes.cs), feeds input and runs frames, and prints each
+// scene load, log line and opened URL, and the draw list of the frames asked for.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	const string Usage = @"usage: Host [--scene NAME] [--frames N] [--prefs FILE] [--show F,F,...]
+            [--tap F:X,Y] [--drag F:X1,Y1:X2,Y2[:FRAMES]] [--key F:Escape] [--text F:TEXT]
+  coordinates are screen pixels (640 x 960) from the top left; F is a frame number from 0.";
+
+	public static int Main(string[] args)
+	{
+		string scene = "before_title", prefs = null;
+		int frames = 300;
+		HashSet<int> show = new HashSet<int>();
+		List<Action> feed = new List<Action>();
+		for (int i = 0; i < args.Length; i++)
+		{
+			string a = args[i], v = i + 1 < args.Length ? args[i + 1] : null;
+			if (v == null && a != "--help") { Console.Error.WriteLine(Usage); return 2; }
+			switch (a)
+			{
+				case "--scene": scene = v; break;
+				case "--frames": frames = int.Parse(v); break;
+				case "--prefs": prefs = v; break;
+				case "--show": foreach (string f in v.Split(',')) show.Add(int.Parse(f)); break;
+				case "--tap": { string[] p = v.Split(':'); int f = int.Parse(p[0]); Vector2 at = Point(p[1]); feed.Add(() => Input.Tap(f, at)); break; }
+				case "--drag":
+				{
+					string[] p = v.Split(':'); int f = int.Parse(p[0]); Vector2 from = Point(p[1]), to = Point(p[2]);
+					int n = p.Length > 3 ? int.Parse(p[3]) : 6;
+					feed.Add(() => Input.Drag(f, from, to, n));
+					break;
+				}
+				case "--key": { string[] p = v.Split(':'); int f = int.Parse(p[0]); KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), p[1]); feed.Add(() => Input.Press(f, k)); break; }
+				case "--text": { int c = v.IndexOf(':'); int f = int.Parse(v.Substring(0, c)); string t = v.Substring(c + 1); feed.Add(() => Input.Type(f, t)); break; }
+				default: Console.Error.WriteLine(Usage); return 2;
+			}
+			i++;
+		}
+
+		Stage stage = Stage.Start(prefs);
+		foreach (Action f in feed) f();
+		Runtime.LoadScene(scene);
+		for (int f = 0; f < frames; f++)
+		{
+			Runtime.Frame();
+			if (show.Contains(f))
+			{
+				Console.WriteLine("[frame " + f + "] scene " + Runtime.loadedScene + ", " + GUI.lastFrame.Count + " drawn");
+				foreach (GUIDraw d in GUI.lastFrame) Console.WriteLine("  " + d);
+			}
+			if (Runtime.quitRequested) { Console.WriteLine("[end] the game closed itself at frame " + f); break; }
+		}
+		stage.Stop();
+		return 0;
+	}
+
+	// Screen pixels from the top left to Unity's screen coordinates (origin bottom-left).
+	static Vector2 Point(string s)
+	{
+		string[] p = s.Split(',');
+		return new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), Screen.height - float.Parse(p[1], CultureInfo.InvariantCulture));
+	}
+}

@@ -1,0 +1,39 @@
+// Stand-in for the outside MiniJSON parser (namespace MiniJSON, Json.Deserialize), handing on to
+// System.Text.Json: objects Dictionary<string,object>, arrays List<object>, strings, whole numbers
+// long, other numbers double, bool, null; text that is not JSON gives null, as MiniJSON does.
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace MiniJSON {
+	public static class Json {
+		public static object Deserialize(string json) {
+			if (json == null) return null;
+			try {
+				using (JsonDocument doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
+			} catch (JsonException) {
+				return null;
+			}
+		}
+
+		static object Convert(JsonElement e) {
+			switch (e.ValueKind) {
+			case JsonValueKind.Object:
+				Dictionary<string, object> dict = new Dictionary<string, object>();
+				foreach (JsonProperty p in e.EnumerateObject()) dict[p.Name] = Convert(p.Value);
+				return dict;
+			case JsonValueKind.Array:
+				List<object> list = new List<object>();
+				foreach (JsonElement i in e.EnumerateArray()) list.Add(Convert(i));
+				return list;
+			case JsonValueKind.String: return e.GetString();
+			case JsonValueKind.Number:
+				long l;
+				if (e.TryGetInt64(out l)) return l;
+				return e.GetDouble();
+			case JsonValueKind.True: return true;
+			case JsonValueKind.False: return false;
+			default: return null;
+			}
+		}
+	}
+}

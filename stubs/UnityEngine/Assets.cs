@@ -1,0 +1,187 @@
+// Stand-in for the Unity engine (UnityEngine): assets and Resources.Load. Text assets are read
+// from files under the Resources root; art is a blank placeholder of the asked type named by its
+// path; a prefab path gives the placeholder object that the start registered for it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
+
+	public class Texture : Object
+	{
+		public int width = 64, height = 64;
+		public FilterMode filterMode;
+		public TextureWrapMode wrapMode;
+		public int anisoLevel;
+	}
+	public class Texture2D : Texture
+	{
+		public TextureFormat format = TextureFormat.ARGB32;
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+		public Color GetPixel(int x, int y) { return Color.clear; }
+		public void SetPixel(int x, int y, Color c) { }
+		public void Apply() { }
+		public bool LoadImage(byte[] data) { return false; }
+	}
+	public class RenderTexture : Texture { }
+	public class MovieTexture : Texture { }
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		public Shader shader;
+		public Color color = Color.white;
+		public int renderQueue;
+		Dictionary<string, object> props = new Dictionary<string, object>();
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source)
+		{
+			shader = source.shader; color = source.color; name = source.name;
+			props = new Dictionary<string, object>(source.props);
+		}
+		public Material(string contents) { }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		object Get(string key, object fallback) { object v; return props.TryGetValue(key, out v) ? v : fallback; }
+		public void SetTexture(string name, Texture t) { props[name] = t; }
+		public Texture GetTexture(string name) { return (Texture)Get(name, null); }
+		public void SetTextureOffset(string name, Vector2 v) { props[name + "#offset"] = v; }
+		public Vector2 GetTextureOffset(string name) { return (Vector2)Get(name + "#offset", Vector2.zero); }
+		public void SetTextureScale(string name, Vector2 v) { props[name + "#scale"] = v; }
+		public Vector2 GetTextureScale(string name) { return (Vector2)Get(name + "#scale", Vector2.one); }
+		public void SetColor(string name, Color c) { if (name == "_Color") color = c; props[name] = c; }
+		public Color GetColor(string name) { return name == "_Color" ? color : (Color)Get(name, Color.white); }
+		public void SetFloat(string name, float f) { props[name] = f; }
+		public float GetFloat(string name) { return (float)Get(name, 0f); }
+		public bool HasProperty(string name) { return true; }
+	}
+
+	public class Font : Object
+	{
+		public Material material;
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+		public byte[] bytes { get; internal set; }
+		public TextAsset() { }
+		public TextAsset(string text) { this.text = text; bytes = Encoding.UTF8.GetBytes(text); }
+		public override string ToString() { return text; }
+	}
+
+	public static class Resources
+	{
+		// The folder the text assets are read from; the start or a test sets it.
+		public static string root = "Resources";
+		static Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		public static List<string> loaded = new List<string>();
+		internal static void ClearCache() { cache.Clear(); loaded.Clear(); }
+
+		static string FindFile(string path)
+		{
+			string full = Path.Combine(root, path);
+			if (File.Exists(full)) return full;
+			string dir = Path.GetDirectoryName(full);
+			if (!Directory.Exists(dir)) return null;
+			string name = Path.GetFileName(full);
+			return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name);
+		}
+
+		static Type Guess(string path)
+		{
+			string[] parts = path.ToLowerInvariant().Split('/');
+			if (parts.Contains("materials")) return typeof(Material);
+			if (parts.Contains("texture") || parts.Contains("textures")) return typeof(Texture2D);
+			switch (parts[0])
+			{
+				case "guis": case "tex": return typeof(Texture2D);
+				case "shaders": return typeof(Shader);
+				case "anim": return typeof(AnimationClip);
+				case "font": return typeof(Font);
+				case "sound": case "sounds": case "bgm": case "se": return typeof(AudioClip);
+				case "data": return typeof(TextAsset);
+				default: return typeof(GameObject);
+			}
+		}
+
+		public static Object Load(string path) { return Load(path, null); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type type)
+		{
+			string key = path + "|" + (type == null ? "" : type.Name);
+			Object o;
+			if (cache.TryGetValue(key, out o) && o) return o;
+			loaded.Add(path);
+			o = Make(path, type);
+			if (o != null) cache[key] = o;
+			return o;
+		}
+
+		static Object Make(string path, Type type)
+		{
+			string file = FindFile(path);
+			if (file != null && (type == null || type == typeof(TextAsset) || type == typeof(Object)))
+			{
+				byte[] data = File.ReadAllBytes(file);
+				return new TextAsset { name = Path.GetFileName(path), text = Encoding.UTF8.GetString(data), bytes = data };
+			}
+			if (type == null || type == typeof(Object))
+			{
+				GameObject registered = Runtime.BuildPrefab(path, true);
+				if (registered != null) return registered;
+				type = Guess(path);
+			}
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject go = Runtime.BuildPrefab(path);
+				if (go == null)
+				{
+					Runtime.assetMode = true;
+					try { go = new GameObject(Path.GetFileName(path)); }
+					finally { Runtime.assetMode = false; }
+				}
+				return type == typeof(GameObject) ? go : go.GetComponent(type);
+			}
+			if (type == typeof(TextAsset)) return null;
+			Object asset;
+			if (type == typeof(Texture) || type == typeof(Texture2D)) asset = new Texture2D(64, 64);
+			else if (type == typeof(Material)) asset = new Material((Shader)null);
+			else asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = path;
+			return asset;
+		}
+
+		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+		public static Object[] LoadAll(string path, Type type)
+		{
+			string dir = Path.Combine(root, path);
+			if (!Directory.Exists(dir)) return new Object[0];
+			return Directory.GetFiles(dir).OrderBy(f => f).Select(f => Load(path + "/" + Path.GetFileNameWithoutExtension(f), type)).Where(o => o != null).ToArray();
+		}
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+		public static void UnloadAsset(Object o) { }
+	}
+
+	public class AssetBundle : Object
+	{
+		public Object mainAsset;
+		public Object Load(string name) { return null; }
+		public Object Load(string name, Type type) { return null; }
+		public bool Contains(string name) { return false; }
+		public void Unload(bool all) { }
+		public static AssetBundle CreateFromMemoryImmediate(byte[] data) { return null; }
+	}
+}

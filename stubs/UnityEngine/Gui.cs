@@ -1,0 +1,227 @@
+// Stand-in for the Unity engine (UnityEngine): immediate-mode GUI. Nothing is drawn: each
+// frame's draw calls are recorded (texture name or text, with the rect on the screen after
+// groups and GUI.matrix), and GUI.Button answers true when a tap is released inside its rect.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextClipping { Overflow, Clip }
+	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
+
+	public class RectOffset
+	{
+		public int left, right, top, bottom;
+		public RectOffset() { }
+		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+		public int horizontal { get { return left + right; } }
+		public int vertical { get { return top + bottom; } }
+	}
+	public class GUIStyleState
+	{
+		public Color textColor = Color.black;
+		public Texture2D background;
+	}
+	public class GUIStyle
+	{
+		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState(), onNormal = new GUIStyleState(), onHover = new GUIStyleState(), onActive = new GUIStyleState();
+		public RectOffset margin = new RectOffset(), padding = new RectOffset(), border = new RectOffset(), overflow = new RectOffset();
+		public Font font;
+		public int fontSize;
+		public FontStyle fontStyle;
+		public TextAnchor alignment;
+		public bool wordWrap, richText = true, stretchWidth, stretchHeight;
+		public TextClipping clipping;
+		public ImagePosition imagePosition;
+		public Vector2 contentOffset;
+		public float fixedWidth, fixedHeight;
+		public string name = "";
+		public GUIStyle() { }
+		public GUIStyle(GUIStyle other)
+		{
+			if (other == null) return;
+			normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
+			margin = new RectOffset(other.margin.left, other.margin.right, other.margin.top, other.margin.bottom);
+			padding = new RectOffset(other.padding.left, other.padding.right, other.padding.top, other.padding.bottom);
+			font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
+			wordWrap = other.wordWrap; clipping = other.clipping; contentOffset = other.contentOffset;
+			fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight; name = other.name;
+		}
+		public static GUIStyle none { get { return new GUIStyle(); } }
+		public Vector2 CalcSize(GUIContent content) { return new Vector2((content.text ?? "").Length * Math.Max(fontSize, 12) * 0.6f, Math.Max(fontSize, 12) * 1.2f); }
+		public float CalcHeight(GUIContent content, float width) { return CalcSize(content).y; }
+		public static implicit operator GUIStyle(string name) { return new GUIStyle { name = name }; }
+	}
+	public class GUIContent
+	{
+		public string text = "", tooltip = "";
+		public Texture image;
+		public GUIContent() { }
+		public GUIContent(string text) { this.text = text; }
+		public GUIContent(Texture image) { this.image = image; }
+		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
+		public static GUIContent none { get { return new GUIContent(); } }
+	}
+	public class GUISkin : Object
+	{
+		public Font font;
+		public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle(), textField = new GUIStyle(), textArea = new GUIStyle();
+	}
+
+	// One thing drawn: kind (texture, label, button, box, text), what (texture name or text), where.
+	public class GUIDraw
+	{
+		public string kind, what;
+		public Rect screen;
+		public float alpha;
+		public string owner;
+		public override string ToString()
+		{
+			return string.Format("{0,-7} {1} @ {2:F0},{3:F0} {4:F0}x{5:F0}{6}", kind, what, screen.x, screen.y, screen.width, screen.height, alpha < 1f ? string.Format(" a={0:F2}", alpha) : "");
+		}
+	}
+
+	public static class GUI
+	{
+		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
+		public static bool enabled = true, changed;
+		public static GUISkin skin = new GUISkin();
+		public static Matrix4x4 matrix = Matrix4x4.identity;
+		public static string tooltip = "";
+		static List<Vector2> groups = new List<Vector2>();
+		static Dictionary<object, int> depths = new Dictionary<object, int>();
+		static object current;
+		internal static bool inputPass;
+		static bool releaseUsed;
+		public static List<GUIDraw> draws = new List<GUIDraw>();
+		public static List<GUIDraw> lastFrame = new List<GUIDraw>();
+
+		internal static void Reset() { draws.Clear(); lastFrame.Clear(); depths.Clear(); }
+		internal static int DepthOf(object b) { int d; return depths.TryGetValue(b, out d) ? d : 0; }
+		internal static void BeginPass(bool input) { inputPass = input; releaseUsed = false; if (!input) draws = new List<GUIDraw>(); }
+		internal static void EndFrame() { lastFrame = draws; }
+		internal static void Enter(object behaviour)
+		{
+			current = behaviour;
+			matrix = Matrix4x4.identity;
+			color = backgroundColor = contentColor = Color.white;
+			enabled = true;
+			groups.Clear();
+		}
+		public static int depth
+		{
+			get { return current == null ? 0 : DepthOf(current); }
+			set { if (current != null) depths[current] = value; }
+		}
+
+		static Vector2 Offset { get { return groups.Count == 0 ? Vector2.zero : groups[groups.Count - 1]; } }
+		internal static Rect ToScreen(Rect r)
+		{
+			Vector2 o = Offset;
+			Vector3 a = matrix.MultiplyPoint3x4(new Vector3(r.x + o.x, r.y + o.y, 0));
+			Vector3 b = matrix.MultiplyPoint3x4(new Vector3(r.x + o.x + r.width, r.y + o.y + r.height, 0));
+			return Rect.MinMaxRect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Max(a.x, b.x), Math.Max(a.y, b.y));
+		}
+		static void Record(string kind, string what, Rect r)
+		{
+			if (inputPass) return;
+			draws.Add(new GUIDraw { kind = kind, what = what, screen = ToScreen(r), alpha = color.a, owner = current == null ? "" : current.GetType().Name });
+		}
+		static string NameOf(Texture t) { return t == null ? "(none)" : t.name; }
+		static string NameOf(GUIContent c) { return c == null ? "" : c.image != null ? NameOf(c.image) + (string.IsNullOrEmpty(c.text) ? "" : " \"" + c.text + "\"") : "\"" + c.text + "\""; }
+
+		// True once a frame, for the first control whose rect holds the released tap.
+		static bool Released(Rect r)
+		{
+			if (!inputPass || releaseUsed || !enabled || !Input.GetMouseButtonUp(0)) return false;
+			Vector3 m = Input.mousePosition;
+			if (!ToScreen(r).Contains(new Vector2(m.x, Screen.height - m.y))) return false;
+			releaseUsed = true;
+			return true;
+		}
+
+		public static void BeginGroup(Rect r) { groups.Add(Offset + new Vector2(r.x, r.y)); }
+		public static void BeginGroup(Rect r, GUIStyle style) { BeginGroup(r); }
+		public static void BeginGroup(Rect r, Texture t) { Record("texture", NameOf(t), r); BeginGroup(r); }
+		public static void BeginGroup(Rect r, GUIContent c, GUIStyle style) { BeginGroup(r); }
+		public static void EndGroup() { if (groups.Count > 0) groups.RemoveAt(groups.Count - 1); }
+
+		public static void DrawTexture(Rect r, Texture t) { Record("texture", NameOf(t), r); }
+		public static void DrawTexture(Rect r, Texture t, ScaleMode mode) { DrawTexture(r, t); }
+		public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend) { DrawTexture(r, t); }
+		public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend, float aspect) { DrawTexture(r, t); }
+		public static void DrawTextureWithTexCoords(Rect r, Texture t, Rect texCoords) { DrawTexture(r, t); }
+		public static void DrawTextureWithTexCoords(Rect r, Texture t, Rect texCoords, bool alphaBlend) { DrawTexture(r, t); }
+
+		public static void Label(Rect r, string text) { Record("label", "\"" + text + "\"", r); }
+		public static void Label(Rect r, string text, GUIStyle style) { Label(r, text); }
+		public static void Label(Rect r, Texture t) { Record("texture", NameOf(t), r); }
+		public static void Label(Rect r, Texture t, GUIStyle style) { Label(r, t); }
+		public static void Label(Rect r, GUIContent c) { Record("label", NameOf(c), r); }
+		public static void Label(Rect r, GUIContent c, GUIStyle style) { Label(r, c); }
+		public static void Box(Rect r, string text) { Record("box", "\"" + text + "\"", r); }
+		public static void Box(Rect r, string text, GUIStyle style) { Box(r, text); }
+		public static void Box(Rect r, Texture t) { Record("box", NameOf(t), r); }
+		public static void Box(Rect r, GUIContent c, GUIStyle style) { Record("box", NameOf(c), r); }
+
+		public static bool Button(Rect r, string text) { Record("button", "\"" + text + "\"", r); return Released(r); }
+		public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, text); }
+		public static bool Button(Rect r, Texture t) { Record("button", NameOf(t), r); return Released(r); }
+		public static bool Button(Rect r, Texture t, GUIStyle style) { return Button(r, t); }
+		public static bool Button(Rect r, GUIContent c) { Record("button", NameOf(c), r); return Released(r); }
+		public static bool Button(Rect r, GUIContent c, GUIStyle style) { return Button(r, c); }
+		public static bool RepeatButton(Rect r, string text) { Record("button", "\"" + text + "\"", r); return Released(r); }
+		public static bool Toggle(Rect r, bool value, string text) { Record("toggle", "\"" + text + "\"", r); return Released(r) ? !value : value; }
+		public static bool Toggle(Rect r, bool value, Texture t, GUIStyle style) { Record("toggle", NameOf(t), r); return Released(r) ? !value : value; }
+
+		static string Typed(Rect r, string text, int maxLength)
+		{
+			Record("text", "\"" + text + "\"", r);
+			string typed = Input.TakeTypedText(inputPass);
+			if (typed == null) return text;
+			changed = true;
+			return maxLength > 0 && typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
+		}
+		public static string TextField(Rect r, string text) { return Typed(r, text, -1); }
+		public static string TextField(Rect r, string text, int maxLength) { return Typed(r, text, maxLength); }
+		public static string TextField(Rect r, string text, GUIStyle style) { return Typed(r, text, -1); }
+		public static string TextField(Rect r, string text, int maxLength, GUIStyle style) { return Typed(r, text, maxLength); }
+		public static string TextArea(Rect r, string text) { return Typed(r, text, -1); }
+		public static string TextArea(Rect r, string text, int maxLength) { return Typed(r, text, maxLength); }
+		public static string TextArea(Rect r, string text, GUIStyle style) { return Typed(r, text, -1); }
+		public static string TextArea(Rect r, string text, int maxLength, GUIStyle style) { return Typed(r, text, maxLength); }
+		public static string PasswordField(Rect r, string text, char mask) { return Typed(r, text, -1); }
+
+		public static void SetNextControlName(string name) { }
+		public static void FocusControl(string name) { }
+		public static string GetNameOfFocusedControl() { return ""; }
+		public static void DragWindow() { }
+	}
+
+	public static class GUIUtility
+	{
+		public static int hotControl, keyboardControl;
+		public static void RotateAroundPivot(float angle, Vector2 pivot)
+		{
+			Matrix4x4 m = Matrix4x4.TRS(pivot, Quaternion.Euler(0, 0, angle), Vector3.one) * Matrix4x4.TRS(-pivot, Quaternion.identity, Vector3.one);
+			GUI.matrix = m * GUI.matrix;
+		}
+		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot)
+		{
+			Matrix4x4 m = Matrix4x4.TRS(pivot, Quaternion.identity, new Vector3(scale.x, scale.y, 1)) * Matrix4x4.TRS(-pivot, Quaternion.identity, Vector3.one);
+			GUI.matrix = m * GUI.matrix;
+		}
+		public static Vector2 GUIToScreenPoint(Vector2 p) { Rect r = GUI.ToScreen(new Rect(p.x, p.y, 0, 0)); return new Vector2(r.x, r.y); }
+	}
+
+	public static class GUILayout
+	{
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+	}
+	public class GUILayoutOption { }
+}
