@@ -4,6 +4,7 @@
 // placeholders (Prefabs.cs).
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class Stage
@@ -38,10 +39,12 @@ public class Stage
 
 	public void Stop() { PlayerPrefs.Save(); }
 
-	static string FindResources()
+	// The game's Resources folder: above the program, or beside the start's own source.
+	static string FindResources([CallerFilePath] string source = "")
 	{
-		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-			if (Directory.Exists(Path.Combine(d.FullName, "Resources", "data"))) return Path.Combine(d.FullName, "Resources");
+		foreach (string start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
+			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				if (Directory.Exists(Path.Combine(d.FullName, "Resources", "data"))) return Path.Combine(d.FullName, "Resources");
 		return "Resources";
 	}
 

@@ -189,9 +189,7 @@ public class EffectControlBelow : SpriteManagerBehaviour {
 			
 			float ix = ax + GameCtrl.inst.board.board_cell_w * GameCtrl.inst.board.xsize;
 			while (ax < ix) {
-				// The exact float comparison works only because GetClampedPos snaps the start
-				// point onto the same grid as margin + k·cell.
-				if (ax != startSquare.x) {
+				if (Mathf.Abs(ax - startSquare.x) > 1f) {
 					ReDrawSprite (arrows_rl [i], ax, startSquare.y, lcs, lcs, uvX, (10*1+5), 1*20, 1*16);
 					arrows_rl[i].SetColor(c);
 					i++;
@@ -211,7 +209,7 @@ public class EffectControlBelow : SpriteManagerBehaviour {
 			
 			float iy = ay + GameCtrl.inst.board.board_cell_w * GameCtrl.inst.board.ysize;
 			while (ay < iy) {
-				if (ay != startSquare.y) {
+				if (Mathf.Abs(ay - startSquare.y) > 1f) {
 					ReDrawSprite (arrows_ud [i], startSquare.x, ay, lcs, lcs, uvX, 15, 1*20, 1*16);
 					arrows_ud[i].SetColor(c);
 					i++;

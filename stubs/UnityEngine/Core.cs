@@ -231,7 +231,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		internal bool enabledFlag = true;
+		internal bool enabledFlag = true, awoken;
 		public bool enabled
 		{
 			get { return enabledFlag; }
@@ -426,6 +426,7 @@ namespace UnityEngine
 		// Clears every object and registration: a fresh engine.
 		public static void Reset()
 		{
+			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			objects.Clear(); awaitingStart.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invokes.Clear();
 			sceneBuilders.Clear(); prefabs.Clear(); pendingOps.Clear(); nextFrame.Clear();
 			pendingScene = null; frame = 0; loadedScene = ""; quitRequested = false;
@@ -450,7 +451,7 @@ namespace UnityEngine
 			finally
 			{
 				List<Behaviour> woken = deferAwake; deferAwake = null;
-				foreach (Behaviour b in woken) if (!b.destroyed && b.gameObject.activeInHierarchy) { Call(b, "Awake"); Call(b, "OnEnable"); }
+				foreach (Behaviour b in woken) if (!b.destroyed && b.gameObject.activeInHierarchy) Wake(b);
 			}
 			foreach (GameObject go in objects.ToArray()) Send(go, "OnLevelWasLoaded", 0, true, SendMessageOptions.DontRequireReceiver);
 		}
@@ -462,6 +463,8 @@ namespace UnityEngine
 			Input.BeginFrame(frame);
 			foreach (Action a in nextFrame.ToArray()) { nextFrame.Remove(a); a(); }
 			StartPending();
+			// One fixed step a frame; none while time is stopped.
+			if (Time.timeScale > 0f) foreach (Behaviour b in Live()) if (b.enabledFlag) Call(b, "FixedUpdate");
 			foreach (Behaviour b in Live()) if (b.enabledFlag) Call(b, "Update");
 			StepCoroutines(false);
 			RunInvokes();
@@ -522,15 +525,25 @@ namespace UnityEngine
 			if (b == null) return;
 			awaitingStart.Add(b);
 			if (deferAwake != null) deferAwake.Add(b);
-			else if (c.gameObject.activeInHierarchy) { Call(b, "Awake"); Call(b, "OnEnable"); }
+			else if (c.gameObject.activeInHierarchy) Wake(b);
+		}
+		// Awake once, when the object is first active; then OnEnable.
+		static void Wake(Behaviour b)
+		{
+			if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
+			if (!b.destroyed && b.enabledFlag) Call(b, "OnEnable");
 		}
 		internal static void ActiveChanged(GameObject go)
 		{
 			if (!objects.Contains(go.transform.root.gameObject)) return;
 			foreach (Component c in go.GetComponentsInChildren(typeof(Behaviour), true))
-				Call((Behaviour)c, go.activeInHierarchy ? "OnEnable" : "OnDisable");
+			{
+				Behaviour b = (Behaviour)c;
+				if (!c.gameObject.activeInHierarchy) { if (b.awoken && b.enabledFlag) Call(b, "OnDisable"); }
+				else Wake(b);
+			}
 		}
-		internal static void EnabledChanged(Behaviour b) { Call(b, b.enabledFlag ? "OnEnable" : "OnDisable"); }
+		internal static void EnabledChanged(Behaviour b) { if (b.awoken && b.gameObject.activeInHierarchy) Call(b, b.enabledFlag ? "OnEnable" : "OnDisable"); }
 
 		static Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		// A method by name, private ones too, the most derived first; one that takes the argument
@@ -763,7 +776,7 @@ namespace UnityEngine
 					if (v is Array && !(v is Object[]) && f.FieldType.IsArray && !(k.Namespace == "UnityEngine")) v = ((Array)v).Clone();
 					f.SetValue(dst, v);
 				}
-			if (dst is Behaviour) ((Behaviour)dst).enabledFlag = ((Behaviour)src).enabledFlag;
+			if (dst is Behaviour) ((Behaviour)dst).awoken = false;
 			return dst;
 		}
 		static void Remap(Component c, Dictionary<object, object> map)
