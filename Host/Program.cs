@@ -12,6 +12,7 @@ public static class Program
 {
 	const string Usage = @"usage: Host [--scene NAME] [--frames N] [--prefs FILE] [--show F,F,...]
             [--tap F:X,Y] [--drag F:X1,Y1:X2,Y2[:FRAMES]] [--key F:Escape] [--text F:TEXT]
+            [--pause F:FRAMES] (the app in the background from frame F for FRAMES frames)
   coordinates are screen pixels (640 x 960) from the top left; F is a frame number from 0.";
 
 	public static int Main(string[] args)
@@ -20,6 +21,7 @@ public static class Program
 		int frames = 300;
 		HashSet<int> show = new HashSet<int>();
 		List<Action> feed = new List<Action>();
+		Dictionary<int, bool> pauses = new Dictionary<int, bool>();
 		for (int i = 0; i < args.Length; i++)
 		{
 			string a = args[i], v = i + 1 < args.Length ? args[i + 1] : null;
@@ -40,6 +42,7 @@ public static class Program
 				}
 				case "--key": { string[] p = v.Split(':'); int f = int.Parse(p[0]); KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), p[1]); feed.Add(() => Input.Press(f, k)); break; }
 				case "--text": { int c = v.IndexOf(':'); int f = int.Parse(v.Substring(0, c)); string t = v.Substring(c + 1); feed.Add(() => Input.Type(f, t)); break; }
+				case "--pause": { string[] p = v.Split(':'); int f = int.Parse(p[0]); pauses[f] = true; pauses[f + int.Parse(p[1])] = false; break; }
 				default: Console.Error.WriteLine(Usage); return 2;
 			}
 			i++;
@@ -50,6 +53,7 @@ public static class Program
 		Runtime.LoadScene(scene);
 		for (int f = 0; f < frames; f++)
 		{
+			if (pauses.ContainsKey(f)) { Console.WriteLine(pauses[f] ? "[pause]" : "[resume]"); Runtime.Pause(pauses[f]); }
 			Runtime.Frame();
 			if (show.Contains(f))
 			{

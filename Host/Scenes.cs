@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class Stage
 {
-	static GameServer server;
+	public static GameServer server;
 	public CustomUnitySDKActivity phone;
 
 	// A fresh engine with this game's scenes, prefabs and stand-ins; prefs is the save file or null.
@@ -37,7 +37,12 @@ public class Stage
 		return stage;
 	}
 
-	public void Stop() { PlayerPrefs.Save(); }
+	// The run ends as the phone closes the app: the objects hear OnApplicationQuit, then the save is written.
+	public void Stop()
+	{
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject))) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+		PlayerPrefs.Save();
+	}
 
 	// The game's Resources folder: above the program, or beside the start's own source.
 	static string FindResources([CallerFilePath] string source = "")

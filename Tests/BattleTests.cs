@@ -1,44 +1,207 @@
-using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// G1 puzzle, G2 battle, G3 items, G7 boss: the game scene the start builds, fed drags and taps.
 public class BattleTests
 {
-	ITestOutputHelper o;
-	public BattleTests(ITestOutputHelper o) { this.o = o; }
+	// Japan/Kyoto stage 0 (or its boss stage 2) with a save past the tutorial, at the first puzzle.
+	static GameCtrl Open(Play p, bool boss = false)
+	{
+		UserDataCtrl.current_area = "Japan"; UserDataCtrl.current_subarea = "Kyoto";
+		UserDataCtrl.current_area_no = UserDataCtrl.current_subarea_no = 0;
+		UserDataCtrl.current_stage = boss ? 2 : 0;
+		UserDataCtrl.isBossStage = boss;
+		UserDataCtrl.isTitleOpen = true;
+		UserDataCtrl.game_event = null;
+		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
+		Random.Seed(1);
+		Runtime.LoadScene(boss ? "boss" : "game");
+		p.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && GameCtrl.inst.gameMode == GameMode.JEWEL_TIME
+			&& GameCtrl.inst.puzzle.isPuzzleOpen && GameCtrl.inst.jewelctl.checkMatchFinished, 900);
+		return GameCtrl.inst;
+	}
 
-	[Fact]
-	public void Probe()
+	// Colours by row from the top, column from the left.
+	static int[,] Board(GameCtrl g)
 	{
-		using (Play p = new Play())
-		{
-			Runtime.Log = s => o.WriteLine(s);
-			PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
-			UnityEngine.Random.Seed(1);
-			Runtime.LoadScene("game");
-			p.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted, 900);
-			GameCtrl g = GameCtrl.inst;
-			for (int k = 0; k < 200 && g.gameMode != GameMode.JEWEL_TIME; k++) p.Frames(1);
-			p.Frames(30);
-			o.WriteLine("frame " + Runtime.frame + " mode " + g.gameMode + " turns " + g.puzzle.turnsLeft + " open " + g.puzzle.isPuzzleOpen + " sdp " + g.board.sdp + " cell " + g.board.board_cell_w + " margin " + g.board.margin + " ht " + g.board.board_ht);
-			Dump(g);
-			JewelPiece a = At(g, 2, 0), b = At(g, 5, 0);
-			Input.Drag(Runtime.frame, Scr(g, a), Scr(g, b), 12);
-			for (int k = 0; k < 40; k++) { p.Frames(1); o.WriteLine(Runtime.frame + " " + g.board_state + " turns " + g.puzzle.turnsLeft + " " + g.gameMode + " " + string.Join(",", g.heroctl.heros.Where(h => h != null).Select(h => h.getElement() + ":" + h.attackMult))); }
-			Dump(g);
-		}
+		int[,] m = new int[8, 6];
+		for (int r = 0; r < 8; r++) for (int c = 0; c < 6; c++) m[r, c] = (int)At(g, c, r).color;
+		return m;
 	}
-	void Dump(GameCtrl g)
-	{
-		for (int r = 0; r < 8; r++) { string l = ""; for (int c = 0; c < 6; c++) { JewelPiece j = At(g, c, r); l += j == null ? "." : ((int)j.color).ToString("00") + " "; } o.WriteLine(l); }
-	}
-	// column c from the left, row r from the top
+
 	static JewelPiece At(GameCtrl g, int c, int r)
 	{
 		BoardControl b = g.board;
 		return g.jewelctl.GetJewel(new Vector2(b.margin + (c + 0.5f) * b.board_cell_w, b.margin + (7 - r + 0.5f) * b.board_cell_w));
 	}
-	static Vector2 Scr(GameCtrl g, JewelPiece j) { return (j.pos + Vector2.one * g.board.board_cell_w / 2f) / g.board.sdp; }
+
+	// A cell's centre in Unity screen coordinates (board units are screen * sdp, y up).
+	static Vector2 Cell(GameCtrl g, int c, int r)
+	{
+		BoardControl b = g.board;
+		return new Vector2(b.margin + (c + 0.5f) * b.board_cell_w, b.margin + (7 - r + 0.5f) * b.board_cell_w) / b.sdp;
+	}
+
+	// Line k (rows 0-7, then columns 8-13) with the jewel at a moved to b.
+	static int[,] Insert(int[,] m, int k, int a, int b)
+	{
+		int[,] t = (int[,])m.Clone();
+		List<int> l = Enumerable.Range(0, k < 8 ? 6 : 8).Select(i => k < 8 ? m[k, i] : m[i, k - 8]).ToList();
+		int x = l[a]; l.RemoveAt(a); l.Insert(b, x);
+		for (int i = 0; i < l.Count; i++) { if (k < 8) t[k, i] = l[i]; else t[i, k - 8] = l[i]; }
+		return t;
+	}
+
+	// The colour of a 2x2 box (box) or a line of three (!box) on the board, else -1.
+	static int Match(int[,] t, bool box)
+	{
+		for (int r = 0; r < 8; r++) for (int c = 0; c < 6; c++)
+		{
+			int v = t[r, c];
+			if (box && r < 7 && c < 5 && t[r + 1, c] == v && t[r, c + 1] == v && t[r + 1, c + 1] == v) return v;
+			if (!box && c < 4 && t[r, c + 1] == v && t[r, c + 2] == v) return v;
+			if (!box && r < 6 && t[r + 1, c] == v && t[r + 2, c] == v) return v;
+		}
+		return -1;
+	}
+
+	// A move that makes only a box (or only a line) of a colour one of the heroes has.
+	static int[] FindMove(GameCtrl g, bool box)
+	{
+		int[,] m = Board(g);
+		for (int k = 0; k < 14; k++) for (int a = 0; a < (k < 8 ? 6 : 8); a++) for (int b = 0; b < (k < 8 ? 6 : 8); b++)
+		{
+			if (a == b) continue;
+			int[,] t = Insert(m, k, a, b);
+			int col = Match(t, box);
+			if (col >= 0 && Match(t, !box) < 0 && g.heroctl.heros.Any(h => h != null && h.getElement() == col))
+				return new[] { k, a, b, col };
+		}
+		return null;
+	}
+
+	// Drags the jewel of line k from a to b, ending a little past the cell's centre as a finger does.
+	static void DragLine(Play p, GameCtrl g, int[] mv)
+	{
+		int k = mv[0], a = mv[1], b = mv[2];
+		Vector2 from = k < 8 ? Cell(g, a, k) : Cell(g, k - 8, a), to = k < 8 ? Cell(g, b, k) : Cell(g, k - 8, b);
+		Input.Drag(Runtime.frame, from, to + (to - from).normalized * 10f, 12);
+		p.Frames(14);
+	}
+
+	static float Power(GameCtrl g, int colour) { return g.heroctl.heros.Where(h => h != null && h.getElement() == colour).Sum(h => h.attackMult); }
+
+	[Fact]
+	public void DraggingAJewelAlongALineInsertsItSpendsATurnAndPowersUpItsColour()
+	{
+		using (Play p = new Play())
+		{
+			GameCtrl g = Open(p);
+			int turns = g.puzzle.turnsLeft;
+			int[] mv = FindMove(g, false);
+			DragLine(p, g, mv);
+			Assert.Equal(turns - 1, g.puzzle.turnsLeft);
+			p.Until(() => Power(g, mv[3]) > 0f, 120);
+		}
+	}
+
+	[Fact]
+	public void ABoxOfFourPowersUpItsColour()
+	{
+		using (Play p = new Play())
+		{
+			GameCtrl g = Open(p);
+			int[] mv = FindMove(g, true);
+			DragLine(p, g, mv);
+			p.Until(() => Power(g, mv[3]) > 0f, 120);
+		}
+	}
+
+	[Fact]
+	public void AShortDragSnapsBackWithoutATurn()
+	{
+		using (Play p = new Play())
+		{
+			GameCtrl g = Open(p);
+			int turns = g.puzzle.turnsLeft;
+			int[,] before = Board(g);
+			Input.Drag(Runtime.frame, Cell(g, 2, 3), Cell(g, 2, 3) + new Vector2(8f, 0f), 12);
+			p.Frames(20);
+			Assert.Equal(turns, g.puzzle.turnsLeft);
+			Assert.Equal(before, Board(g));
+			Assert.Equal(GameCtrl.BOARD_STATE_WAIT, g.board_state);
+		}
+	}
+
+	[Fact]
+	public void ATapThenADragRotatesTheSquareAndSpendsATurn()
+	{
+		using (Play p = new Play())
+		{
+			GameCtrl g = Open(p);
+			int turns = g.puzzle.turnsLeft;
+			int[,] m = Board(g), t = null;
+			int c = 0, r = 0;
+			for (int k = 0; k < 35 && t == null; k++)
+			{
+				c = k % 5; r = k / 5;
+				t = (int[,])m.Clone();
+				t[r, c] = m[r + 1, c]; t[r, c + 1] = m[r, c]; t[r + 1, c + 1] = m[r, c + 1]; t[r + 1, c] = m[r + 1, c + 1];
+				if (Match(t, true) >= 0 || Match(t, false) >= 0 || m[r, c] == m[r + 1, c]) t = null;
+			}
+			p.Tap(Cell(g, c, r + 1).x, Screen.height - Cell(g, c, r + 1).y);
+			Vector2 from = Cell(g, c, r) + new Vector2(0f, 40f);
+			Input.Drag(Runtime.frame, from, from + new Vector2(209f, 0f), 12);
+			p.Frames(14);
+			Assert.Equal(turns - 1, g.puzzle.turnsLeft);
+			Assert.Equal(t, Board(g));
+		}
+	}
+
+	static Vector3 OnScreen(GameObject go) { return Camera.main.WorldToScreenPoint(go.transform.position); }
+
+	[Fact]
+	public void WhenTheTurnsRunOutHeroesAndCatsFightTheTappedCat()
+	{
+		using (Play p = new Play())
+		{
+			GameCtrl g = Open(p);
+			RivalCat cat = g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST).Last();
+			Vector3 at = OnScreen(cat.gobj);
+			Input.Tap(Runtime.frame, new Vector2(at.x, at.y + 50f));
+			p.Frames(3);
+			Assert.Same(cat, g.attackCatTarget);
+			float hp = cat.hp;
+			int waves = g.config.waves;
+			DragLine(p, g, FindMove(g, false));
+			while (g.puzzle.turnsLeft > 0)
+			{
+				p.Until(() => g.jewelctl.checkMatchFinished && g.heroctl.IsReady() && g.rivalctl.IsReady() && g.board_state == GameCtrl.BOARD_STATE_WAIT);
+				DragLine(p, g, new[] { 7, 0, 1 });
+			}
+			p.Until(() => g.gameMode == GameMode.ATTACK, 300);
+			p.Until(() => g.gameMode != GameMode.ATTACK, 900);
+			Assert.True(cat.hp < hp);
+			Assert.Equal(GameMode.ADVANCE, g.gameMode);
+			p.Until(() => g.gameMode == GameMode.JEWEL_TIME, 900);
+			Assert.Equal(waves + 1, g.config.waves);
+			System.Console.WriteLine("sp " + string.Join(",", g.heroctl.heros.Where(h => h != null).Select(h => h.spturn + "/" + h.spturn_set)));
+		}
+	}
+
+	[Fact]
+	public void TheBossStagePlaysItsIntroThenATimedPuzzle()
+	{
+		using (Play p = new Play())
+		{
+			int frame = Runtime.frame;
+			GameCtrl g = Open(p, true);
+			System.Console.WriteLine("boss started after " + (Runtime.frame - frame) + " type " + g.gameType + " turns " + g.puzzle.turnsLeft + " cat " + g.rivalctl.getCat(0).name);
+			int start = Runtime.frame;
+			p.Until(() => g.gameMode == GameMode.ATTACK, 900);
+			System.Console.WriteLine("attack after " + (Runtime.frame - start) + " bosstime " + g.config.bosstime);
+		}
+	}
 }

@@ -81,6 +81,9 @@ public class BeforeTitleTests
 			play.Key(KeyCode.Escape);
 			Assert.Equal(1, play.stage.phone.exitAsked);
 			Open(play, 164, 903, BF_PAGE_INDEX.ITEM_CODE);
+			Open(play, 320, 389, BF_PAGE_INDEX.MY_CODE);
+			play.Key(KeyCode.Escape);
+			play.Until(() => BeforeTitleCtrl.currentPage == BF_PAGE_INDEX.ITEM_CODE && BeforeTitleCtrl.inst.state == PAGE_STATE.IDLE);
 			play.Key(KeyCode.Escape);
 			play.Until(() => BeforeTitleCtrl.currentPage == BF_PAGE_INDEX.START);
 			Assert.Equal(1, play.stage.phone.exitAsked);
@@ -134,6 +137,7 @@ public class BeforeTitleTests
 			Open(play, 164, 903, BF_PAGE_INDEX.ITEM_CODE);
 			play.Tap(320, 389);
 			play.Until(() => BeforeTitleCtrl.currentPage == BF_PAGE_INDEX.MY_CODE);
+			Assert.True(play.Drawn("area_text_bg"));
 			Assert.False(play.Drawn("copy_code_btn")); // no code yet
 			play.Until(() => BeforeTitleCtrl.inst.state == PAGE_STATE.IDLE && play.Drawn("copy_code_btn"));
 			string code = PlayerPrefs.GetString("SNSMYCODE");
@@ -218,6 +222,11 @@ public class BeforeTitleTests
 			GameObject.Find("server_controller").SendMessage("OnApplicationPause", true);
 			play.Frames(2);
 			Assert.Empty(play.stage.phone.notifications);
+			UserDataCtrl.notice_on = true;
+			GameObject.Find("server_controller").SendMessage("OnApplicationPause", true);
+			GameObject.Find("server_controller").SendMessage("OnApplicationPause", false);
+			play.Until(() => play.stage.phone.notifications.Count == 1, 60); // back: the energy one is cancelled
+			Assert.Equal(2, play.stage.phone.notifications[0][4]);
 		}
 	}
 }

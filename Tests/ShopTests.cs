@@ -6,7 +6,7 @@ using Xunit;
 public class ShopTests
 {
 	// A title past the binary check, on the map and idle; prefs set as a save.
-	static Play Title(int cheese = 0, int coins = 0, int phase = 99)
+	static Play Title(int cheese = 0, int coins = 0, int phase = 99, Action save = null)
 	{
 		Play play = new Play();
 		Runtime.Log = Console.WriteLine;
@@ -15,6 +15,8 @@ public class ShopTests
 		PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd"));
 		PlayerPrefs.SetInt("CHEESE", cheese);
 		PlayerPrefs.SetInt("COINS", coins);
+		if (save != null) save();
+		ServerControl.inst = null; MouseInventory.inst = null; HeroInventory.inst = null;
 		Runtime.LoadScene("Title");
 		play.Until(() => Runtime.quitRequested, 300);
 		Idle(play);
@@ -33,18 +35,31 @@ public class ShopTests
 		foreach (var d in GUI.lastFrame) if (!d.what.Contains("numbers/")) Console.WriteLine(d.kind + " " + d.what + " " + d.screen + " " + d.owner);
 	}
 
+	static void Msg(string tag) { Console.WriteLine(tag + " page " + TitleSceneCtrl.currentPage + " dialog: " + string.Join(" ", GUI.lastFrame.Where(d => d.owner == "CommonDialog").Select(d => d.what + "@" + d.screen))); }
+
 	[Fact]
 	public void Explore()
 	{
-		using (Play play = Title(500))
+		using (Play play = Title(50, 100, 8))
 		{
+			Msg("start");
+			Dump();
 			play.Tap(320, 900);
 			Idle(play);
-			Console.WriteLine("page " + TitleSceneCtrl.currentPage);
+			Msg("tab");
 			play.Tap(505, 272);
+			play.Frames(30);
 			Idle(play);
-			play.Frames(10);
-			Console.WriteLine("page " + TitleSceneCtrl.currentPage);
+			Msg("cheese");
+			play.Tap(505, 505);
+			play.Frames(30);
+			Idle(play);
+			Msg("item");
+			play.Tap(505, 761);
+			play.Frames(30);
+			Idle(play);
+			Msg("weapon");
+			Console.WriteLine(UserDataCtrl.tutorialPhase);
 			Dump();
 		}
 	}

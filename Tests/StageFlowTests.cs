@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,46 +5,210 @@ using Xunit;
 // G4-G6, G8 and S1: pause, game over, clear, tutorial and story, through the scenes the start builds.
 public class StageFlowTests
 {
-	// Japan/Kyoto stage n from the title's setup, played up to the puzzle.
-	static Play Stage(int n, int tutorialPhase = 99)
+	// Japan/Kyoto stage n as the title's setup starts it, played up to the puzzle.
+	static Play Stage(int n, int tutorialPhase = 99, int cheese = 0)
 	{
 		Play play = new Play();
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", tutorialPhase);
+		PlayerPrefs.SetInt("CHEESE", cheese);
 		UserDataCtrl.current_area = "Japan";
 		UserDataCtrl.current_subarea = "Kyoto";
 		UserDataCtrl.current_area_no = UserDataCtrl.current_subarea_no = 0;
 		UserDataCtrl.current_stage = n;
 		UserDataCtrl.isBossStage = false;
 		Runtime.LoadScene("game");
-		play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && GameCtrl.inst.gameMode == GameMode.JEWEL_TIME, 900);
+		play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && BoardReady(), 900);
 		return play;
 	}
 
-	static void TapOn(Play play, string what)
+	// The board takes input: the puzzle's turn, jewels settled and shown, nobody moving.
+	static bool BoardReady()
 	{
-		GUIDraw d = GUI.lastFrame.Last(g => g.what.Contains(what));
-		play.Tap(d.screen.center.x, d.screen.center.y);
+		GameCtrl g = GameCtrl.inst;
+		return g.gameMode == GameMode.JEWEL_TIME && g.jewelctl.checkMatchFinished && g.jewelctl.jewelFadeA == 1f && g.rivalctl.IsReady() && g.heroctl.IsReady();
 	}
 
+	// A tap on the middle of what was drawn last frame, then the given frames.
+	static void TapOn(Play play, string what, int frames = 3)
+	{
+		GUIDraw d = GUI.lastFrame.Last(g => g.what.Contains(what));
+		Input.Tap(Runtime.frame, new Vector2(d.screen.center.x, Screen.height - d.screen.center.y));
+		play.Frames(frames);
+	}
+
+	// A drag in screen pixels from the top left, then the board settles.
 	static void Drag(Play play, float x1, float y1, float x2, float y2)
 	{
-		Input.Drag(Runtime.frame, new Vector2(x1, Screen.height - y1), new Vector2(x2, Screen.height - y2), 6);
-		play.Frames(10);
+		Input.Drag(Runtime.frame, new Vector2(x1, Screen.height - y1), new Vector2(x2, Screen.height - y2), 12);
+		play.Frames(14);
+		play.Until(BoardReady);
+	}
+
+	// Every hero takes a blow it cannot stand, through the game's own damage call.
+	static void HeroesFall(Play play)
+	{
+		foreach (HeroMouse h in GameCtrl.inst.heroctl.heros) h.AddDamage(99999f);
+		play.Until(() => GameOverDialog.inst != null, 900);
+		play.Frames(60);
 	}
 
 	[Fact]
-	public void Explore()
+	public void NewSaveSeesTheStoryThenTheTutorialOfStage0()
 	{
-		using (Play play = Stage(0, 1))
+		using (Play play = new Play("before_title"))
 		{
-			Runtime.Log = s => Console.WriteLine(s);
-			play.Frames(5);
-			Console.WriteLine("tut " + (TutorialCtrl.inst != null) + " phase " + UserDataCtrl.tutorialPhase + " turns " + GameCtrl.inst.config.turns + " bt " + GameCtrl.inst.board.board_t_ht);
-			foreach (GUIDraw d in GUI.lastFrame) Console.WriteLine("  " + d);
+			play.Frames(150);
+			play.Tap(320, 600);
+			play.Until(() => Runtime.loadedScene == "Story", 300);
+			play.Frames(10);
+			Assert.True(play.Drawn("Prefabs/Stories/Story_0_0_0/0"));
+			Assert.Equal("0_0_0", PlayerPrefs.GetString("STORY_VIEWED", ""));
+			Assert.True(UserDataCtrl.getStory("Prefabs/Stories/Story_0_0_0"));
+			// The first tap ends the panel's fade, the second (on a finished page) ends the story.
+			play.Tap(320, 400);
+			play.Until(() => play.Drawn("GUIs/tutorial/taptocont"), 60);
+			play.Tap(320, 400);
+			play.Until(() => Runtime.loadedScene == "game", 10);
+			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && TutorialCtrl.inst != null && BoardReady(), 900);
+			play.Frames(2);
+			Assert.True(play.Drawn("GUIs/tutorial/game1_0"));
+			// The tutorial's first phase: a jewel moved up, then one moved right.
 			Drag(play, 390, 450, 390, 250);
-			play.Frames(60);
-			Console.WriteLine("tut " + (TutorialCtrl.inst != null) + " phase " + UserDataCtrl.tutorialPhase + " worki " + TutorialCtrl.worki + " turns " + GameCtrl.inst.config.turns);
-			foreach (GUIDraw d in GUI.lastFrame) Console.WriteLine("  " + d);
+			Assert.Equal(1, GameCtrl.inst.config.turns);
+			Assert.True(play.Drawn("GUIs/tutorial/game1_0_1"));
+			Drag(play, 200, 320, 450, 320);
+			Assert.Equal(2, UserDataCtrl.tutorialPhase);
+			// No pause while the tutorial runs.
+			play.Key(KeyCode.Escape);
+			Assert.False(PauseMenu.IsGamePause);
+		}
+	}
+
+	[Fact]
+	public void StorySkipGoesToTheSceneInSvarGotopage()
+	{
+		using (Play play = new Play())
+		{
+			PlayerPrefs.SetString("SVAR_gotopage", "Title");
+			UserDataCtrl.current_area_no = 0; UserDataCtrl.current_subarea_no = 1; UserDataCtrl.current_stage = 0;
+			Runtime.LoadScene("Story");
+			play.Frames(5);
+			TapOn(play, "GUIs/tutorial/skip");
+			Assert.Equal("Title", Runtime.loadedScene);
+			Assert.Equal("0_1_0", PlayerPrefs.GetString("STORY_VIEWED", ""));
+		}
+	}
+
+	[Fact]
+	public void Stage1TutorialExplanationsEndOnATouch()
+	{
+		using (Play play = Stage(1, 9))
+		{
+			Assert.NotNull(TutorialCtrl.inst);
+			play.Frames(2);
+			play.Tap(320, 500);
+			Assert.Equal(10, UserDataCtrl.tutorialPhase);
+		}
+	}
+
+	[Fact]
+	public void PauseTogglesMusicResumesAndQuitsToTheTitleAfterAsking()
+	{
+		using (Play play = Stage(0))
+		{
+			play.Key(KeyCode.Escape);
+			play.Frames(30);
+			Assert.True(PauseMenu.IsGamePause);
+			Assert.Equal(0f, Time.timeScale);
+			TapOn(play, "GUIs/Pause/MusOn");
+			Assert.Equal(0, PlayerPrefs.GetInt("BGM_ON", 1));
+			Assert.True(play.Drawn("GUIs/Pause/MusOff"));
+			TapOn(play, "GUIs/Pause/Resume");
+			play.Frames(30);
+			Assert.False(PauseMenu.IsGamePause);
+			Assert.Null(PauseMenu.inst);
+			Assert.Equal(1f, Time.timeScale);
+			// The top-left corner opens it too; leaving needs the confirmation.
+			play.Tap(15, 15);
+			play.Frames(30);
+			TapOn(play, "GUIs/Pause/BToTitle");
+			Assert.True(play.Drawn("GUIs/Pause/PopUp"));
+			TapOn(play, "GUIs/Pause/No");
+			Assert.False(play.Drawn("GUIs/Pause/PopUp"));
+			Assert.Equal("game", Runtime.loadedScene);
+			TapOn(play, "GUIs/Pause/BToTitle");
+			// The title's set-up reads MAP_EVENT on its first frame: read it before.
+			TapOn(play, "GUIs/Pause/Yes", 2);
+			Assert.Equal("Title", Runtime.loadedScene);
+			Assert.Equal(2, PlayerPrefs.GetInt("MAP_EVENT", 0));
+			Assert.False(PauseMenu.IsGamePause);
+		}
+	}
+
+	[Fact]
+	public void PauseOpensTheWeaponShop()
+	{
+		using (Play play = Stage(0))
+		{
+			play.Key(KeyCode.Escape);
+			play.Frames(30);
+			TapOn(play, "GUIs/title/buttons/item_btn");
+			Assert.NotNull(GameWeaponShop.inst);
+			Assert.False(play.Drawn("GUIs/Pause/Resume"));
+			// Back to the battle closes the shop and the pause.
+			TapOn(play, "GUIs/title/buttons/backtobattle_btn");
+			play.Frames(30);
+			Assert.Null(GameWeaponShop.inst);
+			Assert.False(PauseMenu.IsGamePause);
+		}
+	}
+
+	[Fact]
+	public void GameOverContinuesFor30Cheese()
+	{
+		using (Play play = Stage(0, 99, 35))
+		{
+			HeroesFall(play);
+			play.Tap(435, 560);
+			Assert.Equal(5, UserDataCtrl.getCheese());
+			Assert.False(GameCtrl.inst.heroctl.isEmpty());
+			play.Until(BoardReady);
+			Assert.False(GameCtrl.inst.gameEndProc);
+			play.Until(() => GameOverDialog.inst == null, 120);
+		}
+	}
+
+	[Fact]
+	public void GameOverWithTooLittleCheeseOffersTheShop()
+	{
+		using (Play play = Stage(0, 99, 29))
+		{
+			HeroesFall(play);
+			play.Tap(435, 560);
+			play.Frames(30);
+			Assert.True(play.Drawn("GUIs/title/txt/go_to_cheese_gameover"));
+			TapOn(play, "GUIs/title/buttons/ok_btn");
+			play.Frames(20);
+			Assert.NotNull(GameCheeseShop.inst);
+			Assert.Equal(29, UserDataCtrl.getCheese());
+			Assert.True(GameCtrl.inst.heroctl.isEmpty());
+		}
+	}
+
+	[Fact]
+	public void GameOverQuitGoesToTheTitleAfterAsking()
+	{
+		using (Play play = Stage(0))
+		{
+			HeroesFall(play);
+			play.Tap(230, 560);
+			play.Frames(30);
+			Assert.True(play.Drawn("GUIs/title/txt/really_quit"));
+			TapOn(play, "GUIs/title/buttons/lose_btn", 0);
+			play.Until(() => Runtime.loadedScene != "game", 30);
+			// Scene names match whatever their case, in Unity as in the start.
+			Assert.Equal("Title", Runtime.loadedScene, true);
+			Assert.Equal(2, PlayerPrefs.GetInt("MAP_EVENT", 0));
 		}
 	}
 }

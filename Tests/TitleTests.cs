@@ -7,10 +7,11 @@ using Xunit;
 public class TitleTests
 {
 	// A title past its set-up with a named player (no nickname dialog) whose login bonus was taken.
-	static Play Title(int phase = 99)
+	static Play Title(int phase = 99, MAP_EVENT ev = MAP_EVENT.NO_EVENT)
 	{
 		Play play = new Play();
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", phase);
+		if (ev != MAP_EVENT.NO_EVENT) PlayerPrefs.SetInt("MAP_EVENT", (int)ev);
 		PlayerPrefs.SetString("NICKNAME", "abc");
 		PlayerPrefs.SetString("LOGIN_DATE", System.DateTime.Now.ToString("yyyyMMdd"));
 		UserDataCtrl.canDoLoginBonus = false;
@@ -54,9 +55,94 @@ public class TitleTests
 			play.Until(() => play.Drawn("title/buttons/ok_btn") && GUI.lastFrame.Any(d => d.owner == "LoginBonus"));
 			play.Frames(60);
 			play.Tap(320, 512);
+			play.Frames(60);
+			play.Tap(320, 452);
 			play.Until(() => LoginBonus.inst == null);
 			Assert.Equal(presents + 1, UserDataCtrl.xtraPresents.Count);
-			Assert.Contains(PlayerPrefs.GetString("XTRA_PRESENTS", ""), UserDataCtrl.xtraPresents.Last().MakeString());
+			Assert.Contains(UserDataCtrl.xtraPresents.Last().MakeString(), PlayerPrefs.GetString("XTRA_PRESENTS", ""));
+			Runtime.LoadScene("Title");
+			play.Frames(150);
+			Assert.Null(LoginBonus.inst);
+			Assert.Equal(presents + 1, UserDataCtrl.xtraPresents.Count);
+		}
+	}
+
+	[Fact]
+	public void TabsChangePagesAndBackReturns()
+	{
+		using (Play play = Title())
+		{
+			play.Tap(192, 900);
+			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.MOUSE && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Tap(320, 900);
+			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SHOP && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Key(KeyCode.Escape);
+			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.MOUSE && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Tap(77, 45);
+			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_AREA && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+		}
+	}
+
+	[Fact]
+	public void TabsAreLockedInTutorialPhasesAndDialogs()
+	{
+		using (Play play = Title(20))
+		{
+			play.Tap(320, 900);
+			play.Frames(30);
+			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
+		}
+		using (Play play = Title())
+		{
+			TitleSceneCtrl.inst.isDialog = true;
+			play.Tap(320, 900);
+			play.Frames(30);
+			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
+		}
+	}
+
+	static bool On(PAGE_INDEX page) { return TitleSceneCtrl.currentPage == page && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE; }
+
+	[Fact]
+	public void EnergyBarCountsDownAndHoldingTheRankBadgeShowsTheNextRank()
+	{
+		using (Play play = new Play())
+		{
+			PlayerPrefs.SetInt("ENERGY", 3);
+			PlayerPrefs.SetInt("ENERGY_TIMER", 425);
+			PlayerPrefs.SetString("LAST_ONLINE", System.DateTime.Now.Ticks.ToString());
+			PlayerPrefs.SetString("NICKNAME", "abc");
+			UserDataCtrl.canDoLoginBonus = false;
+			Runtime.LoadScene("Title");
+			play.Until(() => Runtime.quitRequested);
+			play.Until(() => On(PAGE_INDEX.SELECT_AREA));
+			Assert.True(play.Drawn("title/txt/TimeTxt"));
+			Assert.Equal(3, UserDataCtrl.getEnergy());
+			Assert.False(play.Drawn("next_rank"));
+			Input.Drag(Runtime.frame, new Vector2(60, 810), new Vector2(60, 810), 10);
+			play.Frames(5);
+			Assert.True(play.Drawn("title/backgrounds/next_rank"));
+			play.Frames(10);
+			Assert.False(play.Drawn("next_rank"));
+		}
+	}
+
+	[Fact]
+	public void AReturnFromBattleActsOnItsMapEvent()
+	{
+		UserDataCtrl.current_area_no = 0; UserDataCtrl.current_subarea_no = 0; UserDataCtrl.current_subarea = "Kyoto";
+		using (Play play = Title(99, MAP_EVENT.STAGE_CLEAR))
+			play.Until(() => On(PAGE_INDEX.SELECT_STAGE));
+		using (Play play = Title(99, MAP_EVENT.POWERUP))
+			play.Until(() => On(PAGE_INDEX.MOUSE_POWERUP));
+		using (Play play = Title(99, MAP_EVENT.BOSS_CLEAR))
+		{
+			play.Until(() => On(PAGE_INDEX.AREA_CLEAR));
+			Assert.False(UserDataCtrl.FreeCheeseCanGet("Kyoto", false));
+			PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR);
+			Runtime.LoadScene("Title");
+			play.Frames(90);
+			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
 		}
 	}
 }

@@ -21,6 +21,8 @@ public class GameServer
 	HashSet<string> usedSerials = new HashSet<string>();                     // uuid + "/" + serial code
 	HashSet<string> clearedEvents = new HashSet<string>();                   // uuid + "/" + event id
 	int purchases = 0;
+	// Every path asked for, in order (what the game called).
+	public List<string> requests = new List<string>();
 
 	public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
 
@@ -76,6 +78,7 @@ public class GameServer
 			// Absolute form (proxy) or origin form: keep the path only.
 			string path = req[1].StartsWith("/") ? req[1] : new Uri(req[1]).AbsolutePath;
 			string reply = null;
+			lock (requests) requests.Add(path);
 			if (path.StartsWith("/api/"))
 			{
 				lock (this) reply = Answer(path.Substring(5), Encoding.UTF8.GetString(body));

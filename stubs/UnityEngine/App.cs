@@ -39,8 +39,8 @@ namespace UnityEngine
 		}
 		public static void Quit()
 		{
-			Runtime.quitRequested = true;
 			Runtime.Log("[quit] Application.Quit");
+			Runtime.Quit();
 		}
 		public static void OpenURL(string url)
 		{

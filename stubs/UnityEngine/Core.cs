@@ -455,6 +455,16 @@ namespace UnityEngine
 			}
 			foreach (GameObject go in objects.ToArray()) Send(go, "OnLevelWasLoaded", 0, true, SendMessageOptions.DontRequireReceiver);
 		}
+		// The phone sends the app to the background (true) or back (false): OnApplicationPause to all.
+		public static void Pause(bool paused)
+		{
+			foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.activeInHierarchy) Send(go, "OnApplicationPause", paused, true, SendMessageOptions.DontRequireReceiver);
+		}
+		internal static void Quit()
+		{
+			quitRequested = true;
+			foreach (GameObject go in objects.ToArray()) if (!go.destroyed) Send(go, "OnApplicationQuit", null, false, SendMessageOptions.DontRequireReceiver);
+		}
 		internal static void RequestScene(string name) { pendingScene = name; }
 		internal static void RequestScene(AsyncOperation op) { pendingOps.Add(op); pendingScene = op.scene; }
 
