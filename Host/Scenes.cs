@@ -37,10 +37,11 @@ public class Stage
 		return stage;
 	}
 
-	// The run ends as the phone closes the app: the objects hear OnApplicationQuit, then the save is written.
+	// The run ends as the phone closes the app: the objects hear OnApplicationQuit (unless the game
+	// quit itself and heard it then), then the save is written.
 	public void Stop()
 	{
-		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject))) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+		if (!Runtime.quitRequested) foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject))) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
 		PlayerPrefs.Save();
 	}
 

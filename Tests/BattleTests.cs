@@ -7,7 +7,7 @@ using Xunit;
 public class BattleTests
 {
 	// Japan/Kyoto stage 0 (or its boss stage 2) with a save past the tutorial, at the first puzzle.
-	static GameCtrl Open(Play p, bool boss = false)
+	static GameCtrl Open(Play p, bool boss = false, int seed = 1)
 	{
 		UserDataCtrl.current_area = "Japan"; UserDataCtrl.current_subarea = "Kyoto";
 		UserDataCtrl.current_area_no = UserDataCtrl.current_subarea_no = 0;
@@ -16,7 +16,7 @@ public class BattleTests
 		UserDataCtrl.isTitleOpen = true;
 		UserDataCtrl.game_event = null;
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
-		Random.Seed(1);
+		Random.Seed(seed);
 		Runtime.LoadScene(boss ? "boss" : "game");
 		p.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && GameCtrl.inst.gameMode == GameMode.JEWEL_TIME
 			&& GameCtrl.inst.puzzle.isPuzzleOpen && GameCtrl.inst.jewelctl.checkMatchFinished, 900);
@@ -103,6 +103,10 @@ public class BattleTests
 			int[] mv = FindMove(g, false);
 			DragLine(p, g, mv);
 			Assert.Equal(turns - 1, g.puzzle.turnsLeft);
+			Assert.False(g.jewelctl.checkMatchFinished);
+			// input waits while the board moves: this drag is ignored
+			DragLine(p, g, new[] { 7, 0, 1 });
+			Assert.Equal(turns - 1, g.puzzle.turnsLeft);
 			p.Until(() => Power(g, mv[3]) > 0f, 120);
 		}
 	}
@@ -162,6 +166,35 @@ public class BattleTests
 
 	static Vector3 OnScreen(GameObject go) { return Camera.main.WorldToScreenPoint(go.transform.position); }
 
+	static JewelPiece Special(GameCtrl g, JEWEL_COLOR c) { return g.jewelctl.jewels.FirstOrDefault(j => j.color == c && j.state == JEWEL_STATE.JEWEL_STATE_STILL); }
+
+	static void TapJewel(Play p, GameCtrl g, JewelPiece j)
+	{
+		Input.Tap(Runtime.frame, (j.pos + Vector2.one * g.board.board_cell_w / 2f) / g.board.sdp);
+		p.Frames(3);
+	}
+
+	[Fact]
+	public void TappingSpecialJewelsFreezesForTurnsAndMorphsAColour()
+	{
+		using (Play p = new Play())
+		{
+			GameCtrl g = Open(p, false, 20);	// this seed deals a freeze (+10) and a morph jewel
+			JewelPiece freeze = Special(g, JEWEL_COLOR.JEWEL_SPECIAL_ADD10), morph = Special(g, JEWEL_COLOR.JEWEL_SPECIAL_MORPH);
+			int turns = g.puzzle.turnsLeft;
+			TapJewel(p, g, freeze);
+			Assert.Equal(turns + 2, g.puzzle.turnsLeft);
+			Assert.Equal(3, g.jewelctl.releaseHellTurns);
+			Assert.False(g.jewelctl.releaseHellOff);
+			p.Until(() => g.jewelctl.checkMatchFinished && Special(g, JEWEL_COLOR.JEWEL_SPECIAL_ADD10) == null);
+			TapJewel(p, g, morph);
+			Assert.Equal(turns + 1, g.puzzle.turnsLeft);
+			Assert.Equal(2, g.jewelctl.releaseHellTurns);
+			p.Frames(15);
+			Assert.True((int)morph.color < 5);
+		}
+	}
+
 	[Fact]
 	public void WhenTheTurnsRunOutHeroesAndCatsFightTheTappedCat()
 	{
@@ -187,7 +220,21 @@ public class BattleTests
 			Assert.Equal(GameMode.ADVANCE, g.gameMode);
 			p.Until(() => g.gameMode == GameMode.JEWEL_TIME, 900);
 			Assert.Equal(waves + 1, g.config.waves);
-			System.Console.WriteLine("sp " + string.Join(",", g.heroctl.heros.Where(h => h != null).Select(h => h.spturn + "/" + h.spturn_set)));
+			// A tapped mouse whose special is ready fires it.
+			HeroMouse ready = null;
+			p.Until(() => g.puzzle.isPuzzleOpen, 600);
+			while (ready == null && g.puzzle.turnsLeft > 0)
+			{
+				p.Until(() => g.jewelctl.checkMatchFinished && g.heroctl.IsReady() && g.rivalctl.IsReady() && g.board_state == GameCtrl.BOARD_STATE_WAIT);
+				DragLine(p, g, new[] { 7, 0, 1 });
+				p.Until(() => g.jewelctl.checkMatchFinished && g.heroctl.IsReady());
+				ready = g.heroctl.heros.FirstOrDefault(h => h != null && h.spturn <= 0);
+			}
+			Vector3 mouse = OnScreen(ready.gobj);
+			Input.Tap(Runtime.frame, new Vector2(mouse.x, mouse.y + 20f));
+			p.Frames(3);
+			Assert.Equal(BATTLE_MODE.SPECIAL, ready.battleMode);
+			Assert.Equal(ready.spturn_set, ready.spturn);
 		}
 	}
 
@@ -198,10 +245,60 @@ public class BattleTests
 		{
 			int frame = Runtime.frame;
 			GameCtrl g = Open(p, true);
-			System.Console.WriteLine("boss started after " + (Runtime.frame - frame) + " type " + g.gameType + " turns " + g.puzzle.turnsLeft + " cat " + g.rivalctl.getCat(0).name);
+			Assert.True(Runtime.frame - frame > 300, "the intro walks the heroes in and zooms on the boss");
+			Assert.Equal(GAME_TYPE.TIME, g.gameType);
 			int start = Runtime.frame;
 			p.Until(() => g.gameMode == GameMode.ATTACK, 900);
-			System.Console.WriteLine("attack after " + (Runtime.frame - start) + " bosstime " + g.config.bosstime);
+			Assert.InRange(Runtime.frame - start, g.config.bosstime * 30 - 30, g.config.bosstime * 30 + 30);
+		}
+	}
+
+	static T Get<T>(object o, string n) { return (T)o.GetType().GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o); }
+
+	// Opens the item bar and taps item i in it.
+	static void TapItem(Play p, GameCtrl g, int i)
+	{
+		BattleUI ui = g.battleUI;
+		if (!ui.ItemsOpen)
+		{
+			Input.Tap(Runtime.frame, Get<Rect>(ui, "ItemButtonOpenR").center / g.board.sdp);
+			p.Frames(30);
+		}
+		Rect r = Get<ItemControl[]>(ui, "itemdef")[i].rect;
+		Input.Tap(Runtime.frame, (r.center + new Vector2(Get<float>(ui, "item_scroll_x"), 0f)) / g.board.sdp);
+		p.Frames(3);
+	}
+
+	[Fact]
+	public void ItemsSpendStockOnlyWhenTheyApplyAndNoneInStockIsRefused()
+	{
+		using (Play p = new Play())
+		{
+			UserDataCtrl.initAllData();
+			foreach (WEAPON_INDEX w in new[] { WEAPON_INDEX.RED_COW, WEAPON_INDEX.POTION, WEAPON_INDEX.CONFUSE })
+				ItemInventory.inst.addItem(w, 1 - ItemInventory.inst.getItemCount(w) - (w == WEAPON_INDEX.CONFUSE ? 1 : 0));
+			GameCtrl g = Open(p);
+			BattleUI ui = g.battleUI;
+			HeroMouse hero = g.heroctl.heros[0];
+			Vector3 at = Camera.main.WorldToScreenPoint(hero.gobj.transform.position + Vector3.up);
+			TapItem(p, g, 7); p.Key(KeyCode.Escape);
+			System.Console.WriteLine("scroll " + Get<float>(ui, "item_scroll_x") + " min " + Get<float>(ui, "item_min_x") + " open " + ui.ItemsOpen + " " + string.Join(" ", Get<ItemControl[]>(ui, "itemdef").Select(it => it.name + ":" + it.stock + "@" + it.rect)));
+			// charm: none in stock, refused
+			TapItem(p, g, 0);
+			Assert.Equal(DRAG_STATE.NONE, ui.drag_state);
+			// potion on a mouse that is not poisoned: does not apply, spends nothing
+			TapItem(p, g, 5);
+			Assert.Equal(DRAG_STATE.DRAGGING, ui.drag_state);
+			Input.Tap(Runtime.frame, at);
+			p.Frames(3);
+			Assert.Equal(1, ItemInventory.inst.getItemCount(WEAPON_INDEX.POTION));
+			// heal on a mouse: applies and spends one
+			TapItem(p, g, 3);
+			Input.Tap(Runtime.frame, at);
+			p.Frames(3);
+			Assert.Equal(0, ItemInventory.inst.getItemCount(WEAPON_INDEX.RED_COW));
+			Assert.Equal(0, PlayerPrefs.GetInt("WEAPON_" + (int)WEAPON_INDEX.RED_COW));
+			Assert.Equal(MOUSE_STATE.HEAL, hero.state);
 		}
 	}
 }

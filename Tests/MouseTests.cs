@@ -14,8 +14,9 @@ public class MouseTests
 		PlayerPrefs.SetString("NICKNAME", "mice");
 		PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd"));
 		if (save != null) save();
-		MouseInventory.inst = null; HeroInventory.inst = null;
-		Runtime.Log = s => System.IO.File.AppendAllText("/tmp/mice-probe.txt", s + "\n"); Runtime.LoadScene("Title");
+		// Game statics outlive a scene, as in one app process: the inventories are read from this save again.
+		MouseInventory.inst = null; HeroInventory.inst = null; UserDataCtrl.canDoLoginBonus = false;
+		Runtime.LoadScene("Title");
 		play.Until(() => Runtime.quitRequested);
 		Idle(play);
 		return play;
@@ -49,7 +50,6 @@ public class MouseTests
 		for (int i = 0; i < heroes.Length; i++) PlayerPrefs.SetString("HERO_" + i, heroes[i]);
 	}
 
-	static void Dump() { foreach (var d in GUI.lastFrame) System.IO.File.AppendAllText("/tmp/mice-probe.txt", d.what + " " + d.screen + "\n"); System.IO.File.AppendAllText("/tmp/mice-probe.txt", "=====\n"); }
 	const float TAB_X = 190, TAB_Y = 900;
 
 	[Fact]

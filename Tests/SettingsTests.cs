@@ -19,6 +19,9 @@ public class SettingsTests
 		PlayerPrefs.SetString("SNSUUID", Guid.NewGuid().ToString());
 		UserDataCtrl.canDoLoginBonus = false;
 		UserDataCtrl.game_event = null;
+		// Game statics outlive an engine reset: empty them as a fresh save has them.
+		UserDataCtrl.PurchaseHistory.Clear();
+		UserDataCtrl.xtraPresents.Clear();
 		if (setup != null) setup();
 		Runtime.LoadScene("Title");
 		play.Until(() => Runtime.quitRequested);
@@ -45,7 +48,23 @@ public class SettingsTests
 		return play;
 	}
 
-	static int Presents(PRESENT_XTRA type) { return UserDataCtrl.xtraPresents.Count(p => p.type == type); }
+	// Taps the middle of the last thing drawn under that name.
+	static void TapOn(Play play, string what)
+	{
+		Rect r = GUI.lastFrame.Last(d => d.what == what).screen;
+		play.Tap(r.x + r.width / 2, r.y + r.height / 2);
+	}
+
+	// The support page's serial code panel, with the code typed and sent.
+	static void EnterCode(Play play, string code)
+	{
+		play.Tap(320, 470);
+		play.Frames(20);
+		Input.Type(Runtime.frame, code);
+		play.Frames(1);
+		TapOn(play, "GUIs/title/buttons/ok_btn");
+		play.Frames(5);
+	}
 
 	[Fact]
 	public void SettingsTogglesAreSavedAndLinksOpen()
@@ -59,6 +78,11 @@ public class SettingsTests
 			Assert.Equal(0, PlayerPrefs.GetInt("SOUND_ON", 1));
 			Assert.Equal(0, PlayerPrefs.GetInt("NOTICE_ON", 1));
 			Assert.True(play.Drawn("etc_top_music_no"));
+			// Notices off: going to the background schedules none (the quit at the start did).
+			play.stage.phone.notifications.Clear();
+			Runtime.Pause(true);
+			play.Frames(2);
+			Assert.Empty(play.stage.phone.notifications);
 			play.Tap(332, 731);
 			Assert.Equal(1, PlayerPrefs.GetInt("BGM_ON", 0));
 			play.Tap(487, 497);
@@ -72,11 +96,10 @@ public class SettingsTests
 	{
 		using (Play play = Page(0, 0))
 		{
-			int before = Presents(PRESENT_XTRA.WEAPON);
 			play.Tap(70, 731);
 			play.Tap(70, 731);
 			Assert.Equal(2, Application.openedURLs.Count(u => u.Contains("twitter.com")));
-			Assert.Equal(before + 1, Presents(PRESENT_XTRA.WEAPON));
+			Assert.Single(UserDataCtrl.xtraPresents, p => p.type == PRESENT_XTRA.WEAPON);
 			Assert.Equal(1, UserDataCtrl.GetXtraFlagValue("TwitterFollow"));
 		}
 	}
@@ -113,7 +136,7 @@ public class SettingsTests
 			Assert.False(play.Drawn("buttons/ok_btn"));
 			play.Tap(206, 160);
 			Assert.True(play.Drawn("buttons/ok_btn"));
-			Assert.NotNull(GameObject.Find("cats/" + cat + "(Clone)"));
+			Assert.True(play.Drawn("GUIs/CatData/name/" + cat));
 		}
 	}
 
@@ -128,6 +151,122 @@ public class SettingsTests
 			play.Frames(20);
 			Assert.True(play.Drawn("Prefabs/Stories/Story_0_1_0"));
 			Assert.False(play.Drawn("GalleryData"));
+			TapOn(play, "GUIs/tutorial/skip");
+			play.Frames(2);
+			Assert.False(play.Drawn("Prefabs/Stories/Story_0_1_0"));
+			Assert.True(play.Drawn("GalleryData"));
+		}
+	}
+
+	[Fact]
+	public void SupportMailAndSiteLinksOpen()
+	{
+		using (Play play = Page(487, 291))
+		{
+			play.Tap(320, 180);
+			play.Tap(320, 325);
+			Assert.Equal(2, Application.openedURLs.Count);
+			Assert.StartsWith("mailto:", Application.openedURLs[0]);
+			Assert.Equal("http://support-site.example/app_support/", Application.openedURLs[1]);
+		}
+	}
+
+	[Fact]
+	public void SupportCodeGivesItsPresent()
+	{
+		using (Play play = Page(487, 291))
+		{
+			Assert.Equal(PAGE_INDEX.SUPPORT, TitleSceneCtrl.currentPage);
+			EnterCode(play, "CHEESE30");
+			XtraPresentDef got = UserDataCtrl.xtraPresents.Single();
+			Assert.Equal((PRESENT_XTRA.SERVER, 13, 1), (got.type, got.id, got.count));
+			Assert.True(play.Drawn("GUIs/title/txt/cscode_fin"));
+			Assert.False(play.Drawn("GUIs/title/txt/cscode_error"));
+		}
+	}
+
+	[Fact]
+	public void UnknownSupportCodeShowsTheError()
+	{
+		using (Play play = Page(487, 291))
+		{
+			EnterCode(play, "NOSUCH");
+			Assert.True(play.Drawn("GUIs/title/txt/cscode_error"));
+			Assert.Empty(UserDataCtrl.xtraPresents);
+		}
+	}
+
+	[Fact]
+	public void PurchaseHistoryListsWhatTheServerRecordedAndCopiesItsCode()
+	{
+		using (Play play = Page(0, 0))
+		{
+			// A paid store purchase of the catalogue's first pack; log/credit answers its code.
+			string sku = File.ReadLines(play.stage.phone.catalogue).Where(l => !l.StartsWith("#")).Skip(1).First().Split('*')[0];
+			play.stage.phone.payNext = true;
+			NativeAPI.PurchaseCheese(sku);
+			play.Until(() => UserDataCtrl.PurchaseHistory.Count > 0, 30);
+			PurchaseRecord rec = UserDataCtrl.PurchaseHistory[0];
+			Assert.Equal(13, rec.server_item_id);
+			Open(play, 320, 497);
+			Assert.Equal(PAGE_INDEX.PURCHASE, TitleSceneCtrl.currentPage);
+			Assert.True(play.Drawn(rec.code));
+			Assert.True(play.Drawn(LangSupport.lang_strings[26]));
+			play.Tap(320, 395);
+			Assert.Equal(rec.code, play.stage.phone.clipboard);
+		}
+	}
+
+	// Back from a cleared event (MAP_EVENT EVENT_CLEAR) whose reward is 3 cheese.
+	static Play EventCleared(string uuid)
+	{
+		return Title(() =>
+		{
+			PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.EVENT_CLEAR);
+			PlayerPrefs.SetString("EVENT_DATA_SAVE", "1*3*0*" + (int)SERVER_ITEM.CHEESE_1);
+			PlayerPrefs.SetInt("EVENT_CLEAR_1_0", 1);
+			PlayerPrefs.SetString("SNSUUID", uuid);
+		});
+	}
+
+	[Fact]
+	public void EventRewardIsGivenTheFirstTimeOnly()
+	{
+		string uuid = Guid.NewGuid().ToString();
+		using (Play play = EventCleared(uuid))
+		{
+			Assert.Equal(PAGE_INDEX.EVENT_FINISHED, TitleSceneCtrl.currentPage);
+			play.Frames(10);
+			Assert.Equal(3, UserDataCtrl.getCheese());
+			Assert.True(play.Drawn("GUIs/clear/text_cheese"));
+			play.Frames(150);
+			TapOn(play, "GUIs/title/buttons/ok_btn");
+			Idle(play);
+			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
+			Assert.Null(UserDataCtrl.game_event);
+		}
+		using (Play play = EventCleared(uuid))
+		{
+			play.Frames(10);
+			Assert.Equal(0, UserDataCtrl.getCheese());
+			Assert.True(play.Drawn("GUIs/event/event_noitem_text02"));
+		}
+	}
+
+	[Fact]
+	public void AreaClearGivesItsCheeseOnceADay()
+	{
+		using (Play play = Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR)))
+		{
+			Assert.Equal(PAGE_INDEX.AREA_CLEAR, TitleSceneCtrl.currentPage);
+			Assert.Equal(UserDataCtrl.stageClearCheese, UserDataCtrl.getCheese());
+			Assert.True(play.Drawn("GUIs/clear/text_cheese"));
+			// Back from the same area's boss again today: no page, no cheese.
+			PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR);
+			Runtime.LoadScene("Title");
+			Idle(play);
+			Assert.NotEqual(PAGE_INDEX.AREA_CLEAR, TitleSceneCtrl.currentPage);
+			Assert.Equal(UserDataCtrl.stageClearCheese, UserDataCtrl.getCheese());
 		}
 	}
 }

@@ -60,13 +60,16 @@ public class StageFlowTests
 			play.Frames(150);
 			play.Tap(320, 600);
 			play.Until(() => Runtime.loadedScene == "Story", 300);
-			play.Frames(10);
+			play.Frames(2);
 			Assert.True(play.Drawn("Prefabs/Stories/Story_0_0_0/0"));
 			Assert.Equal("0_0_0", PlayerPrefs.GetString("STORY_VIEWED", ""));
 			Assert.True(UserDataCtrl.getStory("Prefabs/Stories/Story_0_0_0"));
-			// The first tap ends the panel's fade, the second (on a finished page) ends the story.
+			// The first tap ends the panel's half-second fade at once, the second (on a finished
+			// page) ends the story.
+			StoryCtrl story = Object.FindObjectOfType<StoryCtrl>();
+			Assert.False(story.showTap);
 			play.Tap(320, 400);
-			play.Until(() => play.Drawn("GUIs/tutorial/taptocont"), 60);
+			Assert.True(story.showTap);
 			play.Tap(320, 400);
 			play.Until(() => Runtime.loadedScene == "game", 10);
 			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && TutorialCtrl.inst != null && BoardReady(), 900);
@@ -100,7 +103,7 @@ public class StageFlowTests
 	}
 
 	[Fact]
-	public void Stage1TutorialExplanationsEndOnATouch()
+	public void Stage1TutorialExplanationsEndOnATouchThenTheOnionLessonBegins()
 	{
 		using (Play play = Stage(1, 9))
 		{
@@ -108,6 +111,12 @@ public class StageFlowTests
 			play.Frames(2);
 			play.Tap(320, 500);
 			Assert.Equal(10, UserDataCtrl.tutorialPhase);
+			play.Until(BoardReady);
+			play.Tap(320, 500);
+			Assert.Equal(11, UserDataCtrl.tutorialPhase);
+			// The onion lesson makes sure there is an onion to use.
+			play.Frames(2);
+			Assert.Equal(1, GameCtrl.inst.battleUI.getItemStock(ITEM_NAME.ONION));
 		}
 	}
 
@@ -209,6 +218,127 @@ public class StageFlowTests
 			// Scene names match whatever their case, in Unity as in the start.
 			Assert.Equal("Title", Runtime.loadedScene, true);
 			Assert.Equal(2, PlayerPrefs.GetInt("MAP_EVENT", 0));
+		}
+	}
+
+	// Every wave falls as the game's editor key (End) fells it, until the clear screen shows.
+	static ConGrat CatsFall(Play play)
+	{
+		GameCtrl g = GameCtrl.inst;
+		for (int w = 0; w < 20 && Object.FindObjectOfType<ConGrat>() == null; w++)
+		{
+			play.Until(() => BoardReady() || g.rivalctl.isEmpty(), 900);
+			for (int i = 0; !g.rivalctl.isEmpty() && i < g.rivalctl.getCount(); i++) g.rivalctl.getCat(i).AddDamage(999.9f, DAMAGE_TYPE.HIT_CAT);
+			if (!g.rivalctl.isEmpty()) { g.gameMode = GameMode.ATTACK; g.SwitchMode(); }
+			play.Frames(30);
+		}
+		play.Until(() => Object.FindObjectOfType<ConGrat>() != null, 900);
+		return Object.FindObjectOfType<ConGrat>();
+	}
+
+	static void CloseRankUp(Play play)
+	{
+		play.Until(() => Object.FindObjectOfType<RankUpDialog>() != null && play.Drawn("GUIs/title/buttons/ok_btn"), 300);
+		play.Frames(30);
+		TapOn(play, "GUIs/title/buttons/ok_btn", 20);
+	}
+
+	[Fact]
+	public void ClearingAStageSavesStarsCoinsExpAndCatMemo()
+	{
+		using (Play play = Stage(0))
+		{
+			CatsFall(play);
+			Assert.Equal(STAGE_STAT.THREE_STAR, UserDataCtrl.getStageStat("Kyoto", 0));
+			Assert.Equal(GameCtrl.inst.config.coins, UserDataCtrl.getCoins());
+			Assert.True(UserDataCtrl.getCoins() > 0);
+			Assert.Equal(100, UserDataCtrl.getExp());
+			Assert.Equal(0, UserDataCtrl.getLastClearedStageIndex());
+			Assert.All(GameCtrl.inst.rivalctl.cidx_list, c => Assert.True(UserDataCtrl.getCatMemo(c)));
+			// Three stars reach rank 2: its dialog holds the buttons back until closed.
+			CloseRankUp(play);
+			Assert.True(UserDataCtrl.RefreshRank);
+			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
+			play.Until(() => Runtime.loadedScene != "game", 10);
+			Assert.Equal("Title", Runtime.loadedScene);
+			Assert.Equal(2, PlayerPrefs.GetInt("MAP_EVENT", 0));
+			play.Until(() => UserDataCtrl.player_rank == 2, 300);
+		}
+	}
+
+	[Fact]
+	public void ClearingTheLastSubAreasBossGoesOnToTheStory()
+	{
+		using (Play play = new Play())
+		{
+			PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
+			UserDataCtrl.current_area = "Japan";
+			UserDataCtrl.current_subarea = "Tokyo";
+			UserDataCtrl.current_area_no = 0;
+			UserDataCtrl.current_subarea_no = 2;
+			UserDataCtrl.current_stage = 3;
+			UserDataCtrl.isTitleOpen = true;
+			Runtime.LoadScene("boss");
+			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && BoardReady(), 1500);
+			CatsFall(play);
+			Assert.Equal(STAGE_STAT.THREE_STAR, UserDataCtrl.getSubAreaStat("Tokyo"));
+			Assert.Equal(STAGE_STAT.THREE_STAR, UserDataCtrl.getAreaStat(0));
+			CloseRankUp(play);
+			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
+			// A first boss of the day asks for a review; later goes on.
+			play.Frames(30);
+			TapOn(play, "GUIs/title/buttons/later", 0);
+			play.Until(() => Runtime.loadedScene != "boss", 30);
+			Assert.Equal("Title", PlayerPrefs.GetString("SVAR_gotopage", ""));
+			Assert.Equal("Story", Runtime.loadedScene);
+			play.Frames(5);
+			Assert.True(play.Drawn("Prefabs/Stories/Story_0_2_3/0"));
+			TapOn(play, "GUIs/tutorial/skip");
+			Assert.Equal("Title", Runtime.loadedScene);
+		}
+	}
+
+	// Where the player sees a character: its screen point, raised by the given pixels.
+	static void TapOnCharacter(Play play, GameObject who, float up)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(who.transform.position);
+		Input.Tap(Runtime.frame, new Vector2(p.x, p.y + up));
+		play.Frames(5);
+	}
+
+	[Fact]
+	public void Stage0TutorialGoesFromRotationToTheBattle()
+	{
+		using (Play play = Stage(0, 2))
+		{
+			// Phase 2: a tap picks a square, a drag turns it.
+			play.Tap(300, 500);
+			Drag(play, 250, 450, 250, 150);
+			Assert.Equal(3, UserDataCtrl.tutorialPhase);
+			Assert.Equal(1, GameCtrl.inst.config.turns);
+			// Phase 3 is read and touched away.
+			play.Tap(320, 500);
+			play.Until(BoardReady);
+			Assert.Equal(4, UserDataCtrl.tutorialPhase);
+			// Phase 4: the +10 jewel at column 4, row 3 unfreezes the board after its turns.
+			play.Tap(470, 590);
+			Assert.Equal(1, TutorialCtrl.worki);
+			for (int i = 0; i < 4 && UserDataCtrl.tutorialPhase == 4; i++)
+				if (i % 2 == 0) Drag(play, 200, 320, 450, 320); else Drag(play, 450, 320, 200, 320);
+			Assert.Equal(5, UserDataCtrl.tutorialPhase);
+			Assert.True(GameCtrl.inst.jewelctl.releaseHellOff);
+			// Phase 5: a cat tapped becomes the target, then the first mouse fires its special.
+			GameCtrl g = GameCtrl.inst;
+			RivalCat cat = g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST)[0];
+			TapOnCharacter(play, cat.gobj, 56);
+			Assert.Same(cat, g.attackCatTarget);
+			TapOnCharacter(play, g.heroctl.GetHeroByIndex(0).gobj, 20);
+			play.Until(() => UserDataCtrl.tutorialPhase == 6, 300);
+			// Phase 6 ends on a touch and hands on to the title's part.
+			play.Until(BoardReady);
+			play.Tap(320, 500);
+			Assert.Equal(7, UserDataCtrl.tutorialPhase);
+			Assert.Null(TutorialCtrl.inst);
 		}
 	}
 }

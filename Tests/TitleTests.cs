@@ -101,6 +101,13 @@ public class TitleTests
 		}
 	}
 
+	// Taps the middle of the first drawn texture whose name holds the given part.
+	static void TapOn(Play play, string what)
+	{
+		Rect r = GUI.lastFrame.First(d => d.what.Contains(what)).screen;
+		play.Tap(r.x + r.width / 2, r.y + r.height / 2);
+	}
+
 	static bool On(PAGE_INDEX page) { return TitleSceneCtrl.currentPage == page && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE; }
 
 	[Fact]
@@ -144,5 +151,168 @@ public class TitleTests
 			play.Frames(90);
 			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
 		}
+	}
+
+	// The stage page of Kyoto after a return from battle, with the first stage cleared: the
+	// player's marker walks to the next stage and saves it.
+	static Play StagePage(int cleared = 1)
+	{
+		UserDataCtrl.current_area_no = 0; UserDataCtrl.current_subarea_no = 0;
+		Play play = new Play();
+		if (cleared > 0) PlayerPrefs.SetInt("STAGE_Kyoto0", cleared);
+		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
+		PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.STAGE_CLEAR);
+		PlayerPrefs.SetString("NICKNAME", "abc");
+		PlayerPrefs.SetString("LOGIN_DATE", System.DateTime.Now.ToString("yyyyMMdd"));
+		UserDataCtrl.canDoLoginBonus = false;
+		Runtime.LoadScene("Title");
+		play.Until(() => Runtime.quitRequested);
+		play.Until(() => On(PAGE_INDEX.SELECT_STAGE));
+		if (cleared > 0) play.Until(() => UserDataCtrl.loadUserStage() == 1, 900);
+		return play;
+	}
+
+	// A hero of the save with the given motivation (as a battle leaves it).
+	static void Hero(MOTIVATION m)
+	{
+		HeroUnit h = new HeroUnit();
+		h.data_valnorix = 0; h.level = 9; h.amount = 1; h.cMotivation = m;
+		h.update();
+		HeroInventory.inst.addHero(h, true);
+	}
+
+	static void NoHeroes() { HeroInventory.inst.ClearList(); UserDataCtrl.saveHeroInventory(); }
+
+	[Fact]
+	public void AStageOpensOnlyAfterTheOneBeforeIsCleared()
+	{
+		using (Play play = StagePage(0))
+		{
+			play.Tap(420, 300);
+			play.Frames(30);
+			Assert.Equal(PAGE_INDEX.SELECT_STAGE, TitleSceneCtrl.currentPage);
+		}
+		using (Play play = StagePage())
+		{
+			play.Tap(420, 300);
+			play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+			Assert.Equal(1, UserDataCtrl.current_stage);
+			Assert.False(UserDataCtrl.isBossStage);
+		}
+	}
+
+	[Fact]
+	public void ATiredHeroIsFedForTenCheeseOrTheCheeseShopIsOffered()
+	{
+		try
+		{
+			using (Play play = StagePage())
+			{
+				NoHeroes();
+				Hero(MOTIVATION.TIRED);
+				PlayerPrefs.SetInt("CHEESE", 15);
+				play.Tap(420, 300);
+				play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+				play.Tap(320, 358);
+				play.Until(() => play.Drawn("txt/feed_cheese"));
+				play.Frames(30);
+				play.Tap(372, 613);
+				play.Until(() => On(PAGE_INDEX.SETUP));
+				Assert.Equal(5, UserDataCtrl.getCheese());
+				Assert.Equal(MOTIVATION.GENKI, HeroInventory.inst.getSelectedHero().cMotivation);
+				HeroInventory.inst.saveHeroMotivation(0, MOTIVATION.TIRED);
+				play.Tap(77, 45);
+				play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+				play.Tap(320, 358);
+				play.Until(() => play.Drawn("txt/feed_cheese"));
+				play.Frames(30);
+				play.Tap(372, 613);
+				play.Until(() => play.Drawn("txt/go_to_cheese_shop"));
+				play.Frames(30);
+				play.Tap(320, 613);
+				play.Until(() => On(PAGE_INDEX.CHEESE_SHOP));
+				Assert.Equal(5, UserDataCtrl.getCheese());
+			}
+		}
+		finally { NoHeroes(); }
+	}
+
+	[Fact]
+	public void WithNoHeroTheHelperIsSkippedOrTheLabOpened()
+	{
+		using (Play play = StagePage())
+		{
+			NoHeroes();
+			play.Tap(420, 300);
+			play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+			play.Tap(320, 628);
+			play.Until(() => On(PAGE_INDEX.GACHA));
+			play.Tap(77, 45);
+			play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+			play.Tap(320, 748);
+			play.Until(() => On(PAGE_INDEX.SETUP));
+		}
+	}
+
+	[Fact]
+	public void SettingOffSpendsTheTeamsEnergyAndLoadsTheBattle()
+	{
+		using (Play play = StagePage())
+		{
+			NoHeroes();
+			play.Tap(420, 300);
+			play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+			play.Tap(320, 748);
+			play.Until(() => On(PAGE_INDEX.SETUP));
+			int energy = UserDataCtrl.getEnergy();
+			play.Tap(320, 780);
+			play.Until(() => Runtime.loadedScene == "game");
+			Assert.True(UserDataCtrl.getEnergy() < energy);
+			Assert.Equal(UserDataCtrl.getEnergy(), PlayerPrefs.GetInt("ENERGY", -1));
+		}
+	}
+
+	[Fact]
+	public void TooLittleEnergyOffersARefillForThirtyCheese()
+	{
+		using (Play play = StagePage())
+		{
+			NoHeroes();
+			UserDataCtrl.addEnergy(-UserDataCtrl.MAX_ENERGY);
+			PlayerPrefs.SetInt("CHEESE", 30);
+			play.Tap(420, 300);
+			play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+			play.Tap(320, 748);
+			play.Until(() => On(PAGE_INDEX.SETUP));
+			play.Tap(320, 780);
+			play.Until(() => play.Drawn("txt/ask_recharge_cheese"));
+			play.Frames(30);
+			TapOn(play, "buttons/use_cheese");
+			play.Frames(60);
+			Assert.Equal(UserDataCtrl.MAX_ENERGY, UserDataCtrl.getEnergy());
+			Assert.Equal(0, UserDataCtrl.getCheese());
+			Assert.Equal("Title", Runtime.loadedScene);
+		}
+	}
+
+	[Fact]
+	public void AUnitOfAColourTheStageRemovedIsWarnedAbout()
+	{
+		try
+		{
+			using (Play play = StagePage(0))
+			{
+				NoHeroes();
+				Hero(MOTIVATION.GENKI);
+				play.Tap(200, 300);
+				play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+				play.Tap(320, 358);
+				play.Until(() => On(PAGE_INDEX.SETUP));
+				play.Tap(320, 780);
+				play.Until(() => play.Drawn("txt/deckselect_popup_text"));
+				Assert.Equal("Title", Runtime.loadedScene);
+			}
+		}
+		finally { NoHeroes(); }
 	}
 }

@@ -14,6 +14,7 @@ public class UserDataRuleTests
 		PlayerPrefs.SetString("NICKNAME", "Mimi");
 		save();
 		UserDataCtrl.canDoLoginBonus = false;
+		UserDataCtrl.game_event = null;
 		UserDataCtrl.RefreshRank = rankUpShown;
 		Runtime.LoadScene("Title");
 		play.Until(() => Runtime.quitRequested);
@@ -43,7 +44,8 @@ public class UserDataRuleTests
 			Assert.Equal(13, PlayerPrefs.GetInt("ENERGY"));
 
 			// going to the background schedules the "energy full" notice for the minutes still missing
-			ServerControl.inst.StartCoroutine(ServerControl.inst.onEnumPause(true));
+			play.stage.phone.notifications.Clear();
+			GameObject.Find("server_controller").SendMessage("OnApplicationPause", true);
 			play.Frames(2);
 			object[] full = play.stage.phone.notifications.Find(n => (int)n[4] == 1);
 			Assert.InRange((int)full[3] / 60000, 7 * 480 / 60 - 2, 7 * 480 / 60);
@@ -51,7 +53,7 @@ public class UserDataRuleTests
 			// three hours asleep: full, not above the maximum; the data singletons are not made again
 			MouseInventory mice = MouseInventory.inst;
 			PlayerPrefs.SetString("LAST_ONLINE", Ago(3 * 3600));
-			ServerControl.inst.StartCoroutine(ServerControl.inst.onEnumPause(false));
+			GameObject.Find("server_controller").SendMessage("OnApplicationPause", false);
 			play.Until(() => ServerControl.isDataLoaded);
 			Assert.Equal(20, UserDataCtrl.getEnergy());
 			Assert.Same(mice, MouseInventory.inst);
