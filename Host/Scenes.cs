@@ -54,12 +54,13 @@ public class Stage
 		return "Resources";
 	}
 
-	static void Camera3D()
+	static GameObject Camera3D()
 	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
+		return cam;
 	}
 
 	// The sound bank with its effect channels, and the music player.
@@ -98,7 +99,8 @@ public class Stage
 
 	static void Title()
 	{
-		Camera3D();
+		// Above the map: a zoomed country lies about 10 units up (MapCtrl sizes footprints by it).
+		Camera3D().transform.position = new Vector3(0, 20, 0);
 		soundbank bank; soundbgm bgm;
 		Sound(out bank, out bgm);
 		GameObject go = new GameObject("TitleSceneCtrl");

@@ -16,11 +16,13 @@ public class BattleTests
 		UserDataCtrl.isTitleOpen = true;
 		UserDataCtrl.game_event = null;
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
+		UserDataCtrl.initAllData();
+		HeroInventory.inst.selectHero(-1);	// no helper hero, as when the player skips it
 		Random.Seed(seed);
 		Runtime.LoadScene(boss ? "boss" : "game");
-		p.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && GameCtrl.inst.gameMode == GameMode.JEWEL_TIME
-			&& GameCtrl.inst.puzzle.isPuzzleOpen && GameCtrl.inst.jewelctl.checkMatchFinished, 900);
-		return GameCtrl.inst;
+		GameCtrl g = GameObject.Find("GameCtrl").GetComponent<GameCtrl>();
+		p.Until(() => g.gameStarted && g.gameMode == GameMode.JEWEL_TIME && g.puzzle.isPuzzleOpen && g.jewelctl.checkMatchFinished, 900);
+		return g;
 	}
 
 	// Colours by row from the top, column from the left.
@@ -179,8 +181,14 @@ public class BattleTests
 	{
 		using (Play p = new Play())
 		{
-			GameCtrl g = Open(p, false, 20);	// this seed deals a freeze (+10) and a morph jewel
-			JewelPiece freeze = Special(g, JEWEL_COLOR.JEWEL_SPECIAL_ADD10), morph = Special(g, JEWEL_COLOR.JEWEL_SPECIAL_MORPH);
+			GameCtrl g = null;
+			JewelPiece freeze = null, morph = null;
+			for (int seed = 20; morph == null || freeze == null; seed++)	// the first seed that deals a freeze (+10) and a morph jewel
+			{
+				g = Open(p, false, seed);
+				freeze = Special(g, JEWEL_COLOR.JEWEL_SPECIAL_ADD10);
+				morph = Special(g, JEWEL_COLOR.JEWEL_SPECIAL_MORPH);
+			}
 			int turns = g.puzzle.turnsLeft;
 			TapJewel(p, g, freeze);
 			Assert.Equal(turns + 2, g.puzzle.turnsLeft);
@@ -247,6 +255,8 @@ public class BattleTests
 			GameCtrl g = Open(p, true);
 			Assert.True(Runtime.frame - frame > 300, "the intro walks the heroes in and zooms on the boss");
 			Assert.Equal(GAME_TYPE.TIME, g.gameType);
+			float bossZ = g.rivalctl.getCat(0).gobj.transform.position.z;
+			Assert.All(g.heroctl.heros, h => Assert.True(h.gobj.transform.position.z <= bossZ - 0.2f));
 			int start = Runtime.frame;
 			p.Until(() => g.gameMode == GameMode.ATTACK, 900);
 			Assert.InRange(Runtime.frame - start, g.config.bosstime * 30 - 30, g.config.bosstime * 30 + 30);
@@ -275,30 +285,27 @@ public class BattleTests
 		using (Play p = new Play())
 		{
 			UserDataCtrl.initAllData();
-			foreach (WEAPON_INDEX w in new[] { WEAPON_INDEX.RED_COW, WEAPON_INDEX.POTION, WEAPON_INDEX.CONFUSE })
-				ItemInventory.inst.addItem(w, 1 - ItemInventory.inst.getItemCount(w) - (w == WEAPON_INDEX.CONFUSE ? 1 : 0));
+			foreach (WEAPON_INDEX w in new[] { WEAPON_INDEX.RED_COW, WEAPON_INDEX.POTION, WEAPON_INDEX.ROPE_CUTTER })
+				ItemInventory.inst.addItem(w, 1 - ItemInventory.inst.getItemCount(w) - (w == WEAPON_INDEX.ROPE_CUTTER ? 1 : 0));
 			GameCtrl g = Open(p);
 			BattleUI ui = g.battleUI;
 			HeroMouse hero = g.heroctl.heros[0];
-			Vector3 at = Camera.main.WorldToScreenPoint(hero.gobj.transform.position + Vector3.up);
-			TapItem(p, g, 7); p.Key(KeyCode.Escape);
-			System.Console.WriteLine("scroll " + Get<float>(ui, "item_scroll_x") + " min " + Get<float>(ui, "item_min_x") + " open " + ui.ItemsOpen + " " + string.Join(" ", Get<ItemControl[]>(ui, "itemdef").Select(it => it.name + ":" + it.stock + "@" + it.rect)));
-			// charm: none in stock, refused
-			TapItem(p, g, 0);
+			// cutter: none in stock, refused
+			TapItem(p, g, 4);
 			Assert.Equal(DRAG_STATE.NONE, ui.drag_state);
-			// potion on a mouse that is not poisoned: does not apply, spends nothing
-			TapItem(p, g, 5);
-			Assert.Equal(DRAG_STATE.DRAGGING, ui.drag_state);
-			Input.Tap(Runtime.frame, at);
-			p.Frames(3);
-			Assert.Equal(1, ItemInventory.inst.getItemCount(WEAPON_INDEX.POTION));
 			// heal on a mouse: applies and spends one
 			TapItem(p, g, 3);
-			Input.Tap(Runtime.frame, at);
+			Assert.Equal(DRAG_STATE.DRAGGING, ui.drag_state);
+			Input.Tap(Runtime.frame, Camera.main.WorldToScreenPoint(hero.gobj.transform.position + Vector3.up));
 			p.Frames(3);
+			Assert.Equal(MOUSE_STATE.HEAL, hero.state);
 			Assert.Equal(0, ItemInventory.inst.getItemCount(WEAPON_INDEX.RED_COW));
 			Assert.Equal(0, PlayerPrefs.GetInt("WEAPON_" + (int)WEAPON_INDEX.RED_COW));
-			Assert.Equal(MOUSE_STATE.HEAL, hero.state);
+			// potion on a mouse that is not poisoned: does not apply, spends nothing
+			TapItem(p, g, 5);
+			Input.Tap(Runtime.frame, Camera.main.WorldToScreenPoint(g.heroctl.heros[1].gobj.transform.position + Vector3.up));
+			p.Frames(3);
+			Assert.Equal(1, ItemInventory.inst.getItemCount(WEAPON_INDEX.POTION));
 		}
 	}
 }

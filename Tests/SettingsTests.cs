@@ -182,6 +182,12 @@ public class SettingsTests
 			Assert.Equal((PRESENT_XTRA.SERVER, 13, 1), (got.type, got.id, got.count));
 			Assert.True(play.Drawn("GUIs/title/txt/cscode_fin"));
 			Assert.False(play.Drawn("GUIs/title/txt/cscode_error"));
+			// The dialog's OK closes it and the code panel.
+			play.Frames(30);
+			TapOn(play, "GUIs/title/buttons/ok_btn");
+			play.Frames(30);
+			Assert.False(play.Drawn("GUIs/title/txt/cscode_fin"));
+			Assert.True(play.Drawn("GUIs/title/buttons/cscode_input_btn"));
 		}
 	}
 

@@ -6,17 +6,24 @@ using Xunit;
 public class StageFlowTests
 {
 	// Japan/Kyoto stage n as the title's setup starts it, played up to the puzzle.
-	static Play Stage(int n, int tutorialPhase = 99, int cheese = 0)
+	static Play Stage(int n, int tutorialPhase = 99, int cheese = 0, STAGE_STAT before = STAGE_STAT.NOT_CLEAR)
 	{
 		Play play = new Play();
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", tutorialPhase);
 		PlayerPrefs.SetInt("CHEESE", cheese);
+		PlayerPrefs.SetInt("STAGE_Kyoto" + n, (int)before);
 		UserDataCtrl.current_area = "Japan";
 		UserDataCtrl.current_subarea = "Kyoto";
 		UserDataCtrl.current_area_no = UserDataCtrl.current_subarea_no = 0;
 		UserDataCtrl.current_stage = n;
 		UserDataCtrl.isBossStage = false;
 		Runtime.LoadScene("game");
+		Runtime.Log = m => System.Console.WriteLine("DBG " + m);
+		play.Frames(400);
+		GameCtrl g = GameCtrl.inst;
+		System.Console.WriteLine("DBG inst " + (g != null) + " ev " + (UserDataCtrl.game_event != null) + " pause " + PauseMenu.IsGamePause + " ts " + Time.timeScale);
+		if (g != null) System.Console.WriteLine("DBG started " + g.gameStarted + " mode " + g.gameMode + " " + g.jewelctl.checkMatchFinished + g.jewelctl.jewelFadeA + g.rivalctl.IsReady() + g.heroctl.IsReady() + " isInit " + g.isDialogOpen + " boss " + UserDataCtrl.isBossStage);
+		Runtime.Log = m => { };
 		play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && BoardReady(), 900);
 		return play;
 	}
@@ -196,8 +203,7 @@ public class StageFlowTests
 			play.Tap(435, 560);
 			play.Frames(30);
 			Assert.True(play.Drawn("GUIs/title/txt/go_to_cheese_gameover"));
-			TapOn(play, "GUIs/title/buttons/ok_btn");
-			play.Frames(20);
+			TapOn(play, "GUIs/title/buttons/ok_btn", 20);
 			Assert.NotNull(GameCheeseShop.inst);
 			Assert.Equal(29, UserDataCtrl.getCheese());
 			Assert.True(GameCtrl.inst.heroctl.isEmpty());
@@ -263,6 +269,20 @@ public class StageFlowTests
 			Assert.Equal("Title", Runtime.loadedScene);
 			Assert.Equal(2, PlayerPrefs.GetInt("MAP_EVENT", 0));
 			play.Until(() => UserDataCtrl.player_rank == 2, 300);
+		}
+	}
+
+	[Fact]
+	public void AReplayWithADeathGivesTwoStarsAndAFifthOfTheExp()
+	{
+		using (Play play = Stage(0, 99, 0, STAGE_STAT.THREE_STAR))
+		{
+			GameCtrl.inst.heroctl.GetHeroByIndex(0).AddDamage(99999f);
+			CatsFall(play);
+			Assert.Equal(1, GameCtrl.inst.config.deaths);
+			Assert.Equal(2, GameCtrl.inst.config.stars);
+			Assert.Equal(20, UserDataCtrl.getExp());
+			Assert.Equal(STAGE_STAT.THREE_STAR, UserDataCtrl.getStageStat("Kyoto", 0));
 		}
 	}
 

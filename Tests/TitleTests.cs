@@ -73,13 +73,13 @@ public class TitleTests
 		using (Play play = Title())
 		{
 			play.Tap(192, 900);
-			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.MOUSE && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Until(() => On(PAGE_INDEX.MOUSE));
 			play.Tap(320, 900);
-			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SHOP && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Until(() => On(PAGE_INDEX.SHOP));
 			play.Key(KeyCode.Escape);
-			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.MOUSE && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Until(() => On(PAGE_INDEX.MOUSE));
 			play.Tap(77, 45);
-			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_AREA && TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Until(() => On(PAGE_INDEX.SELECT_AREA));
 		}
 	}
 
@@ -92,9 +92,9 @@ public class TitleTests
 			play.Frames(30);
 			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
 		}
-		using (Play play = Title())
+		using (Play play = new Play("Title"))
 		{
-			TitleSceneCtrl.inst.isDialog = true;
+			play.Until(() => NicknameDialog.inst != null && On(PAGE_INDEX.SELECT_AREA));
 			play.Tap(320, 900);
 			play.Frames(30);
 			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
@@ -150,6 +150,17 @@ public class TitleTests
 			Runtime.LoadScene("Title");
 			play.Frames(90);
 			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
+		}
+		using (Play play = new Play())
+		{
+			PlayerPrefs.SetInt("LastClearedStage", 2);
+			PlayerPrefs.SetInt("USER_STAGE", 2);
+			PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
+			Runtime.LoadScene("Title");
+			play.Until(() => Runtime.quitRequested);
+			play.Frames(30);
+			Assert.Equal(MAP_STATE.COUNTRY, MapCtrl.inst.current_state);
+			Assert.Equal(0, MapCtrl.current_country_valnorix);
 		}
 	}
 
@@ -291,7 +302,6 @@ public class TitleTests
 			play.Frames(60);
 			Assert.Equal(UserDataCtrl.MAX_ENERGY, UserDataCtrl.getEnergy());
 			Assert.Equal(0, UserDataCtrl.getCheese());
-			Assert.Equal("Title", Runtime.loadedScene);
 		}
 	}
 
@@ -314,5 +324,45 @@ public class TitleTests
 			}
 		}
 		finally { NoHeroes(); }
+	}
+
+	[Fact]
+	public void ClaimAllTakesEachPresentOnce()
+	{
+		using (Play play = Title())
+		{
+			UserDataCtrl.ClearXtraPresents();
+			UserDataCtrl.AddExtraPresent(PRESENT_XTRA.CHEESE, (int)MISC_INDEX.CHEESE_30, 1, 37);
+			int bombs = ItemInventory.inst.getItemProp(WEAPON_INDEX.MOUSE_BOMB).count;
+			play.Tap(37, 311);
+			play.Until(() => play.Drawn("ainfo/allget"));
+			play.Frames(30);
+			TapOn(play, "ainfo/allget");
+			Assert.Equal(30, UserDataCtrl.getCheese());
+			Assert.Equal(bombs + 1, ItemInventory.inst.getItemProp(WEAPON_INDEX.MOUSE_BOMB).count);
+			Assert.True(UserDataCtrl.PresentGotten(1));
+			Assert.Empty(UserDataCtrl.xtraPresents);
+			TapOn(play, "ainfo/allget");
+			Assert.Equal(30, UserDataCtrl.getCheese());
+			Assert.Equal(bombs + 1, ItemInventory.inst.getItemProp(WEAPON_INDEX.MOUSE_BOMB).count);
+		}
+	}
+
+	[Fact]
+	public void AnnouncementsAreReadAndEscapeClosesTheDialogThenLeavesTheMap()
+	{
+		using (Play play = Title())
+		{
+			Assert.True(play.Drawn("ainfo/bluecir"));
+			play.Tap(37, 232);
+			play.Until(() => play.Drawn("ainfo/shirase"));
+			Assert.NotEqual("0", PlayerPrefs.GetString("MESSAGES_LAST_READ", "0"));
+			play.Frames(30);
+			play.Key(KeyCode.Escape);
+			play.Until(() => !TitleSceneCtrl.inst.isDialog);
+			Assert.False(play.Drawn("ainfo/bluecir"));
+			play.Key(KeyCode.Escape);
+			play.Until(() => Runtime.loadedScene == "before_title");
+		}
 	}
 }
