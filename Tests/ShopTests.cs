@@ -22,7 +22,7 @@ public class ShopTests
 		PlayerPrefs.SetInt("CHEESE", cheese);
 		PlayerPrefs.SetInt("COINS", coins);
 		if (save != null) save();
-		ServerControl.inst = null; MouseInventory.inst = null; HeroInventory.inst = null;
+		ServerControl.inst = null; MouseInventory.inst = null; HeroInventory.inst = null; UserDataCtrl.canDoLoginBonus = false;
 		Runtime.LoadScene("Title");
 		play.Until(() => Runtime.quitRequested);
 		Idle(play);

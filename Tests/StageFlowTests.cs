@@ -5,10 +5,21 @@ using Xunit;
 // G4-G6, G8 and S1: pause, game over, clear, tutorial and story, through the scenes the start builds.
 public class StageFlowTests
 {
+	// A fresh engine and, as in a new process, the save's data read anew.
+	static Play Fresh(string scene = null)
+	{
+		Play play = new Play(scene);
+		ServerControl.inst = null;
+		ServerControl.curScene = default(SCENE_TYPE);
+		MouseInventory.inst = null;
+		HeroInventory.inst = null;
+		return play;
+	}
+
 	// Japan/Kyoto stage n as the title's setup starts it, played up to the puzzle.
 	static Play Stage(int n, int tutorialPhase = 99, int cheese = 0, STAGE_STAT before = STAGE_STAT.NOT_CLEAR)
 	{
-		Play play = new Play();
+		Play play = Fresh();
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", tutorialPhase);
 		PlayerPrefs.SetInt("CHEESE", cheese);
 		PlayerPrefs.SetInt("STAGE_Kyoto" + n, (int)before);
@@ -18,12 +29,6 @@ public class StageFlowTests
 		UserDataCtrl.current_stage = n;
 		UserDataCtrl.isBossStage = false;
 		Runtime.LoadScene("game");
-		Runtime.Log = m => System.Console.WriteLine("DBG " + m);
-		play.Frames(400);
-		GameCtrl g = GameCtrl.inst;
-		System.Console.WriteLine("DBG inst " + (g != null) + " ev " + (UserDataCtrl.game_event != null) + " pause " + PauseMenu.IsGamePause + " ts " + Time.timeScale);
-		if (g != null) System.Console.WriteLine("DBG started " + g.gameStarted + " mode " + g.gameMode + " " + g.jewelctl.checkMatchFinished + g.jewelctl.jewelFadeA + g.rivalctl.IsReady() + g.heroctl.IsReady() + " isInit " + g.isDialogOpen + " boss " + UserDataCtrl.isBossStage);
-		Runtime.Log = m => { };
 		play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && BoardReady(), 900);
 		return play;
 	}
@@ -62,7 +67,7 @@ public class StageFlowTests
 	[Fact]
 	public void NewSaveSeesTheStoryThenTheTutorialOfStage0()
 	{
-		using (Play play = new Play("before_title"))
+		using (Play play = Fresh("before_title"))
 		{
 			play.Frames(150);
 			play.Tap(320, 600);
@@ -97,7 +102,7 @@ public class StageFlowTests
 	[Fact]
 	public void StorySkipGoesToTheSceneInSvarGotopage()
 	{
-		using (Play play = new Play())
+		using (Play play = Fresh())
 		{
 			PlayerPrefs.SetString("SVAR_gotopage", "Title");
 			UserDataCtrl.current_area_no = 0; UserDataCtrl.current_subarea_no = 1; UserDataCtrl.current_stage = 0;
@@ -228,7 +233,7 @@ public class StageFlowTests
 	}
 
 	// Every wave falls as the game's editor key (End) fells it, until the clear screen shows.
-	static ConGrat CatsFall(Play play)
+	static void CatsFall(Play play)
 	{
 		GameCtrl g = GameCtrl.inst;
 		for (int w = 0; w < 20 && Object.FindObjectOfType<ConGrat>() == null; w++)
@@ -239,7 +244,6 @@ public class StageFlowTests
 			play.Frames(30);
 		}
 		play.Until(() => Object.FindObjectOfType<ConGrat>() != null, 900);
-		return Object.FindObjectOfType<ConGrat>();
 	}
 
 	static void CloseRankUp(Play play)
@@ -289,7 +293,7 @@ public class StageFlowTests
 	[Fact]
 	public void ClearingTheLastSubAreasBossGoesOnToTheStory()
 	{
-		using (Play play = new Play())
+		using (Play play = Fresh())
 		{
 			PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
 			UserDataCtrl.current_area = "Japan";
@@ -305,7 +309,7 @@ public class StageFlowTests
 			Assert.Equal(STAGE_STAT.THREE_STAR, UserDataCtrl.getAreaStat(0));
 			CloseRankUp(play);
 			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
-			// A first boss of the day asks for a review; later goes on.
+			// The day's boss win asks for a review; "later" goes on.
 			play.Frames(30);
 			TapOn(play, "GUIs/title/buttons/later", 0);
 			play.Until(() => Runtime.loadedScene != "boss", 30);

@@ -430,7 +430,7 @@ namespace UnityEngine
 			objects.Clear(); awaitingStart.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invokes.Clear();
 			sceneBuilders.Clear(); prefabs.Clear(); pendingOps.Clear(); nextFrame.Clear();
 			pendingScene = null; frame = 0; loadedScene = ""; quitRequested = false;
-			Time.Reset(); Input.Reset(); GUI.Reset(); Application.Reset(); Resources.ClearCache();
+			Time.Reset(); Input.Reset(); GUI.Reset(); Application.Reset(); Resources.ClearCache(); Random.Seed(1);
 			SceneLoaded = null;
 		}
 
