@@ -6,23 +6,8 @@ using Xunit;
 // Mouse tab jobs (T10-T16), behind the binary check of a title built the start's way.
 public class MouseTests
 {
-	// A title for a player past the tutorial, named, with today's bonus taken; save() adds to the save.
-	static Play Title(Action save = null)
-	{
-		Play play = new Play();
-		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
-		PlayerPrefs.SetString("NICKNAME", "mice");
-		PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd"));
-		if (save != null) save();
-		// Game statics outlive a scene, as in one app process: the inventories are read from this save again.
-		MouseInventory.inst = null; HeroInventory.inst = null; UserDataCtrl.canDoLoginBonus = false;
-		Runtime.LoadScene("Title");
-		play.Until(() => Runtime.quitRequested);
-		Idle(play);
-		return play;
-	}
-
-	static void Idle(Play play) { play.Frames(2); play.Until(() => TitleSceneCtrl.inst.state == PAGE_STATE.IDLE, 400); play.Frames(2); }
+	static Play Title(Action save = null) { return Play.Title(save); }
+	static void Idle(Play play) { play.Idle(); }
 	static void Go(Play play, float x, float y) { play.Tap(x, y); Idle(play); }
 	static void Drag(Play play, float x1, float y1, float x2, float y2)
 	{

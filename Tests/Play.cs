@@ -17,6 +17,32 @@ public class Play : IDisposable
 		if (scene != null) Runtime.LoadScene(scene);
 	}
 
+	// The title for a named player past the tutorial who had today's login bonus, on a device the
+	// server has not seen, stepped on past the title's binary check until it takes input; save()
+	// adds to the save. The game's statics outlive an engine reset, as in one app process: the
+	// ones a save fills are emptied, so that they are read from this save again.
+	public static Play Title(Action save = null)
+	{
+		Play play = new Play();
+		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
+		PlayerPrefs.SetString("NICKNAME", "tester");
+		PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd"));
+		PlayerPrefs.SetString("SNSUUID", Guid.NewGuid().ToString());
+		ServerControl.inst = null; MouseInventory.inst = null; HeroInventory.inst = null;
+		UserDataCtrl.canDoLoginBonus = false;
+		UserDataCtrl.game_event = null;
+		UserDataCtrl.PurchaseHistory.Clear();
+		UserDataCtrl.xtraPresents.Clear();
+		if (save != null) save();
+		Runtime.LoadScene("Title");
+		play.Until(() => Runtime.quitRequested);
+		play.Idle();
+		return play;
+	}
+
+	// Waits until the title's page takes input again.
+	public void Idle() { Frames(2); Until(() => TitleSceneCtrl.inst.state == PAGE_STATE.IDLE, 400); Frames(2); }
+
 	public void Frames(int n) { for (int i = 0; i < n; i++) Runtime.Frame(); }
 
 	// Runs frames until the condition holds; fails after the limit.

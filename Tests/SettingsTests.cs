@@ -9,32 +9,8 @@ using Xunit;
 // binary check: the title is built the start's way and stepped on after the quit request.
 public class SettingsTests
 {
-	// A player past the tutorial, named and greeted today, on a device the server has not seen.
-	static Play Title(Action setup = null)
-	{
-		Play play = new Play();
-		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
-		PlayerPrefs.SetString("NICKNAME", "tester");
-		PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd"));
-		PlayerPrefs.SetString("SNSUUID", Guid.NewGuid().ToString());
-		UserDataCtrl.canDoLoginBonus = false;
-		UserDataCtrl.game_event = null;
-		// Game statics outlive an engine reset: empty them as a fresh save has them.
-		UserDataCtrl.PurchaseHistory.Clear();
-		UserDataCtrl.xtraPresents.Clear();
-		if (setup != null) setup();
-		Runtime.LoadScene("Title");
-		play.Until(() => Runtime.quitRequested);
-		Idle(play);
-		return play;
-	}
-
-	static void Idle(Play play)
-	{
-		play.Frames(5);
-		play.Until(() => TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
-		play.Frames(2);
-	}
+	static Play Title(Action setup = null) { return Play.Title(setup); }
+	static void Idle(Play play) { play.Idle(); }
 
 	static void Open(Play play, float x, float y) { play.Tap(x, y); Idle(play); }
 

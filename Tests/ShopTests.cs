@@ -15,18 +15,13 @@ public class ShopTests
 	// A named player past the tutorial (or in the given phase) with today's bonus taken; save() adds to the save.
 	static Play Title(int cheese, int coins, int phase = 99, Action save = null)
 	{
-		Play play = new Play();
-		PlayerPrefs.SetInt("TUTORIAL_PHASE", phase);
-		PlayerPrefs.SetString("NICKNAME", "shops");
-		PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd"));
-		PlayerPrefs.SetInt("CHEESE", cheese);
-		PlayerPrefs.SetInt("COINS", coins);
-		if (save != null) save();
-		ServerControl.inst = null; MouseInventory.inst = null; HeroInventory.inst = null; UserDataCtrl.canDoLoginBonus = false;
-		Runtime.LoadScene("Title");
-		play.Until(() => Runtime.quitRequested);
-		Idle(play);
-		return play;
+		return Play.Title(() =>
+		{
+			PlayerPrefs.SetInt("TUTORIAL_PHASE", phase);
+			PlayerPrefs.SetInt("CHEESE", cheese);
+			PlayerPrefs.SetInt("COINS", coins);
+			if (save != null) save();
+		});
 	}
 
 	// The lab with today's free draw and the free multi draw used.
@@ -42,7 +37,7 @@ public class ShopTests
 		return play;
 	}
 
-	static void Idle(Play play) { play.Frames(2); play.Until(() => TitleSceneCtrl.inst.state == PAGE_STATE.IDLE, 400); play.Frames(2); }
+	static void Idle(Play play) { play.Idle(); }
 	static void Go(Play play, float x, float y) { play.Tap(x, y); Idle(play); }
 
 	static bool Dialog(string text) { return GUI.lastFrame.Any(d => d.owner == "CommonDialog" && d.what.EndsWith(text)); }
