@@ -6,12 +6,12 @@ using Xunit;
 // G1 puzzle, G2 battle, G3 items, G7 boss: the game scene the start builds, fed drags and taps.
 public class BattleTests
 {
-	// Japan/Kyoto stage 0 (or its boss stage 2) with a save past the tutorial, at the first puzzle.
-	static GameCtrl Open(Play p, bool boss = false, int seed = 1)
+	// Japan/Kyoto stage 0 (or stage, or its boss stage 2) with a save past the tutorial, at the first puzzle.
+	static GameCtrl Open(Play p, bool boss = false, int seed = 1, int stage = 0)
 	{
 		UserDataCtrl.current_area = "Japan"; UserDataCtrl.current_subarea = "Kyoto";
 		UserDataCtrl.current_area_no = UserDataCtrl.current_subarea_no = 0;
-		UserDataCtrl.current_stage = boss ? 2 : 0;
+		UserDataCtrl.current_stage = boss ? 2 : stage;
 		UserDataCtrl.isBossStage = boss;
 		UserDataCtrl.isTitleOpen = true;
 		UserDataCtrl.game_event = null;
@@ -269,12 +269,20 @@ public class BattleTests
 	static void TapItem(Play p, GameCtrl g, int i)
 	{
 		BattleUI ui = g.battleUI;
+		p.Until(() => Get<float>(ui, "ItemAnimT") <= 0f, 30);	// the bar done sliding after a use
 		if (!ui.ItemsOpen)
 		{
 			Input.Tap(Runtime.frame, Get<Rect>(ui, "ItemButtonOpenR").center / g.board.sdp);
 			p.Frames(30);
 		}
 		Rect r = Get<ItemControl[]>(ui, "itemdef")[i].rect;
+		float min = Get<float>(ui, "item_min_x");
+		if (r.x + Get<float>(ui, "item_scroll_x") < min)	// left of the shown row: scroll the row right first
+		{
+			Vector2 from = new Vector2(min + 10f, r.center.y);
+			Input.Drag(Runtime.frame, from / g.board.sdp, (from + new Vector2(320f, 0f)) / g.board.sdp, 12);
+			p.Frames(30);
+		}
 		Input.Tap(Runtime.frame, (r.center + new Vector2(Get<float>(ui, "item_scroll_x"), 0f)) / g.board.sdp);
 		p.Frames(3);
 	}
@@ -304,8 +312,77 @@ public class BattleTests
 			// potion on a mouse that is not poisoned: does not apply, spends nothing
 			TapItem(p, g, 5);
 			Input.Tap(Runtime.frame, Camera.main.WorldToScreenPoint(g.heroctl.heros[1].gobj.transform.position + Vector3.up));
-			p.Frames(3);
+			p.Frames(10);
+			Assert.False(ui.ItemsOpen);	// the tap reached the mouse: a use was tried, which closes the bar
 			Assert.Equal(1, ItemInventory.inst.getItemCount(WEAPON_INDEX.POTION));
+		}
+	}
+
+	static void SetStock(WEAPON_INDEX w, int n) { ItemInventory.inst.addItem(w, n - ItemInventory.inst.getItemCount(w)); }
+
+	static void TapAt(Play p, Vector3 world)
+	{
+		Input.Tap(Runtime.frame, Camera.main.WorldToScreenPoint(world));
+		p.Frames(3);
+	}
+
+	[Fact]
+	public void CharmAndTornadoOnACatSpendOneEachAndActOnIt()
+	{
+		using (Play p = new Play())
+		{
+			UserDataCtrl.initAllData();
+			SetStock(WEAPON_INDEX.CONFUSE, 1); SetStock(WEAPON_INDEX.TORNADO, 1);
+			GameCtrl g = Open(p);
+			RivalCat cat = g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST).Last();
+			TapItem(p, g, 0);
+			TapAt(p, cat.gobj.transform.position + Vector3.up * 1.2f);
+			Assert.Equal(2, cat.badstatus);	// charmed
+			Assert.Equal(0, ItemInventory.inst.getItemCount(WEAPON_INDEX.CONFUSE));
+			RivalCat other = g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST).First();
+			Assert.NotSame(cat, other);
+			float hp = other.hp;
+			TapItem(p, g, 2);
+			TapAt(p, other.gobj.transform.position + Vector3.up * 1.2f);
+			Assert.Equal(0, ItemInventory.inst.getItemCount(WEAPON_INDEX.TORNADO));
+			p.Until(() => other.gobj.transform.position.y > 0.5f, 90);	// lifted
+			p.Until(() => g.battleUI.IsReady(), 400);
+			Assert.True(other.hp < hp);
+		}
+	}
+
+	[Fact]
+	public void ABombOnTheGroundSpendsOneAndHitsTheCloseCats()
+	{
+		using (Play p = new Play())
+		{
+			UserDataCtrl.initAllData();
+			SetStock(WEAPON_INDEX.MOUSE_BOMB, 1);
+			GameCtrl g = Open(p);
+			RivalCat[] cats = g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST).Take(4).ToArray();
+			Assert.NotEmpty(cats);
+			float[] hp = cats.Select(c => c.hp).ToArray();
+			TapItem(p, g, 1);
+			TapAt(p, new Vector3(0, 1f, g.heroctl.heroZ() + 5));
+			Assert.Equal(0, ItemInventory.inst.getItemCount(WEAPON_INDEX.MOUSE_BOMB));
+			p.Until(() => g.battleUI.IsReady(), 120);
+			Assert.All(Enumerable.Range(0, cats.Length), i => Assert.True(cats[i].hp < hp[i]));
+		}
+	}
+
+	[Fact]
+	public void AnOnionOnASoftRockSpendsOneAndBlowsItUp()
+	{
+		using (Play p = new Play())
+		{
+			UserDataCtrl.initAllData();
+			SetStock(WEAPON_INDEX.ONION, 1);
+			GameCtrl g = Open(p, false, 1, 1);	// stage 1 deals soft rocks
+			JewelPiece rock = g.jewelctl.GetSoftRocks()[0];
+			TapItem(p, g, 6);
+			TapAt(p, g.jewelctl.get3DPos(rock.sprite));
+			Assert.Equal(0, ItemInventory.inst.getItemCount(WEAPON_INDEX.ONION));
+			Assert.Equal(JEWEL_STATE.JEWEL_STATE_BLOWUP, rock.state);
 		}
 	}
 }
