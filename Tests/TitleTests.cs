@@ -67,6 +67,46 @@ public class TitleTests
 		}
 	}
 
+	// A friend's invite code: another device's own code, shown on its before_title code page.
+	static string FriendsCode()
+	{
+		using (Play play = new Play("before_title"))
+		{
+			ServerControl.inst = null; BeforeTitleCtrl.inst = null;
+			PlayerPrefs.SetString("SNSUUID", "title-friend-" + System.Guid.NewGuid());
+			play.Until(() => BeforeTitleCtrl.inst != null && BeforeTitleCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Tap(164, 903);
+			play.Until(() => BeforeTitleCtrl.currentPage == BF_PAGE_INDEX.ITEM_CODE && BeforeTitleCtrl.inst.state == PAGE_STATE.IDLE);
+			play.Tap(320, 389);
+			play.Until(() => play.Drawn("copy_code_btn"));
+			return PlayerPrefs.GetString("SNSMYCODE");
+		}
+	}
+
+	[Fact]
+	public void AFriendsInviteCodeWithTheNicknameGivesAHeroPresent()
+	{
+		string code = FriendsCode();
+		using (Play play = new Play())
+		{
+			ServerControl.inst = null;
+			PlayerPrefs.SetString("SNSUUID", "title-" + System.Guid.NewGuid());
+			Runtime.LoadScene("Title");
+			play.Until(() => play.Drawn("nickname/invite_ID"));
+			play.Frames(30);
+			int presents = UserDataCtrl.xtraPresents.Count;
+			Input.Type(Runtime.frame, "abc");
+			Input.Type(Runtime.frame + 1, code, 1);
+			play.Frames(2);
+			play.Tap(320, 698);
+			play.Until(() => play.Drawn("nickname_reg_done"));
+			Assert.True(play.Drawn("input_code_success_txt"));
+			Assert.Equal(presents + 1, UserDataCtrl.xtraPresents.Count);
+			Assert.Equal(PRESENT_XTRA.HERO, UserDataCtrl.xtraPresents.Last().type);
+			Assert.Equal(1, UserDataCtrl.invite_code_entered);
+		}
+	}
+
 	[Fact]
 	public void TabsChangePagesAndBackReturns()
 	{
@@ -186,13 +226,13 @@ public class TitleTests
 		}
 	}
 
-	// The stage page of Kyoto after a return from battle, with the first stage cleared: the
-	// player's marker walks to the next stage and saves it.
+	// The stage page of Kyoto after a return from battle, with its first stages cleared; after the
+	// first clear the player's marker walks to the next stage and saves it.
 	static Play StagePage(int cleared = 1)
 	{
 		UserDataCtrl.current_area_no = 0; UserDataCtrl.current_subarea_no = 0;
 		Play play = new Play();
-		if (cleared > 0) PlayerPrefs.SetInt("STAGE_Kyoto0", cleared);
+		for (int i = 0; i < cleared; i++) PlayerPrefs.SetInt("STAGE_Kyoto" + i, 1);
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
 		PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.STAGE_CLEAR);
 		PlayerPrefs.SetString("NICKNAME", "abc");
@@ -201,15 +241,15 @@ public class TitleTests
 		Runtime.LoadScene("Title");
 		play.Until(() => Runtime.quitRequested);
 		play.Until(() => On(PAGE_INDEX.SELECT_STAGE));
-		if (cleared > 0) play.Until(() => UserDataCtrl.loadUserStage() == 1, 900);
+		if (cleared == 1) play.Until(() => UserDataCtrl.loadUserStage() == 1, 900);
 		return play;
 	}
 
 	// A hero of the save with the given motivation (as a battle leaves it).
-	static void Hero(MOTIVATION m)
+	static void Hero(MOTIVATION m, int data = 0, int level = 9)
 	{
 		HeroUnit h = new HeroUnit();
-		h.data_valnorix = 0; h.level = 9; h.amount = 1; h.cMotivation = m;
+		h.data_valnorix = data; h.level = level; h.amount = 1; h.cMotivation = m;
 		h.update();
 		HeroInventory.inst.addHero(h, true);
 	}
@@ -265,6 +305,28 @@ public class TitleTests
 				play.Tap(320, 613);
 				play.Until(() => On(PAGE_INDEX.CHEESE_SHOP));
 				Assert.Equal(5, UserDataCtrl.getCheese());
+			}
+		}
+		finally { NoHeroes(); }
+	}
+
+	[Fact]
+	public void HelpersOpenInMotivationOrderAndTheSortButtonStepsToLevelOrder()
+	{
+		try
+		{
+			using (Play play = StagePage())
+			{
+				NoHeroes();
+				Hero(MOTIVATION.TIRED);
+				Hero(MOTIVATION.GENKI, 3, 1);
+				play.Tap(420, 300);
+				play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+				Assert.True(play.Drawn("buttons/sort_taichou_btn"));
+				TapOn(play, "buttons/sort_btn");
+				Assert.True(play.Drawn("buttons/sort_lv_btn"));
+				play.Tap(320, 358);
+				play.Until(() => play.Drawn("txt/feed_cheese")); // the tired hero now heads the list
 			}
 		}
 		finally { NoHeroes(); }
@@ -349,6 +411,47 @@ public class TitleTests
 	}
 
 	[Fact]
+	public void TheDeckIsEditedFromTheSetupAndItsOkReturns()
+	{
+		try
+		{
+			using (Play play = StagePage())
+			{
+				NoHeroes();
+				Hero(MOTIVATION.GENKI);
+				play.Tap(420, 300);
+				play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+				play.Tap(320, 358);
+				play.Until(() => On(PAGE_INDEX.SETUP));
+				TapOn(play, "newbuttons/deckbt");
+				play.Until(() => On(PAGE_INDEX.SELECT_MOUSE));
+				TapOn(play, "buttons/ok_btn");
+				play.Until(() => On(PAGE_INDEX.SETUP));
+			}
+		}
+		finally { NoHeroes(); }
+	}
+
+	[Fact]
+	public void TheLastStageOfASubAreaLoadsTheBoss()
+	{
+		using (Play play = StagePage(2))
+		{
+			NoHeroes();
+			play.Until(() => UserDataCtrl.loadUserStage() == 1, 900);
+			play.Frames(30);
+			play.Tap(310, 222); // the boss icon, between the two stage icons it overlaps
+			play.Until(() => On(PAGE_INDEX.SELECT_HERO));
+			Assert.Equal(2, UserDataCtrl.current_stage);
+			Assert.True(UserDataCtrl.isBossStage);
+			play.Tap(320, 748);
+			play.Until(() => On(PAGE_INDEX.SETUP));
+			play.Tap(320, 780);
+			play.Until(() => Runtime.loadedScene == "boss");
+		}
+	}
+
+	[Fact]
 	public void ClaimAllTakesEachPresentOnce()
 	{
 		using (Play play = Title())
@@ -367,6 +470,62 @@ public class TitleTests
 			TapOn(play, "ainfo/allget");
 			Assert.Equal(30, UserDataCtrl.getCheese());
 			Assert.Equal(bombs + 1, ItemInventory.inst.getItemProp(WEAPON_INDEX.MOUSE_BOMB).count);
+		}
+	}
+
+	[Fact]
+	public void WithNoEventDataOnTheServerTheTitleReadsItsTablesFromItsOwnResources()
+	{
+		using (Play play = new Play())
+		{
+			int asked = Stage.server.requests.Count;
+			ServerControl.inst = null; MouseInventory.inst = null; HeroInventory.inst = null;
+			Runtime.LoadScene("Title");
+			play.Until(() => Runtime.quitRequested);
+			play.Until(() => MouseInventory.inst != null);
+			string[] urls = Stage.server.requests.Skip(asked).ToArray();
+			Assert.Contains("/event_data/droid/data2_1_0.unity3d", urls);
+			Assert.Contains("/event_data/droid/data_none.unity3d", urls);
+			Assert.Contains("data/cats/cats", Resources.loaded);
+			Assert.Contains("data/mouses/heroes", Resources.loaded);
+		}
+	}
+
+	// The event's start button is left untapped: with the 64x64 placeholder art the card, laid out
+	// from its textures' sizes, puts it under the lab tab, which is drawn first and takes the tap.
+	[Fact]
+	public void TheServersEventIsListedWithItsRankRange()
+	{
+		using (Play play = Title())
+		{
+			Assert.True(play.Drawn("ainfo/greencir"));
+			TapOn(play, "ainfo/evticon");
+			play.Until(() => play.Drawn("ainfo/evt_start_btn"));
+			play.Frames(30);
+			Assert.Contains(GUI.lastFrame, d => d.what == "\"Cat festival\"");
+			Assert.Equal(3, GUI.lastFrame.Count(d => d.what == "GUIs/title/numbers/9" && d.screen.height < 30));
+		}
+	}
+
+	[Fact]
+	public void AcceptingAllFriendMessagesRepliesAndTurnsEnergyIntoAPresent()
+	{
+		using (Play play = Title())
+		{
+			UserDataCtrl.fbMessages.Clear();
+			UserDataCtrl.xtraPresents.Clear();
+			UserDataCtrl.AddFBMessage(new FBMessageDef() { reqid = "r1", btcnickname = "amy", userid = "u1", msg_type = 1 });
+			UserDataCtrl.AddFBMessage(new FBMessageDef() { reqid = "r2", btcnickname = "bob", userid = "u2", msg_type = 0 });
+			play.Frames(2);
+			TapOn(play, "fb/friendicon");
+			play.Until(() => play.Drawn("fb/agree_btn"));
+			play.Frames(30);
+			TapOn(play, "fb/select_all_btn");
+			TapOn(play, "fb/agree_btn");
+			play.Until(() => !TitleSceneCtrl.inst.isDialog);
+			Assert.Empty(UserDataCtrl.fbMessages);
+			Assert.Equal("", PlayerPrefs.GetString("FB_MESSAGES", "x"));
+			Assert.Single(UserDataCtrl.xtraPresents, p => p.type == PRESENT_XTRA.SERVER && p.id == 24 && p.count == 10);
 		}
 	}
 

@@ -26,6 +26,8 @@ namespace UnityEngine
 		static Dictionary<int, List<Step>> pointer = new Dictionary<int, List<Step>>();
 		static Dictionary<int, List<KeyCode>> keys = new Dictionary<int, List<KeyCode>>();
 		static Dictionary<int, string> texts = new Dictionary<int, string>();
+		static Dictionary<int, int> fields = new Dictionary<int, int>();
+		static int skip;
 		static Step now;
 		static Vector2 last;
 		static List<KeyCode> keysNow = new List<KeyCode>();
@@ -33,7 +35,7 @@ namespace UnityEngine
 		public static bool multiTouchEnabled, simulateMouseWithTouches = true;
 		public static Vector3 acceleration { get { return new Vector3(0, -1, 0); } }
 
-		internal static void Reset() { pointer.Clear(); keys.Clear(); texts.Clear(); now = null; keysNow.Clear(); typed = null; }
+		internal static void Reset() { pointer.Clear(); keys.Clear(); texts.Clear(); fields.Clear(); now = null; keysNow.Clear(); typed = null; }
 
 		static void Add(int frame, TouchPhase phase, Vector2 pos)
 		{
@@ -56,8 +58,8 @@ namespace UnityEngine
 			if (!keys.TryGetValue(frame, out l)) keys[frame] = l = new List<KeyCode>();
 			l.Add(key);
 		}
-		// The next TextField or TextArea drawn on that frame returns this text.
-		public static void Type(int frame, string text) { texts[frame] = text; }
+		// The field-th (from 0) TextField or TextArea drawn on that frame returns this text.
+		public static void Type(int frame, string text, int field = 0) { texts[frame] = text; fields[frame] = field; }
 
 		internal static void BeginFrame(int frame)
 		{
@@ -68,6 +70,8 @@ namespace UnityEngine
 			keys.Remove(frame);
 			if (!texts.TryGetValue(frame, out typed)) typed = null;
 			texts.Remove(frame);
+			fields.TryGetValue(frame, out skip);
+			fields.Remove(frame);
 		}
 		internal static void EndFrame()
 		{
@@ -77,7 +81,7 @@ namespace UnityEngine
 		internal static bool HasPointerEvent { get { return now != null && (now.phase == TouchPhase.Began || now.phase == TouchPhase.Ended) || typed != null; } }
 		internal static string TakeTypedText(bool inputPass)
 		{
-			if (inputPass != HasPointerEvent) return null;
+			if (inputPass != HasPointerEvent || typed != null && skip-- > 0) return null;
 			string t = typed; typed = null;
 			return t;
 		}
