@@ -229,4 +229,24 @@ public class BeforeTitleTests
 			Assert.Equal(2, play.stage.phone.notifications[0][4]);
 		}
 	}
+
+	[Fact]
+	public void X1_ANewerVersionOnTheServerOffersTheUpdateAndTheAccessIsLogged()
+	{
+		try
+		{
+			using (Play play = Start("bt-update", () => Stage.server.latest = "2.2.0"))
+			{
+				Assert.Contains("/api/log/access", Stage.server.requests);
+				Assert.True(ServerControl.versionIsLeast);
+				Assert.False(ServerControl.versionIsBest);
+				play.Until(() => play.Drawn("found_new_version_msg") && play.Drawn("title/buttons/ok_btn"));
+				play.Frames(60);
+				GUIDraw ok = GUI.lastFrame.Find(d => d.what.EndsWith("title/buttons/ok_btn"));
+				play.Tap(ok.screen.center.x, ok.screen.center.y);
+				Assert.Single(Application.openedURLs);
+			}
+		}
+		finally { Stage.server.latest = "2.1.0"; }
+	}
 }

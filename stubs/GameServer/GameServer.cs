@@ -21,6 +21,8 @@ public class GameServer
 	HashSet<string> usedSerials = new HashSet<string>();                     // uuid + "/" + serial code
 	HashSet<string> clearedEvents = new HashSet<string>();                   // uuid + "/" + event id
 	int purchases = 0;
+	// The versions it answers (major.minor.build): the least the game may run as, and the latest.
+	public string least = "2.1.0", latest = "2.1.0";
 	// Every path asked for, in order (what the game called).
 	public List<string> requests = new List<string>();
 
@@ -118,7 +120,10 @@ public class GameServer
 		switch (api)
 		{
 		case "version":
-			return "{\"m_major\":\"2\",\"m_minor\":\"1\",\"m_build\":\"0\",\"l_major\":\"2\",\"l_minor\":\"1\",\"l_build\":\"0\",\"reward_flag\":\"1\",\"invite_flag\":\"1\"}";
+		{
+			string[] m = least.Split('.'), l = latest.Split('.');
+			return "{\"m_major\":\"" + m[0] + "\",\"m_minor\":\"" + m[1] + "\",\"m_build\":\"" + m[2] + "\",\"l_major\":\"" + l[0] + "\",\"l_minor\":\"" + l[1] + "\",\"l_build\":\"" + l[2] + "\",\"reward_flag\":\"1\",\"invite_flag\":\"1\"}";
+		}
 		case "log/access":
 		case "log/event":
 		case "push":

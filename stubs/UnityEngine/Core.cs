@@ -481,11 +481,13 @@ namespace UnityEngine
 			StartPending();
 			foreach (Behaviour b in Live()) if (b.enabledFlag) Call(b, "LateUpdate");
 			StartPending();
+			// Drawn back (highest depth; the first made among equals) to front; a mouse event goes
+			// to the front first, as Unity sends it.
+			List<Behaviour> paint = Live().OrderByDescending(b => GUI.DepthOf(b)).ToList();
 			if (Input.HasPointerEvent)
 			{
-				// Input first, front (lowest depth) to back, as Unity sends a mouse event.
 				GUI.BeginPass(true);
-				foreach (Behaviour b in Live().OrderBy(b => GUI.DepthOf(b))) if (b.enabledFlag) { GUI.Enter(b); Call(b, "OnGUI"); }
+				for (int i = paint.Count - 1; i >= 0; i--) if (paint[i].enabledFlag && !paint[i].destroyed) { GUI.Enter(paint[i]); Call(paint[i], "OnGUI"); }
 			}
 			GUI.BeginPass(false);
 			foreach (Behaviour b in Live().OrderByDescending(b => GUI.DepthOf(b))) if (b.enabledFlag) { GUI.Enter(b); Call(b, "OnGUI"); }
