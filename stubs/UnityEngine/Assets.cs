@@ -147,12 +147,7 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = Runtime.BuildPrefab(path);
-				if (go == null)
-				{
-					Runtime.assetMode = true;
-					try { go = new GameObject(Path.GetFileName(path)); }
-					finally { Runtime.assetMode = false; }
-				}
+				if (go == null) go = Runtime.AsAsset(() => new GameObject(Path.GetFileName(path)));
 				return type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			if (type == typeof(TextAsset)) return null;

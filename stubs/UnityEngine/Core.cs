@@ -243,8 +243,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
-		internal Coroutine waitingOn;
-		internal Coroutine child;
 		internal bool done;
 		internal object waitFor;
 		internal float resumeAt;
@@ -397,7 +395,6 @@ namespace UnityEngine
 		public static string loadedScene = "";
 		public static bool quitRequested;
 		public static Action<string> Log = s => Console.WriteLine(s);
-		public static event Action<string> SceneLoaded;
 
 		public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
 		// A prefab placeholder for every Resources path that starts with the prefix.
@@ -407,20 +404,15 @@ namespace UnityEngine
 			string best = null;
 			foreach (string p in prefabs.Keys)
 				if ((exactOnly ? path.Equals(p, StringComparison.OrdinalIgnoreCase) : path.StartsWith(p, StringComparison.OrdinalIgnoreCase)) && (best == null || p.Length > best.Length)) best = p;
-			if (best == null) return null;
-			assetMode = true;
-			GameObject go;
-			try { go = prefabs[best](path); }
-			finally { assetMode = false; }
-			if (go == null) return null;
-			Park(go);
-			return go;
+			return best == null ? null : AsAsset(() => prefabs[best](path));
 		}
-		// Takes an object out of the scene: it stands as an asset to copy.
-		public static void Park(GameObject go)
+		// Makes objects that stand outside the scene, as assets to copy (nested makes included).
+		internal static GameObject AsAsset(Func<GameObject> make)
 		{
-			objects.Remove(go);
-			foreach (Transform c in go.transform.children) Park(c.gameObject);
+			bool was = assetMode;
+			assetMode = true;
+			try { return make(); }
+			finally { assetMode = was; }
 		}
 
 		// Clears every object and registration: a fresh engine.
@@ -431,7 +423,6 @@ namespace UnityEngine
 			sceneBuilders.Clear(); prefabs.Clear(); pendingOps.Clear(); nextFrame.Clear();
 			pendingScene = null; frame = 0; loadedScene = ""; quitRequested = false;
 			Time.Reset(); Input.Reset(); GUI.Reset(); Application.Reset(); Resources.ClearCache(); Random.Seed(1);
-			SceneLoaded = null;
 		}
 
 		public static void LoadScene(string name)
@@ -440,7 +431,6 @@ namespace UnityEngine
 			loadedScene = name;
 			Time.timeSinceLevelLoadStart = Time.time;
 			Log("[scene] " + name);
-			if (SceneLoaded != null) SceneLoaded(name);
 			Action builder;
 			deferAwake = new List<Behaviour>();
 			try
