@@ -6,9 +6,7 @@ using Xunit;
 // Mouse tab jobs (T10-T16), behind the binary check of a title built the start's way.
 public class MouseTests
 {
-	static Play Title(Action save = null) { return Play.Title(save); }
-	static void Idle(Play play) { play.Idle(); }
-	static void Go(Play play, float x, float y) { play.Tap(x, y); Idle(play); }
+	static void Go(Play play, float x, float y) { play.Tap(x, y); play.Idle(); }
 	static void Drag(Play play, float x1, float y1, float x2, float y2)
 	{
 		Input.Drag(Runtime.frame, new Vector2(x1, Screen.height - y1), new Vector2(x2, Screen.height - y2), 12);
@@ -40,7 +38,7 @@ public class MouseTests
 	[Fact]
 	public void MouseTabShowsTheTeamAndATappedUnitsStats()
 	{
-		using (Play play = Title())
+		using (Play play = Play.Title())
 		{
 			Go(play, TAB_X, TAB_Y);
 			Assert.Equal(PAGE_INDEX.MOUSE, TitleSceneCtrl.currentPage);
@@ -54,7 +52,7 @@ public class MouseTests
 	[Fact]
 	public void StatPagesShowAMouseAndAHeroByTheirTableAndLevel()
 	{
-		using (Play play = Title(() => { Mice("0*2", "2*0", "3*0"); Heroes("3*2*1*1"); }))
+		using (Play play = Play.Title(() => { Mice("0*2", "2*0", "3*0"); Heroes("3*2*1*1"); }))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 98, 219);
@@ -62,7 +60,7 @@ public class MouseTests
 			Assert.Equal("3", Number(238, 150, 300));
 			Assert.Equal("120", Number(438, 150, 300));
 			Assert.Equal("360", Number(438, 360, 520));
-			play.Key(KeyCode.Escape); Idle(play);
+			play.Key(KeyCode.Escape); play.Idle();
 			Go(play, 182, 743);
 			Assert.Equal(PAGE_INDEX.HERO, TitleSceneCtrl.currentPage);
 			Go(play, 110, 226);
@@ -76,7 +74,7 @@ public class MouseTests
 	[Fact]
 	public void PowerUpSpendsPooledExpAndSavesTheLevel()
 	{
-		using (Play play = Title(() => PlayerPrefs.SetInt("EXP", 1000)))
+		using (Play play = Play.Title(() => PlayerPrefs.SetInt("EXP", 1000)))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 114, 563);
@@ -92,7 +90,7 @@ public class MouseTests
 	[InlineData(100000, 9)]
 	public void PowerUpIsDeadWithTooLittleExpOrAtMaxLevel(int exp, int level)
 	{
-		using (Play play = Title(() => { PlayerPrefs.SetInt("EXP", exp); Mice("0*" + level, "2*0", "3*0"); }))
+		using (Play play = Play.Title(() => { PlayerPrefs.SetInt("EXP", exp); Mice("0*" + level, "2*0", "3*0"); }))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 114, 563);
@@ -105,7 +103,7 @@ public class MouseTests
 	[Fact]
 	public void EvolveSpendsSeedsAndTheMouseBecomesItsNextForm()
 	{
-		using (Play play = Title(() => { PlayerPrefs.SetInt("SEED", 7); Mice("0*9", "2*0", "3*0"); }))
+		using (Play play = Play.Title(() => { PlayerPrefs.SetInt("SEED", 7); Mice("0*9", "2*0", "3*0"); }))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 319, 563);
@@ -123,7 +121,7 @@ public class MouseTests
 	[InlineData(100, 5)]
 	public void EvolveRefusesWithTooFewSeedsOrBelowMaxLevelInClass0(int seeds, int level)
 	{
-		using (Play play = Title(() => { PlayerPrefs.SetInt("SEED", seeds); Mice("0*" + level, "2*0", "3*0"); }))
+		using (Play play = Play.Title(() => { PlayerPrefs.SetInt("SEED", seeds); Mice("0*" + level, "2*0", "3*0"); }))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 319, 563);
@@ -143,7 +141,7 @@ public class MouseTests
 	[Fact]
 	public void TeamIsArrangedByDraggingAndSortedAndTheSelectionSaved()
 	{
-		using (Play play = Title(() => Mice("0*0", "2*0", "3*0", "1*0", "6*1", "7*0")))
+		using (Play play = Play.Title(() => Mice("0*0", "2*0", "3*0", "1*0", "6*1", "7*0")))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 525, 563);
@@ -166,7 +164,7 @@ public class MouseTests
 	[Fact]
 	public void HeroListIsSortedAndPaged()
 	{
-		using (Play play = Title(() => { PlayerPrefs.SetInt("HERO_BOX_MAX", 24); Heroes("3*2*17*1", "1*0*1*1"); }))
+		using (Play play = Play.Title(() => { PlayerPrefs.SetInt("HERO_BOX_MAX", 24); Heroes("3*2*17*1", "1*0*1*1"); }))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 182, 743);
@@ -185,7 +183,7 @@ public class MouseTests
 	[Fact]
 	public void ChosenHeroesAreSoldForTheirExp()
 	{
-		using (Play play = Title(() => Heroes("3*2*1*1", "3*2*1*1", "0*0*1*1")))
+		using (Play play = Play.Title(() => Heroes("3*2*1*1", "3*2*1*1", "0*0*1*1")))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 457, 743);
@@ -205,7 +203,7 @@ public class MouseTests
 	[Fact]
 	public void SellingWithNoHeroChosenOpensNothing()
 	{
-		using (Play play = Title(() => Heroes("3*2*1*1")))
+		using (Play play = Play.Title(() => Heroes("3*2*1*1")))
 		{
 			Go(play, TAB_X, TAB_Y);
 			Go(play, 457, 743);

@@ -9,15 +9,12 @@ using Xunit;
 // binary check: the title is built the start's way and stepped on after the quit request.
 public class SettingsTests
 {
-	static Play Title(Action setup = null) { return Play.Title(setup); }
-	static void Idle(Play play) { play.Idle(); }
-
-	static void Open(Play play, float x, float y) { play.Tap(x, y); Idle(play); }
+	static void Open(Play play, float x, float y) { play.Tap(x, y); play.Idle(); }
 
 	// The settings tab, then a page of its hub.
 	static Play Page(float x, float y, Action setup = null)
 	{
-		Play play = Title(setup);
+		Play play = Play.Title(setup);
 		Open(play, 576, 900);
 		Assert.Equal(PAGE_INDEX.SETTING, TitleSceneCtrl.currentPage);
 		if (x > 0) Open(play, x, y);
@@ -202,7 +199,7 @@ public class SettingsTests
 	// Back from a cleared event (MAP_EVENT EVENT_CLEAR) whose reward is 3 cheese.
 	static Play EventCleared(string uuid)
 	{
-		return Title(() =>
+		return Play.Title(() =>
 		{
 			PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.EVENT_CLEAR);
 			PlayerPrefs.SetString("EVENT_DATA_SAVE", "1*3*0*" + (int)SERVER_ITEM.CHEESE_1);
@@ -223,7 +220,7 @@ public class SettingsTests
 			Assert.True(play.Drawn("GUIs/clear/text_cheese"));
 			play.Frames(150);
 			TapOn(play, "GUIs/title/buttons/ok_btn");
-			Idle(play);
+			play.Idle();
 			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
 			Assert.Null(UserDataCtrl.game_event);
 		}
@@ -238,7 +235,7 @@ public class SettingsTests
 	[Fact]
 	public void AreaClearGivesItsCheeseOnceADay()
 	{
-		using (Play play = Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR)))
+		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR)))
 		{
 			Assert.Equal(PAGE_INDEX.AREA_CLEAR, TitleSceneCtrl.currentPage);
 			Assert.Equal(UserDataCtrl.stageClearCheese, UserDataCtrl.getCheese());
@@ -246,7 +243,7 @@ public class SettingsTests
 			// Back from the same area's boss again today: no page, no cheese.
 			PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR);
 			Runtime.LoadScene("Title");
-			Idle(play);
+			play.Idle();
 			Assert.NotEqual(PAGE_INDEX.AREA_CLEAR, TitleSceneCtrl.currentPage);
 			Assert.Equal(UserDataCtrl.stageClearCheese, UserDataCtrl.getCheese());
 		}

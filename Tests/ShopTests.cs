@@ -37,8 +37,7 @@ public class ShopTests
 		return play;
 	}
 
-	static void Idle(Play play) { play.Idle(); }
-	static void Go(Play play, float x, float y) { play.Tap(x, y); Idle(play); }
+	static void Go(Play play, float x, float y) { play.Tap(x, y); play.Idle(); }
 
 	static bool Dialog(string text) { return GUI.lastFrame.Any(d => d.owner == "CommonDialog" && d.what.EndsWith(text)); }
 
@@ -56,7 +55,7 @@ public class ShopTests
 		Rect r = GUI.lastFrame.First(d => d.owner == "CommonDialog" && d.what.EndsWith(button)).screen;
 		play.Tap(r.x + r.width / 2, r.y + r.height / 2);
 		play.Frames(60);
-		Idle(play);
+		play.Idle();
 	}
 
 	// The digits drawn at this height, left to right.
@@ -84,7 +83,7 @@ public class ShopTests
 			if (ok != null) play.Tap(ok.screen.x + ok.screen.width / 2, ok.screen.y + ok.screen.height / 2);
 			return TitleSceneCtrl.currentPage == PAGE_INDEX.GACHA;
 		}, 900);
-		Idle(play);
+		play.Idle();
 	}
 
 	static List<HeroUnit> Heroes()
@@ -100,15 +99,15 @@ public class ShopTests
 			Shop(play, HUB_CHEESE);
 			Assert.Equal(PAGE_INDEX.CHEESE_SHOP, TitleSceneCtrl.currentPage);
 			play.Key(KeyCode.Escape);
-			Idle(play);
+			play.Idle();
 			Go(play, HUB_X, HUB_ITEM);
 			Assert.Equal(PAGE_INDEX.ITEM_SHOP, TitleSceneCtrl.currentPage);
 			play.Key(KeyCode.Escape);
-			Idle(play);
+			play.Idle();
 			Go(play, HUB_X, HUB_WEAPON);
 			Assert.Equal(PAGE_INDEX.WEAPON_SHOP, TitleSceneCtrl.currentPage);
 			play.Key(KeyCode.Escape);
-			Idle(play);
+			play.Idle();
 			Assert.Equal(PAGE_INDEX.SHOP, TitleSceneCtrl.currentPage);
 		}
 	}
