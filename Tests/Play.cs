@@ -9,11 +9,12 @@ using Xunit;
 public class Play : IDisposable
 {
 	public Stage stage;
+	public System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
 
 	public Play(string scene = null)
 	{
 		stage = Stage.Start(null);
-		Runtime.Log = s => { };
+		Runtime.Log = s => log.Add(s);
 		if (scene != null) Runtime.LoadScene(scene);
 	}
 
@@ -63,5 +64,10 @@ public class Play : IDisposable
 
 	public bool Drawn(string what) { return GUI.lastFrame.Any(d => d.what.Contains(what)); }
 
-	public void Dispose() { Runtime.Log = s => Console.WriteLine(s); }
+	// Fails the test when the game logged an exception.
+	public void Dispose()
+	{
+		Runtime.Log = s => Console.WriteLine(s);
+		Assert.DoesNotContain(log, s => s.StartsWith("[exception]"));
+	}
 }

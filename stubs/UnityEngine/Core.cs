@@ -471,6 +471,8 @@ namespace UnityEngine
 			StartPending();
 			foreach (Behaviour b in Live()) if (b.enabledFlag) Call(b, "LateUpdate");
 			StartPending();
+			// Destroyed after the update loop, before anything is drawn.
+			FlushDestroy();
 			// Drawn back (highest depth; the first made among equals) to front; a mouse event goes
 			// to the front first, as Unity sends it.
 			List<Behaviour> paint = Live().OrderByDescending(b => GUI.DepthOf(b)).ToList();
