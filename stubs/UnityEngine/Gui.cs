@@ -97,16 +97,26 @@ namespace UnityEngine
 		static object current;
 		internal static bool inputPass;
 		static bool releaseUsed;
+		// The control that the press began on (its behaviour and its place in that OnGUI): only it
+		// answers the release, as Unity's hot control.
+		static object hotOwner;
+		static int hotControl = -1, control;
 		public static List<GUIDraw> draws = new List<GUIDraw>();
 		public static List<GUIDraw> lastFrame = new List<GUIDraw>();
 
 		internal static void Reset() { draws.Clear(); lastFrame.Clear(); depths.Clear(); }
 		internal static int DepthOf(object b) { int d; return depths.TryGetValue(b, out d) ? d : 0; }
-		internal static void BeginPass(bool input) { inputPass = input; releaseUsed = false; if (!input) draws = new List<GUIDraw>(); }
+		internal static void BeginPass(bool input)
+		{
+			inputPass = input; releaseUsed = false;
+			if (input && Input.GetMouseButtonDown(0)) hotOwner = null;
+			if (!input) draws = new List<GUIDraw>();
+		}
 		internal static void EndFrame() { lastFrame = draws; }
 		internal static void Enter(object behaviour)
 		{
 			current = behaviour;
+			control = 0;
 			matrix = Matrix4x4.identity;
 			color = backgroundColor = contentColor = Color.white;
 			enabled = true;
@@ -118,7 +128,7 @@ namespace UnityEngine
 			set { if (current != null) depths[current] = value; }
 		}
 
-		static Vector2 Offset { get { return groups.Count == 0 ? Vector2.zero : groups[groups.Count - 1]; } }
+		internal static Vector2 Offset { get { return groups.Count == 0 ? Vector2.zero : groups[groups.Count - 1]; } }
 		internal static Rect ToScreen(Rect r)
 		{
 			Vector2 o = Offset;
@@ -134,12 +144,16 @@ namespace UnityEngine
 		static string NameOf(Texture t) { return t == null ? "(none)" : t.name; }
 		static string NameOf(GUIContent c) { return c == null ? "" : c.image != null ? NameOf(c.image) + (string.IsNullOrEmpty(c.text) ? "" : " \"" + c.text + "\"") : "\"" + c.text + "\""; }
 
-		// True once a frame, for the first control whose rect holds the released tap.
+		// True once a frame, for the control that the press began on when the tap is released in it.
 		static bool Released(Rect r)
 		{
-			if (!inputPass || releaseUsed || !enabled || !Input.GetMouseButtonUp(0)) return false;
+			if (!inputPass) return false;
+			int id = control++;
+			if (releaseUsed || !enabled) return false;
 			Vector3 m = Input.mousePosition;
 			if (!ToScreen(r).Contains(new Vector2(m.x, Screen.height - m.y))) return false;
+			if (Input.GetMouseButtonDown(0)) { hotOwner = current; hotControl = id; releaseUsed = true; return false; }
+			if (!Input.GetMouseButtonUp(0) || hotOwner != current || hotControl != id) return false;
 			releaseUsed = true;
 			return true;
 		}
@@ -207,11 +221,13 @@ namespace UnityEngine
 		public static int hotControl, keyboardControl;
 		public static void RotateAroundPivot(float angle, Vector2 pivot)
 		{
+			pivot += GUI.Offset;
 			Matrix4x4 m = Matrix4x4.TRS(pivot, Quaternion.Euler(0, 0, angle), Vector3.one) * Matrix4x4.TRS(-pivot, Quaternion.identity, Vector3.one);
 			GUI.matrix = m * GUI.matrix;
 		}
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot)
 		{
+			pivot += GUI.Offset;
 			Matrix4x4 m = Matrix4x4.TRS(pivot, Quaternion.identity, new Vector3(scale.x, scale.y, 1)) * Matrix4x4.TRS(-pivot, Quaternion.identity, Vector3.one);
 			GUI.matrix = m * GUI.matrix;
 		}
