@@ -43,8 +43,6 @@ public static class Prefabs
 		Runtime.RegisterPrefab("Prefabs/PauseMenu", p => Make(p, typeof(PauseMenu)));
 		Runtime.RegisterPrefab("Prefabs/UI/mouse_stat", p => Set<MouseStatUI>(Make(p, typeof(SpriteManager), typeof(MouseStatUI)),
 			c => c.NTex = new Texture2D(512, 512) { name = p }));
-		Runtime.RegisterPrefab("Prefabs/Gacha", p => Make(p, typeof(SpriteManager), typeof(GachaPage)));
-		Runtime.RegisterPrefab("Prefabs/CardPage", p => Make(p, typeof(SpriteManager), typeof(CardPage)));
 		Runtime.RegisterPrefab("Prefabs/Stories/Story_", Story);
 		Runtime.RegisterPrefab("map/prefab/map", p => Map());
 		Runtime.RegisterPrefab("map/prefab/subarea/anim", p => Make(p, typeof(BoxCollider)));
@@ -76,20 +74,24 @@ public static class Prefabs
 		return go;
 	}
 
-	// One page with one blank panel: fades in, idles, and the story can end.
+	// Two pages of one blank panel each: each fades in and idles; a tap then slides the first page
+	// away to the second, and on the second ends the story.
 	static GameObject Story(string path)
 	{
 		GameObject go = Make(path, typeof(StoryCtrl));
-		StoryPage page = Child(go, "page", typeof(StoryPage)).GetComponent<StoryPage>();
-		page.Panels = new Texture2D[] { new Texture2D(576, 576) { name = path + "/0" } };
-		page.DisplayOrders = new int[1];
-		page.TransType = new TransitionType[] { TransitionType.Fade };
-		page.Alignments = new PanelAlignment[] { PanelAlignment.Wide };
-		page.VAlignments = new PanelVertAlignment[] { PanelVertAlignment.Top };
-		page.TransitionTimes = new float[] { 0.5f };
-		page.IdleTimes = new float[] { 1f };
-		page.Audios = new AudioClip[0];
-		page.AudioTimers = page.ShakeTimers = page.ShakeDurations = new float[0];
+		for (int i = 0; i < 2; i++)
+		{
+			StoryPage page = Child(go, "page" + i, typeof(StoryPage)).GetComponent<StoryPage>();
+			page.Panels = new Texture2D[] { new Texture2D(576, 576) { name = path + "/" + i } };
+			page.DisplayOrders = new int[1];
+			page.TransType = new TransitionType[] { TransitionType.Fade };
+			page.Alignments = new PanelAlignment[] { PanelAlignment.Wide };
+			page.VAlignments = new PanelVertAlignment[] { PanelVertAlignment.Top };
+			page.TransitionTimes = new float[] { 0.5f };
+			page.IdleTimes = new float[] { 1f };
+			page.Audios = new AudioClip[0];
+			page.AudioTimers = page.ShakeTimers = page.ShakeDurations = new float[0];
+		}
 		return go;
 	}
 

@@ -126,10 +126,14 @@ public class Stage
 
 	static void Game(bool boss)
 	{
-		Camera3D();
+		GameObject cam = Camera3D();
 		soundbank bank; soundbgm bgm;
 		Sound(out bank, out bgm);
-		new GameObject("control");
+		// The parent of the 2D sprites lies in the main camera's view, as far in front of it as
+		// makes half the screen's height (guiTOP, 15 units at 32 pixels a unit) fill half the view.
+		GameObject control = new GameObject("control");
+		control.transform.parent = cam.transform;
+		control.transform.localPosition = new Vector3(0, 0, Screen.height / 2f / 32f / Mathf.Tan(cam.camera.fieldOfView / 2f * Mathf.Deg2Rad));
 		GameObject go = new GameObject("GameCtrl");
 		if (boss) go.AddComponent<BossSceneCtrl>();
 		GameCtrl ctrl = go.AddComponent<GameCtrl>();

@@ -376,12 +376,14 @@ public class BattleTests
 		using (Play p = new Play())
 		{
 			UserDataCtrl.initAllData();
-			SetStock(WEAPON_INDEX.ONION, 1);
+			SetStock(WEAPON_INDEX.ONION, 2);
 			GameCtrl g = Open(p, false, 1, 1);	// stage 1 deals soft rocks
 			JewelPiece rock = g.jewelctl.GetSoftRocks()[0];
 			TapItem(p, g, 6);
-			TapAt(p, g.jewelctl.get3DPos(rock.sprite));
-			Assert.Equal(0, ItemInventory.inst.getItemCount(WEAPON_INDEX.ONION));
+			// a tap where the rock is drawn: its cell on the board (board units are screen * sdp, y up)
+			Input.Tap(Runtime.frame, (rock.pos + Vector2.one * g.board.board_cell_w / 2f) / g.board.sdp);
+			p.Frames(3);
+			Assert.Equal(1, ItemInventory.inst.getItemCount(WEAPON_INDEX.ONION));
 			Assert.Equal(JEWEL_STATE.JEWEL_STATE_BLOWUP, rock.state);
 		}
 	}

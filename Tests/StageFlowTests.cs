@@ -77,12 +77,15 @@ public class StageFlowTests
 			Assert.Equal("0_0_0", PlayerPrefs.GetString("STORY_VIEWED", ""));
 			Assert.True(UserDataCtrl.getStory("Prefabs/Stories/Story_0_0_0"));
 			// The first tap ends the panel's half-second fade at once, the second (on a finished
-			// page) ends the story.
+			// page) slides it away to the next page; the skip button at the bottom right ends the story.
 			StoryCtrl story = Object.FindObjectOfType<StoryCtrl>();
 			Assert.False(story.showTap);
 			play.Tap(320, 400);
 			Assert.True(story.showTap);
 			play.Tap(320, 400);
+			play.Until(() => play.Drawn("Prefabs/Stories/Story_0_0_0/1"), 60);
+			Assert.Equal("Story", Runtime.loadedScene);
+			play.Tap(590, 915);
 			play.Until(() => Runtime.loadedScene == "game", 10);
 			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && TutorialCtrl.inst != null && BoardReady(), 900);
 			play.Frames(2);

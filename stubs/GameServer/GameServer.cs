@@ -37,11 +37,6 @@ public class GameServer
 		return s;
 	}
 
-	public void Stop()
-	{
-		listener.Stop();
-	}
-
 	async Task AcceptLoop()
 	{
 		try

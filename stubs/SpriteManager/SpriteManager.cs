@@ -48,7 +48,8 @@ public class SpriteManager : MonoBehaviour {
 	public void UpdateUV(Sprite sprite) {
 	}
 
+	// The offset lies in the owner's space: it moves, turns and scales with the owner.
 	public Vector3 get3DPos(Sprite sprite) {
-		return sprite.client.transform.position + sprite.offset;
+		return sprite.client.transform.TransformPoint(sprite.offset);
 	}
 }
