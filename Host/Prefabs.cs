@@ -50,6 +50,10 @@ public static class Prefabs
 		Runtime.RegisterPrefab("map/prefab/subarea/anim", p => Make(p, typeof(BoxCollider)));
 		Runtime.RegisterPrefab("map/prefab/subarea/cleared", p => Make(p, typeof(BoxCollider)));
 		Runtime.RegisterPrefab("map/prefab/cpaw", p => Make(p, typeof(MeshRenderer)));  // and cpawlock
+		// The map's dialog background, whose size lays out its rows (SelectAreaPage.cs:271-277):
+		// rows 541 wide (drawFBMsg) inside its width - 70, one event card 432 high (drawEvent) inside
+		// its height - 200.
+		Resources.sizes["GUIs/ainfo/dbrownbg"] = new Vector2(541 + 70, 432 + 200);
 	}
 
 	static GameObject Make(string path, params Type[] types) { return new GameObject(Path.GetFileName(path), types); }

@@ -233,7 +233,7 @@ public class StageFlowTests
 	}
 
 	// Every wave falls as the game's editor key (End) fells it, until the clear screen shows.
-	static void CatsFall(Play play)
+	internal static void CatsFall(Play play)
 	{
 		GameCtrl g = GameCtrl.inst;
 		for (int w = 0; w < 20 && Object.FindObjectOfType<ConGrat>() == null; w++)

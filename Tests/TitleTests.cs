@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -54,9 +55,9 @@ public class TitleTests
 			int presents = UserDataCtrl.xtraPresents.Count;
 			play.Until(() => play.Drawn("title/buttons/ok_btn") && GUI.lastFrame.Any(d => d.owner == "LoginBonus"));
 			play.Frames(60);
-			play.Tap(320, 512);
+			TapOn(play, "title/buttons/ok_btn");
 			play.Frames(60);
-			play.Tap(320, 452);
+			TapOn(play, "title/buttons/ok_btn");
 			play.Until(() => LoginBonus.inst == null);
 			Assert.Equal(presents + 1, UserDataCtrl.xtraPresents.Count);
 			Assert.Contains(UserDataCtrl.xtraPresents.Last().MakeString(), PlayerPrefs.GetString("XTRA_PRESENTS", ""));
@@ -491,8 +492,6 @@ public class TitleTests
 		}
 	}
 
-	// The event's start button is left untapped: with the 64x64 placeholder art the card, laid out
-	// from its textures' sizes, puts it under the lab tab, which is drawn first and takes the tap.
 	[Fact]
 	public void TheServersEventIsListedWithItsRankRange()
 	{
@@ -503,7 +502,63 @@ public class TitleTests
 			play.Until(() => play.Drawn("ainfo/evt_start_btn"));
 			play.Frames(30);
 			Assert.Contains(GUI.lastFrame, d => d.what == "\"Cat festival\"");
-			Assert.Equal(3, GUI.lastFrame.Count(d => d.what == "GUIs/title/numbers/9" && d.screen.height < 30));
+			Assert.Equal(6, GUI.lastFrame.Count(d => d.what == "GUIs/title/numbers/9" && d.screen.height < 30));
+		}
+	}
+
+	// The map's event list, opened from its icon and left still.
+	static void OpenEvents(Play play)
+	{
+		TapOn(play, "ainfo/evticon");
+		play.Until(() => play.Drawn("ainfo/evt_start_btn"));
+		play.Frames(30);
+	}
+
+	[Fact]
+	public void AnEventStartedFromTheMapIsDownloadedPlayedAndItsRewardGiven()
+	{
+		using (Play play = Play.Title())
+		{
+			File.Delete(ServerControl.GetCacheFileName(1, 0));
+			OpenEvents(play);
+			TapOn(play, "ainfo/evt_start_btn");
+			play.Until(() => play.Drawn("ainfo/event_btn_go"));
+			play.Frames(30);
+			TapOn(play, "ainfo/event_btn_go");
+			play.Until(() => On(PAGE_INDEX.SELECT_EVENT_HERO));
+			Assert.Contains("/event_data/droid/evt_1.unity3d", Stage.server.requests);
+			Assert.True(File.Exists(ServerControl.GetCacheFileName(1, 0)));
+			play.Tap(320, 748);
+			play.Until(() => On(PAGE_INDEX.SETUP));
+			play.Tap(320, 780);
+			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted, 900);
+			RivalCtl cats = GameCtrl.inst.rivalctl;
+			Assert.Equal(new[] { "Yokai1", "Yopparai3" }, Enumerable.Range(0, cats.getCount()).Select(i => cats.getCat(i).gobj.name));
+			StageFlowTests.CatsFall(play);
+			play.Frames(300);
+			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
+			play.Until(() => On(PAGE_INDEX.EVENT_FINISHED));
+			play.Until(() => play.Drawn("GUIs/event/get"));
+			Assert.Contains("/api/event/clear", Stage.server.requests);
+			Assert.Equal(1, UserDataCtrl.getSeedCount());
+			Assert.Equal(1, UserDataCtrl.GetEventCleared(1, 0));
+		}
+	}
+
+	[Fact]
+	public void ARankOnePlayerIsRefusedTheEventForHigherRanks()
+	{
+		using (Play play = Play.Title())
+		{
+			OpenEvents(play);
+			// The second card is below the first: the list is dragged up to it.
+			Input.Drag(Runtime.frame, new Vector2(320, Screen.height - 680), new Vector2(320, Screen.height - 230), 10);
+			play.Frames(15);
+			Rect r = GUI.lastFrame.Last(d => d.what.Contains("ainfo/evt_start_btn")).screen;
+			play.Tap(r.center.x, r.center.y);
+			play.Until(() => play.Drawn("ainfo/text_event_norank"));
+			Assert.Null(UserDataCtrl.game_event);
+			Assert.DoesNotContain(GUI.lastFrame, d => d.what.Contains("event_btn_go"));
 		}
 	}
 

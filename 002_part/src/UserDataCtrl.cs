@@ -462,6 +462,7 @@ public static class UserDataCtrl
 		game_event.remains = int.Parse(evtdic["remains"].ToString());
 		game_event.hero = evtdic[lv + "getchar"].ToString();
 		game_event.url = evtdic[lv + "file_url"].ToString();
+		game_event.filesize = int.Parse(evtdic[lv + "file_size"].ToString());
 		game_event.jewelcut = evtdic["delete_jewels"].ToString();
 		game_event.save();
 	}

@@ -1,11 +1,14 @@
 // Stands in for the game's server (api.game-server.example, dl.game-server.example).
 // A small HTTP/1.1 server on 127.0.0.1 that the engine stand-in's WWW reaches through HTTP_PROXY,
 // so requests come in proxy form ("POST http://api.game-server.example/api/version HTTP/1.1").
-// It answers each path ServerControl posts to, in the shape its handler reads (strings only);
-// everything else, the downloads under /event_data/ included, answers 404. State is in memory.
+// It answers each path ServerControl posts to, in the shape its handler reads (strings only),
+// and serves the download host's event bundles (/event_data/...); everything else answers 404.
+// State is in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -80,18 +83,39 @@ public class GameServer
 			// Absolute form (proxy) or origin form: keep the path only.
 			string path = req[1].StartsWith("/") ? req[1] : new Uri(req[1]).AbsolutePath;
 			string reply = null;
+			byte[] bundle = null;
 			lock (requests) requests.Add(path);
 			if (path.StartsWith("/api/"))
 			{
 				lock (this) reply = Answer(path.Substring(5), Encoding.UTF8.GetString(body));
 			}
-			byte[] data = Encoding.UTF8.GetBytes(reply ?? "not found");
-			string status = reply != null ? "200 OK" : "404 Not Found";
-			string type = reply != null ? "application/json" : "text/plain";
+			else if (path.StartsWith("/event_data/")) bundle = Bundle(Path.GetFileNameWithoutExtension(path));
+			byte[] data = bundle ?? Encoding.UTF8.GetBytes(reply ?? "not found");
+			string status = reply != null || bundle != null ? "200 OK" : "404 Not Found";
+			string type = bundle != null ? "application/octet-stream" : reply != null ? "application/json" : "text/plain";
 			byte[] rh = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + type + "; charset=utf-8\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n");
 			ns.Write(rh, 0, rh.Length);
 			ns.Write(data, 0, data.Length);
 		}
+	}
+
+	// The download host's event_data/<platform>/<name>.unity3d: the engine stand-in's plain bundle
+	// (a zip of named entries) of the files in server_data/event_data/<name>, made now; data_none is
+	// the empty bundle; null (404) for any other name.
+	byte[] Bundle(string name)
+	{
+		string dir = Path.Combine(dataDir, "event_data", name);
+		if (!Directory.Exists(dir) && name != "data_none") return null;
+		MemoryStream ms = new MemoryStream();
+		using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+			if (Directory.Exists(dir))
+				foreach (string f in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
+				{
+					ZipArchiveEntry e = zip.CreateEntry(Path.GetFileName(f));
+					e.LastWriteTime = new DateTimeOffset(2013, 1, 1, 0, 0, 0, TimeSpan.Zero);
+					using (Stream s = e.Open()) s.Write(File.ReadAllBytes(f));
+				}
+		return ms.ToArray();
 	}
 
 	// The bodies are JSON built by string concatenation; read the quoted field asked for.
@@ -157,7 +181,10 @@ public class GameServer
 			}
 			return "{\"status\":\"0\"}";
 		case "event":
-			return File.ReadAllText(Path.Combine(dataDir, "events.json"));
+			// Each difficulty's file_size is that of the bundle its file_url names (the game checks
+			// its cached copy against it).
+			return Regex.Replace(File.ReadAllText(Path.Combine(dataDir, "events.json")), "\"(\\w+_)file_url\":\"[^\"]*/([^/\"]+)\\.unity3d\"",
+				m => m.Value + ",\"" + m.Groups[1].Value + "file_size\":\"" + (Bundle(m.Groups[2].Value) ?? new byte[0]).Length + "\"");
 		case "event/remains":
 			return "{\"event_id\":\"" + Field(body, "event_id") + "\",\"remains\":\"0\"}";
 		case "event/clear":

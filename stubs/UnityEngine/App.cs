@@ -24,7 +24,7 @@ namespace UnityEngine
 		public static int targetFrameRate = 30;
 		public static bool runInBackground;
 		public static string dataPath { get { return Path.GetFullPath("."); } }
-		public static string persistentDataPath { get { return Path.Combine(Path.GetTempPath(), "game-persistent"); } }
+		public static string persistentDataPath { get { return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-persistent")).FullName; } }
 		public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "game-cache"); } }
 		public static string loadedLevelName { get { return Runtime.loadedScene; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
@@ -192,7 +192,7 @@ namespace UnityEngine
 		public Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
 		public bool isDone { get { task.Wait(); return true; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public AssetBundle assetBundle { get { return null; } }
+		public AssetBundle assetBundle { get { task.Wait(); return AssetBundle.Read(bytes); } }
 		public Texture2D texture { get { return new Texture2D(64, 64); } }
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, null) { }

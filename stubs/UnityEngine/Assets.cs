@@ -1,10 +1,14 @@
 // Stand-in for the Unity engine (UnityEngine): assets and Resources.Load. Text assets are read
 // from files under the Resources root; art is a blank placeholder of the asked type named by its
-// path; a prefab path gives the placeholder object that the start registered for it.
+// path (64 x 64, or the size the start registered for it); a prefab path gives the placeholder
+// object that the start registered for it. Asset bundles in a plain form (a zip of named entries).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 
 namespace UnityEngine
@@ -88,6 +92,9 @@ namespace UnityEngine
 		public static string root = "Resources";
 		static Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		public static List<string> loaded = new List<string>();
+		// The blank placeholders' sizes for the few art paths whose size the layout depends on (the
+		// start registers them); other textures are 64 x 64.
+		public static Dictionary<string, Vector2> sizes = new Dictionary<string, Vector2>();
 		internal static void ClearCache() { cache.Clear(); loaded.Clear(); }
 
 		static string FindFile(string path)
@@ -152,7 +159,8 @@ namespace UnityEngine
 			}
 			if (type == typeof(TextAsset)) return null;
 			Object asset;
-			if (type == typeof(Texture) || type == typeof(Texture2D)) asset = new Texture2D(64, 64);
+			Vector2 size;
+			if (type == typeof(Texture) || type == typeof(Texture2D)) asset = sizes.TryGetValue(path, out size) ? new Texture2D((int)size.x, (int)size.y) : new Texture2D(64, 64);
 			else if (type == typeof(Material)) asset = new Material((Shader)null);
 			else asset = (Object)Activator.CreateInstance(type, true);
 			asset.name = path;
@@ -170,13 +178,57 @@ namespace UnityEngine
 		public static void UnloadAsset(Object o) { }
 	}
 
+	// A plain form of the engine's bundles: a zip of named entries. An entry's extension gives what
+	// Load makes of it: a TextAsset for text, a blank AudioClip for a sound (.ogg), and for a
+	// prefab the start's placeholder at the path on its first line (an empty object if none), with
+	// each further "Component.field=value" line set on it.
 	public class AssetBundle : Object
 	{
+		Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
 		public Object mainAsset;
-		public Object Load(string name) { return null; }
-		public Object Load(string name, Type type) { return null; }
-		public bool Contains(string name) { return false; }
-		public void Unload(bool all) { }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] data) { return null; }
+
+		// The bundle in the bytes, or null when they are not one.
+		internal static AssetBundle Read(byte[] data)
+		{
+			AssetBundle bundle = new AssetBundle();
+			try
+			{
+				using (ZipArchive zip = new ZipArchive(new MemoryStream(data)))
+					foreach (ZipArchiveEntry e in zip.Entries)
+						using (Stream s = e.Open())
+						using (MemoryStream m = new MemoryStream()) { s.CopyTo(m); bundle.entries[e.Name] = m.ToArray(); }
+			}
+			catch (InvalidDataException) { return null; }
+			return bundle;
+		}
+
+		public Object Load(string name)
+		{
+			string entry = entries.Keys.FirstOrDefault(k => Path.GetFileNameWithoutExtension(k) == name);
+			if (entry == null) return null;
+			string text = Encoding.UTF8.GetString(entries[entry]);
+			switch (Path.GetExtension(entry))
+			{
+				case ".prefab": return Runtime.AsAsset(() => Prefab(name, text.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)));
+				case ".ogg": return new AudioClip { name = name };
+				default: return new TextAsset { name = name, text = text, bytes = entries[entry] };
+			}
+		}
+
+		static GameObject Prefab(string name, string[] lines)
+		{
+			GameObject go = (lines.Length > 0 ? Runtime.BuildPrefab(lines[0]) : null) ?? new GameObject(name);
+			foreach (string line in lines.Skip(1))
+			{
+				int dot = line.IndexOf('.'), eq = line.IndexOf('=');
+				Type type = Runtime.FindType(line.Substring(0, dot));
+				Component c = go.GetComponent(type) ?? go.AddComponent(type);
+				FieldInfo f = type.GetField(line.Substring(dot + 1, eq - dot - 1));
+				f.SetValue(c, Convert.ChangeType(line.Substring(eq + 1), f.FieldType, CultureInfo.InvariantCulture));
+			}
+			return go;
+		}
+
+		public void Unload(bool all) { entries.Clear(); }
 	}
 }
