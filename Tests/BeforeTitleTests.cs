@@ -10,7 +10,7 @@ public class BeforeTitleTests
 	static Play Start(string uuid, Action save = null)
 	{
 		Play play = new Play("before_title");
-		ServerControl.inst = null; // the last run's objects went with its engine
+		ServerControl.inst = null; UserDataCtrl.runDate = null; // a new run: the last run's objects went with its engine
 		BeforeTitleCtrl.inst = null;
 		PlayerPrefs.SetString("SNSUUID", uuid);
 		if (save != null) save();
@@ -206,7 +206,8 @@ public class BeforeTitleTests
 	public void X1_StartChecksTheVersionPauseSchedulesNotificationsAndEnergyTicks()
 	{
 		UserDataCtrl.hasInviteCode = false;
-		using (Play play = Start("bt-x1", () => PlayerPrefs.SetInt("ENERGY", 0)))
+		// A second start of the day: the day's server calls are made again.
+		using (Play play = Start("bt-x1", () => { PlayerPrefs.SetInt("ENERGY", 0); PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd")); }))
 		{
 			Assert.True(UserDataCtrl.hasInviteCode); // the version answer's invite_flag
 			Assert.True(ServerControl.versionIsLeast && ServerControl.versionIsBest);

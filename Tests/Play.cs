@@ -18,10 +18,11 @@ public class Play : IDisposable
 		if (scene != null) Runtime.LoadScene(scene);
 	}
 
-	// The title for a named player past the tutorial who had today's login bonus, on a device the
-	// server has not seen, stepped on past the title's binary check until it takes input; save()
-	// adds to the save. The game's statics outlive an engine reset, as in one app process: the
-	// ones a save fills are emptied, so that they are read from this save again.
+	// The title for a named player past the tutorial who had today's login bonus and, in this run,
+	// today's server data, on a device the server has not seen, stepped on past the title's binary
+	// check until it takes input; save() adds to the save. The game's statics outlive an engine
+	// reset, as in one app process: the ones a save fills are emptied, so that they are read from
+	// this save again.
 	public static Play Title(Action save = null)
 	{
 		Play play = new Play();
@@ -30,7 +31,7 @@ public class Play : IDisposable
 		PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd"));
 		PlayerPrefs.SetString("SNSUUID", Guid.NewGuid().ToString());
 		ServerControl.inst = null; MouseInventory.inst = null; HeroInventory.inst = null;
-		UserDataCtrl.canDoLoginBonus = false;
+		UserDataCtrl.canDoLoginBonus = false; UserDataCtrl.runDate = DateTime.Now.ToString("yyyyMMdd");
 		UserDataCtrl.game_event = null;
 		UserDataCtrl.PurchaseHistory.Clear();
 		UserDataCtrl.xtraPresents.Clear();

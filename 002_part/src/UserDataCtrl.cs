@@ -28,6 +28,7 @@ public static class UserDataCtrl
 	public static bool hasInviteCode;
 	public static bool canDoLoginBonus;
 	public static bool dayHasChanged;
+	public static string runDate; // the date this run last saw in SetDayChange
 	public static bool fb_did_connect;
 	public static bool fbWritePm;
 	public const int stageClearCheese = 10;
@@ -135,11 +136,15 @@ public static class UserDataCtrl
 	// ---- day change and daily things ----
 
 	/// <summary>
-	/// On the first start of a new day the login bonus opens; the bonus day counts up while the
-	/// player comes back every day (day 20 is followed by day 1) and starts again at 1 after a gap.
+	/// The day counts as changed on the first call of a run (the once-a-day server data fill this
+	/// run's statics) and when the date moves on while it runs. On the first start of a new day the
+	/// login bonus opens; the bonus day counts up while the player comes back every day (day 20 is
+	/// followed by day 1) and starts again at 1 after a gap.
 	/// </summary>
 	public static void SetDayChange()
 	{
+		dayHasChanged |= runDate != today();
+		runDate = today();
 		string last = PlayerPrefs.GetString("LOGIN_DATE", string.Empty);
 		if(last != today())
 		{
