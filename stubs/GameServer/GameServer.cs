@@ -101,13 +101,16 @@ public class GameServer
 		return m.Success ? m.Groups[1].Value : string.Empty;
 	}
 
-	// "OK" for a code another uuid holds that this uuid may still enter, "NG" for its own code or
-	// a second entry, null for a code nobody holds. An OK is recorded.
+	// "OK" for a code another uuid holds (one given out here or a listed player's in players.txt)
+	// that this uuid may still enter, "NG" for its own code or a second entry, null for a code
+	// nobody holds. An OK is recorded.
 	string EnterInvite(string uuid, string code)
 	{
 		string owner = null;
 		foreach (KeyValuePair<string, string> kv in myCodes)
 			if (kv.Value == code) owner = kv.Key;
+		foreach (string line in File.ReadAllLines(Path.Combine(dataDir, "players.txt")))
+			if (!line.StartsWith("#") && line.Split(',')[1] == code) owner = line.Split(',')[0];
 		if (owner == null) return null;
 		if (owner == uuid || entered.ContainsKey(uuid)) return "NG";
 		entered[uuid] = code;
