@@ -83,6 +83,7 @@ public class StatusUI : SpriteManagerBehaviour {
 	/// </summary>
 	public void DrawMouseUI(int lane) {
 		HeroMouse hm = GameCtrl.inst.heroctl.GetHeroByIndex(lane);
+		if (hm == null) return;
 		GameCtrl.inst.beffect.JewelPowerDisplay(lane, GameCtrl.inst.board.board_t_ht, hm.attackMult * 10 / 250);
 	}
 
