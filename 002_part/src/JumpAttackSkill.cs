@@ -53,7 +53,7 @@ public class TripleSlashSkill : NormalAttackSkill
 		
 		protected override int GetCriticalSE()
 		{
-			return csound.SE_SLASH_CRITICAL_HIT;
+			return csound.SE_SLASH_HIT;
 		}
 	}
 	
@@ -71,12 +71,12 @@ public class TripleSlashSkill : NormalAttackSkill
 		
 		protected override int GetSE()
 		{
-			return csound.SE_IMPACT_HIT;
+			return csound.SE_HIT_FIRE;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return csound.SE_IMPACT_CRITICAL_HIT;
+			return csound.SE_HIT_FIRE;
 		}
 	}
 	
@@ -126,7 +126,7 @@ public class TripleSlashSkill : NormalAttackSkill
 		
 		protected override int GetCriticalSE()
 		{
-			return csound.SE_SLASH_CRITICAL_HIT;
+			return csound.SE_SLASH_HIT;
 		}
 		
 		public override bool skillActive()
@@ -294,12 +294,12 @@ public class TripleSlashSkill : NormalAttackSkill
 
 		protected override int GetSE()
 		{
-			return csound.SE_IMPACT_HIT;
+			return csound.SE_HIT_FIRE;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return csound.SE_IMPACT_CRITICAL_HIT;
+			return csound.SE_HIT_FIRE;
 		}
 	}
 	
@@ -414,7 +414,7 @@ public class TripleSlashSkill : NormalAttackSkill
 		
 		protected override int GetCriticalSE()
 		{
-			return csound.SE_SLASH_CRITICAL_HIT;
+			return csound.SE_SLASH_HIT;
 		}
 	}
 	////////////////////////
@@ -461,12 +461,12 @@ public class TripleSlashSkill : NormalAttackSkill
 	{
 		protected override int GetSE()
 		{
-			return csound.SE_IMPACT_HIT;
+			return csound.SE_SLASH_HIT;
 		}
 		
 		protected override int GetCriticalSE()
 		{
-			return csound.SE_IMPACT_CRITICAL_HIT;
+			return csound.SE_SLASH_HIT;
 		}
 	}
 
@@ -491,7 +491,7 @@ public class TripleSlashSkill : NormalAttackSkill
 		
 		protected override int GetCriticalSE()
 		{
-			return csound.SE_IMPACT_CRITICAL_HIT;
+			return csound.SE_IMPACT_HIT;
 		}
 		protected override void executeHit()
 		{

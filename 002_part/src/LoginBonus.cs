@@ -214,7 +214,7 @@ public override void process()
                 item_list[consecutive_days-1].stamp_rect       = ori_rect;
                 ani_scale = 1f;
                 dstate = DIALOG_STATE.IDLE;
-                csound.SeReq( csound.SE_LOGIN_BONUS );
+                csound.SeReq( csound.SE_COINS_NOT_ENOUGH );
             }else{
                 float width = ori_rect.width * ani_scale;
                 float height = ori_rect.height * ani_scale;

@@ -123,7 +123,7 @@ public class ShootSkill : SkillBase
 	}
 	
 	public virtual int getHitSE(){
-		return csound.SE_IMPACT_HIT;
+		return csound.SE_HIT_FIRE;
 	}
 	
 	public virtual string getAttackerEffect(){
@@ -500,7 +500,7 @@ public class KappaSkill : ShootSkill
 	}
 	
 	public override int getSE(){
-		return csound.SE_SHOOT_CUMBER;
+		return csound.SE_SHOOT_ARROW;
 	}
 	
 	public override int getHitSE(){
@@ -552,7 +552,7 @@ public class ArrowSkill : ShootSkill
 	
 	public override int getHitSE(){
 		// A crit uses a different hit sound from a normal hit.
-		return (isCrit)? csound.SE_ARROW_CRITICAL: csound.SE_HIT_ARROW;
+		return (isCrit)? csound.SE_SLASH_HIT: csound.SE_HIT_ARROW;
 	}
 	
 	public override string getPrefabname() {

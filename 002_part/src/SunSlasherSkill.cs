@@ -20,6 +20,6 @@ public class SunSlasherSkill : ChargeAttackSkill{
 		return csound.SE_SLASH_HIT;	
 	}
 	protected override int GetCriticalSE(){
-		return csound.SE_SLASH_CRITICAL_HIT;
+		return csound.SE_SLASH_HIT;
    	}	
 }

@@ -9,6 +9,6 @@ public class SwordAttackSkill : NormalAttackSkill
 		return csound.SE_SLASH_HIT;	
 	}
 	protected override int GetCriticalSE(){
-		return csound.SE_SLASH_CRITICAL_HIT;
+		return csound.SE_SLASH_HIT;
    	}
 }

@@ -18,9 +18,9 @@ public class ViolinBashSkill : ChargeAttackSkill
 	
 	protected override float getAnimHitTime( int cmbn ) { return 0.5f; }
 	protected override int GetSE(){
-		return csound.SE_VIOLIN_HIT;	
+		return csound.SE_HIT_SAMBA;	
 	}
 	protected override int GetCriticalSE(){
-		return csound.SE_VIOLIN_CRITICAL_HIT;
+		return csound.SE_HIT_SAMBA;
    	}
 }
