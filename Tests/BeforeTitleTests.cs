@@ -10,7 +10,7 @@ public class BeforeTitleTests
 	static Play Start(string uuid, Action save = null)
 	{
 		Play play = new Play("before_title");
-		ServerControl.inst = null; // the last run's objects went with its engine
+		ServerControl.inst = null; UserDataCtrl.runDate = null; // a new run: the last run's objects went with its engine
 		BeforeTitleCtrl.inst = null;
 		PlayerPrefs.SetString("SNSUUID", uuid);
 		if (save != null) save();
@@ -189,6 +189,19 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
+	public void AListedPlayersCodeEnteredFromTheStartGivesTheHero()
+	{
+		using (Play play = Start("bt-listed-" + Guid.NewGuid(), () => UserDataCtrl.xtraPresents.Clear()))
+		{
+			Open(play, 164, 903, BF_PAGE_INDEX.ITEM_CODE);
+			Assert.Equal(1, Enter(play, "P200001"));
+			Assert.Equal(1, HeroPresents());
+			Assert.StartsWith("0:30:1:", PlayerPrefs.GetString("XTRA_PRESENTS"));
+			Assert.Equal(1, PlayerPrefs.GetInt("INVITE_CODE_ENTERED"));
+		}
+	}
+
+	[Fact]
 	public void B6_AnEmptyCodeIsNotSent()
 	{
 		using (Play play = Start("bt-b6e"))
@@ -206,7 +219,8 @@ public class BeforeTitleTests
 	public void X1_StartChecksTheVersionPauseSchedulesNotificationsAndEnergyTicks()
 	{
 		UserDataCtrl.hasInviteCode = false;
-		using (Play play = Start("bt-x1", () => PlayerPrefs.SetInt("ENERGY", 0)))
+		// A second start of the day: the day's server calls are made again.
+		using (Play play = Start("bt-x1", () => { PlayerPrefs.SetInt("ENERGY", 0); PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.ToString("yyyyMMdd")); }))
 		{
 			Assert.True(UserDataCtrl.hasInviteCode); // the version answer's invite_flag
 			Assert.True(ServerControl.versionIsLeast && ServerControl.versionIsBest);
