@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// G1 puzzle, G2 battle, G3 items, G7 boss: the game scene the start builds, fed drags and taps.
+// The puzzle, the battle, items in battle and the boss: the game scene the start builds, fed drags and taps.
 public class BattleTests
 {
 	// Japan/Kyoto stage 0 (or stage, or its boss stage 2) with a save past the tutorial, at the first puzzle.

@@ -48,7 +48,7 @@ public class BeforeTitleTests
 	static int HeroPresents() { return UserDataCtrl.xtraPresents.FindAll(p => p.type == PRESENT_XTRA.HERO && p.id == 30 && p.count == 1).Count; }
 
 	[Fact]
-	public void B1_NewPlayerGoesToTheFirstStoryOthersToTheTitle()
+	public void NewPlayerGoesToTheFirstStoryOthersToTheTitle()
 	{
 		using (Play play = new Play("before_title"))
 		{
@@ -74,7 +74,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void B2_BackKeyAsksToExitOnTheStartPageAndGoesBackElsewhere()
+	public void BackKeyAsksToExitOnTheStartPageAndGoesBackElsewhere()
 	{
 		using (Play play = Start("bt-b2"))
 		{
@@ -91,7 +91,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void B3_FacebookLoginIsAnsweredNotSignedInAndLogoutClearsTheLogin()
+	public void FacebookLoginIsAnsweredNotSignedInAndLogoutClearsTheLogin()
 	{
 		using (Play play = Start("bt-b3"))
 		{
@@ -112,7 +112,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void B4_InviteMenuOpensBothPagesAndHidesEnterCodeOnceEntered()
+	public void InviteMenuOpensBothPagesAndHidesEnterCodeOnceEntered()
 	{
 		using (Play play = Start("bt-b4"))
 		{
@@ -130,7 +130,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void B5_MyCodeIsFetchedShownCopiedAndShared()
+	public void MyCodeIsFetchedShownCopiedAndShared()
 	{
 		using (Play play = Start("bt-b5"))
 		{
@@ -161,7 +161,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void B6_FriendsCodeGivesTheHeroOnceAndIsRefusedWhenRepeatedOwnOrUnknown()
+	public void FriendsCodeGivesTheHeroOnceAndIsRefusedWhenRepeatedOwnOrUnknown()
 	{
 		string me = "bt-b6-" + Guid.NewGuid(), friendCode;
 		using (Play play = Start("bt-b6-friend-" + Guid.NewGuid())) friendCode = MyCode(play);
@@ -202,7 +202,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void B6_AnEmptyCodeIsNotSent()
+	public void AnEmptyCodeIsNotSent()
 	{
 		using (Play play = Start("bt-b6e"))
 		{
@@ -216,7 +216,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void X1_StartChecksTheVersionPauseSchedulesNotificationsAndEnergyTicks()
+	public void StartChecksTheVersionPauseSchedulesNotificationsAndEnergyTicks()
 	{
 		UserDataCtrl.hasInviteCode = false;
 		// A second start of the day: the day's server calls are made again.
@@ -245,7 +245,7 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void X1_ANewerVersionOnTheServerOffersTheUpdateAndTheAccessIsLogged()
+	public void ANewerVersionOnTheServerOffersTheUpdateAndTheAccessIsLogged()
 	{
 		try
 		{

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Mouse tab jobs (T10-T16), behind the binary check of a title built the start's way.
+// The mouse tab and its pages, behind the binary check of a title built the start's way.
 public class MouseTests
 {
 	static void Go(Play play, float x, float y) { play.Tap(x, y); play.Idle(); }

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The settings tab and its pages (T22-T28), and the support code test of issue 7, behind the
+// The settings tab and its pages, and the support codes of the server stand-in, behind the
 // binary check: the title is built the start's way and stepped on after the quit request.
 public class SettingsTests
 {

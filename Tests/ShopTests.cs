@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Shop and lab jobs (T17-T21) and the store through the phone stand-in, behind the binary check
+// The shops and the lab, and the store through the phone stand-in, behind the binary check
 // of a title built the start's way.
 public class ShopTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// G4-G6, G8 and S1: pause, game over, clear, tutorial and story, through the scenes the start builds.
+// Pause, game over, clear, tutorial and story, through the scenes the start builds.
 public class StageFlowTests
 {
 	// A fresh engine and, as in a new process, the save's data read anew.

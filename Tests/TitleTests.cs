@@ -3,25 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs T1-T9: the title, behind its binary check (the title asks to quit at the end of its set-up;
+// The title and its map, stage, helper and set-up pages, behind its binary check (the title asks to quit at the end of its set-up;
 // the tests step frames on after that request).
 public class TitleTests
 {
-	// A title past its set-up with a named player (no nickname dialog) whose login bonus was taken.
-	static Play Title(int phase = 99, MAP_EVENT ev = MAP_EVENT.NO_EVENT)
-	{
-		Play play = new Play();
-		PlayerPrefs.SetInt("TUTORIAL_PHASE", phase);
-		if (ev != MAP_EVENT.NO_EVENT) PlayerPrefs.SetInt("MAP_EVENT", (int)ev);
-		PlayerPrefs.SetString("NICKNAME", "abc");
-		PlayerPrefs.SetString("LOGIN_DATE", System.DateTime.Now.ToString("yyyyMMdd"));
-		UserDataCtrl.canDoLoginBonus = false;
-		Runtime.LoadScene("Title");
-		play.Until(() => Runtime.quitRequested);
-		play.Until(() => TitleSceneCtrl.inst.state == PAGE_STATE.IDLE);
-		return play;
-	}
-
 	[Fact]
 	public void TheTitlesBinaryCheckAsksTheEngineToQuit()
 	{
@@ -111,7 +96,7 @@ public class TitleTests
 	[Fact]
 	public void TabsChangePagesAndBackReturns()
 	{
-		using (Play play = Title())
+		using (Play play = Play.Title())
 		{
 			play.Tap(192, 900);
 			play.Until(() => On(PAGE_INDEX.MOUSE));
@@ -127,7 +112,7 @@ public class TitleTests
 	[Fact]
 	public void TabsAreLockedInTutorialPhasesAndDialogs()
 	{
-		using (Play play = Title(20))
+		using (Play play = Play.Title(() => PlayerPrefs.SetInt("TUTORIAL_PHASE", 20)))
 		{
 			play.Tap(320, 900);
 			play.Frames(30);
@@ -160,7 +145,7 @@ public class TitleTests
 	[Fact]
 	public void TheMapZoomsIntoJapanAndKyotoOpensItsStages()
 	{
-		using (Play play = Title())
+		using (Play play = Play.Title())
 		{
 			TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
 			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
@@ -176,18 +161,20 @@ public class TitleTests
 	[Fact]
 	public void EnergyBarCountsDownAndHoldingTheRankBadgeShowsTheNextRank()
 	{
-		using (Play play = new Play())
-		{
+		using (Play play = Play.Title(() => {
 			PlayerPrefs.SetInt("ENERGY", 3);
 			PlayerPrefs.SetInt("ENERGY_TIMER", 425);
 			PlayerPrefs.SetString("LAST_ONLINE", System.DateTime.Now.Ticks.ToString());
-			PlayerPrefs.SetString("NICKNAME", "abc");
-			UserDataCtrl.canDoLoginBonus = false;
-			Runtime.LoadScene("Title");
-			play.Until(() => Runtime.quitRequested);
-			play.Until(() => On(PAGE_INDEX.SELECT_AREA));
+		}))
+		{
 			Assert.True(play.Drawn("title/txt/TimeTxt"));
 			Assert.Equal(3, UserDataCtrl.getEnergy());
+			// the countdown from the saved timer (55 s left of 480) less the seconds the title ticked
+			int shown = TimeShown(), ticked = UserDataCtrl.energy_timer_second - 425;
+			Assert.InRange(ticked, 0, 5);
+			Assert.Equal(55 - ticked, shown);
+			play.Frames(60);
+			Assert.Equal(shown - 2, TimeShown());
 			Assert.False(play.Drawn("next_rank"));
 			Input.Drag(Runtime.frame, new Vector2(60, 810), new Vector2(60, 810), 10);
 			play.Frames(5);
@@ -197,15 +184,24 @@ public class TitleTests
 		}
 	}
 
+	// The countdown's "m:ss" in seconds, read from the number glyphs drawn right of the time text.
+	static int TimeShown()
+	{
+		string t = string.Concat(GUI.lastFrame.Where(d => d.what.StartsWith("GUIs/title/numbers/") && d.screen.x >= 532 && d.screen.y < 130)
+			.Select(d => d.what == "GUIs/title/numbers/11" ? ":" : d.what.Substring(19)));
+		string[] p = t.Split(':');
+		return int.Parse(p[0]) * 60 + int.Parse(p[1]);
+	}
+
 	[Fact]
 	public void AReturnFromBattleActsOnItsMapEvent()
 	{
 		UserDataCtrl.current_area_no = 0; UserDataCtrl.current_subarea_no = 0; UserDataCtrl.current_subarea = "Kyoto";
-		using (Play play = Title(99, MAP_EVENT.STAGE_CLEAR))
+		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.STAGE_CLEAR)))
 			play.Until(() => On(PAGE_INDEX.SELECT_STAGE));
-		using (Play play = Title(99, MAP_EVENT.POWERUP))
+		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.POWERUP)))
 			play.Until(() => On(PAGE_INDEX.MOUSE_POWERUP));
-		using (Play play = Title(99, MAP_EVENT.BOSS_CLEAR))
+		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR)))
 		{
 			play.Until(() => On(PAGE_INDEX.AREA_CLEAR));
 			Assert.False(UserDataCtrl.FreeCheeseCanGet("Kyoto", false));
@@ -232,15 +228,10 @@ public class TitleTests
 	static Play StagePage(int cleared = 1)
 	{
 		UserDataCtrl.current_area_no = 0; UserDataCtrl.current_subarea_no = 0;
-		Play play = new Play();
-		for (int i = 0; i < cleared; i++) PlayerPrefs.SetInt("STAGE_Kyoto" + i, 1);
-		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
-		PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.STAGE_CLEAR);
-		PlayerPrefs.SetString("NICKNAME", "abc");
-		PlayerPrefs.SetString("LOGIN_DATE", System.DateTime.Now.ToString("yyyyMMdd"));
-		UserDataCtrl.canDoLoginBonus = false;
-		Runtime.LoadScene("Title");
-		play.Until(() => Runtime.quitRequested);
+		Play play = Play.Title(() => {
+			for (int i = 0; i < cleared; i++) PlayerPrefs.SetInt("STAGE_Kyoto" + i, 1);
+			PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.STAGE_CLEAR);
+		});
 		play.Until(() => On(PAGE_INDEX.SELECT_STAGE));
 		if (cleared == 1) play.Until(() => UserDataCtrl.loadUserStage() == 1, 900);
 		return play;
@@ -455,7 +446,7 @@ public class TitleTests
 	[Fact]
 	public void ClaimAllTakesEachPresentOnce()
 	{
-		using (Play play = Title())
+		using (Play play = Play.Title())
 		{
 			UserDataCtrl.ClearXtraPresents();
 			UserDataCtrl.AddExtraPresent(PRESENT_XTRA.CHEESE, (int)MISC_INDEX.CHEESE_30, 1, 37);
@@ -495,7 +486,7 @@ public class TitleTests
 	[Fact]
 	public void TheServersEventIsListedWithItsRankRange()
 	{
-		using (Play play = Title())
+		using (Play play = Play.Title())
 		{
 			Assert.True(play.Drawn("ainfo/greencir"));
 			TapOn(play, "ainfo/evticon");
@@ -565,7 +556,7 @@ public class TitleTests
 	[Fact]
 	public void AcceptingAllFriendMessagesRepliesAndTurnsEnergyIntoAPresent()
 	{
-		using (Play play = Title())
+		using (Play play = Play.Title())
 		{
 			UserDataCtrl.fbMessages.Clear();
 			UserDataCtrl.xtraPresents.Clear();
@@ -587,7 +578,7 @@ public class TitleTests
 	[Fact]
 	public void AnnouncementsAreReadAndEscapeClosesTheDialogThenLeavesTheMap()
 	{
-		using (Play play = Title())
+		using (Play play = Play.Title())
 		{
 			Assert.True(play.Drawn("ainfo/bluecir"));
 			play.Tap(37, 232);

@@ -6,28 +6,12 @@ using Xunit;
 // The save's rules that the jobs rest on (UserDataCtrl), reached through the title that uses them.
 public class UserDataRuleTests
 {
-	// A player past the tutorial with a nickname, as a fresh program would find the save.
-	static Play Title(Action save, bool rankUpShown = false)
-	{
-		Play play = new Play();
-		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
-		PlayerPrefs.SetString("NICKNAME", "Mimi");
-		save();
-		UserDataCtrl.canDoLoginBonus = false;
-		UserDataCtrl.game_event = null;
-		UserDataCtrl.RefreshRank = rankUpShown;
-		Runtime.LoadScene("Title");
-		play.Until(() => Runtime.quitRequested);
-		play.Frames(30);
-		return play;
-	}
-
 	static string Ago(double seconds) { return DateTime.Now.AddSeconds(-seconds).Ticks.ToString(); }
 
 	[Fact]
 	public void EnergyComesBackEvery480SecondsUpToTheMaximum()
 	{
-		using (Play play = Title(() => {
+		using (Play play = Play.Title(() => {
 			PlayerPrefs.SetInt("ENERGY", 5);
 			PlayerPrefs.SetString("LAST_ONLINE", Ago(7 * 480 + 450));
 		}))
@@ -63,13 +47,14 @@ public class UserDataRuleTests
 	[Fact]
 	public void RankFollowsTheStarsOnlyAfterARankUp()
 	{
-		Action save = () => {
+		Func<bool, Action> save = rankUpShown => () => {
+			UserDataCtrl.RefreshRank = rankUpShown;
 			for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("STAGE_Kyoto" + i, 3);
 			PlayerPrefs.SetInt("STAGE_Osaka0", 2);
 			PlayerPrefs.SetInt("PLAYER_RANK", 2);
 			PlayerPrefs.SetInt("ENERGY", 4);
 		};
-		using (Play play = Title(save))
+		using (Play play = Play.Title(save(false)))
 		{
 			Assert.Equal(11, UserDataCtrl.total_stars);
 			Assert.Equal(2, UserDataCtrl.player_rank);
@@ -77,7 +62,7 @@ public class UserDataRuleTests
 		}
 		// back from a battle whose rank-up dialog was shown: 11 stars are rank 3 (9 to 17 stars),
 		// with 22 energy, filled; 7 stars are missing for rank 4
-		using (Play play = Title(save, true))
+		using (Play play = Play.Title(save(true)))
 		{
 			Assert.Equal(3, UserDataCtrl.player_rank);
 			Assert.Equal(3, PlayerPrefs.GetInt("PLAYER_RANK"));
@@ -98,7 +83,7 @@ public class UserDataRuleTests
 			int[][] cases = { new[] { 1, 4, 5 }, new[] { 1, 20, 1 }, new[] { 3, 7, 1 } };
 			foreach (int[] c in cases)
 			{
-				using (Play play = Title(() => {
+				using (Play play = Play.Title(() => {
 					PlayerPrefs.SetString("LOGIN_DATE", DateTime.Now.AddDays(-c[0]).ToString("yyyyMMdd"));
 					PlayerPrefs.SetInt("LOGIN_BONUS_DAYS", c[1]);
 				}))
@@ -110,7 +95,7 @@ public class UserDataRuleTests
 				}
 			}
 			// the program started again the same day: no second bonus
-			using (Play play = Title(() => PlayerPrefs.LoadFrom(file)))
+			using (Play play = Play.Title(() => PlayerPrefs.LoadFrom(file)))
 			{
 				Assert.Null(UnityEngine.Object.FindObjectOfType<LoginBonus>());
 				Assert.Equal(1, PlayerPrefs.GetInt("LOGIN_BONUS_DAYS"));
