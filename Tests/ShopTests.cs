@@ -258,13 +258,13 @@ public class ShopTests
 			play.Tap(442, 676);
 			play.Tap(320, 676);
 			Assert.Equal(99, PlayerPrefs.GetInt("WEAPON_0"));
-			Assert.Equal(1, UserDataCtrl.getCheese());
+			Assert.Equal(3, UserDataCtrl.getCheese());
 			play.Tap(532, 271);
 			play.Frames(60);
 			Assert.False(Dialog("go_to_cheese_shop"));
 			play.Tap(532, 271 + 152);
 			play.Until(() => Dialog("go_to_cheese_shop"));
-			Assert.Equal(1, UserDataCtrl.getCheese());
+			Assert.Equal(3, UserDataCtrl.getCheese());
 			Assert.Equal(0, PlayerPrefs.GetInt("WEAPON_1"));
 			Answer(play, "ok_btn");
 			Assert.Equal(PAGE_INDEX.CHEESE_SHOP, TitleSceneCtrl.currentPage);

@@ -13,6 +13,7 @@ public class StageFlowTests
 		ServerControl.curScene = default(SCENE_TYPE);
 		MouseInventory.inst = null;
 		HeroInventory.inst = null;
+		TitleResCtrl.inst = null;
 		return play;
 	}
 
@@ -166,21 +167,37 @@ public class StageFlowTests
 		}
 	}
 
+	// A new player's first battle, come from the story: its tutorial lessons are done, the title never came.
 	[Fact]
-	public void PauseOpensTheWeaponShop()
+	public void PauseWeaponShopSellsAnOnionAndOffersTheCheeseShop()
 	{
-		using (Play play = Stage(0))
+		using (Play play = Stage(0, 7, 1))
 		{
+			int onions = PlayerPrefs.GetInt("WEAPON_0", 0);
 			play.Key(KeyCode.Escape);
 			play.Frames(30);
-			TapOn(play, "GUIs/title/buttons/item_btn");
+			TapOn(play, "GUIs/title/buttons/item_btn", 30);
 			Assert.NotNull(GameWeaponShop.inst);
 			Assert.False(play.Drawn("GUIs/Pause/Resume"));
-			// Back to the battle closes the shop and the pause.
-			TapOn(play, "GUIs/title/buttons/backtobattle_btn");
+			// The onion's buy button, then the dialog's OK and its closing OK.
+			play.Tap(542, 271);
+			play.Tap(442, 676);
+			play.Tap(320, 676);
+			Assert.Equal(0, UserDataCtrl.getCheese());
+			Assert.Equal(onions + 1, PlayerPrefs.GetInt("WEAPON_0"));
+			// A potion costs more than is left: the cheese shop is offered, opens and closes.
+			play.Tap(542, 423);
+			play.Until(() => play.Drawn("GUIs/title/txt/go_to_cheese_shop"), 90);
 			play.Frames(30);
+			TapOn(play, "GUIs/title/buttons/ok_btn", 40);
+			Assert.NotNull(GameCheeseShop.inst);
+			TapOn(play, "GUIs/ainfo/close", 30);
+			Assert.Null(GameCheeseShop.inst);
+			// Back to the battle closes the shop and the pause.
+			TapOn(play, "GUIs/title/buttons/backtobattle_btn", 30);
 			Assert.Null(GameWeaponShop.inst);
 			Assert.False(PauseMenu.IsGamePause);
+			Assert.Equal(0, PlayerPrefs.GetInt("WEAPON_1", 0));
 		}
 	}
 

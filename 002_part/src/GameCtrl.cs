@@ -192,6 +192,10 @@ public class GameCtrl : MonoBehaviour {
 		Application.targetFrameRate = -1;
 		ServerControl.curScene = SCENE_TYPE.GAME;
 		GamePrefabController.Init();
+		if (TitleResCtrl.inst == null) {
+			TitleResCtrl.inst = new TitleResCtrl();
+			TitleResCtrl.inst.init();
+		}
 		
 		// get aspect ratio and select camera
 		float appaspect = (float)Screen.width / (float)Screen.height;
