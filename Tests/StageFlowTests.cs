@@ -382,4 +382,178 @@ public class StageFlowTests
 			Assert.Null(TutorialCtrl.inst);
 		}
 	}
+
+	// A tap where the tutorial points: its highlight, else just under its arrow; with neither shown,
+	// the OK button of what the player is reading.
+	static void Pointed(Play play)
+	{
+		GUIDraw d = null;
+		for (int i = 0; i < 120 && d == null; i++, play.Frames(1))
+		{
+			d = GUI.lastFrame.LastOrDefault(g => g.owner == "TutorialCtrl" && g.what.StartsWith("GUIs/tutorial/jewelhl"));
+			if (d != null) break;
+			d = GUI.lastFrame.LastOrDefault(g => g.owner == "TutorialCtrl" && g.what == "GUIs/tutorial/downorange");
+			if (d != null) { d = new GUIDraw { screen = new Rect(d.screen.x, d.screen.yMax, d.screen.width, 40) }; break; }
+			d = GUI.lastFrame.LastOrDefault(g => g.what.EndsWith("ok_btn"));
+		}
+		if (d == null) d = new GUIDraw { screen = new Rect(300, 460, 40, 40) };
+		play.Tap(d.screen.center.x, d.screen.center.y);
+	}
+
+	static void TapWorld(Play play, string path)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(GameObject.Find(path).transform.position);
+		play.Tap(s.x, Screen.height - s.y);
+		play.Frames(60);
+	}
+
+	[Fact]
+	public void ANewPlayerPlaysTheTutorialThroughTheBossLesson()
+	{
+		using (Play play = Fresh("before_title"))
+		{
+			play.Frames(150);
+			play.Tap(320, 600);
+			play.Until(() => Runtime.loadedScene == "Story", 300);
+			play.Frames(2);
+			play.Tap(320, 400);
+			play.Tap(320, 400);
+			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && TutorialCtrl.inst != null && BoardReady(), 900);
+			play.Frames(2);
+			// Stage 0: a jewel moved up, then right; a square turned; the lesson on turns read.
+			Drag(play, 390, 450, 390, 250);
+			Drag(play, 200, 320, 450, 320);
+			Assert.Equal(2, UserDataCtrl.tutorialPhase);
+			play.Tap(300, 500);
+			Drag(play, 250, 450, 250, 150);
+			Assert.Equal(3, UserDataCtrl.tutorialPhase);
+			play.Tap(320, 500);
+			play.Until(BoardReady);
+			// The +10 jewel unfreezes the board after its turns.
+			play.Tap(470, 590);
+			for (int i = 0; i < 4 && UserDataCtrl.tutorialPhase == 4; i++)
+				if (i % 2 == 0) Drag(play, 200, 320, 450, 320); else Drag(play, 450, 320, 200, 320);
+			Assert.Equal(5, UserDataCtrl.tutorialPhase);
+			// A cat targeted, the first mouse's special, then the battle lesson read.
+			GameCtrl g = GameCtrl.inst;
+			TapOnCharacter(play, g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST)[0].gobj, 56);
+			TapOnCharacter(play, g.heroctl.GetHeroByIndex(0).gobj, 20);
+			play.Until(() => UserDataCtrl.tutorialPhase == 6, 300);
+			play.Until(BoardReady);
+			play.Tap(320, 500);
+			Assert.Equal(7, UserDataCtrl.tutorialPhase);
+			CatsFall(play);
+			CloseRankUp(play);
+			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
+			play.Until(() => Runtime.loadedScene == "Title", 10);
+			// The title ends in the binary check; its jobs go on behind it.
+			play.Until(() => Runtime.quitRequested);
+			play.Idle();
+			// The first title asks for a nickname, then gives the day's login bonus.
+			play.Until(() => play.Drawn("nickname/nickname_reg_text01"));
+			play.Frames(30);
+			Input.Type(Runtime.frame, "newbie");
+			play.Frames(2);
+			play.Tap(320, 698);
+			play.Until(() => play.Drawn("nickname_reg_done"));
+			play.Frames(30);
+			play.Tap(320, 698);
+			play.Until(() => play.Drawn("title/buttons/ok_btn") && GUI.lastFrame.Any(d => d.owner == "LoginBonus"));
+			play.Frames(60);
+			play.Tap(320, 512);
+			play.Frames(60);
+			play.Tap(320, 452);
+			play.Until(() => LoginBonus.inst == null);
+			play.Frames(60);
+			// The lab and store lessons, each step where the tutorial points.
+			for (int k = 0; k < 40 && UserDataCtrl.tutorialPhase < 9; k++)
+			{
+				Pointed(play);
+				play.Idle();
+			}
+			Assert.Equal(0, UserDataCtrl.getCheese());
+			Assert.Equal(1, PlayerPrefs.GetInt("WEAPON_0"));
+			// Stage 1 from the map: the rock and soft rock lessons are read.
+			TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
+			TapWorld(play, "Kyoto");
+			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_STAGE);
+			play.Idle();
+			play.Frames(120);
+			play.Tap(420, 300);
+			play.Idle();
+			play.Tap(320, 358);
+			play.Idle();
+			play.Tap(320, 780);
+			play.Until(() => Runtime.loadedScene == "game");
+			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && TutorialCtrl.inst != null && BoardReady(), 900);
+			play.Frames(2);
+			play.Tap(320, 500);
+			play.Until(BoardReady);
+			play.Tap(320, 500);
+			Assert.Equal(11, UserDataCtrl.tutorialPhase);
+			// The onion lesson: the item bar, the onion, then a soft rock, where the board shows it.
+			play.Frames(30);
+			Pointed(play);
+			play.Frames(30);
+			Pointed(play);
+			play.Frames(30);
+			Assert.Equal(2, TutorialCtrl.worki);
+			JewelPiece rock = GameCtrl.inst.jewelctl.GetSoftRocks()[0];
+			Input.Tap(Runtime.frame, Camera.main.WorldToScreenPoint(GameCtrl.inst.jewelctl.get3DPos(rock.sprite)));
+			play.Frames(60);
+			Assert.Equal(13, UserDataCtrl.tutorialPhase);
+			// A few turns bring new jewels in past the fixed rock.
+			play.Until(BoardReady);
+			for (int i = 0; i < 6; i++)
+				if (i % 2 == 0) Drag(play, 200, 320, 450, 320); else Drag(play, 450, 620, 200, 620);
+			CatsFall(play);
+			play.Frames(300);
+			if (Object.FindObjectOfType<RankUpDialog>() != null) CloseRankUp(play);
+			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
+			play.Until(() => Runtime.loadedScene == "Title", 10);
+			play.Idle();
+			// The power-up lesson, then the boss from the stage page and its lesson.
+			for (int k = 0; k < 20 && UserDataCtrl.tutorialPhase == 13; k++)
+			{
+				Pointed(play);
+				play.Idle();
+			}
+			Assert.Equal(14, UserDataCtrl.tutorialPhase);
+			play.Tap(64, 900);
+			play.Idle();
+			if (TitleSceneCtrl.currentPage != PAGE_INDEX.SELECT_STAGE)
+			{
+				TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
+				TapWorld(play, "Kyoto");
+				play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_STAGE);
+			}
+			play.Idle();
+			play.Frames(120);
+			// The boss's icon where the two stages beside it leave it uncovered.
+			GUIDraw boss = GUI.lastFrame.Last(d => d.what == "GUIs/title/stage/stg_10");
+			play.Tap(310, boss.screen.center.y);
+			play.Idle();
+			Assert.True(UserDataCtrl.isBossStage);
+			play.Tap(320, 358);
+			play.Idle();
+			play.Tap(320, 780);
+			play.Until(() => Runtime.loadedScene == "boss");
+			play.Until(() => TutorialCtrl.inst != null && GUI.lastFrame.Any(d => d.owner == "TutorialCtrl"), 1500);
+			for (int k = 0; k < 4 && UserDataCtrl.tutorialPhase == 14; k++)
+			{
+				play.Frames(30);
+				Pointed(play);
+			}
+			play.Until(() => GameCtrl.inst.gameStarted && BoardReady(), 1500);
+			CatsFall(play);
+			play.Frames(300);
+			if (Object.FindObjectOfType<RankUpDialog>() != null) CloseRankUp(play);
+			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
+			play.Until(() => Runtime.loadedScene == "Title", 60);
+			play.Idle();
+			Assert.Equal(15, PlayerPrefs.GetInt("TUTORIAL_PHASE"));
+			Assert.All(new[] { 0, 1 }, n => Assert.NotEqual(STAGE_STAT.NOT_CLEAR, UserDataCtrl.getStageStat("Kyoto", n)));
+			Assert.NotEqual(STAGE_STAT.NOT_CLEAR, UserDataCtrl.getSubAreaStat("Kyoto"));
+		}
+	}
 }
