@@ -419,8 +419,7 @@ public class StageFlowTests
 			play.Tap(320, 600);
 			play.Until(() => Runtime.loadedScene == "Story", 300);
 			play.Frames(2);
-			play.Tap(320, 400);
-			play.Tap(320, 400);
+			play.Tap(590, 915);
 			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && TutorialCtrl.inst != null && BoardReady(), 900);
 			play.Frames(2);
 			// Stage 0: a jewel moved up, then right; a square turned; the lesson on turns read.
@@ -463,9 +462,9 @@ public class StageFlowTests
 			play.Tap(320, 698);
 			play.Until(() => play.Drawn("title/buttons/ok_btn") && GUI.lastFrame.Any(d => d.owner == "LoginBonus"));
 			play.Frames(60);
-			play.Tap(320, 512);
+			TapOn(play, "title/buttons/ok_btn");
 			play.Frames(60);
-			play.Tap(320, 452);
+			TapOn(play, "title/buttons/ok_btn");
 			play.Until(() => LoginBonus.inst == null);
 			play.Frames(60);
 			// The lab and store lessons, each step where the tutorial points.
