@@ -174,10 +174,8 @@ public class ShopTests
 		using (Play play = Title(0, 0))
 		{
 			Shop(play, HUB_CHEESE);
-			List<string> log = new List<string>();
-			Runtime.Log = log.Add;
 			play.Tap(533, 273);
-			Assert.Contains("[log] HandleViewOpened of view type OFFERWALL", log);
+			Assert.Contains("[log] HandleViewOpened of view type OFFERWALL", play.log);
 		}
 	}
 

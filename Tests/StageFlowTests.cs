@@ -230,8 +230,15 @@ public class StageFlowTests
 			Assert.True(play.Drawn("GUIs/title/txt/go_to_cheese_gameover"));
 			TapOn(play, "GUIs/title/buttons/ok_btn", 20);
 			Assert.NotNull(GameCheeseShop.inst);
-			Assert.Equal(29, UserDataCtrl.getCheese());
 			Assert.True(GameCtrl.inst.heroctl.isEmpty());
+			// A pack of 30 bought in the battle's shop (paid by this test's own call) pays the
+			// continue at once: the shop closes and the heroes are back.
+			play.stage.phone.payNext = true;
+			play.Tap(533, 429);
+			play.Frames(30);
+			Assert.Null(GameCheeseShop.inst);
+			Assert.Equal(29, UserDataCtrl.getCheese());
+			Assert.False(GameCtrl.inst.heroctl.isEmpty());
 		}
 	}
 
