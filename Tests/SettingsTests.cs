@@ -128,6 +128,9 @@ public class SettingsTests
 			play.Frames(2);
 			Assert.False(play.Drawn("Prefabs/Stories/Story_0_1_0"));
 			Assert.True(play.Drawn("GalleryData"));
+			// The skip lies over the settings tab, drawn again once the story ends: the tab stays shut.
+			play.Idle();
+			Assert.Equal(PAGE_INDEX.GALLERY, TitleSceneCtrl.currentPage);
 		}
 	}
 
@@ -190,6 +193,9 @@ public class SettingsTests
 			Open(play, 320, 497);
 			Assert.Equal(PAGE_INDEX.PURCHASE, TitleSceneCtrl.currentPage);
 			Assert.True(play.Drawn(rec.code));
+			// The code's label begins on its frame.
+			Rect frame = GUI.lastFrame.Single(d => d.what.EndsWith("etc_buy_history_waku")).screen;
+			Assert.True(frame.Contains(GUI.lastFrame.Single(d => d.kind == "label" && d.what.Contains(rec.code)).screen.position));
 			Assert.True(play.Drawn(LangSupport.lang_strings[26]));
 			play.Tap(320, 395);
 			Assert.Equal(rec.code, play.stage.phone.clipboard);
