@@ -11,14 +11,12 @@ namespace UnityEngine
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 	public enum Space { World, Self }
-	public enum HideFlags { None }
 
 	public class Object
 	{
 		internal bool destroyed;
 		string objName = "";
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public HideFlags hideFlags;
 		public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -34,8 +32,6 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object obj) { Runtime.Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { Runtime.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
@@ -83,7 +79,6 @@ namespace UnityEngine
 			if (register && !Runtime.assetMode) Runtime.objects.Add(this);
 		}
 
-		public bool activeSelf { get { return activeFlag; } }
 		public bool activeInHierarchy
 		{
 			get
@@ -205,28 +200,12 @@ namespace UnityEngine
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Animation animation { get { return gameObject.animation; } }
 		public AudioSource audio { get { return gameObject.audio; } }
-		public Collider collider { get { return gameObject.collider; } }
-		public Camera camera { get { return gameObject.camera; } }
-		public Light light { get { return gameObject.light; } }
-		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
-		public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
-		public GUITexture guiTexture { get { return gameObject.guiTexture; } }
-		public GUIText guiText { get { return gameObject.guiText; } }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-		public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string method) { gameObject.SendMessage(method); }
-		public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
-		public void SendMessage(string method, object value, SendMessageOptions options) { gameObject.SendMessage(method, value, options); }
-		public void BroadcastMessage(string method) { gameObject.BroadcastMessage(method); }
 	}
 
 	public class Behaviour : Component
@@ -257,11 +236,9 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 		public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -270,16 +247,7 @@ namespace UnityEngine
 			IEnumerator e = (IEnumerator)m.Invoke(this, value != null ? new object[] { value } : null);
 			return Runtime.StartCoroutine(this, e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, methodName); }
-		public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-		public void StopAllCoroutines() { Runtime.StopCoroutines(this, null); }
-		public void Invoke(string methodName, float time) { Runtime.Invoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.Invoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Runtime.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Runtime.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -313,7 +281,6 @@ namespace UnityEngine
 			Vector3 l = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -343,12 +310,10 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string path) { return Find(path); }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public void Translate(Vector3 v) { Translate(v, Space.Self); }
 		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Translate(float x, float y, float z, Space space) { Translate(new Vector3(x, y, z), space); }
 		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
 		public void Rotate(Vector3 euler, Space space)
 		{
@@ -356,7 +321,6 @@ namespace UnityEngine
 			if (space == Space.Self) localRot = localRot * q; else rotation = q * rotation;
 		}
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(float x, float y, float z, Space space) { Rotate(new Vector3(x, y, z), space); }
 		public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -372,7 +336,6 @@ namespace UnityEngine
 			Vector3 d = target - position;
 			if (d.sqrMagnitude > 1e-9f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 
 	// The frame loop: what the engine does between scenes and frames.
@@ -382,8 +345,6 @@ namespace UnityEngine
 		static List<Behaviour> awaitingStart = new List<Behaviour>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-		class Invocation { public MonoBehaviour owner; public string method; public float at; public float repeat; }
-		static List<Invocation> invokes = new List<Invocation>();
 		static Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
 		static Dictionary<string, Func<string, GameObject>> prefabs = new Dictionary<string, Func<string, GameObject>>();
 		static string pendingScene;
@@ -419,7 +380,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
-			objects.Clear(); awaitingStart.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invokes.Clear();
+			objects.Clear(); awaitingStart.Clear(); coroutines.Clear(); pendingDestroy.Clear();
 			sceneBuilders.Clear(); prefabs.Clear(); pendingOps.Clear(); nextFrame.Clear();
 			pendingScene = null; frame = 0; loadedScene = ""; quitRequested = false;
 			Time.Reset(); Input.Reset(); GUI.Reset(); Application.Reset(); Resources.ClearCache(); Random.Seed(1);
@@ -467,7 +428,6 @@ namespace UnityEngine
 			if (Time.timeScale > 0f) foreach (Behaviour b in Live()) if (b.enabledFlag) Call(b, "FixedUpdate");
 			foreach (Behaviour b in Live()) if (b.enabledFlag) Call(b, "Update");
 			StepCoroutines(false);
-			RunInvokes();
 			StartPending();
 			foreach (Behaviour b in Live()) if (b.enabledFlag) Call(b, "LateUpdate");
 			StartPending();
@@ -620,10 +580,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines) if (c.owner == (object)owner && (name == null || c.methodName == name)) c.done = true;
 		}
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines) if (c.owner == (object)owner && c.routine == routine) c.done = true;
-		}
 		static void Advance(Coroutine c)
 		{
 			bool more;
@@ -657,31 +613,6 @@ namespace UnityEngine
 				if (Ready(c, endOfFrame)) Advance(c);
 			}
 			coroutines.RemoveAll(c => c.done);
-		}
-
-		// Invoke / InvokeRepeating
-		internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && i.method == method);
-		}
-		static void RunInvokes()
-		{
-			foreach (Invocation i in invokes.ToArray())
-			{
-				if (i.owner.destroyed) { invokes.Remove(i); continue; }
-				if (Time.time < i.at) continue;
-				if (i.repeat >= 0) i.at += Math.Max(i.repeat, Time.deltaTime); else invokes.Remove(i);
-				MethodInfo m = FindMethod(i.owner.GetType(), i.method, false);
-				if (m != null) Invoke(i.owner, m, null);
-			}
 		}
 
 		// Destroy

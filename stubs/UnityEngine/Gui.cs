@@ -7,19 +7,16 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum ScaleMode { StretchToFill }
+	public enum FontStyle { Normal, Bold }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight }
 	public enum TextClipping { Overflow, Clip }
-	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
 
 	public class RectOffset
 	{
 		public int left, right, top, bottom;
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 	}
 	public class GUIStyleState
 	{
@@ -28,48 +25,27 @@ namespace UnityEngine
 	}
 	public class GUIStyle
 	{
-		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState(), onNormal = new GUIStyleState(), onHover = new GUIStyleState(), onActive = new GUIStyleState();
-		public RectOffset margin = new RectOffset(), padding = new RectOffset(), border = new RectOffset(), overflow = new RectOffset();
+		public GUIStyleState normal = new GUIStyleState();
+		public RectOffset margin = new RectOffset(), padding = new RectOffset();
 		public Font font;
 		public int fontSize;
 		public FontStyle fontStyle;
 		public TextAnchor alignment;
-		public bool wordWrap, richText = true, stretchWidth, stretchHeight;
+		public bool wordWrap;
 		public TextClipping clipping;
-		public ImagePosition imagePosition;
 		public Vector2 contentOffset;
 		public float fixedWidth, fixedHeight;
 		public string name = "";
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other)
-		{
-			if (other == null) return;
-			normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
-			margin = new RectOffset(other.margin.left, other.margin.right, other.margin.top, other.margin.bottom);
-			padding = new RectOffset(other.padding.left, other.padding.right, other.padding.top, other.padding.bottom);
-			font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
-			wordWrap = other.wordWrap; clipping = other.clipping; contentOffset = other.contentOffset;
-			fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight; name = other.name;
-		}
 		public static GUIStyle none { get { return new GUIStyle(); } }
 		public Vector2 CalcSize(GUIContent content) { return new Vector2((content.text ?? "").Length * Math.Max(fontSize, 12) * 0.6f, Math.Max(fontSize, 12) * 1.2f); }
-		public float CalcHeight(GUIContent content, float width) { return CalcSize(content).y; }
-		public static implicit operator GUIStyle(string name) { return new GUIStyle { name = name }; }
 	}
 	public class GUIContent
 	{
-		public string text = "", tooltip = "";
+		public string text = "";
 		public Texture image;
 		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
 		public static GUIContent none { get { return new GUIContent(); } }
-	}
-	public class GUISkin : Object
-	{
-		public Font font;
-		public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle(), textField = new GUIStyle(), textArea = new GUIStyle();
 	}
 
 	// One thing drawn: kind (texture, label, button, box, text), what (texture name or text), where.
@@ -89,9 +65,7 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
 		public static bool enabled = true, changed;
-		public static GUISkin skin = new GUISkin();
 		public static Matrix4x4 matrix = Matrix4x4.identity;
-		public static string tooltip = "";
 		static List<Vector2> groups = new List<Vector2>();
 		static Dictionary<object, int> depths = new Dictionary<object, int>();
 		static object current;
@@ -159,28 +133,17 @@ namespace UnityEngine
 		}
 
 		public static void BeginGroup(Rect r) { groups.Add(Offset + new Vector2(r.x, r.y)); }
-		public static void BeginGroup(Rect r, GUIStyle style) { BeginGroup(r); }
-		public static void BeginGroup(Rect r, Texture t) { Record("texture", NameOf(t), r); BeginGroup(r); }
-		public static void BeginGroup(Rect r, GUIContent c, GUIStyle style) { BeginGroup(r); }
 		public static void EndGroup() { if (groups.Count > 0) groups.RemoveAt(groups.Count - 1); }
 
 		public static void DrawTexture(Rect r, Texture t) { Record("texture", NameOf(t), r); }
 		public static void DrawTexture(Rect r, Texture t, ScaleMode mode) { DrawTexture(r, t); }
-		public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend) { DrawTexture(r, t); }
-		public static void DrawTexture(Rect r, Texture t, ScaleMode mode, bool alphaBlend, float aspect) { DrawTexture(r, t); }
 		public static void DrawTextureWithTexCoords(Rect r, Texture t, Rect texCoords) { DrawTexture(r, t); }
-		public static void DrawTextureWithTexCoords(Rect r, Texture t, Rect texCoords, bool alphaBlend) { DrawTexture(r, t); }
 
 		public static void Label(Rect r, string text) { Record("label", "\"" + text + "\"", r); }
 		public static void Label(Rect r, string text, GUIStyle style) { Label(r, text); }
 		public static void Label(Rect r, Texture t) { Record("texture", NameOf(t), r); }
-		public static void Label(Rect r, Texture t, GUIStyle style) { Label(r, t); }
 		public static void Label(Rect r, GUIContent c) { Record("label", NameOf(c), r); }
-		public static void Label(Rect r, GUIContent c, GUIStyle style) { Label(r, c); }
 		public static void Box(Rect r, string text) { Record("box", "\"" + text + "\"", r); }
-		public static void Box(Rect r, string text, GUIStyle style) { Box(r, text); }
-		public static void Box(Rect r, Texture t) { Record("box", NameOf(t), r); }
-		public static void Box(Rect r, GUIContent c, GUIStyle style) { Record("box", NameOf(c), r); }
 
 		public static bool Button(Rect r, string text) { Record("button", "\"" + text + "\"", r); return Released(r); }
 		public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, text); }
@@ -188,9 +151,6 @@ namespace UnityEngine
 		public static bool Button(Rect r, Texture t, GUIStyle style) { return Button(r, t); }
 		public static bool Button(Rect r, GUIContent c) { Record("button", NameOf(c), r); return Released(r); }
 		public static bool Button(Rect r, GUIContent c, GUIStyle style) { return Button(r, c); }
-		public static bool RepeatButton(Rect r, string text) { Record("button", "\"" + text + "\"", r); return Released(r); }
-		public static bool Toggle(Rect r, bool value, string text) { Record("toggle", "\"" + text + "\"", r); return Released(r) ? !value : value; }
-		public static bool Toggle(Rect r, bool value, Texture t, GUIStyle style) { Record("toggle", NameOf(t), r); return Released(r) ? !value : value; }
 
 		static string Typed(Rect r, string text, int maxLength)
 		{
@@ -201,24 +161,13 @@ namespace UnityEngine
 			return maxLength > 0 && typed.Length > maxLength ? typed.Substring(0, maxLength) : typed;
 		}
 		public static string TextField(Rect r, string text) { return Typed(r, text, -1); }
-		public static string TextField(Rect r, string text, int maxLength) { return Typed(r, text, maxLength); }
-		public static string TextField(Rect r, string text, GUIStyle style) { return Typed(r, text, -1); }
-		public static string TextField(Rect r, string text, int maxLength, GUIStyle style) { return Typed(r, text, maxLength); }
-		public static string TextArea(Rect r, string text) { return Typed(r, text, -1); }
-		public static string TextArea(Rect r, string text, int maxLength) { return Typed(r, text, maxLength); }
-		public static string TextArea(Rect r, string text, GUIStyle style) { return Typed(r, text, -1); }
 		public static string TextArea(Rect r, string text, int maxLength, GUIStyle style) { return Typed(r, text, maxLength); }
-		public static string PasswordField(Rect r, string text, char mask) { return Typed(r, text, -1); }
 
 		public static void SetNextControlName(string name) { }
-		public static void FocusControl(string name) { }
-		public static string GetNameOfFocusedControl() { return ""; }
-		public static void DragWindow() { }
 	}
 
 	public static class GUIUtility
 	{
-		public static int hotControl, keyboardControl;
 		public static void RotateAroundPivot(float angle, Vector2 pivot)
 		{
 			pivot += GUI.Offset;
@@ -231,13 +180,5 @@ namespace UnityEngine
 			Matrix4x4 m = Matrix4x4.TRS(pivot, Quaternion.identity, new Vector3(scale.x, scale.y, 1)) * Matrix4x4.TRS(-pivot, Quaternion.identity, Vector3.one);
 			GUI.matrix = m * GUI.matrix;
 		}
-		public static Vector2 GUIToScreenPoint(Vector2 p) { Rect r = GUI.ToScreen(new Rect(p.x, p.y, 0, 0)); return new Vector2(r.x, r.y); }
 	}
-
-	public static class GUILayout
-	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-	}
-	public class GUILayoutOption { }
 }

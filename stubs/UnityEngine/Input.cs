@@ -7,8 +7,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, End = 279, Menu = 319, Mouse0 = 323 }
+	public enum TouchPhase { Began, Moved, Ended }
+	public enum KeyCode { Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, End = 279, Menu = 319 }
 
 	public struct Touch
 	{
@@ -32,8 +32,6 @@ namespace UnityEngine
 		static Vector2 last;
 		static List<KeyCode> keysNow = new List<KeyCode>();
 		static string typed;
-		public static bool multiTouchEnabled, simulateMouseWithTouches = true;
-		public static Vector3 acceleration { get { return new Vector3(0, -1, 0); } }
 
 		internal static void Reset() { pointer.Clear(); keys.Clear(); texts.Clear(); fields.Clear(); now = null; keysNow.Clear(); typed = null; }
 
@@ -96,10 +94,5 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && now != null && now.phase != TouchPhase.Ended; }
 		public static bool GetKeyDown(KeyCode key) { return keysNow.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysNow.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysNow.Contains(key); }
-		public static bool anyKeyDown { get { return keysNow.Count > 0 || GetMouseButtonDown(0); } }
-		public static bool anyKey { get { return keysNow.Count > 0 || GetMouseButton(0); } }
-		public static string inputString { get { return ""; } }
-		public static float GetAxis(string name) { return 0f; }
 	}
 }
