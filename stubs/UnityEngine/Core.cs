@@ -120,7 +120,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent(string typeName) { Type t = Runtime.FindType(typeName); return t == null ? null : GetComponent(t); }
 		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
-		public T[] GetComponents<T>() where T : Component { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
@@ -131,7 +130,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren(typeof(T)).Cast<T>().ToArray(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		void Collect(Type type, bool includeInactive, List<Component> list)
 		{
 			if (!includeInactive && !activeFlag) return;
@@ -141,7 +139,6 @@ namespace UnityEngine
 
 		public void SendMessage(string method) { Runtime.Send(this, method, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, object value) { Runtime.Send(this, method, value, true, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value, SendMessageOptions options) { Runtime.Send(this, method, value, true, options); }
 		public void SendMessage(string method, SendMessageOptions options) { Runtime.Send(this, method, null, false, options); }
 		public void BroadcastMessage(string method)
 		{
@@ -181,12 +178,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 	}
 
 	public class Component : Object

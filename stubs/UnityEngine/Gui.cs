@@ -10,35 +10,21 @@ namespace UnityEngine
 	public enum ScaleMode { StretchToFill }
 	public enum FontStyle { Normal, Bold }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight }
-	public enum TextClipping { Overflow, Clip }
 
-	public class RectOffset
-	{
-		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-	}
 	public class GUIStyleState
 	{
 		public Color textColor = Color.black;
-		public Texture2D background;
 	}
 	public class GUIStyle
 	{
 		public GUIStyleState normal = new GUIStyleState();
-		public RectOffset margin = new RectOffset(), padding = new RectOffset();
 		public Font font;
 		public int fontSize;
 		public FontStyle fontStyle;
 		public TextAnchor alignment;
 		public bool wordWrap;
-		public TextClipping clipping;
-		public Vector2 contentOffset;
-		public float fixedWidth, fixedHeight;
-		public string name = "";
 		public GUIStyle() { }
 		public static GUIStyle none { get { return new GUIStyle(); } }
-		public Vector2 CalcSize(GUIContent content) { return new Vector2((content.text ?? "").Length * Math.Max(fontSize, 12) * 0.6f, Math.Max(fontSize, 12) * 1.2f); }
 	}
 	public class GUIContent
 	{
@@ -141,9 +127,6 @@ namespace UnityEngine
 
 		public static void Label(Rect r, string text) { Record("label", "\"" + text + "\"", r); }
 		public static void Label(Rect r, string text, GUIStyle style) { Label(r, text); }
-		public static void Label(Rect r, Texture t) { Record("texture", NameOf(t), r); }
-		public static void Label(Rect r, GUIContent c) { Record("label", NameOf(c), r); }
-		public static void Box(Rect r, string text) { Record("box", "\"" + text + "\"", r); }
 
 		public static bool Button(Rect r, string text) { Record("button", "\"" + text + "\"", r); return Released(r); }
 		public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, text); }
