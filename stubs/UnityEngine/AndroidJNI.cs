@@ -11,13 +11,9 @@ namespace UnityEngine
 	public struct jvalue
 	{
 		public bool z;
-		public sbyte b;
-		public char c;
-		public short s;
 		public int i;
 		public long j;
 		public float f;
-		public double d;
 		public IntPtr l;
 	}
 
@@ -51,7 +47,6 @@ namespace UnityEngine
 		static object Get(IntPtr p) { object o; return handles.TryGetValue(p.ToInt64(), out o) ? o : null; }
 
 		public static int AttachCurrentThread() { return 0; }
-		public static int DetachCurrentThread() { return 0; }
 		public static IntPtr FindClass(string name)
 		{
 			string simple = name.Substring(name.LastIndexOf('/') + 1);
@@ -65,10 +60,7 @@ namespace UnityEngine
 			return c == null ? IntPtr.Zero : Handle(c[0]);
 		}
 		public static IntPtr GetMethodID(IntPtr cls, string name, string sig) { return Get(cls) == null ? IntPtr.Zero : Handle(new MethodRef { name = name, sig = sig }); }
-		public static IntPtr GetStaticMethodID(IntPtr cls, string name, string sig) { return GetMethodID(cls, name, sig); }
 		public static IntPtr NewGlobalRef(IntPtr obj) { return obj; }
-		public static void DeleteGlobalRef(IntPtr obj) { }
-		public static void DeleteLocalRef(IntPtr obj) { }
 		public static IntPtr NewStringUTF(string s) { return Handle(s); }
 		public static string GetStringUTFChars(IntPtr str) { return Get(str) as string; }
 
@@ -98,9 +90,6 @@ namespace UnityEngine
 			return mi.Invoke(target, values.ToArray());
 		}
 		public static IntPtr CallObjectMethod(IntPtr obj, IntPtr method, jvalue[] args) { object r = Call(obj, method, args); return r is string ? Handle(r) : IntPtr.Zero; }
-		public static void CallVoidMethod(IntPtr obj, IntPtr method, jvalue[] args) { Call(obj, method, args); }
 		public static int CallIntMethod(IntPtr obj, IntPtr method, jvalue[] args) { return Convert.ToInt32(Call(obj, method, args)); }
-		public static bool CallBooleanMethod(IntPtr obj, IntPtr method, jvalue[] args) { return Convert.ToBoolean(Call(obj, method, args)); }
-		public static string CallStringMethod(IntPtr obj, IntPtr method, jvalue[] args) { return Call(obj, method, args) as string; }
 	}
 }

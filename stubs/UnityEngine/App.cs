@@ -11,23 +11,17 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum iPhoneGeneration { Unknown, iPhone, iPhone3G, iPhone3GS, iPodTouch1Gen, iPodTouch2Gen, iPodTouch3Gen, iPad1Gen, iPhone4, iPodTouch4Gen, iPad2Gen, iPhone4S, iPad3Gen, iPhone5, iPodTouch5Gen, iPadMini1Gen, iPad4Gen }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+	public enum iPhoneGeneration { Unknown, iPhone, iPhone3G, iPhone3GS, iPodTouch1Gen, iPodTouch2Gen, iPodTouch3Gen, iPad1Gen, iPhone4, iPodTouch4Gen }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate = 30;
-		public static bool runInBackground;
 		public static string dataPath { get { return Path.GetFullPath("."); } }
 		public static string persistentDataPath { get { return Path.Combine(Path.GetTempPath(), "game-persistent"); } }
 		public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "game-cache"); } }
-		public static string loadedLevelName { get { return Runtime.loadedScene; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static List<string> openedURLs = new List<string>();
 		internal static void Reset() { openedURLs.Clear(); }
 		public static void LoadLevel(string name) { Runtime.RequestScene(name); }
@@ -47,7 +41,6 @@ namespace UnityEngine
 			openedURLs.Add(url);
 			Runtime.Log("[url] " + url);
 		}
-		public static void ExternalCall(string function, params object[] args) { }
 	}
 
 	public class AsyncOperation : YieldInstruction
@@ -55,8 +48,6 @@ namespace UnityEngine
 		internal string scene;
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public static class Time
@@ -79,14 +70,7 @@ namespace UnityEngine
 	{
 		public static int width = 640;
 		public static int height = 960;
-		public static bool sleepTimeout_never;
-		public static int sleepTimeout;
-		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
-		public static float dpi { get { return 160f; } }
 	}
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	// Saved preferences: in memory; the start may load and save them to a file.
 	public static class PlayerPrefs
@@ -96,9 +80,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
@@ -138,46 +119,30 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Runtime.Log("[log] " + message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Runtime.Log("[warning] " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Runtime.Log("[error] " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Runtime.Log("[exception] " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void Break() { }
 	}
 
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
 		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
-		public static string deviceModel { get { return "stand-in"; } }
-		public static int systemMemorySize { get { return 1024; } }
 	}
 
 	public static class QualitySettings
 	{
 		public static int level;
-		public static void SetQualityLevel(int index) { level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 	}
 	public static class RenderSettings
 	{
 		public static Color ambientLight = Color.grey;
-		public static bool fog;
 	}
 	public static class iPhoneSettings
 	{
 		public static iPhoneGeneration generation { get { return iPhoneGeneration.Unknown; } }
-	}
-	public static class Handheld
-	{
-		public static void Vibrate() { }
 	}
 
 	// A web request through HttpClient (which honours HTTP_PROXY).
@@ -252,18 +217,5 @@ namespace UnityEngine
 		public void AddField(string name, string value) { fields.Add(WWW.EscapeURL(name) + "=" + WWW.EscapeURL(value)); }
 		public void AddField(string name, int value) { AddField(name, value.ToString()); }
 		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
-	}
-
-	public static class Caching
-	{
-		public static bool CleanCache() { return true; }
-		public static bool IsVersionCached(string url, int version) { return false; }
-	}
-
-	public struct LayerMask
-	{
-		public int value;
-		public static int NameToLayer(string name) { return 0; }
-		public static implicit operator int(LayerMask m) { return m.value; }
 	}
 }

@@ -9,29 +9,15 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-
 	public class Texture : Object
 	{
 		public int width = 64, height = 64;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
-		public int anisoLevel;
 	}
 	public class Texture2D : Texture
 	{
-		public TextureFormat format = TextureFormat.ARGB32;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
-		public Color GetPixel(int x, int y) { return Color.clear; }
 		public void SetPixel(int x, int y, Color c) { }
-		public void Apply() { }
-		public bool LoadImage(byte[] data) { return false; }
 	}
-	public class RenderTexture : Texture { }
-	public class MovieTexture : Texture { }
 
 	public class Shader : Object
 	{
@@ -42,7 +28,6 @@ namespace UnityEngine
 	{
 		public Shader shader;
 		public Color color = Color.white;
-		public int renderQueue;
 		Dictionary<string, object> props = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
@@ -50,7 +35,6 @@ namespace UnityEngine
 			shader = source.shader; color = source.color; name = source.name;
 			props = new Dictionary<string, object>(source.props);
 		}
-		public Material(string contents) { }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
@@ -63,15 +47,9 @@ namespace UnityEngine
 		public Vector2 GetTextureScale(string name) { return (Vector2)Get(name + "#scale", Vector2.one); }
 		public void SetColor(string name, Color c) { if (name == "_Color") color = c; props[name] = c; }
 		public Color GetColor(string name) { return name == "_Color" ? color : (Color)Get(name, Color.white); }
-		public void SetFloat(string name, float f) { props[name] = f; }
-		public float GetFloat(string name) { return (float)Get(name, 0f); }
-		public bool HasProperty(string name) { return true; }
 	}
 
-	public class Font : Object
-	{
-		public Material material;
-	}
+	public class Font : Object { }
 
 	public class TextAsset : Object
 	{
@@ -159,7 +137,6 @@ namespace UnityEngine
 			return asset;
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type type)
 		{
 			string dir = Path.Combine(root, path);
@@ -167,7 +144,6 @@ namespace UnityEngine
 			return Directory.GetFiles(dir).OrderBy(f => f).Select(f => Load(path + "/" + Path.GetFileNameWithoutExtension(f), type)).Where(o => o != null).ToArray();
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-		public static void UnloadAsset(Object o) { }
 	}
 
 	public class AssetBundle : Object

@@ -105,9 +105,9 @@ namespace UnityEngine
 	{
 		public float startSize = 1f;
 		public Color startColor = Color.white;
-		bool playing;
-		public bool IsAlive() { return playing; }
+		public bool IsAlive() { return false; }
 	}
+
 	public class AnimationClip : Object
 	{
 		public float length = 1f;

@@ -9,7 +9,7 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane }
 	public enum Space { World, Self }
 
 	public class Object
