@@ -133,7 +133,7 @@ public class Stage
 		// makes half the screen's height (guiTOP, 15 units at 32 pixels a unit) fill half the view.
 		GameObject control = new GameObject("control");
 		control.transform.parent = cam.transform;
-		control.transform.localPosition = new Vector3(0, 0, Screen.height / 2f / 32f / Mathf.Tan(cam.camera.fieldOfView / 2f * Mathf.Deg2Rad));
+		control.transform.localPosition = new Vector3(0, 0, Screen.height / 2f / 32f / Mathf.Tan(cam.GetComponent<Camera>().fieldOfView / 2f * Mathf.Deg2Rad));
 		GameObject go = new GameObject("GameCtrl");
 		if (boss) go.AddComponent<BossSceneCtrl>();
 		GameCtrl ctrl = go.AddComponent<GameCtrl>();
