@@ -80,16 +80,14 @@ public class SettingsTests
 	[Fact]
 	public void HelpListsTheTopicsOfItsDataAndOpensOne()
 	{
-		List<string> shown = new List<string>();
 		using (Play play = Page(152, 291))
 		{
-			Runtime.Log = s => shown.Add(s);
 			string[] topics = File.ReadAllLines(Path.Combine(Resources.root, "data/help"));
 			Assert.Equal(PAGE_INDEX.HELP, TitleSceneCtrl.currentPage);
 			Assert.Equal(topics.TakeWhile(l => l.Length > 0).Count(), GUI.lastFrame.Count(d => d.what == "GUIs/HelpData/help_btn"));
 			play.Tap(320, 180);
 			Assert.True(play.Drawn("GUIs/HelpData/help_bg"));
-			Assert.Contains(shown, s => s.StartsWith("[log] displayTextWithView " + topics[0].Replace("\\n", "\n")));
+			Assert.Contains(play.log, s => s.StartsWith("[log] displayTextWithView " + topics[0].Replace("\\n", "\n")));
 			play.Key(KeyCode.Escape);
 			play.Frames(2);
 			Assert.Equal(PAGE_INDEX.HELP, TitleSceneCtrl.currentPage);
