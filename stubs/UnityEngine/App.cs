@@ -154,13 +154,10 @@ namespace UnityEngine
 		public string text { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
-		public Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
 		public bool isDone { get { task.Wait(); return true; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public AssetBundle assetBundle { get { task.Wait(); return AssetBundle.Read(bytes); } }
 		public Texture2D texture { get { return new Texture2D(64, 64); } }
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -202,20 +199,7 @@ namespace UnityEngine
 				text = "";
 			}
 		}
-		// Waits for the answer (the start calls this so that runs repeat frame for frame).
-		public void Wait() { task.Wait(); }
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 		public void Dispose() { }
-	}
-
-	public class WWWForm
-	{
-		List<string> fields = new List<string>();
-		public Dictionary<string, string> headers = new Dictionary<string, string>();
-		public void AddField(string name, string value) { fields.Add(WWW.EscapeURL(name) + "=" + WWW.EscapeURL(value)); }
-		public void AddField(string name, int value) { AddField(name, value.ToString()); }
-		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
 	}
 }

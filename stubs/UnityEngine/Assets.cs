@@ -59,8 +59,6 @@ namespace UnityEngine
 	{
 		public string text { get; internal set; }
 		public byte[] bytes { get; internal set; }
-		public TextAsset() { }
-		public TextAsset(string text) { this.text = text; bytes = Encoding.UTF8.GetBytes(text); }
 		public override string ToString() { return text; }
 	}
 
@@ -103,7 +101,6 @@ namespace UnityEngine
 		}
 
 		public static Object Load(string path) { return Load(path, null); }
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type type)
 		{
 			string key = path + "|" + (type == null ? "" : type.Name);
