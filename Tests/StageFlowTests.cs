@@ -410,8 +410,72 @@ public class StageFlowTests
 		play.Frames(60);
 	}
 
+	// The stage page of a sub-area of Japan, from the map where the game left it.
+	static void StagesOf(Play play, string subarea)
+	{
+		if (TitleSceneCtrl.currentPage != PAGE_INDEX.SELECT_STAGE)
+		{
+			if (GameObject.Find("sub_Kyoto") == null) TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
+			play.Until(() => GameObject.Find("sub_" + subarea) != null);
+			TapWorld(play, subarea);
+			// The first visit of some sub-areas shows their story first; skipped, the title shows the stages.
+			if (Runtime.loadedScene == "Story") SkipStory(play);
+			play.Until(() => Runtime.loadedScene == "Title" && TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_STAGE);
+		}
+		play.Idle();
+		play.Frames(120);
+	}
+
+	// A story skipped by its button at the bottom right: the title comes back.
+	static void SkipStory(Play play)
+	{
+		play.Frames(5);
+		TapOn(play, "GUIs/tutorial/skip");
+		play.Until(() => Runtime.loadedScene == "Title", 10);
+	}
+
+	// A stage tapped on its stage page (at x when its icon is partly covered), no helper hero, the battle started.
+	static void Battle(Play play, string icon, string scene, float x = 0)
+	{
+		GUIDraw d = GUI.lastFrame.Last(g => g.what == "GUIs/title/stage/" + icon);
+		play.Tap(x > 0 ? x : d.screen.center.x, d.screen.center.y);
+		play.Idle();
+		TapOn(play, "skip_hero_btn");
+		play.Idle();
+		play.Tap(320, 780);
+		play.Until(() => Runtime.loadedScene == scene);
+	}
+
+	// The battle's cats fall; from the clear screen on to the next scene (a rank-up and the review question answered).
+	static void Won(Play play)
+	{
+		string scene = Runtime.loadedScene;
+		CatsFall(play);
+		play.Frames(300);
+		if (Object.FindObjectOfType<RankUpDialog>() != null) CloseRankUp(play);
+		Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
+		play.Frames(40);
+		if (play.Drawn("GUIs/title/buttons/later")) TapOn(play, "GUIs/title/buttons/later", 0);
+		play.Until(() => Runtime.loadedScene != scene, 60);
+		if (Runtime.loadedScene == "Title") play.Idle();
+	}
+
+	// The middle of a drawn rect in the input's screen point, origin bottom-left.
+	static Vector2 ScreenPoint(GUIDraw d) { return new Vector2(d.screen.center.x, Screen.height - d.screen.center.y); }
+
+	// Three hours away from the game: back on the title, the energy has come back as the game counts it.
+	static void HoursAway(Play play)
+	{
+		Runtime.Pause(true);
+		play.Frames(2);
+		PlayerPrefs.SetString("LAST_ONLINE", System.DateTime.Now.AddHours(-3).Ticks.ToString());
+		Runtime.Pause(false);
+		play.Until(() => ServerControl.isDataLoaded);
+		play.Idle();
+	}
+
 	[Fact]
-	public void ANewPlayerPlaysTheTutorialThroughTheBossLesson()
+	public void ANewPlayerPlaysTheTutorialToItsLastPhase()
 	{
 		using (Play play = Fresh("before_title"))
 		{
@@ -444,10 +508,7 @@ public class StageFlowTests
 			play.Until(BoardReady);
 			play.Tap(320, 500);
 			Assert.Equal(7, UserDataCtrl.tutorialPhase);
-			CatsFall(play);
-			CloseRankUp(play);
-			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
-			play.Until(() => Runtime.loadedScene == "Title", 10);
+			Won(play);
 			// The title ends in the binary check; its jobs go on behind it.
 			play.Until(() => Runtime.quitRequested);
 			play.Idle();
@@ -476,17 +537,8 @@ public class StageFlowTests
 			Assert.Equal(0, UserDataCtrl.getCheese());
 			Assert.Equal(1, PlayerPrefs.GetInt("WEAPON_0"));
 			// Stage 1 from the map: the rock and soft rock lessons are read.
-			TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
-			TapWorld(play, "Kyoto");
-			play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_STAGE);
-			play.Idle();
-			play.Frames(120);
-			play.Tap(420, 300);
-			play.Idle();
-			play.Tap(320, 358);
-			play.Idle();
-			play.Tap(320, 780);
-			play.Until(() => Runtime.loadedScene == "game");
+			StagesOf(play, "Kyoto");
+			Battle(play, "stg_02", "game");
 			play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && TutorialCtrl.inst != null && BoardReady(), 900);
 			play.Frames(2);
 			play.Tap(320, 500);
@@ -508,12 +560,7 @@ public class StageFlowTests
 			play.Until(BoardReady);
 			for (int i = 0; i < 6; i++)
 				if (i % 2 == 0) Drag(play, 200, 320, 450, 320); else Drag(play, 450, 620, 200, 620);
-			CatsFall(play);
-			play.Frames(300);
-			if (Object.FindObjectOfType<RankUpDialog>() != null) CloseRankUp(play);
-			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
-			play.Until(() => Runtime.loadedScene == "Title", 10);
-			play.Idle();
+			Won(play);
 			// The power-up lesson, then the boss from the stage page and its lesson.
 			for (int k = 0; k < 20 && UserDataCtrl.tutorialPhase == 13; k++)
 			{
@@ -523,23 +570,9 @@ public class StageFlowTests
 			Assert.Equal(14, UserDataCtrl.tutorialPhase);
 			play.Tap(64, 900);
 			play.Idle();
-			if (TitleSceneCtrl.currentPage != PAGE_INDEX.SELECT_STAGE)
-			{
-				TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
-				TapWorld(play, "Kyoto");
-				play.Until(() => TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_STAGE);
-			}
-			play.Idle();
-			play.Frames(120);
+			StagesOf(play, "Kyoto");
 			// The boss's icon where the two stages beside it leave it uncovered.
-			GUIDraw boss = GUI.lastFrame.Last(d => d.what == "GUIs/title/stage/stg_10");
-			play.Tap(310, boss.screen.center.y);
-			play.Idle();
-			Assert.True(UserDataCtrl.isBossStage);
-			play.Tap(320, 358);
-			play.Idle();
-			play.Tap(320, 780);
-			play.Until(() => Runtime.loadedScene == "boss");
+			Battle(play, "stg_10", "boss", 310);
 			play.Until(() => TutorialCtrl.inst != null && GUI.lastFrame.Any(d => d.owner == "TutorialCtrl"), 1500);
 			for (int k = 0; k < 4 && UserDataCtrl.tutorialPhase == 14; k++)
 			{
@@ -547,15 +580,43 @@ public class StageFlowTests
 				Pointed(play);
 			}
 			play.Until(() => GameCtrl.inst.gameStarted && BoardReady(), 1500);
-			CatsFall(play);
-			play.Frames(300);
-			if (Object.FindObjectOfType<RankUpDialog>() != null) CloseRankUp(play);
-			Input.Tap(Runtime.frame, new Vector2(210, Screen.height - 890));
-			play.Until(() => Runtime.loadedScene == "Title", 60);
+			Won(play);
+			Assert.Equal(15, UserDataCtrl.tutorialPhase);
+			// Osaka's one stage, its boss, then Tokyo's four, each after hours away that bring the energy back.
+			foreach (string stage in new[] { "Osaka/stg_10", "Tokyo/stg_01", "Tokyo/stg_02", "Tokyo/stg_09", "Tokyo/stg_10" })
+			{
+				HoursAway(play);
+				StagesOf(play, stage.Split('/')[0]);
+				Battle(play, stage.Split('/')[1], stage.EndsWith("stg_10") ? "boss" : "game");
+				play.Until(() => GameCtrl.inst != null && GameCtrl.inst.gameStarted && BoardReady(), 1500);
+				Won(play);
+			}
+			// Japan's last boss brings the cook mouse and its story, then the deck lesson: the mouse
+			// tab and the deck page where the tutorial points, the new mouse dragged into the deck,
+			// then the deck's first two swapped, as its arrows show.
+			Assert.Equal(20, UserDataCtrl.tutorialPhase);
+			SkipStory(play);
 			play.Idle();
-			Assert.Equal(15, PlayerPrefs.GetInt("TUTORIAL_PHASE"));
-			Assert.All(new[] { 0, 1 }, n => Assert.NotEqual(STAGE_STAT.NOT_CLEAR, UserDataCtrl.getStageStat("Kyoto", n)));
+			for (int k = 0; k < 4 && TutorialCtrl.worki < 2; k++)
+			{
+				Pointed(play);
+				play.Idle();
+			}
+			Assert.Equal(PAGE_INDEX.SELECT_MOUSE, TitleSceneCtrl.currentPage);
+			// The deck's four mice come first, then the ones kept aside.
+			GUIDraw[] mice = GUI.lastFrame.Where(d => d.what.StartsWith("GUIs/MouseData/MouseIcons/")).ToArray();
+			GUIDraw cook = mice.Single(d => d.what.EndsWith("Cook"));
+			Input.Drag(Runtime.frame, ScreenPoint(cook), ScreenPoint(mice[0]), 12);
+			play.Frames(30);
+			Input.Drag(Runtime.frame, ScreenPoint(mice[0]), ScreenPoint(mice[1]), 12);
+			play.Frames(30);
+			Assert.Null(TutorialCtrl.inst);
+			Assert.Equal(21, PlayerPrefs.GetInt("TUTORIAL_PHASE"));
+			Assert.All(new[] { 0, 1, 2 }, n => Assert.NotEqual(STAGE_STAT.NOT_CLEAR, UserDataCtrl.getStageStat("Kyoto", n)));
 			Assert.NotEqual(STAGE_STAT.NOT_CLEAR, UserDataCtrl.getSubAreaStat("Kyoto"));
+			// The onion bought with the tutorial's one cheese went on the soft rock of its lesson.
+			Assert.Equal(0, PlayerPrefs.GetInt("CHEESE", -1));
+			Assert.Equal(0, PlayerPrefs.GetInt("WEAPON_0", -1));
 		}
 	}
 }
