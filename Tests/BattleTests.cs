@@ -16,6 +16,8 @@ public class BattleTests
 		UserDataCtrl.isTitleOpen = true;
 		UserDataCtrl.game_event = null;
 		PlayerPrefs.SetInt("TUTORIAL_PHASE", 99);
+		// The mice and heroes of this save, not those another test left.
+		MouseInventory.inst = null; HeroInventory.inst = null;
 		UserDataCtrl.initAllData();
 		HeroInventory.inst.selectHero(-1);	// no helper hero, as when the player skips it
 		Random.Seed(seed);
