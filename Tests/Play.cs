@@ -61,6 +61,14 @@ public class Play : IDisposable
 		Frames(3);
 	}
 
+	// A tap on a world object where the main camera shows it.
+	public void TapWorld(string path)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(GameObject.Find(path).transform.position);
+		Tap(s.x, Screen.height - s.y);
+		Frames(60);
+	}
+
 	public void Key(KeyCode key) { Input.Press(Runtime.frame, key); Frames(1); }
 
 	public bool Drawn(string what) { return GUI.lastFrame.Any(d => d.what.Contains(what)); }

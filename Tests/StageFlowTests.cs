@@ -410,21 +410,14 @@ public class StageFlowTests
 		play.Tap(d.screen.center.x, d.screen.center.y);
 	}
 
-	static void TapWorld(Play play, string path)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(GameObject.Find(path).transform.position);
-		play.Tap(s.x, Screen.height - s.y);
-		play.Frames(60);
-	}
-
 	// The stage page of a sub-area of Japan, from the map where the game left it.
 	static void StagesOf(Play play, string subarea)
 	{
 		if (TitleSceneCtrl.currentPage != PAGE_INDEX.SELECT_STAGE)
 		{
-			if (GameObject.Find("sub_Kyoto") == null) TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
+			if (GameObject.Find("sub_Kyoto") == null) play.TapWorld("map/Japan/obj/mark/cont/label_Japan");
 			play.Until(() => GameObject.Find("sub_" + subarea) != null);
-			TapWorld(play, subarea);
+			play.TapWorld(subarea);
 			// The first visit of some sub-areas shows their story first; skipped, the title shows the stages.
 			if (Runtime.loadedScene == "Story") SkipStory(play);
 			play.Until(() => Runtime.loadedScene == "Title" && TitleSceneCtrl.currentPage == PAGE_INDEX.SELECT_STAGE);

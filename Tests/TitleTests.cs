@@ -134,22 +134,14 @@ public class TitleTests
 		play.Tap(r.x + r.width / 2, r.y + r.height / 2);
 	}
 
-	// Taps a map object where the title's camera shows it (screen pixels from the top left).
-	static void TapWorld(Play play, string path)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(GameObject.Find(path).transform.position);
-		play.Tap(s.x, Screen.height - s.y);
-		play.Frames(60);
-	}
-
 	[Fact]
 	public void TheMapZoomsIntoJapanAndKyotoOpensItsStages()
 	{
 		using (Play play = Play.Title())
 		{
-			TapWorld(play, "map/Japan/obj/mark/cont/label_Japan");
+			play.TapWorld("map/Japan/obj/mark/cont/label_Japan");
 			Assert.Equal(PAGE_INDEX.SELECT_AREA, TitleSceneCtrl.currentPage);
-			TapWorld(play, "Kyoto");
+			play.TapWorld("Kyoto");
 			play.Until(() => On(PAGE_INDEX.SELECT_STAGE));
 			Assert.Equal("Kyoto", UserDataCtrl.current_subarea);
 			Assert.Equal(0, UserDataCtrl.current_area_no);
