@@ -119,24 +119,6 @@ public class StageFlowTests
 	}
 
 	[Fact]
-	public void Stage1TutorialExplanationsEndOnATouchThenTheOnionLessonBegins()
-	{
-		using (Play play = Stage(1, 9))
-		{
-			Assert.NotNull(TutorialCtrl.inst);
-			play.Frames(2);
-			play.Tap(320, 500);
-			Assert.Equal(10, UserDataCtrl.tutorialPhase);
-			play.Until(BoardReady);
-			play.Tap(320, 500);
-			Assert.Equal(11, UserDataCtrl.tutorialPhase);
-			// The onion lesson makes sure there is an onion to use.
-			play.Frames(2);
-			Assert.Equal(1, GameCtrl.inst.battleUI.getItemStock(ITEM_NAME.ONION));
-		}
-	}
-
-	[Fact]
 	public void PauseTogglesMusicResumesAndQuitsToTheTitleAfterAsking()
 	{
 		using (Play play = Stage(0))
@@ -357,42 +339,6 @@ public class StageFlowTests
 		play.Frames(5);
 	}
 
-	[Fact]
-	public void Stage0TutorialGoesFromRotationToTheBattle()
-	{
-		using (Play play = Stage(0, 2))
-		{
-			// Phase 2: a tap picks a square, a drag turns it.
-			play.Tap(300, 500);
-			Drag(play, 250, 450, 250, 150);
-			Assert.Equal(3, UserDataCtrl.tutorialPhase);
-			Assert.Equal(1, GameCtrl.inst.config.turns);
-			// Phase 3 is read and touched away.
-			play.Tap(320, 500);
-			play.Until(BoardReady);
-			Assert.Equal(4, UserDataCtrl.tutorialPhase);
-			// Phase 4: the +10 jewel at column 4, row 3 unfreezes the board after its turns.
-			play.Tap(470, 590);
-			Assert.Equal(1, TutorialCtrl.worki);
-			for (int i = 0; i < 4 && UserDataCtrl.tutorialPhase == 4; i++)
-				if (i % 2 == 0) Drag(play, 200, 320, 450, 320); else Drag(play, 450, 320, 200, 320);
-			Assert.Equal(5, UserDataCtrl.tutorialPhase);
-			Assert.True(GameCtrl.inst.jewelctl.releaseHellOff);
-			// Phase 5: a cat tapped becomes the target, then the first mouse fires its special.
-			GameCtrl g = GameCtrl.inst;
-			RivalCat cat = g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST)[0];
-			TapOnCharacter(play, cat.gobj, 56);
-			Assert.Same(cat, g.attackCatTarget);
-			TapOnCharacter(play, g.heroctl.GetHeroByIndex(0).gobj, 20);
-			play.Until(() => UserDataCtrl.tutorialPhase == 6, 300);
-			// Phase 6 ends on a touch and hands on to the title's part.
-			play.Until(BoardReady);
-			play.Tap(320, 500);
-			Assert.Equal(7, UserDataCtrl.tutorialPhase);
-			Assert.Null(TutorialCtrl.inst);
-		}
-	}
-
 	// A tap where the tutorial points: its highlight, else just under its arrow; with neither shown,
 	// the OK button of what the player is reading.
 	static void Pointed(Play play)
@@ -497,12 +443,16 @@ public class StageFlowTests
 			play.Until(BoardReady);
 			// The +10 jewel unfreezes the board after its turns.
 			play.Tap(470, 590);
+			Assert.Equal(1, TutorialCtrl.worki);
 			for (int i = 0; i < 4 && UserDataCtrl.tutorialPhase == 4; i++)
 				if (i % 2 == 0) Drag(play, 200, 320, 450, 320); else Drag(play, 450, 320, 200, 320);
 			Assert.Equal(5, UserDataCtrl.tutorialPhase);
+			Assert.True(GameCtrl.inst.jewelctl.releaseHellOff);
 			// A cat targeted, the first mouse's special, then the battle lesson read.
 			GameCtrl g = GameCtrl.inst;
-			TapOnCharacter(play, g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST)[0].gobj, 56);
+			RivalCat cat = g.rivalctl.GetCloseRivals(g.heroctl.heroZ(), GameCtrl.RIVAL_ATTACK_DIST)[0];
+			TapOnCharacter(play, cat.gobj, 56);
+			Assert.Same(cat, g.attackCatTarget);
 			TapOnCharacter(play, g.heroctl.GetHeroByIndex(0).gobj, 20);
 			play.Until(() => UserDataCtrl.tutorialPhase == 6, 300);
 			play.Until(BoardReady);
@@ -545,6 +495,7 @@ public class StageFlowTests
 			play.Until(BoardReady);
 			play.Tap(320, 500);
 			Assert.Equal(11, UserDataCtrl.tutorialPhase);
+			Assert.Equal(1, GameCtrl.inst.battleUI.getItemStock(ITEM_NAME.ONION));
 			// The onion lesson: the item bar, the onion, then a soft rock, where the board shows it.
 			play.Frames(30);
 			Pointed(play);
