@@ -61,6 +61,19 @@ public class Play : IDisposable
 		Frames(3);
 	}
 
+	// The day's login bonus dialog, once shown, closed by its two OK buttons.
+	public void TakeLoginBonus()
+	{
+		Until(() => Drawn("title/buttons/ok_btn") && GUI.lastFrame.Any(d => d.owner == "LoginBonus"));
+		for (int i = 0; i < 2; i++)
+		{
+			Frames(60);
+			Rect r = GUI.lastFrame.Last(d => d.what.Contains("title/buttons/ok_btn")).screen;
+			Tap(r.center.x, r.center.y);
+		}
+		Until(() => LoginBonus.inst == null);
+	}
+
 	// A tap on a world object where the main camera shows it.
 	public void TapWorld(string path)
 	{

@@ -471,12 +471,7 @@ public class StageFlowTests
 			play.Until(() => play.Drawn("nickname_reg_done"));
 			play.Frames(30);
 			play.Tap(320, 698);
-			play.Until(() => play.Drawn("title/buttons/ok_btn") && GUI.lastFrame.Any(d => d.owner == "LoginBonus"));
-			play.Frames(60);
-			TapOn(play, "title/buttons/ok_btn");
-			play.Frames(60);
-			TapOn(play, "title/buttons/ok_btn");
-			play.Until(() => LoginBonus.inst == null);
+			play.TakeLoginBonus();
 			play.Frames(60);
 			// The lab and store lessons, each step where the tutorial points.
 			for (int k = 0; k < 40 && UserDataCtrl.tutorialPhase < 9; k++)

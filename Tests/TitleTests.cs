@@ -38,12 +38,7 @@ public class TitleTests
 			play.Tap(320, 698);
 			play.Until(() => PlayerPrefs.GetString("NICKNAME", "") == "abc d");
 			int presents = UserDataCtrl.xtraPresents.Count;
-			play.Until(() => play.Drawn("title/buttons/ok_btn") && GUI.lastFrame.Any(d => d.owner == "LoginBonus"));
-			play.Frames(60);
-			TapOn(play, "title/buttons/ok_btn");
-			play.Frames(60);
-			TapOn(play, "title/buttons/ok_btn");
-			play.Until(() => LoginBonus.inst == null);
+			play.TakeLoginBonus();
 			Assert.Equal(presents + 1, UserDataCtrl.xtraPresents.Count);
 			Assert.Contains(UserDataCtrl.xtraPresents.Last().MakeString(), PlayerPrefs.GetString("XTRA_PRESENTS", ""));
 			Runtime.LoadScene("Title");
