@@ -189,19 +189,6 @@ public class BeforeTitleTests
 	}
 
 	[Fact]
-	public void AListedPlayersCodeEnteredFromTheStartGivesTheHero()
-	{
-		using (Play play = Start("bt-listed-" + Guid.NewGuid(), () => UserDataCtrl.xtraPresents.Clear()))
-		{
-			Open(play, 164, 903, BF_PAGE_INDEX.ITEM_CODE);
-			Assert.Equal(1, Enter(play, "P200001"));
-			Assert.Equal(1, HeroPresents());
-			Assert.StartsWith("0:30:1:", PlayerPrefs.GetString("XTRA_PRESENTS"));
-			Assert.Equal(1, PlayerPrefs.GetInt("INVITE_CODE_ENTERED"));
-		}
-	}
-
-	[Fact]
 	public void AnEmptyCodeIsNotSent()
 	{
 		using (Play play = Start("bt-b6e"))

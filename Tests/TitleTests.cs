@@ -529,10 +529,11 @@ public class TitleTests
 		using (Play play = Play.Title())
 		{
 			OpenEvents(play);
-			// The second card is below the first: the list is dragged up to it.
-			Input.Drag(Runtime.frame, new Vector2(320, Screen.height - 680), new Vector2(320, Screen.height - 230), 10);
+			// The second card is below the first: the list is dragged up to it, from inside the list.
+			Input.Drag(Runtime.frame, new Vector2(320, Screen.height - 600), new Vector2(320, Screen.height - 150), 10);
 			play.Frames(15);
 			Rect r = GUI.lastFrame.Last(d => d.what.Contains("ainfo/evt_start_btn")).screen;
+			Assert.True(r.yMin >= 0 && r.yMax <= Screen.height, r.ToString());
 			play.Tap(r.center.x, r.center.y);
 			play.Until(() => play.Drawn("ainfo/text_event_norank"));
 			Assert.Null(UserDataCtrl.game_event);

@@ -88,7 +88,7 @@ namespace UnityEngine
 		public static void DeleteAll() { values.Clear(); }
 		public static void Save() { if (file != null) SaveTo(file); }
 
-		// One line a key: name, type letter (i, f, s), value; strings escaped.
+		// One line a key: name, type letter (i, s), value; strings escaped.
 		public static void LoadFrom(string path)
 		{
 			file = path;
@@ -100,7 +100,6 @@ namespace UnityEngine
 				if (p.Length != 3) continue;
 				string key = Uri.UnescapeDataString(p[0]);
 				if (p[1] == "i") values[key] = int.Parse(p[2], CultureInfo.InvariantCulture);
-				else if (p[1] == "f") values[key] = float.Parse(p[2], CultureInfo.InvariantCulture);
 				else values[key] = Uri.UnescapeDataString(p[2]);
 			}
 		}
@@ -109,7 +108,7 @@ namespace UnityEngine
 			StringBuilder sb = new StringBuilder();
 			foreach (var kv in values.OrderBy(k => k.Key, StringComparer.Ordinal))
 			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+				string type = kv.Value is int ? "i" : "s";
 				string v = kv.Value is string ? Uri.EscapeDataString((string)kv.Value) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 				sb.Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(type).Append('\t').Append(v).Append('\n');
 			}
@@ -146,7 +145,7 @@ namespace UnityEngine
 	}
 
 	// A web request through HttpClient (which honours HTTP_PROXY).
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static HttpClient client;
 		Task task;
@@ -200,6 +199,5 @@ namespace UnityEngine
 			}
 		}
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public void Dispose() { }
 	}
 }
