@@ -28,6 +28,7 @@ public class ArrowCtl : HeroAttack {
 		startz = transform.position.z;
 		isReady = false;
 		arrow.SetActiveRecursively(true);
+		arrow.renderer.enabled=true;
 		moveTo = tgt_v-transform.position;
 		moveTo.Normalize();
 		transform.LookAt(tgt_v);
