@@ -423,6 +423,7 @@ public class BattleUI : SlidingSpriteGUI
 	public void ToggleItemMenu(bool closeOnly)
 	{
 		if (UserDataCtrl.isBossStage) return;
+		if (ItemAnimT > 0) return;
 
 		// The tutorial step is only reported when opening, not when closing.
 		if (!ItemsOpen) TutorialCtrl.OnWorkDone(0);
@@ -537,6 +538,7 @@ public class BattleUI : SlidingSpriteGUI
 		case TouchPhase.Began:
 			if (ItemsOpen) {
 				dragStartPos = scaledTouch;
+				drag_start = 0;
 				if (drag_state == DRAG_STATE.NONE && scaledTouch.y > ht - ITEM_BUT_SIZE &&
 					scaledTouch.x > item_min_x) {
 				    drag_start = Time.timeSinceLevelLoad;
