@@ -215,14 +215,11 @@ public class CardPage : SlidingPages
     void drawMouseUnit(int valnorix)
     {
         // Grid position from the flat index. For example, valnorix 7 gives column 2 and row 1.
-        int col = valnorix % 5;
-        int row = valnorix / 5;
+        int col = (valnorix % MAX_PAGES) % 5;
+        int row = (valnorix % MAX_PAGES) / 5;
 
-        MouseUnit unit = MouseInventory.inst.getMouseUnit(valnorix); 
-        MouseData data = MouseInventory.inst.getMouseData(valnorix);
-
-        Texture2D pic = MouseResCtrl.inst.getMouseIcon(unit.data_valnorix);
-        Texture2D icon = MouseResCtrl.inst.getElementIcon(data.element);
+        Texture2D pic = mouseData[valnorix].Icon;
+        Texture2D icon = mouseData[valnorix].ATPic;
 
         // While the confirm window is open, icons are drawn without buttons so the base cannot be
         // changed underneath it.
@@ -240,7 +237,7 @@ public class CardPage : SlidingPages
         }
         GUI.DrawTexture(fixSize(mainX[row] + (128 * col) + 6 + 1, 177 + (row * 150) + 72, 46, 46), icon);
         GUI.DrawTexture(fixSize(mainX[row] + (128 * col) + 6, 177 + (row * 150) + 124, 130, 28), LV);
-        DrawLabelWithShadow(fixSize(mainX[row] + (128 * col) + 6 + 79, 177 + (row * 150) + 120, 30, 28), unit.level.ToString());
+        DrawLabelWithShadow(fixSize(mainX[row] + (128 * col) + 6 + 79, 177 + (row * 150) + 120, 30, 28), mouseData[valnorix].LV.ToString());
     }
     void DrawFusion()
     {
@@ -250,10 +247,9 @@ public class CardPage : SlidingPages
                 GUI.DrawTexture(fixSize(0, 0, 640, 960), BG);
                 GUI.DrawTexture(fixSize(mainX[0] + 380, 99, 246, 56), counter);
                 DrawLabelWithShadow(fixSize(mainX[0] + 510, 105, 94, 35), (CurrentMousePage + 1) + "/" + (MaxPages + 1));
-                // The page start here is not used by the loop below, which draws all mouse_count
-                // units.
+                // The loop below draws only the units on the current page.
                 int start = 0 + (MAX_PAGES * CurrentMousePage);
-                for(int i = 0; i < mouse_count; i++)
+                for(int i = start; i < mouseData.Count && i < start + MAX_PAGES; i++)
                 {
                     drawMouseUnit(i);
                 }
@@ -350,6 +346,7 @@ public class CardPage : SlidingPages
                         {
                             print("remove mix");
                             SelectMouse(mids[i], false);
+                            MixCount--;
                             mids.Remove(mids[i]);
                             // mids was just changed, so the loop stops for this frame. The next
                             // frame rebuilds the list.
@@ -554,6 +551,7 @@ public class CardPage : SlidingPages
                     }
                     print("mouse left:" + mouseData.Count);
                     SelectedMix = new System.Collections.Generic.List<int>();
+                    MixCount = 0;
                     rotatingPoint = new Vector2[0];
 
                     //Do Record
