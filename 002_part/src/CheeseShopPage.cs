@@ -242,8 +242,8 @@ public class CheeseShopPage : BodyPage {
 		// bottom of the screen.
 		if(touch.y < 122/sdp)
 			return;
-		// Nothing scrolls or is tapped when the content fits the view.
-		if(openBuyDialog||itm_dialog_rect.height <= dialog_rect.height)
+		// Nothing is tapped while the buy dialog is open.
+		if(openBuyDialog)
 			return;
 		if(!openBuyDialog){//購入ダイアログ入ってるとき以外
 			for(int i=0;i<itm_data.Length;i++){
@@ -253,6 +253,9 @@ public class CheeseShopPage : BodyPage {
 					return;
 			}
 		}
+		// Nothing scrolls when the content fits the view.
+		if(itm_dialog_rect.height <= dialog_rect.height)
+			return;
 		switch(phase){
 			case TouchPhase.Began:
 				Rect touch_sx_rect = scrollview_btn_rect;
