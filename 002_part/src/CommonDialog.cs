@@ -52,7 +52,10 @@ public class CommonDialog : SpriteManagerBehaviour
 
 	void OnDestroy()
 	{
-		inst = null;
+		if (inst == this)
+		{
+			inst = null;
+		}
 	}
 
 	public static void CloseDialog()
@@ -132,14 +135,15 @@ public class CommonDialog : SpriteManagerBehaviour
 				animateUp = 0;
 				if (!noDestroy)
 				{
-					CloseDialog();
+					Destroy(gameObject);
 				}
-				// The callback fires after CloseDialog, while this component still runs for the
+				// The callback fires after Destroy, while this component still runs for the
 				// rest of the frame, so it can open a new dialog in the same frame.
 				if (deleg != null && closeCB.Length > 0)
 				{
 					deleg.SendMessage(closeCB);
 				}
+				noDestroy = false;
 			}
 		}
 	}
