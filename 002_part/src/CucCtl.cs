@@ -26,6 +26,7 @@ public class CucCtl : HeroAttack {
 		startz = transform.position.z;
 		isReady = false;
 		arrow.SetActiveRecursively(true);
+		arrow.renderer.enabled = true;
 		moveTo = tgt_v-transform.position;
 		moveTo.Normalize();
 		totdist = Vector3.Distance(tgt_v, 
