@@ -285,7 +285,7 @@ public class GachaPage : SlidingPages {
     /// </summary>
     private void DrawEyes (Vector2 pos, float scale, float rotation, float progress) {
         Rect r = fixSize(pos.x, pos.y, 289 * scale, 128 * scale);
-        GUIUtility.RotateAroundPivot (rotation, r.center);
+        GUIUtility.RotateAroundPivot (rotation * Mathf.Rad2Deg, r.center);
         if (progress <= 0.5f) {
             // Scale runs 0..scale over progress 0..0.5, e.g. progress 0.25 with scale 1 gives 0.5.
             // At progress 0 it is 0, and the inverse 1/s below is infinite.
@@ -300,7 +300,7 @@ public class GachaPage : SlidingPages {
         }
         // Rotation is undone last, in reverse order of setup, so the GUI matrix returns to its
         // start.
-        GUIUtility.RotateAroundPivot(-rotation, r.center);
+        GUIUtility.RotateAroundPivot(-rotation * Mathf.Rad2Deg, r.center);
     }
 
 
