@@ -662,6 +662,7 @@ public class GameCtrl : MonoBehaviour {
 						if(TutorialCtrl.inst == null && 
 							UserDataCtrl.current_area_no == 0 &&
 							UserDataCtrl.current_subarea_no == 0 &&
+							UserDataCtrl.tutorialPhase != 0 &&
 							UserDataCtrl.tutorialPhase <= 14) {
 							UserDataCtrl.tutorialPhase = 14;
 							TutorialCtrl.Create("game");
@@ -847,16 +848,15 @@ public class GameCtrl : MonoBehaviour {
 				AttackProc();
 			} else if(attackPtr == 1 ) {
 				if(attackSide == 1) {
-					// Big-mouse turns are counted down once per cat attack round. This runs every
-					// frame until both sides are ready, so the decrement can repeat within a
-					// single round.
-					if(bigMouseTurns > 0) {
-						--bigMouseTurns;
-						if(bigMouseTurns <= 0)	// remove big Mouse
-							heroctl.StartEndBigMouse();
-					}
-
 					if(rivalctl.IsReady() && heroctl.IsReady()) {
+						// Big-mouse turns are counted down once per cat attack round, when both
+						// sides are ready.
+						if(bigMouseTurns > 0) {
+							--bigMouseTurns;
+							if(bigMouseTurns <= 0)	// remove big Mouse
+								heroctl.StartEndBigMouse();
+						}
+
 						// If the nearest rivals are dead, the team advances. Otherwise the game
 						// returns to the puzzle.
 						if(rivalctl.CloseRivalDead(heroctl.heroZ(), RIVAL_ATTACK_DIST)) {
@@ -867,9 +867,9 @@ public class GameCtrl : MonoBehaviour {
 						}
 						rivalctl.OnPuzzleTurn();
 						heroctl.OnAttackTurn();
+						switchDelay = 0.1f;
 					}
 					
-					switchDelay = 0.1f;
 				} else {
 					gameMode = GameMode.JEWEL_TIME;
 					jewelctl.FadeJewels(false);
