@@ -231,9 +231,9 @@ public class HeroCtl {
 	public void DoSpecialAttack(int i)	//special action
 	{
 		if(isBigMouse && bigMouse != null){
-			// This has no return, so after the merged unit attacks, heros[i] may also act. i is
-			// not range-checked.
+			// Only the merged unit acts while it exists.
 			bigMouse.DoSpecialAttack();
+			return;
 		}
 		if( heros[i] != null && heros[i].state == MOUSE_STATE.WAIT ){
 			heros[i].DoSpecialAttack();
