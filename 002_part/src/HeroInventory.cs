@@ -215,6 +215,7 @@ public class HeroInventory
 					if(hero_list[i].amount <= 0)
 					{
 						if(selected_valnorix == i) selected_valnorix = -1;
+						else if(selected_valnorix > i) selected_valnorix--;
 						hero_list.RemoveAt(i);
 						changed = true;
 						repeat = true;
