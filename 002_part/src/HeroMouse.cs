@@ -436,7 +436,7 @@ public class HeroMouse : CharBase {
 					gobj.transform.position=path[pathi];
 					pathi++;
 					GameCtrl.inst.heroctl.battleLineZ=gobj.transform.position.z;
-					if(pathi>=path.Length-1){//移動終了
+					if(pathi>=path.Length){//移動終了
 						pathi=0;
 						state=afterMoveState;
 						SetPowerDisp(false);
