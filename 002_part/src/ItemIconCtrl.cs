@@ -54,7 +54,7 @@ public class ItemIconCtrl : SpriteManagerBehaviour {
 			// single time.
 			if (isHide)
 			{
-				for (int i=0; i<7; i++)
+				for (int i=0; i<ItemIcons.Length; i++)
 				{
 					ItemProp itm = ItemInventory.inst.getItemProp((WEAPON_INDEX)i);
 					if (itm.count > 0)
@@ -76,7 +76,7 @@ public class ItemIconCtrl : SpriteManagerBehaviour {
 	{
 		// Icons respond only while the menu is fully open.
 		if (!GameUICtl.itemMenuOpen) return;
-		for (int i=0; i<7; i++)
+		for (int i=0; i<ItemIcons.Length; i++)
 		{
 			ItemProp itm = ItemInventory.inst.getItemProp((WEAPON_INDEX)i);
 			if (itm.count > 0 && hitTest(ItemIcons[i].rect, touch))
