@@ -1995,7 +1995,7 @@ public class JewelControl : SpriteManagerBehaviour {
 						{
 							scrapeUp = true;
 							int matchDist = match_def[moqCursor][0].matched + match_def[qr][0].matched;
-							for(;q<MAX_MATCH && match_def[moqCursor][q] != null;q++) {match_def[moqCursor][q].matched = matchDist;}
+							for(q=0;q<MAX_MATCH && match_def[moqCursor][q] != null;q++) {match_def[moqCursor][q].matched = matchDist;}
 							// The shared cell ends up in the merged list twice.
 							mq=0;
 							for(;mq<MAX_MATCH && match_def[qr][mq] != null;mq++) {
