@@ -53,6 +53,7 @@ public class LaserCtrl : HeroAttack {
 	protected override void reset()
 	{
 		isReady = true;
+		Liner.enabled=false;
 		transform.position = new Vector3(transform.position.x, 1.755882f, 0.03f);
 		transform.localEulerAngles = new Vector3(0,0,-1);
 		Liner.SetPosition(0,attacker.gobj.transform.position+new Vector3(transform.position.x,1.755882f*StartYMul,0.03f));
@@ -79,6 +80,7 @@ public class LaserCtrl : HeroAttack {
 			                    Quaternion.identity);
 						target.AddDamage(setPower,DAMAGE_TYPE.HIT_CAT);
 						isReady=true;
+						Liner.enabled=false;
 				}
 				else
 				{
