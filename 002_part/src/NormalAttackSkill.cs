@@ -131,6 +131,7 @@ public class NormalAttackSkill : SkillBase {
 		comboix = 0;
 		
 		isCrit = Random.Range(0, 100) < attacker.getCriRate();
+		didDefense = false;
 	}
 
 	protected virtual int GetSE(){
