@@ -370,6 +370,7 @@ public class RivalCat : CharBase
 					if( hp <= 0 ) {
 						hp = 0.0f ;
 						onDead();
+						break;
 					}
 				}
 			}
@@ -618,9 +619,16 @@ public class RivalCat : CharBase
 			if( restRivals.Length < 1 ) {
 				return this;
 			}
+			int otherLane = 0;
+			for( int r = 0; r < restRivals.Length; ++r ) {
+				if( restRivals[r].lane != lane ) otherLane++;
+			}
+			if( otherLane < 1 ) {
+				return this;
+			}
 			RivalCat targetR = restRivals[Random.Range(0, restRivals.Length)];
 			// This re-rolls until it finds a rival in another lane. If every rival found shares
-			// this lane, the loop never exits.
+			// this lane, the cat targets itself instead.
 			while( targetR.lane == lane) {
 				targetR = restRivals[Random.Range(0, restRivals.Length)];
 			}
