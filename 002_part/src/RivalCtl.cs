@@ -247,10 +247,11 @@ public class RivalCtl
 				}
 			}
 		}
-		// The pending-advance flag is dropped once the heroes report ready.
+		// The pending advance runs once the heroes report ready.
 		if (this.advanceAfterMove && GameCtrl.inst.heroctl.IsReady())
 		{
 			this.advanceAfterMove = false;
+			this.Advance();
 		}
 
 		// Plays a footstep sound at most every 0.3 s while any front cat is advancing.
