@@ -437,7 +437,8 @@ public class TitleTests
 		{
 			UserDataCtrl.ClearXtraPresents();
 			UserDataCtrl.AddExtraPresent(PRESENT_XTRA.CHEESE, (int)MISC_INDEX.CHEESE_30, 1, 37);
-			int bombs = ItemInventory.inst.getItemProp(WEAPON_INDEX.MOUSE_BOMB).count;
+			TitleSceneCtrl.inst.getInviteNum("1");	// the server's answer: one friend entered this player's code
+			int bombs = ItemInventory.inst.getItemProp(WEAPON_INDEX.MOUSE_BOMB).count, tickets = UserDataCtrl.getRareTicketCount();
 			play.Tap(37, 311);
 			play.Until(() => play.Drawn("ainfo/allget"));
 			play.Frames(30);
@@ -449,6 +450,7 @@ public class TitleTests
 			TapOn(play, "ainfo/allget");
 			Assert.Equal(30, UserDataCtrl.getCheese());
 			Assert.Equal(bombs + 1, ItemInventory.inst.getItemProp(WEAPON_INDEX.MOUSE_BOMB).count);
+			Assert.Equal(tickets + 1, UserDataCtrl.getRareTicketCount());
 		}
 	}
 

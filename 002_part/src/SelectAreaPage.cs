@@ -823,7 +823,7 @@ public class SelectAreaPage : BodyPage
 		// dropped to keep the field short.
 		System.TimeSpan rm = date - System.DateTime.Now;
 		string dd = string.Empty;
-		dd += rm.TotalHours.ToString("00") + ":";
+		dd += ((int)rm.TotalHours).ToString("00") + ":";
 		dd += rm.Minutes.ToString("00");
 		if (rm.TotalHours < 100) dd += ":" + rm.Seconds.ToString("00");
 
@@ -1355,6 +1355,7 @@ public class SelectAreaPage : BodyPage
 		if (gotPresent) csound.SeReq(3);
 
 		numInvite = 0;
+		invite_info.Clear();
 		// numInvite is cleared before the server is told, so the badge drops right away.
 		ServerControl.FinishGetInvitePrsents();
 	}
