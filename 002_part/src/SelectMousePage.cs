@@ -549,6 +549,8 @@ public class SelectMousePage:BodyPage
 		float defTotal  = 0;
 		float hpMax	    = 0;
 		int	  totalTime = 0;
+		int	  totalAhit = 0;
+		int	  totalAgility = 0;
 		int	  totalEnergy = 0;
         MouseUnit unit;
         int mouse_count = (total_unit > MAX_SLOT)?MAX_SLOT : total_unit;
@@ -563,6 +565,8 @@ public class SelectMousePage:BodyPage
 			hpMax += MouseInventory.inst.getMaxHP(i);
 			totalTime += MouseInventory.inst.getTurns(i);
 			totalEnergy += MouseInventory.inst.getEnergy(i);
+			totalAhit += unit.getAttackTime();
+			totalAgility += MouseInventory.inst.getAgility(i);
 		}
 		
 		// The totals are recomputed from scratch over the current deck, so repeated swaps never
@@ -571,6 +575,8 @@ public class SelectMousePage:BodyPage
 		atk = calDigit( (int)(ahitMax * 10));
 		def = calDigit((int)defTotal);
 		hp = calDigit( (int)(hpMax * 10) );
+		atkn = calDigit(totalAhit);
+		agi = calDigit(totalAgility);
 		en = calDigit(totalEnergy);				
 		turn.Add(14);
 	}
