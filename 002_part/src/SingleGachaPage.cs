@@ -160,6 +160,9 @@ public class SingleGachaPage : BodyPage {
 	/// next state counts from zero.
 	/// </summary>
 	void Update () {
+		if (isLoading) {
+			return;
+		}
 		switch (pstate) {
 		case PAGE_STATE.START:
 			ani_timer += Time.deltaTime;
