@@ -119,6 +119,7 @@ public class SpriteAnimate : SpriteManagerBehaviour{
 
 	public void Delete(int ix){
 		if (sprites [ix] != null) {
+			if (sprites [ix].sprite != null) HideSprite(sprites [ix].sprite);
 			sprites [ix].sprite = null;
 			sprites [ix] = null;
 		}
