@@ -168,7 +168,7 @@ public class StoryPage : MonoBehaviour
 	
 	void DoSimulPanels(int Displaying) {
 		//transparency
-		if (!isTransitioning[Displaying]) {
+		if (!isTransitioning[DisplayOrders[Displaying]]) {
 			// A panel that has finished transitioning is drawn at its end state by forcing the
 			// timer to the full time, then restoring it below.
 			timer = TransitionTimes[Displaying];
@@ -209,7 +209,7 @@ public class StoryPage : MonoBehaviour
 		
 		PanelRects[Displaying] += new Vector4(PageX+ShakeOffset.x, ShakeOffset.y, 0, 0);
 		
-		if (!isTransitioning[Displaying]) {
+		if (!isTransitioning[DisplayOrders[Displaying]]) {
 			timer = 0;
 		}
 	}
@@ -272,8 +272,8 @@ public class StoryPage : MonoBehaviour
 				}
 				else {
 					for (int j=0; j<Panels.Length; ++j) {
-						if (DisplayOrders[j] != CurrentPanel) {
-							PanelRects[i] = endRects[i] + new Vector4(PageX, 0, 0, 0);
+						if (DisplayOrders[j] == i) {
+							PanelRects[j] = endRects[j] + new Vector4(PageX, 0, 0, 0);
 						}
 					}
 				}
