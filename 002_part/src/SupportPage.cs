@@ -404,9 +404,9 @@ public class SupportPage : BodyPage
 		string[] str = itemdesc.Split(":"[0]);
 		int code = -1;
 		int num = 1;
-		// If parsing fails, TryParse sets the value to 0, so a non-numeric code becomes 0 and not
+		// If parsing fails, TryParse sets the value to 0, so a non-numeric code is set back to
 		// -1.
-		int.TryParse(str[0], out code);
+		if (!int.TryParse(str[0], out code)) code = -1;
 		int.TryParse(str[1], out num);
 		
 		if (code < 0)
