@@ -204,7 +204,7 @@ public class TitleCtrl : SpriteManagerBehaviour
 
 		mapMTP = Screen.height / targetHt;
 		// The target aspect ratio is 960 / 640 = 1.5.
-		if((Screen.height/Screen.width) < (targetHt/targetWidth))
+		if(((float)Screen.height/(float)Screen.width) < (targetHt/targetWidth))
 		{
 			// Shrinks vertical spacing on screens that are wider than 640x960; for example a ratio
 			// of 1.333 gives 1.333 / 1.5 = 0.889.
@@ -281,8 +281,8 @@ public class TitleCtrl : SpriteManagerBehaviour
 			}
 			else
 			{
-				// Going back relies on the previous menu having the next lower MENU_VALNORIX value.
-				DoSlide(MenuID - 1);
+				// Going back uses the next lower MENU_VALNORIX value, except that setup returns to hero selection.
+				DoSlide(MenuID == MENU_VALNORIX.SETUP ? MENU_VALNORIX.SELECT_HERO : MenuID - 1);
 			}
 		}
 
