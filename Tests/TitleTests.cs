@@ -188,6 +188,9 @@ public class TitleTests
 			play.Until(() => On(PAGE_INDEX.SELECT_STAGE));
 		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.POWERUP)))
 			play.Until(() => On(PAGE_INDEX.MOUSE_POWERUP));
+		// with the day's cheese taken, a boss clear moves the map on to the next sub-area
+		using (Play play = Play.Title(() => { UserDataCtrl.FreeCheeseCanGet("Kyoto", true); MapCtrl.current_area_valnorix = 0; PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR); }))
+			play.Until(() => MapCtrl.current_area_valnorix == 1);
 		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR)))
 		{
 			play.Until(() => On(PAGE_INDEX.AREA_CLEAR));

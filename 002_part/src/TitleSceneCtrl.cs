@@ -556,12 +556,14 @@ public int selected_unit = -1;
 			ServerControl.waitPauseForTitle	= false;
  		}
  		// Events are handled once per frame after Start has finished, then cleared. A handler that
- 		// calls SetEvent, such as BOSS_CLEAR queuing NEXT_AREA, is therefore overwritten straight
- 		// away by the reset below.
+ 		// calls SetEvent, such as BOSS_CLEAR queuing NEXT_AREA, keeps the queued event for the
+ 		// next frame.
  		if(doEventCode != MAP_EVENT.NO_EVENT)
         {
+            MAP_EVENT handledEvent = doEventCode;
             HandleEvent();
-            doEventCode = MAP_EVENT.NO_EVENT;
+            if(doEventCode == handledEvent)
+                doEventCode = MAP_EVENT.NO_EVENT;
         }
         
         if(state == PAGE_STATE.IDLE && Input.GetKeyDown(KeyCode.Escape) && TutorialCtrl.inst == null)
