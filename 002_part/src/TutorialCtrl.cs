@@ -417,7 +417,7 @@ public class TutorialCtrl : SpriteManagerBehaviour {
                 TutorialCtrl.worki++;
                 this.timer = 0;
                 this.dialog = Resources.Load("GUIs/tutorial/title2_2") as Texture2D;
-                setDialogRect(-1f);
+                setDialogRect(1.5f);
             } else if (w == 2){
                 TutorialCtrl.worki++;
             } else if (w == 3 && TutorialCtrl.worki >= 3){
