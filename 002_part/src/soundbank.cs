@@ -64,7 +64,9 @@ public class soundbank : MonoBehaviour {
 	}
 
 	public void OnDestroy() {
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 	
 	public void LoadClips(int secount, string pref)
