@@ -35,7 +35,7 @@ public class AlienLaserSkill : ShootSkill
 			otherFireball[i].tgt_v = GetTargetTransform(otherTargets[i]).position;
 			otherFireball[i].target = otherTargets[i];
 			otherFireball[i].attacker = attacker;
-			gameObject.transform.LookAt(target.gobj.transform.position);
+			gameObject2.transform.LookAt(otherTargets[i].gobj.transform.position);
 		}
 	}
 
