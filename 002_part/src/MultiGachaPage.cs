@@ -172,6 +172,8 @@ public class MultiGachaPage : BodyPage
 
     void Update()
     {
+        if (isLoading)
+            return;
         switch (pstate)
         {
             // Short pause of ani_time before the zoom and opening sound start.
