@@ -280,7 +280,7 @@ public class ShopTests
 			Assert.Equal(0, UserDataCtrl.getCoins());
 			Assert.Equal(4, PlayerPrefs.GetInt("HERO_COUNT"));
 			// data/gacha_table row 1 draws Fox (0) lv 0-1, Fox blue (1) lv 0, Kappa (3) or Tanuki (6) lv 0-1.
-			Assert.All(Heroes(), h => Assert.Contains(h.data_valnorix * 10 + h.level, new[] { 0, 1, 10, 30, 31, 60, 61 }));
+			Assert.All(Heroes(), h => Assert.Contains(h.data_idx * 10 + h.level, new[] { 0, 1, 10, 30, 31, 60, 61 }));
 		}
 	}
 
@@ -311,7 +311,7 @@ public class ShopTests
 			Draw(play, LAB_PREMIUM, PAGE_INDEX.SINGLE_GACHA);
 			Assert.Equal(0, UserDataCtrl.getCheese());
 			// data/premium_gacha_table draws Fox blue lv 3, Fox gold lv 0, Kappa blue or Tanuki blue lv 3.
-			Assert.All(Heroes(), h => Assert.Contains(h.data_valnorix * 10 + h.level, new[] { 13, 20, 43, 73 }));
+			Assert.All(Heroes(), h => Assert.Contains(h.data_idx * 10 + h.level, new[] { 13, 20, 43, 73 }));
 			Assert.Equal(2, PlayerPrefs.GetInt("HERO_COUNT"));
 		}
 	}

@@ -189,8 +189,8 @@ public class TitleTests
 		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.POWERUP)))
 			play.Until(() => On(PAGE_INDEX.MOUSE_POWERUP));
 		// with the day's cheese taken, a boss clear moves the map on to the next sub-area
-		using (Play play = Play.Title(() => { UserDataCtrl.FreeCheeseCanGet("Kyoto", true); MapCtrl.current_area_valnorix = 0; PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR); }))
-			play.Until(() => MapCtrl.current_area_valnorix == 1);
+		using (Play play = Play.Title(() => { UserDataCtrl.FreeCheeseCanGet("Kyoto", true); MapCtrl.current_area_idx = 0; PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR); }))
+			play.Until(() => MapCtrl.current_area_idx == 1);
 		using (Play play = Play.Title(() => PlayerPrefs.SetInt("MAP_EVENT", (int)MAP_EVENT.BOSS_CLEAR)))
 		{
 			play.Until(() => On(PAGE_INDEX.AREA_CLEAR));
@@ -209,7 +209,7 @@ public class TitleTests
 			play.Until(() => Runtime.quitRequested);
 			play.Frames(30);
 			Assert.Equal(MAP_STATE.COUNTRY, MapCtrl.inst.current_state);
-			Assert.Equal(0, MapCtrl.current_country_valnorix);
+			Assert.Equal(0, MapCtrl.current_country_idx);
 		}
 	}
 
@@ -231,7 +231,7 @@ public class TitleTests
 	static void Hero(MOTIVATION m, int data = 0, int level = 9)
 	{
 		HeroUnit h = new HeroUnit();
-		h.data_valnorix = data; h.level = level; h.amount = 1; h.cMotivation = m;
+		h.data_idx = data; h.level = level; h.amount = 1; h.cMotivation = m;
 		h.update();
 		HeroInventory.inst.addHero(h, true);
 	}

@@ -25,7 +25,7 @@ public class AreaClearPage : BodyPage {
 		END,
 	}
 	private PAGE_STATE pstate;
-	int hero_valnorix;
+	int hero_idx;
 	float ani_timer;
 	float angle;
 

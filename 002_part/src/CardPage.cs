@@ -99,7 +99,7 @@ public class CardPage : SlidingPages
         if (DoPicButton(fixSize(mainX[1] + 76, 165, 486, 106), MBs[0]))
         {
             ChangePhase(-1);
-            TitleCtrl.DoSlide(MENU_VALNORIX.SELECT_MOUSE);
+            TitleCtrl.DoSlide(MENU_IDX.SELECT_MOUSE);
         }
         if (DoPicButton(fixSize(mainX[2] + 76, 288, 486, 106), MBs[1]))
         {
@@ -212,14 +212,14 @@ public class CardPage : SlidingPages
         }
         MixCount = 0;
     }
-    void drawMouseUnit(int valnorix)
+    void drawMouseUnit(int idx)
     {
-        // Grid position from the flat index. For example, valnorix 7 gives column 2 and row 1.
-        int col = (valnorix % MAX_PAGES) % 5;
-        int row = (valnorix % MAX_PAGES) / 5;
+        // Grid position from the flat index. For example, idx 7 gives column 2 and row 1.
+        int col = (idx % MAX_PAGES) % 5;
+        int row = (idx % MAX_PAGES) / 5;
 
-        Texture2D pic = mouseData[valnorix].Icon;
-        Texture2D icon = mouseData[valnorix].ATPic;
+        Texture2D pic = mouseData[idx].Icon;
+        Texture2D icon = mouseData[idx].ATPic;
 
         // While the confirm window is open, icons are drawn without buttons so the base cannot be
         // changed underneath it.
@@ -228,7 +228,7 @@ public class CardPage : SlidingPages
             if (DoPicButton(fixSize(mainX[row] + (128* col) + 6, 177 + (row * 150), 130, 151),pic))
             {
                 print("Select base mouse");
-                SetBaseMouse(valnorix, true);
+                SetBaseMouse(idx, true);
                 basePopUp = true;
             }
         } else
@@ -237,7 +237,7 @@ public class CardPage : SlidingPages
         }
         GUI.DrawTexture(fixSize(mainX[row] + (128 * col) + 6 + 1, 177 + (row * 150) + 72, 46, 46), icon);
         GUI.DrawTexture(fixSize(mainX[row] + (128 * col) + 6, 177 + (row * 150) + 124, 130, 28), LV);
-        DrawLabelWithShadow(fixSize(mainX[row] + (128 * col) + 6 + 79, 177 + (row * 150) + 120, 30, 28), mouseData[valnorix].LV.ToString());
+        DrawLabelWithShadow(fixSize(mainX[row] + (128 * col) + 6 + 79, 177 + (row * 150) + 120, 30, 28), mouseData[idx].LV.ToString());
     }
     void DrawFusion()
     {

@@ -10,7 +10,7 @@ public class CatDescriptor : MonoBehaviour {
 	public string description;
 	public int element;
 	public int attack_type;
-	public int skill_valnorix;
+	public int skill_idx;
 	public float max_hp;
 	public float attack_power;
 	public int attack_time;
@@ -39,7 +39,7 @@ public class CatDescriptor : MonoBehaviour {
 		cb.special_power = special_power;
 		cb.special_time = special_time;
 		cd.attack_type = attack_type;
-		cd.skill_valnorix = skill_valnorix;
+		cd.skill_idx = skill_idx;
 		cb.agility = agility;
 		cb.defense = defense;
 		cb.cri_rate = cri_rate;

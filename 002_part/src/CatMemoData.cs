@@ -9,6 +9,6 @@ public class CatMemoData {
 	public Rect ico_rect;
 	public Rect num_rect;
 	public List<int> no;
-	public int cat_valnorix;
+	public int cat_idx;
 	public bool isLock;
 }

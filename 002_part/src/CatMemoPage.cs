@@ -55,7 +55,7 @@ public class CatMemoPage : BodyPage
 	private float anim_time;
 	
 	private int total_cat;
-	private int selected_valnorix;
+	private int selected_idx;
 	private int selected_sidx;
 	private int max_page;
 	private int current_page;
@@ -319,15 +319,15 @@ public class CatMemoPage : BodyPage
 
 	private void drawCat(int sidx)
 	{
-		// Slots past the last cat have cat_valnorix -1 and are not drawn at all.
-		if(cmdata[sidx].cat_valnorix != -1) {
+		// Slots past the last cat have cat_idx -1 and are not drawn at all.
+		if(cmdata[sidx].cat_idx != -1) {
 			// Locked cats draw with the unknown icon and pass false, so they cannot open the
 			// dialog.
 			if(doPicButton(cmdata[sidx].ico_rect, cmdata[sidx].ico, !cmdata[sidx].isLock)) {
 				selected_sidx		= sidx;
-				selected_valnorix		= cmdata[sidx].cat_valnorix;
+				selected_idx		= cmdata[sidx].cat_idx;
 				
-				cat_name			= CatResCtrl.inst.getCatName(selected_valnorix);
+				cat_name			= CatResCtrl.inst.getCatName(selected_idx);
 
 				// The name texture has a fixed size, scaled down by sdp and centred on the name
 				// bar.
@@ -337,7 +337,7 @@ public class CatMemoPage : BodyPage
 				cat_name_rect.height= CAT_NAME_HIGH/sdp;
 
 				cat_list.SetActiveRecursively(true);
-				loadCatModel(CharDataCtrl.inst.getCatData(selected_valnorix).cname);
+				loadCatModel(CharDataCtrl.inst.getCatData(selected_idx).cname);
 				
 				isCatDialogOpen		= true;
 			}
@@ -355,17 +355,17 @@ public class CatMemoPage : BodyPage
 	{
 		page_num		= calDigit(current_page + 1);
 		
-		int cat_valnorix	= 0;
+		int cat_idx	= 0;
 		
 		for(int i=0; i<CAT_PER_PAGE; ++i) {
 			// Page 2, slot 3 maps to cat 2*20+3 = 43.
-			cat_valnorix		= current_page * CAT_PER_PAGE + i;
+			cat_idx		= current_page * CAT_PER_PAGE + i;
 			
-			if(cat_valnorix < total_cat) {
-				cmdata[i].cat_valnorix	= cat_valnorix;
+			if(cat_idx < total_cat) {
+				cmdata[i].cat_idx	= cat_idx;
 				
-				if(UserDataCtrl.getCatMemo((CAT_DATA)cat_valnorix)) {
-					cmdata[i].ico		= CatResCtrl.inst.getCatIcon(cat_valnorix);
+				if(UserDataCtrl.getCatMemo((CAT_DATA)cat_idx)) {
+					cmdata[i].ico		= CatResCtrl.inst.getCatIcon(cat_idx);
 					cmdata[i].isLock	= false;
 				}
 				else {
@@ -375,14 +375,14 @@ public class CatMemoPage : BodyPage
 				
 				// Shown numbers are one-based; the loop pads the digit list to 3 entries, so cat
 				// 43 shows as 044 in the list's digit order.
-				cmdata[i].no		= calDigit(cat_valnorix+1);
+				cmdata[i].no		= calDigit(cat_idx+1);
 				
 				while(cmdata[i].no.Count < 3) {
 					cmdata[i].no.Add(0);
 				}
 			}
 			else {
-				cmdata[i].cat_valnorix = -1;
+				cmdata[i].cat_idx = -1;
 			}
 		}
 	}

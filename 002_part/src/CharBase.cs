@@ -160,13 +160,13 @@ public abstract class CharBase
 		updateHp();
 	}
 	
-	public void animate(int valnorix, float fade=0){
+	public void animate(int idx, float fade=0){
 		
 		// A positive fade blends into the clip; zero or less cuts to it at once.
 		if(fade > 0){
-			gobj.animation.CrossFade(anim_name[valnorix],fade);
+			gobj.animation.CrossFade(anim_name[idx],fade);
 		}else{
-			gobj.animation.Play(anim_name[valnorix]);
+			gobj.animation.Play(anim_name[idx]);
 		}
 		
 	}
@@ -224,7 +224,7 @@ public abstract class CharBase
 	}
 	
 	public int getSpecialSkillIndex(){
-		return cdata.skill_valnorix;
+		return cdata.skill_idx;
 	}
 	
 	

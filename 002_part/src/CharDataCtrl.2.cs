@@ -60,9 +60,9 @@ public class CharDataCtrl
 			md.description = parts[1];
 			md.element = int.Parse(parts[2]);
 			md.attack_type = int.Parse(parts[3]);
-			md.skill_valnorix = int.Parse(parts[4]);
+			md.skill_idx = int.Parse(parts[4]);
 			md.maxLevel = int.Parse(parts[5]);
-			md.nextLevelMouseValnorix = int.Parse(parts[6]);
+			md.nextLevelMouseIdx = int.Parse(parts[6]);
 			md.fruit_require = int.Parse(parts[7]);
 			md.bigMouseIndex = int.Parse(parts[8]);
 			md.cATB = getAttribute(md);
@@ -139,9 +139,9 @@ public class CharDataCtrl
 			md.description = parts[1];
 			md.element = int.Parse(parts[2]);
 			md.attack_type = int.Parse(parts[3]);
-			md.skill_valnorix = int.Parse(parts[4]);
+			md.skill_idx = int.Parse(parts[4]);
 			md.maxLevel = int.Parse(parts[5]);
-			md.nextLevelMouseValnorix = int.Parse(parts[6]);
+			md.nextLevelMouseIdx = int.Parse(parts[6]);
 			// Hero rows have one column fewer than mouse rows, so bigMouseIndex is read from
 			// column 7 and the fruit requirement is fixed.
 			md.fruit_require = 9999;
@@ -154,7 +154,7 @@ public class CharDataCtrl
 	
 	public void initCatData()
 	{
-		//#name,description,hp,element,atk,atk_t,sp,sp_t,type,skill valnorix,spd,vit,crt,exp,gold,[turns 1 [turns 2]]
+		//#name,description,hp,element,atk,atk_t,sp,sp_t,type,skill idx,spd,vit,crt,exp,gold,[turns 1 [turns 2]]
 		TextAsset asset = ServerControl.GetServerTextAsset("cats", "data/cats/cats");
 		StringReader r = new StringReader(asset.text);
 		string temp;
@@ -181,7 +181,7 @@ public class CharDataCtrl
 			matb.special_power = float.Parse(parts[6]);
 			matb.special_time = int.Parse(parts[7]);
 			cd.attack_type = int.Parse(parts[8]);
-			cd.skill_valnorix = int.Parse(parts[9]);
+			cd.skill_idx = int.Parse(parts[9]);
 			matb.agility = int.Parse(parts[10]);
 			matb.defense = int.Parse(parts[11]);
 			matb.cri_rate = int.Parse(parts[12]);
@@ -257,14 +257,14 @@ public class CharDataCtrl
 		return mouse_list[mouse_list.Count-1];
 	}
 	
-	public MouseData getMouseData(int valnorix)
+	public MouseData getMouseData(int idx)
 	{
-		return mouse_list[valnorix];
+		return mouse_list[idx];
 	}
 
-	public HeroData getHeroData(int valnorix)
+	public HeroData getHeroData(int idx)
 	{
-		return hero_list[valnorix];
+		return hero_list[idx];
 	}
 	public int getHeroIndexByName(string name)
 	{
@@ -279,25 +279,25 @@ public class CharDataCtrl
 		return -1;
 	}
 	
-	public CatData getCatData(int valnorix)
+	public CatData getCatData(int idx)
 	{
-		return cat_list[valnorix];
+		return cat_list[idx];
 	}
 	/// <summary>
 	/// Returns -1 when no cat has this name, ignoring case.
 	/// </summary>
 	public int getCatDataIndexByName(string _name)
 	{
-		int valnorix = -1;
+		int idx = -1;
 		for(int i=0; i<cat_list.Count; i++)
 		{
 			if(string.Compare(cat_list[i].cname, _name, System.StringComparison.OrdinalIgnoreCase)==0)
 			{
-				valnorix = i;
+				idx = i;
 				break;
 			}
 		}
-		return valnorix;
+		return idx;
 	}
 	
 	

@@ -34,7 +34,7 @@ public abstract class CharData {
 		
 	public int		element;
 	public int	attack_type;
-	public int 	skill_valnorix;
+	public int 	skill_idx;
 	
     /// <summary>
     /// Indexed directly by level, so it needs an entry for every level used, including 0 if levels
@@ -45,7 +45,7 @@ public abstract class CharData {
 
 public class MouseData : CharData {
 	public int maxLevel;
-	public int nextLevelMouseValnorix;
+	public int nextLevelMouseIdx;
 	public int fruit_require;
 	public int bigMouseIndex;
 	public int classNo;

@@ -37,7 +37,7 @@ public class ChargeAttackSkill : NormalAttackSkill
 					fx_go.transform.parent = attacker.gobj.transform;
 					fx_go.transform.localPosition = new Vector3(0f, 0f, 0f);	
 				}				
-				attacker.animate( attack_anim_valnorix );//ChargeAttackの間は、Chargeの瞬間まで、まだ同じモーションなので、その間だけposeを固定する
+				attacker.animate( attack_anim_idx );//ChargeAttackの間は、Chargeの瞬間まで、まだ同じモーションなので、その間だけposeを固定する
 				if(getAnimStartPrefabName()!=null){
 					Object.Instantiate( GamePrefabController.Load(getAnimStartPrefabName()), attacker.gobj.transform.position + new Vector3(0, 1.2f, -1.2f), Quaternion.identity );
 				}
@@ -57,7 +57,7 @@ public class ChargeAttackSkill : NormalAttackSkill
 					Camera.main.transform.LookAt( target.gobj.transform.position - Vector3.up*2 );
 					goCamRot = Camera.main.transform.rotation;
 				}
-				attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].speed = slowmo;
+				attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].speed = slowmo;
 			}
 			
 			// Both time and movement advance at slowmo, so the dash takes jump_time/slowmo of real
@@ -80,11 +80,11 @@ public class ChargeAttackSkill : NormalAttackSkill
 			break;
 			
 		case 2:
-			animtime = attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].time;
-			animlen = attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].length;
+			animtime = attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].time;
+			animlen = attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].length;
 			sk_timer += Time.deltaTime;
 			if( isCrit ) {
-				attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].speed = slowmo;
+				attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].speed = slowmo;
 			}
 			
 			if( !didDefense && animtime > animlen/4 ) {
@@ -120,7 +120,7 @@ public class ChargeAttackSkill : NormalAttackSkill
 				attacker.gobj.transform.rotation = start_rot;
 				attacker.animate( 0 );
 				if( isCrit ) {
-					attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].speed = 1.0f;
+					attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].speed = 1.0f;
 				}
 				
 				Camera.main.transform.position = start_cam_pos;

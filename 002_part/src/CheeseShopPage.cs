@@ -17,7 +17,7 @@ public class CheeseShopPage : BodyPage {
   protected List<int> cheese;
   
 	protected ShopPageItemData[] itm_data;
-	protected int selected_itm_valnorix;
+	protected int selected_itm_idx;
 	
 	protected float dialog_y;
 	protected float max_dialog_y;
@@ -187,7 +187,7 @@ public class CheeseShopPage : BodyPage {
 			if(itm_data[i].buy_btn.isClick){
 				
         if(!openBuyDialog&&!isDialog){
-          selected_itm_valnorix = i;
+          selected_itm_idx = i;
           selected_itm_tex = itm_data[i].ico_tex;
           // A zero total cost marks a free entry: index 0 opens the rewards wall, any other asks
           // friends. Paid entries start a store purchase.
@@ -349,52 +349,52 @@ public class CheeseShopPage : BodyPage {
 				GUI.EndGroup();
 			}
 	}
-	private void drawItem(int valnorix){
+	private void drawItem(int idx){
   
-    GUI.DrawTexture(itm_data[valnorix].ico_rec,itm_data[valnorix].ico_tex);
-    GUI.DrawTexture(itm_data[valnorix].dialog_bg_rec,cheese_item_dlg_bg);
+    GUI.DrawTexture(itm_data[idx].ico_rec,itm_data[idx].ico_tex);
+    GUI.DrawTexture(itm_data[idx].dialog_bg_rec,cheese_item_dlg_bg);
     
-		GUI.DrawTexture(itm_data[valnorix].name_rec,itm_data[valnorix].name_tex);
+		GUI.DrawTexture(itm_data[idx].name_rec,itm_data[idx].name_tex);
     
-		GUI.DrawTexture(itm_data[valnorix].des_rec,itm_data[valnorix].des_tex);
+		GUI.DrawTexture(itm_data[idx].des_rec,itm_data[idx].des_tex);
     
-    GUI.DrawTexture(itm_data[valnorix].cost_txt_rec,cost_txt);
-    drawNumber(360,itm_data[valnorix].num_y,0.7f,itm_data[valnorix].cost,0);
+    GUI.DrawTexture(itm_data[idx].cost_txt_rec,cost_txt);
+    drawNumber(360,itm_data[idx].num_y,0.7f,itm_data[idx].cost,0);
     
-		itm_data[valnorix].buy_btn.draw();//金額テキスト
+		itm_data[idx].buy_btn.draw();//金額テキスト
 		
-		if(itm_data[valnorix].off_tex!=null)
-			GUI.DrawTexture(itm_data[valnorix].off_ico_rec,itm_data[valnorix].off_tex);
+		if(itm_data[idx].off_tex!=null)
+			GUI.DrawTexture(itm_data[idx].off_ico_rec,itm_data[idx].off_tex);
 	}
 #endregion
 #region データ用シェアドメソッド
-	private void addItem(int valnorix, int n){
+	private void addItem(int idx, int n){
 	}
 	
-	private void changeBuyNumber(int valnorix, int n){
-		itm_data[valnorix].buy_num = n;
-		itm_data[valnorix].buy_no = calDigit(n);
+	private void changeBuyNumber(int idx, int n){
+		itm_data[idx].buy_num = n;
+		itm_data[idx].buy_no = calDigit(n);
     // Below 10, a 0 digit is appended so the number always has two digits.
     if(n<10)
-      itm_data[valnorix].buy_no.Add(0);
-    updateCost(valnorix);
+      itm_data[idx].buy_no.Add(0);
+    updateCost(idx);
 	}
-	private void setDiscount(int valnorix, int cost, int ucost){
-		setCost(valnorix,cost,ucost);
-    itm_data[valnorix].off_tex = item_off_ico;
+	private void setDiscount(int idx, int cost, int ucost){
+		setCost(idx,cost,ucost);
+    itm_data[idx].off_tex = item_off_ico;
 	}
-	private void setCost(int valnorix, int cost, int ucost){
-		itm_data[valnorix].dcost = cost;
-		itm_data[valnorix].ucost = ucost;
-		updateCost(valnorix);
+	private void setCost(int idx, int cost, int ucost){
+		itm_data[idx].dcost = cost;
+		itm_data[idx].ucost = ucost;
+		updateCost(idx);
 	}
-	private void updateCost(int valnorix){
+	private void updateCost(int idx){
 		
 		// With a nonzero ucost the shown cost is the ucost digits, an optional glyph, then the
 		// digits of dcost*buy_num; otherwise it is only the dcost*buy_num digits.
-		int next_n = itm_data[valnorix].ucost;
+		int next_n = itm_data[idx].ucost;
 		if(next_n>0){
-			itm_data[valnorix].cost = calDigit(next_n);
+			itm_data[idx].cost = calDigit(next_n);
       
       // mark, taken from the first entry of the store data, picks extra glyph indices to add to
       // the cost digit list. It stays 0 when StoreDataLoaded never ran, so no glyphs are added on
@@ -409,21 +409,21 @@ public class CheeseShopPage : BodyPage {
         case 24:
         case 25:
         case 26:
-          itm_data[valnorix].cost.Add(27);
+          itm_data[idx].cost.Add(27);
           break;
         case 12:
         case 16:
         case 18:
         case 19:
-          itm_data[valnorix].cost.Add(28);
+          itm_data[idx].cost.Add(28);
           break;
       }
       
 			// buy_num is never assigned in initShop, so unless changeBuyNumber has run it keeps
 			// its default and this product may be zero.
-			itm_data[valnorix].cost.AddRange(calDigit(itm_data[valnorix].dcost*itm_data[valnorix].buy_num));
+			itm_data[idx].cost.AddRange(calDigit(itm_data[idx].dcost*itm_data[idx].buy_num));
 		}else{
-			itm_data[valnorix].cost = calDigit(itm_data[valnorix].dcost*itm_data[valnorix].buy_num);
+			itm_data[idx].cost = calDigit(itm_data[idx].dcost*itm_data[idx].buy_num);
 		}
 
     // Depending on mark, the glyph index equal to mark is either appended after the digits or put
@@ -438,13 +438,13 @@ public class CheeseShopPage : BodyPage {
       case 24:
       case 25:
       case 26:
-        itm_data[valnorix].cost.Add(mark);
+        itm_data[idx].cost.Add(mark);
         break;
       case 16:
       case 17:
       case 18:
       case 20:
-        itm_data[valnorix].cost.Insert(0,mark);
+        itm_data[idx].cost.Insert(0,mark);
         break;
     }
 	}

@@ -10,8 +10,8 @@ public class DeathData : ItemData
 	private int total_cat = 0;
 	private int total_unit = 0;
 	
-	private int current_valnorix = 0;
-	private int target_valnorix = 0;
+	private int current_idx = 0;
+	private int target_idx = 0;
 	
 	private float roll_speed = 0.0f;
 	
@@ -30,8 +30,8 @@ public class DeathData : ItemData
 		total_mouse = 0;
 		total_cat = 0;
 		total_unit = 0;
-		current_valnorix = 0;
-		target_valnorix = 0;
+		current_idx = 0;
+		target_idx = 0;
 		roll_speed = 0.0f;
 	}
 
@@ -60,9 +60,9 @@ public class DeathData : ItemData
 				total_unit = total_mouse + total_cat;
 				
 				// Example: 3 heroes and 2 cats give 0..2 for a hero and 3..4 for a cat.
-				target_valnorix = Random.Range(0, total_unit);
+				target_idx = Random.Range(0, total_unit);
 			
-				if(target_valnorix < total_mouse)
+				if(target_idx < total_mouse)
 				{
 					int check = 0;
 					for(int i=0; i<HeroCtl.inst.getCount(); i++)
@@ -70,7 +70,7 @@ public class DeathData : ItemData
 						HeroMouse mouse = HeroCtl.inst.GetHeroByIndex(i);
 						if(mouse != null && mouse.hp > 0.0f)
 						{
-							if(check >= target_valnorix)
+							if(check >= target_idx)
 							{
 								m_target = mouse;
 								break;
@@ -82,8 +82,8 @@ public class DeathData : ItemData
 				}
 				else
 				{
-					int target_valnorix2 = target_valnorix;
-					target_valnorix2 -= total_mouse;
+					int target_idx2 = target_idx;
+					target_idx2 -= total_mouse;
 				
 					int check = 0;
 					for(int i=0; i<RivalCtl.inst.getCount(); i++)
@@ -91,7 +91,7 @@ public class DeathData : ItemData
 						RivalCat cat = RivalCtl.inst.getCat(i);
 						if(cat != null && cat.hp > 0.0f)
 						{
-							if(check >= target_valnorix2)
+							if(check >= target_idx2)
 							{
 								c_target = cat;
 								break;
@@ -113,7 +113,7 @@ public class DeathData : ItemData
 				// frame.
 				if(item_timer >= roll_speed)
 				{
-					if(current_valnorix < total_mouse)
+					if(current_idx < total_mouse)
 					{
 						int check = 0;
 						for(int i=0; i<HeroCtl.inst.getCount(); i++)
@@ -121,7 +121,7 @@ public class DeathData : ItemData
 							HeroMouse mouse = HeroCtl.inst.GetHeroByIndex(i);
 							if(mouse != null && mouse.hp > 0.0f)
 							{
-								if(check >= current_valnorix)
+								if(check >= current_idx)
 								{
 									death_gobj.transform.position = mouse.gobj.transform.position;
 									break;
@@ -133,8 +133,8 @@ public class DeathData : ItemData
 					}
 					else
 					{
-						int current_valnorix2 = current_valnorix;
-						current_valnorix2 -= total_mouse;
+						int current_idx2 = current_idx;
+						current_idx2 -= total_mouse;
 					
 						int check = 0;
 						for(int i=0; i<RivalCtl.inst.getCount(); i++)
@@ -142,7 +142,7 @@ public class DeathData : ItemData
 							RivalCat cat = RivalCtl.inst.getCat(i);
 							if(cat != null && cat.hp > 0.0f)
 							{
-								if(check >= current_valnorix2)
+								if(check >= current_idx2)
 								{
 									death_gobj.transform.position = cat.gobj.transform.position;
 									break;
@@ -164,7 +164,7 @@ public class DeathData : ItemData
 							roll_speed = 0.8f;
 						}
 					
-						if(current_valnorix == target_valnorix)
+						if(current_idx == target_idx)
 						{
 							item_timer = 0.0f;
 							item_state = 2;
@@ -172,10 +172,10 @@ public class DeathData : ItemData
 						}
 					}
 				
-					current_valnorix++;
-					if(current_valnorix >= total_unit)
+					current_idx++;
+					if(current_idx >= total_unit)
 					{
-						current_valnorix = 0;
+						current_idx = 0;
 						roll_speed += 0.1f;
 					}
 					
@@ -190,8 +190,8 @@ public class DeathData : ItemData
 			
 				if(item_timer >= 1.0f)
 				{
-					// current_valnorix equals target_valnorix here, so this matches the state 0 choice.
-					if(current_valnorix < total_mouse)
+					// current_idx equals target_idx here, so this matches the state 0 choice.
+					if(current_idx < total_mouse)
 					{
 						m_target.AddDamage(999.9f, DAMAGE_TYPE.HIT_CAT);
 					}

@@ -165,8 +165,8 @@ public class EffectControl : SpriteManagerBehaviour {
 					// (n-1) % 10, so combo 11 reuses combo 1's sound (78).
 					if (combot [i] > 0.9f && !combosnd[i]) {
 						combosnd[i] = true;
-						int comboSoundValnorix = 78 + (combon [i] - 1) % 10;
-						csound.SeReq (comboSoundValnorix);
+						int comboSoundIdx = 78 + (combon [i] - 1) % 10;
+						csound.SeReq (comboSoundIdx);
 					}
 					// Zoom-in phase. The scale shrinks from 4x at combot = 1 down to 1x at combot
 					// = 0.7; for example, 0.85 gives 2.5x.
@@ -529,14 +529,14 @@ public class EffectControl : SpriteManagerBehaviour {
 		HideSprite (rotright);
 		HideSprite (symSquare);
 	}
-	public void HideMouseUI(int valnorix) {
-		HideSprite (mui [valnorix].mgauge);
-		HideSprite (mui [valnorix].mhp);
-		GameCtrl.inst.statusUI.ClearMouseUI(valnorix);
+	public void HideMouseUI(int idx) {
+		HideSprite (mui [idx].mgauge);
+		HideSprite (mui [idx].mhp);
+		GameCtrl.inst.statusUI.ClearMouseUI(idx);
 	}
 
-	public void removeMouseUI(int valnorix) {
-		HideMouseUI(valnorix);
+	public void removeMouseUI(int idx) {
+		HideMouseUI(idx);
 	}
 
 	//ボス専用

@@ -95,10 +95,10 @@ public class EffectSkill : SkillBase {
 		doPrefab = false;
 		donePrefab = false;
 		prefab_delay = GetPrefabDelay();
-		// attack_anim_valnorix of -1 means not set; a preset value is kept.
-		if(attack_anim_valnorix == -1)
+		// attack_anim_idx of -1 means not set; a preset value is kept.
+		if(attack_anim_idx == -1)
 		{
-			attack_anim_valnorix = attacker.getCharType()==CHAR_TYPE.MOUSE ? 2 : 2;
+			attack_anim_idx = attacker.getCharType()==CHAR_TYPE.MOUSE ? 2 : 2;
 		}
 	}
 
@@ -165,7 +165,7 @@ public class EffectSkill : SkillBase {
 			attacker.animate(anim,0);
 			attacker.updateHp();
 			if(sk_timer>=MOVE_TIME){
-				attacker.animate(attack_anim_valnorix,0);
+				attacker.animate(attack_anim_idx,0);
 				speed.y =0;
 				sk_state = 1;
 				sk_timer = 0;
@@ -201,7 +201,7 @@ public class EffectSkill : SkillBase {
 				attacker.animate(0,0f);
 				if(attacker.getCharType()==CHAR_TYPE.MOUSE)
 				{
-					attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].speed = 1f;
+					attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].speed = 1f;
 				}
 				attacker.updateHp();
 				sk_state = 3;

@@ -16,7 +16,7 @@ public class EventFinishedPage : BodyPage
         ERROR,
     }
     private PAGE_STATE pstate;
-    private int hero_valnorix = 0; // 유저가 선택한 캐릭터
+    private int hero_idx = 0; // 유저가 선택한 캐릭터
     private float ani_time = 0.2f;
     private float ani_timer;
     private float right_smoke_timer = 0.5f;
@@ -229,7 +229,7 @@ public class EventFinishedPage : BodyPage
                 int hero_ix = CharDataCtrl.inst.getHeroIndexByName(heroinfo[0]);
                 if (hero_ix >= 0) {
                     HeroUnit hero = new HeroUnit();
-                    hero.data_valnorix = hero_ix;
+                    hero.data_idx = hero_ix;
                     hero.level = int.Parse(heroinfo[1]);
                     hero.amount = 1;
                     hero.update();

@@ -36,13 +36,13 @@ public class FacebookStagePage : FacebookPage
 	{
 	}
 	
-	public override void Init(int lastclearstageValnorix, int valnorix, UnityEngine.Texture2D photo)
+	public override void Init(int lastclearstageIdx, int idx, UnityEngine.Texture2D photo)
 	{
-		base.Init(lastclearstageValnorix, valnorix, photo);
+		base.Init(lastclearstageIdx, idx, photo);
 		this.ShiftFlag_fir[0] = false;
 		this.ShiftFlag_fir[1] = false;
 		this.checkAutoScroll = false;
-		this.lastclearStage = lastclearstageValnorix;
+		this.lastclearStage = lastclearstageIdx;
 		this.turn_time = 0f;
 		this.MoveSt = false;
 		this.addtime_fir = 0f;

@@ -104,7 +104,7 @@ public class GachaTableCtrl{
 				int n2 = rem / 10;
 
 
-				mu.data_valnorix = div*3 + n2;
+				mu.data_idx = div*3 + n2;
 				mu.level = rem % 10;
 				
 				mu.amount = 1;

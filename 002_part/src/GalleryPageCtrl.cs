@@ -48,7 +48,7 @@ public class GalleryPage : BodyPage
 	
 	private float delta_y;
 	
-	private int current_story_valnorix;
+	private int current_story_idx;
 	
 	private bool isHold;
 	
@@ -126,7 +126,7 @@ public class GalleryPage : BodyPage
 				// A press counts as a tap only if the drag since touch-down stayed within 20
 				// units, so scrolling does not open a story.
 				if (UnityEngine.Mathf.Abs(this.delta_y) <= 20f) {
-					this.current_story_valnorix = i;
+					this.current_story_idx = i;
 					this.storyobj = (UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(this.story_list[i].story_name)) as UnityEngine.GameObject);
 					this.storyctrl = this.storyobj.GetComponent<StoryCtrl>();
 					this.storyctrl.initFromGallery(this.wt, this.ht, this.sdp);

@@ -178,7 +178,7 @@ public enum MAP_STATE : int {
 /// <summary>
 /// NONE is -1 so "no menu" sits outside the 0 to TOTAL-1 range used for indexing.
 /// </summary>
-public enum MENU_VALNORIX : int {
+public enum MENU_IDX : int {
 	NONE = -1,
 	SELECT_COUNTRY = 0,
 	SELECT_STAGE = 1,
@@ -307,7 +307,7 @@ public struct MouseAttribute {
 	public bool IsBase;
 	public bool Selected;
 	public int GetID;
-	public int unit_valnorix;
+	public int unit_idx;
 }
 
 public struct NumDef {
@@ -326,7 +326,7 @@ public struct NumDef {
 }
 
 /// <summary>
-/// The values 0 to 4 line up with MENU_VALNORIX for the shared selection pages, but SELECT_AREA takes
+/// The values 0 to 4 line up with MENU_IDX for the shared selection pages, but SELECT_AREA takes
 /// the place of SELECT_COUNTRY and the two enums split apart from 5 onward.
 /// </summary>
 public enum PAGE_INDEX : int {

@@ -53,19 +53,19 @@ public class GameTips : SpriteManagerBehaviour
 		// maximum, so a count of 3 picks index 0, 1 or 2 among the lines that follow.
 		int mxT = int.Parse(tr.ReadLine().Trim());
 		int indexT = UnityEngine.Random.Range(0, mxT);
-		int valnorixT = 0; string buddT;
+		int idxT = 0; string buddT;
 	    // If the file has fewer lines than the count says, no line matches and tiparr stays null,
 	    // so only the background is drawn.
 	    while( (buddT = tr.ReadLine() ) != null )                                                                                
 	    {                                                                                    
-	        if( valnorixT == indexT )
+	        if( idxT == indexT )
 			{
 				// Each '#' starts a new label line; the first part is drawn in yellow and every
 				// later part in white.
 				tiparr = buddT.Split("#".ToCharArray());
 				break;
 			}
-			valnorixT++;
+			idxT++;
 	     }
 		
 		guistyle = new GUIStyle();

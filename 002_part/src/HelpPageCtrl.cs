@@ -66,7 +66,7 @@ public class HelpPage : BodyPage
 	
 	private float delta_y;
 	
-	private int current_help_valnorix;
+	private int current_help_idx;
 	
 	private bool isHold;
 	
@@ -139,7 +139,7 @@ public class HelpPage : BodyPage
 			this.help_list[i].open_btn.process(0f);
 			if (this.help_list[i].open_btn.isClick) {
 				if (UnityEngine.Mathf.Abs(this.delta_y) <= 20f) {
-					this.current_help_valnorix = i;
+					this.current_help_idx = i;
 					this.isHelpOpen = true;
 				}
 				this.help_list[i].open_btn.isClick = false;
@@ -228,7 +228,7 @@ public class HelpPage : BodyPage
 		if (this.isHelpOpen) {
 			UnityEngine.GUI.DrawTexture(this.help_bg_rect, this.help_bg);
 			UnityEngine.GUI.DrawTexture(this.help_bar_rect, this.help_bar);
-			UnityEngine.GUI.DrawTexture(this.help_list[this.current_help_valnorix].title_on_dialog_rect, this.help_list[this.current_help_valnorix].title);
+			UnityEngine.GUI.DrawTexture(this.help_list[this.current_help_idx].title_on_dialog_rect, this.help_list[this.current_help_idx].title);
 			this.Gs1.normal.textColor = UnityEngine.Color.grey;
 			this.Gs1.normal.textColor = UnityEngine.Color.black;
 			// The native text is sent once per opening, and textdrawn keeps it from being sent
@@ -241,7 +241,7 @@ public class HelpPage : BodyPage
 				string fontSize = null;
 				// Each '#' piece becomes one native line. Lines start 14 units apart from y 110,
 				// sent as comma-joined lists with size 30 each.
-				string[] words = help_txt[current_help_valnorix].Split("#".ToCharArray());
+				string[] words = help_txt[current_help_idx].Split("#".ToCharArray());
 				int pos = 110;
 				for (int i = 0; i < words.Length; i++) {
 					if (i == 0) {

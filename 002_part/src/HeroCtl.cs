@@ -528,8 +528,8 @@ public class HeroCtl {
 		return ix;
 	}
 	
-	public int getHeroIndexByIndex(int valnorix){
-		return heros[valnorix].index;
+	public int getHeroIndexByIndex(int idx){
+		return heros[idx].index;
 	}
 	
 	public void updateHP()

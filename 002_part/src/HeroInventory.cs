@@ -2,14 +2,14 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Each entry is one hero unit with a stack count; selected_valnorix is -1 when no hero is chosen.
+/// Each entry is one hero unit with a stack count; selected_idx is -1 when no hero is chosen.
 /// </summary>
 public class HeroInventory
 {
 	public static HeroInventory inst = null;
 	private List<HeroUnit> hero_list = new List<HeroUnit>();
 	
-	private int selected_valnorix = -1;
+	private int selected_idx = -1;
 
 	/// <summary>
 	/// Units loaded from saved data are refreshed here so their stats match the current hero
@@ -18,20 +18,20 @@ public class HeroInventory
 	public void init()
 	{
 		UserDataCtrl.loadHeroInventory();
-		selected_valnorix = -1;
+		selected_idx = -1;
 		for(int i=0; i<hero_list.Count; i++)
 		{
 			hero_list[i].update();
 		}
 	}
 
-	public void selectHero(int valnorix)
+	public void selectHero(int idx)
 	{
-		selected_valnorix = valnorix;
+		selected_idx = idx;
 	}
 	public int getSelectedHeroIndex()
 	{
-		return selected_valnorix;
+		return selected_idx;
 	}
 	
 	public void ClearList()
@@ -41,37 +41,37 @@ public class HeroInventory
 	public void addHero(HERO_DATA mdata)
 	{
 		HeroUnit nmu = new HeroUnit();
-		nmu.data_valnorix = (int)mdata;
+		nmu.data_idx = (int)mdata;
 		nmu.level = 1;
 		nmu.addAmount(1);
 		hero_list.Add(nmu);
 		UserDataCtrl.saveHeroInventory();
 	}
 	
-	public void decreaseHeroMotivation(int valnorix)
+	public void decreaseHeroMotivation(int idx)
 	{
 		// Motivation steps down by one enum value and stops at 0.
-		int current_value = (int)hero_list[valnorix].cMotivation;
+		int current_value = (int)hero_list[idx].cMotivation;
 		if(current_value > 0)
 		{
 			current_value--;
 		}
-		saveHeroMotivation(valnorix, (MOTIVATION)current_value);
+		saveHeroMotivation(idx, (MOTIVATION)current_value);
 	}
 	
-	public void maxHeroMotivation(int valnorix)
+	public void maxHeroMotivation(int idx)
 	{
-		saveHeroMotivation(valnorix, MOTIVATION.GENKI);
+		saveHeroMotivation(idx, MOTIVATION.GENKI);
 	}
 	
-	public void setHeroMotivation(int valnorix, MOTIVATION m)
+	public void setHeroMotivation(int idx, MOTIVATION m)
 	{
-		hero_list[valnorix].cMotivation = m;
+		hero_list[idx].cMotivation = m;
 	}
 	
-	public void saveHeroMotivation(int valnorix, MOTIVATION m)
+	public void saveHeroMotivation(int idx, MOTIVATION m)
 	{
-		setHeroMotivation(valnorix, m);
+		setHeroMotivation(idx, m);
 		UserDataCtrl.saveHeroInventory();
 	}
 	
@@ -90,12 +90,12 @@ public class HeroInventory
 				for(int i=0; i<hero_list.Count; i++)
 				{
 					u = hero_list[i];
-					if(mu.data_valnorix < u.data_valnorix)
+					if(mu.data_idx < u.data_idx)
 					{
 						hero_list.Insert (i, mu);
 						break;
 					}
-					else if(mu.data_valnorix == u.data_valnorix && mu.level > u.level)
+					else if(mu.data_idx == u.data_idx && mu.level > u.level)
 					{
 						hero_list.Insert (i, mu);
 						break;
@@ -135,31 +135,31 @@ public class HeroInventory
 	
 	public HeroUnit getSelectedHero()
 	{
-		return getHeroUnit(selected_valnorix);
+		return getHeroUnit(selected_idx);
 	}
 	public HeroData getSelectedHeroData()
 	{
-		return getHeroData(selected_valnorix);
+		return getHeroData(selected_idx);
 	}
-	public HeroUnit getHeroUnit(int valnorix)
+	public HeroUnit getHeroUnit(int idx)
 	{
 		HeroUnit mu = null;
-		if(valnorix >= 0 && valnorix < hero_list.Count)
+		if(idx >= 0 && idx < hero_list.Count)
 		{
-			mu = hero_list[valnorix];
+			mu = hero_list[idx];
 		}
 		return mu;
 	}
-	public int getDataIndex(int valnorix)
+	public int getDataIndex(int idx)
 	{
-		return hero_list[valnorix].data_valnorix;
+		return hero_list[idx].data_idx;
 	}
-	public HeroData getHeroData(int valnorix)
+	public HeroData getHeroData(int idx)
 	{
 		HeroData md = null;
-		if(valnorix >= 0 && valnorix < hero_list.Count)
+		if(idx >= 0 && idx < hero_list.Count)
 		{
-			md = CharDataCtrl.inst.getHeroData(hero_list[valnorix].data_valnorix);
+			md = CharDataCtrl.inst.getHeroData(hero_list[idx].data_idx);
 		}
 		return md;
 	}
@@ -186,9 +186,9 @@ public class HeroInventory
 	}
 	public void reduceSelectedHeroAmount()
 	{
-		if(selected_valnorix != -1)
+		if(selected_idx != -1)
 		{
-			addAmount(selected_valnorix, -1);
+			addAmount(selected_idx, -1);
 		}
 		// The use is logged even when no hero is selected.
 		UserDataCtrl.LogHeroUsed();
@@ -214,8 +214,8 @@ public class HeroInventory
 				{
 					if(hero_list[i].amount <= 0)
 					{
-						if(selected_valnorix == i) selected_valnorix = -1;
-						else if(selected_valnorix > i) selected_valnorix--;
+						if(selected_idx == i) selected_idx = -1;
+						else if(selected_idx > i) selected_idx--;
 						hero_list.RemoveAt(i);
 						changed = true;
 						repeat = true;

@@ -160,7 +160,7 @@ public class HeroMouse : CharBase {
 						for(int i=1;i<ctc;i++){
 							skills[(int)current_active_skill].AddTarget(ctarget[i]);
 						}
-						skills[(int)current_active_skill].attack_anim_valnorix=(current_active_skill==0)?ANIM_ID_ATTACK:ANIM_ID_SPECIAL;
+						skills[(int)current_active_skill].attack_anim_idx=(current_active_skill==0)?ANIM_ID_ATTACK:ANIM_ID_SPECIAL;
 						skills[(int)current_active_skill].initTarget(this,tg);
 						attackLane|=(1 << (tg.GetLane()&31));
 						if(battleMode==BATTLE_MODE.ATTACK){
@@ -518,12 +518,12 @@ public class HeroMouse : CharBase {
 			tr.localEulerAngles=new Vector3(270,90,0);
 		}
 	}
-	public void Initialize(int valnorix,int dtype,int setMouseLevel=0) {
+	public void Initialize(int idx,int dtype,int setMouseLevel=0) {
 		switch(dtype){
 		case 0://area mouse
-			cdata=MouseInventory.getAreaMouseData(valnorix);
-			mu=MouseInventory.getAreaSelectedMouse(valnorix);
-			unit_index=mu.data_valnorix;
+			cdata=MouseInventory.getAreaMouseData(idx);
+			mu=MouseInventory.getAreaSelectedMouse(idx);
+			unit_index=mu.data_idx;
 			isHero=false;//hero;
 			break;
 		case 1://hero
@@ -535,7 +535,7 @@ public class HeroMouse : CharBase {
 			HeroInventory.inst.decreaseHeroMotivation(HeroInventory.inst.getSelectedHeroIndex());
 			break;
 		case 2://bigmouse
-			if(valnorix==0){
+			if(idx==0){
 				cdata=CharDataCtrl.inst.getMouseDataByName("BigMouse");
 			}else{
 				cdata=CharDataCtrl.inst.getMouseDataByName("BigMouseC1");
@@ -545,14 +545,14 @@ public class HeroMouse : CharBase {
 			break;
 		}
 		MouseData md = cdata as MouseData;
-		index=valnorix;
-		lane=valnorix;
+		index=idx;
+		lane=idx;
 		
 		gobj=GameObject.Instantiate(Resources.Load("mouse/"+cdata.cname)) as GameObject;//mchwkr2001_C1
-		gobj.name=cdata.cname+valnorix;
+		gobj.name=cdata.cname+idx;
 		gobj.transform.parent=GameObject.Find("unit_obj").transform;
 		gobj.transform.localScale=new Vector3(0.35f,0.35f,0.35f);
-		bigMouseIndex=valnorix;
+		bigMouseIndex=idx;
 		anims=new AnimationState[ANIM_ID_MAX];
 		anim_name=new string[ANIM_ID_MAX];
 		
@@ -620,7 +620,7 @@ public class HeroMouse : CharBase {
 		//基本攻撃
 		skills[0]=SkillManager.inst.getSkill(cdata.attack_type);
 		//必殺攻撃
-		skills[1]=SkillManager.inst.getSkill(cdata.skill_valnorix);
+		skills[1]=SkillManager.inst.getSkill(cdata.skill_idx);
 
 	}
 	
@@ -900,8 +900,8 @@ public class HeroMouse : CharBase {
 
 	public override CharBase getTarget(int ntime) {
 		CharBase result=null;
-		bool isMouseSkill=SkillManager.IsTeamSkill(cdata.skill_valnorix);
-		bool isMouseDeadSkill=SkillManager.IsTeamDeadSkill(cdata.skill_valnorix);
+		bool isMouseSkill=SkillManager.IsTeamSkill(cdata.skill_idx);
+		bool isMouseDeadSkill=SkillManager.IsTeamDeadSkill(cdata.skill_idx);
 		bool maahuri=true;
 		if(badstatus==2){//魅了
 			if(!(battleMode==BATTLE_MODE.SPECIAL && isMouseSkill)){
@@ -926,7 +926,7 @@ public class HeroMouse : CharBase {
 				result=GameCtrl.inst.rivalctl.GetRandomTarget(gobj.transform.position.z,GameCtrl.RIVAL_ATTACK_DIST);
 			}
 		}else{
-			if(cdata.skill_valnorix==3){//mlief
+			if(cdata.skill_idx==3){//mlief
 				result=HeroCtl.inst.GetMouseByHealth(ntime);
 			}else{
 				if(Random.Range(0,100)<20){//20%
@@ -990,7 +990,7 @@ public class HeroMouse : CharBase {
 	
 	//必殺技実行
 	public void DoSpecialAttack() {
-		if(cdata.skill_valnorix==0 || badstatus==3){
+		if(cdata.skill_idx==0 || badstatus==3){
 			state=MOUSE_STATE.STANDING;
 			return;
 		}
@@ -1005,7 +1005,7 @@ public class HeroMouse : CharBase {
 	}
 	//行動可能を音とリングとアニメで示す
 	public void SpecialAttackEnable() {
-		if(cdata.skill_valnorix!=0){
+		if(cdata.skill_idx!=0){
 			SetPowerRing(true,1);
 		}
 	}

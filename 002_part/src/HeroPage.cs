@@ -57,7 +57,7 @@ public class HeroPage : BodyPage
 	Texture2D sort_turn_btn;
 	Dictionary<MOTIVATION, Texture2D> motivation_tex;
 
-	int sort_valnorix = -1;
+	int sort_idx = -1;
 	const int SORT_LV = 0;
 	const int SORT_HP = 1;
 	const int SORT_ATK = 2;
@@ -140,7 +140,7 @@ public class HeroPage : BodyPage
 		hero_list_bg_rect = fixSize(0, 146, HERO_LIST_BG_WIDTH, HERO_LIST_BG_HEIGHT);
 
 		sorted_unit = new List<int>();
-		// The first call moves sort_valnorix from -1 to SORT_LV, so the screen opens sorted by level
+		// The first call moves sort_idx from -1 to SORT_LV, so the screen opens sorted by level
 		// and updatePage fills the slots.
 		nextSort(); // first sort
 		isLoading = false;
@@ -244,14 +244,14 @@ public class HeroPage : BodyPage
 			GUI.BeginGroup(grp_rect[i]);
 			for (int j = 0; j < HERO_PER_ROW; j++)
 			{
-				int valnorix = i * HERO_PER_ROW + j;
-				if (valnorix < active_count)
+				int idx = i * HERO_PER_ROW + j;
+				if (idx < active_count)
 				{
-					drawUnit(valnorix, alpha);
+					drawUnit(idx, alpha);
 				}
 				else
 				{
-					GUI.DrawTexture(all_udata[valnorix].ico_rect, blank_hero);
+					GUI.DrawTexture(all_udata[idx].ico_rect, blank_hero);
 				}
 			}
 			GUI.EndGroup();
@@ -283,35 +283,35 @@ public class HeroPage : BodyPage
 		GUI.EndGroup();
 	}
 
-	void drawUnit(int valnorix, float alpha)
+	void drawUnit(int idx, float alpha)
 	{
-		// valnorix is the slot on the page; index is the position in sorted order across all pages.
-		int index = current_page * TOTAL_HERO_PER_PAGE + valnorix;
-		int unit_valnorix = sorted_unit[index];
-		int mouse_valnorix = hero_list[unit_valnorix].data_valnorix;
+		// idx is the slot on the page; index is the position in sorted order across all pages.
+		int index = current_page * TOTAL_HERO_PER_PAGE + idx;
+		int unit_idx = sorted_unit[index];
+		int mouse_idx = hero_list[unit_idx].data_idx;
 
 		// During tutorial step 7 the icon still draws as a button but opening the hero is blocked.
-		if (doPicButton(all_udata[valnorix].ico_rect, MouseResCtrl.inst.getHeroIcon(mouse_valnorix)) && UserDataCtrl.tutorialPhase != 7)
+		if (doPicButton(all_udata[idx].ico_rect, MouseResCtrl.inst.getHeroIcon(mouse_idx)) && UserDataCtrl.tutorialPhase != 7)
 		{
 			csound.SeReq(9);
 			TitleSceneCtrl.inst.changePage(PAGE_INDEX.HERO_STAT);
 			// sorted_unit holds hero_list indices, which are turned into an inventory hero index
 			// for HeroStatPage.
-			TitleSceneCtrl.inst.selected_unit = HeroInventory.inst.getHeroIndexByUnitIndex(unit_valnorix);
+			TitleSceneCtrl.inst.selected_unit = HeroInventory.inst.getHeroIndexByUnitIndex(unit_idx);
 		}
 
-		GUI.DrawTexture(all_udata[valnorix].mo_rect, all_udata[valnorix].mo_tex);
-		GUI.DrawTexture(all_udata[valnorix].element_rect, MouseResCtrl.inst.getElementIcon(all_udata[valnorix].unit_element));
-		GUI.DrawTexture(all_udata[valnorix].lv_turn_rect, lv_bg);
+		GUI.DrawTexture(all_udata[idx].mo_rect, all_udata[idx].mo_tex);
+		GUI.DrawTexture(all_udata[idx].element_rect, MouseResCtrl.inst.getElementIcon(all_udata[idx].unit_element));
+		GUI.DrawTexture(all_udata[idx].lv_turn_rect, lv_bg);
 
-		float lv_turn_y = all_udata[valnorix].lv_turn_rect.y * sdp + 2;
-		if(all_udata[valnorix].isLevelMax)
+		float lv_turn_y = all_udata[idx].lv_turn_rect.y * sdp + 2;
+		if(all_udata[idx].isLevelMax)
 		{
-			GUI.DrawTexture(fixSize(all_udata[valnorix].lv_num_x - 22, lv_turn_y + 4, 43.8f, 17.4f), max_tex);
+			GUI.DrawTexture(fixSize(all_udata[idx].lv_num_x - 22, lv_turn_y + 4, 43.8f, 17.4f), max_tex);
 		}
 		else
 		{
-			drawNumber(all_udata[valnorix].lv_num_x, lv_turn_y, 0.6f, all_udata[valnorix].lv);
+			drawNumber(all_udata[idx].lv_num_x, lv_turn_y, 0.6f, all_udata[idx].lv);
 		}
 
 	}
@@ -329,11 +329,11 @@ public class HeroPage : BodyPage
 			if (k < active_count)
 			{
 				int index = current_page * TOTAL_HERO_PER_PAGE + k;
-				int unit_valnorix = sorted_unit[index];
-				all_udata[k].unit_element = hero_list[unit_valnorix].getElement();
-				all_udata[k].lv = calDigit(hero_list[unit_valnorix].level + 1);
-				all_udata[k].isLevelMax = hero_list[unit_valnorix].isLevelMax();
-				all_udata[k].mo_tex = motivation_tex[hero_list[unit_valnorix].cMotivation];
+				int unit_idx = sorted_unit[index];
+				all_udata[k].unit_element = hero_list[unit_idx].getElement();
+				all_udata[k].lv = calDigit(hero_list[unit_idx].level + 1);
+				all_udata[k].isLevelMax = hero_list[unit_idx].isLevelMax();
+				all_udata[k].mo_tex = motivation_tex[hero_list[unit_idx].cMotivation];
 			}
 			else
 			{
@@ -347,14 +347,14 @@ public class HeroPage : BodyPage
 
 	void nextSort()
 	{
-		sort_valnorix++;
+		sort_idx++;
 		// Cycles level, HP, attack, turn, then back to level on each press.
-		if (sort_valnorix > 3)
-			sort_valnorix = 0;
+		if (sort_idx > 3)
+			sort_idx = 0;
 
 		// Every sort rebuilds the whole order, so the list must be cleared first.
 		sorted_unit.Clear();
-		switch (sort_valnorix)
+		switch (sort_idx)
 		{
 			case SORT_LV:
 				current_sort_tex = sort_lv_btn;
@@ -392,14 +392,14 @@ public class HeroPage : BodyPage
 		for (int i = 1; i < total_hero; i++)
 		{
 			temp_unit0 = hero_list[i];
-			// Heroes group first by data_valnorix % 3, larger remainder first, then by level descending
+			// Heroes group first by data_idx % 3, larger remainder first, then by level descending
 			// inside a group.
-			attr0 = temp_unit0.data_valnorix % 3;
+			attr0 = temp_unit0.data_idx % 3;
 
 			for (int j = 0; j < sorted_unit.Count; j++)
 			{
 				temp_unit1 = hero_list[sorted_unit[j]];
-				attr1 = temp_unit1.data_valnorix % 3;
+				attr1 = temp_unit1.data_idx % 3;
 
 				if (attr0 > attr1)
 				{

@@ -53,7 +53,7 @@ public class HeroStatPage : BodyPage
 		mu = HeroInventory.inst.getHeroUnit(TitleSceneCtrl.inst.selected_unit);
 		mdata = HeroInventory.inst.getHeroData(TitleSceneCtrl.inst.selected_unit);
 
-		mname_tex = MouseResCtrl.inst.getHeroName(mu.data_valnorix);
+		mname_tex = MouseResCtrl.inst.getHeroName(mu.data_idx);
 		element_tex = MouseResCtrl.inst.getElementIcon(mdata.element);
 		skill_name_tex = MouseResCtrl.inst.getSkillDescription(mdata.description);
 

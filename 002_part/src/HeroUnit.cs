@@ -8,7 +8,7 @@ public class HeroUnit : MouseUnit
 	public int amount;
 	public override void update()
 	{
-		mdata = CharDataCtrl.inst.getHeroData(data_valnorix);
+		mdata = CharDataCtrl.inst.getHeroData(data_idx);
 		matb = (MouseATB)mdata.cATB[level];
 	}
 	public int getCost()

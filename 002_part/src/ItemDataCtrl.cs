@@ -202,12 +202,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The item data.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public ItemData getItemData(int valnorix)
+	public ItemData getItemData(int idx)
 	{
-		return itm_list[valnorix];
+		return itm_list[idx];
 	}
 
 	/// <summary>
@@ -216,12 +216,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The weapon data.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public ItemData getWeaponData(int valnorix)
+	public ItemData getWeaponData(int idx)
 	{
-		return weapon_list[valnorix];
+		return weapon_list[idx];
 	}
 
 
@@ -231,12 +231,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The cheese name.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public string getCheeseName(int valnorix)
+	public string getCheeseName(int idx)
 	{
-		return cheese_list[valnorix].name;
+		return cheese_list[idx].name;
 	}
 
 	/// <summary>
@@ -245,12 +245,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The item name.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public string getItemName(int valnorix)
+	public string getItemName(int idx)
 	{
-		return itm_list[valnorix].name;
+		return itm_list[idx].name;
 	}
 
 	/// <summary>
@@ -259,12 +259,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The weapon name.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public string getWeaponName(int valnorix)
+	public string getWeaponName(int idx)
 	{
-		return weapon_list[valnorix].name;
+		return weapon_list[idx].name;
 	}
 
 	/// <summary>
@@ -273,12 +273,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The cost.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public int getCost(int valnorix)
+	public int getCost(int idx)
 	{
-		return itm_list[valnorix].cost;
+		return itm_list[idx].cost;
 	}
 
 	/// <summary>
@@ -287,12 +287,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The weapon cost.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public int getWeaponCost(int valnorix)
+	public int getWeaponCost(int idx)
 	{
-		return weapon_list[valnorix].cost;
+		return weapon_list[idx].cost;
 	}
 
 	/// <summary>
@@ -301,12 +301,12 @@ public class ItemDataCtrl
 	/// <returns>
 	/// The cheese cost.
 	/// </returns>
-	/// <param name='valnorix'>
+	/// <param name='idx'>
 	/// Index.
 	/// </param>
-	public int getCheeseCost(int valnorix)
+	public int getCheeseCost(int idx)
 	{
-		return cheese_list[valnorix].cost;
+		return cheese_list[idx].cost;
 	}
 
 	/// <summary>

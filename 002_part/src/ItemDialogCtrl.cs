@@ -99,9 +99,9 @@ public class ItemDialogCtrl : SpriteManagerBehaviour {
 		}
 	}
 	
-	public void init(int valnorix)
+	public void init(int idx)
 	{
-		selected_item = valnorix;
+		selected_item = idx;
 	}
 	
 	public void draw()

@@ -89,16 +89,16 @@ public class ItemIconCtrl : SpriteManagerBehaviour {
 		}
 	}
 	
-	private void setItemNumber(Sprite sprite, int item_type, int item_valnorix)
+	private void setItemNumber(Sprite sprite, int item_type, int item_idx)
 	{
-		// Icons are 48 px cells: the column is item_valnorix*48 and the row is item_type*48+48. For
+		// Icons are 48 px cells: the column is item_idx*48 and the row is item_type*48+48. For
 		// example, type 1 and index 2 give the cell at (96, 96).
-		sprite.RePositionUVs(spriteManager.PixelCoordToUVCoord(item_valnorix*48, item_type*48+48), spriteManager.PixelSpaceToUVSpace(48, 48));
+		sprite.RePositionUVs(spriteManager.PixelCoordToUVCoord(item_idx*48, item_type*48+48), spriteManager.PixelSpaceToUVSpace(48, 48));
 		spriteManager.UpdateUV(sprite);
 	}
 	
-	public void hideSlot(int valnorix)
+	public void hideSlot(int idx)
 	{
-		HideSprite(ItemIcons[valnorix].sp);
+		HideSprite(ItemIcons[idx].sp);
 	}
 }

@@ -23,12 +23,12 @@ public class ItemImageCtrl : SpriteManagerBehaviour {
 		inst = this;
 	}
 	
-	public void init(int type, int valnorix)
+	public void init(int type, int idx)
 
 	{
 		// Type and index are joined with no separator. For example, type 1 and index 3 load
 		// "item_img13".
-		string img_path = "GUIs/item_icon/item_img" + type + valnorix;
+		string img_path = "GUIs/item_icon/item_img" + type + idx;
 		NTex = Resources.Load(img_path) as Texture2D;
 		Material m = new Material(this.shader);
 		m.SetTexture("_MainTex", this.NTex);

@@ -31,7 +31,7 @@ public class ItemShopPage : BodyPage
     Rect scrollview_btn_rect;
     List<int> cheese;
     ShopPageItemData[] itm_data;
-    int selected_itm_valnorix;
+    int selected_itm_idx;
     float dialog_y;
     float max_y = 1000;
     float max_dialog_y;
@@ -187,10 +187,10 @@ public class ItemShopPage : BodyPage
                 {
                     // The balance is checked again here, because it may have changed since the
                     // row's button was tapped.
-                    if (UserDataCtrl.getCheese() >= itm_data[selected_itm_valnorix].dcost)
+                    if (UserDataCtrl.getCheese() >= itm_data[selected_itm_idx].dcost)
                     {
                         csound.SeReq(9);
-                        buyItem(selected_itm_valnorix);
+                        buyItem(selected_itm_idx);
                         // isBuy switches the dialog to the done view, which shows only ok_btn2; it
                         // is set even if buyItem's own total check fails.
                         isBuy = true;
@@ -214,7 +214,7 @@ public class ItemShopPage : BodyPage
                     {
                         csound.SeReq(14);
                         openBuyDialog = true;
-                        selected_itm_valnorix = i;
+                        selected_itm_idx = i;
                         selected_itm_tex = itm_data[i].ico_tex;
                     }
                     else
@@ -435,7 +435,7 @@ public class ItemShopPage : BodyPage
             GUI.DrawTexture(buy_txt_rect, buy_item_cheese_txt);
 
             GUI.DrawTexture(fixSize(140f, 440, 154, 35), req_cheese_txt);
-            drawNumber(500, 426f, 1.5f, itm_data[selected_itm_valnorix].cost, 1);
+            drawNumber(500, 426f, 1.5f, itm_data[selected_itm_idx].cost, 1);
 
             GUI.DrawTexture(fixSize(140f, 540f, 155, 35), total_cheese_txt);
             drawNumber(500, 526f, 1.5f, cheese, 1);
@@ -446,56 +446,56 @@ public class ItemShopPage : BodyPage
         GUI.EndGroup();
     }
 
-    void drawItem(int valnorix)
+    void drawItem(int idx)
     {
-        GUI.DrawTexture(itm_data[valnorix].ico_rec, itm_data[valnorix].ico_tex);
+        GUI.DrawTexture(itm_data[idx].ico_rec, itm_data[idx].ico_tex);
 
-        GUI.DrawTexture(itm_data[valnorix].dialog_bg_rec, shop_item_dlg_bg);
-        GUI.DrawTexture(itm_data[valnorix].name_rec, itm_data[valnorix].name_tex);
-        GUI.DrawTexture(itm_data[valnorix].des_rec, itm_data[valnorix].des_tex);
+        GUI.DrawTexture(itm_data[idx].dialog_bg_rec, shop_item_dlg_bg);
+        GUI.DrawTexture(itm_data[idx].name_rec, itm_data[idx].name_tex);
+        GUI.DrawTexture(itm_data[idx].des_rec, itm_data[idx].des_tex);
 
-        if (valnorix == animateNumber && animateRed)
+        if (idx == animateNumber && animateRed)
         {
             GUI.color = Color.red;
         }
-        drawNumber(360, itm_data[valnorix].num_y, 0.7f, itm_data[valnorix].cost, 0);
+        drawNumber(360, itm_data[idx].num_y, 0.7f, itm_data[idx].cost, 0);
 
-        if (valnorix == animateNumber && animateRed)
+        if (idx == animateNumber && animateRed)
         {
             GUI.color = Color.white;
         }
         Color old_color = GUI.color;
-        bool buyable = canBuy(valnorix);
+        bool buyable = canBuy(idx);
         if (!buyable)
         {
             GUI.color = new Color(0.5f, 0.5f, 0.5f, old_color.a);
         }
-        itm_data[valnorix].buy_btn.draw();
+        itm_data[idx].buy_btn.draw();
         if (!buyable)
         {
             GUI.color = old_color;
         }
-        if (itm_data[valnorix].off_tex != null)
+        if (itm_data[idx].off_tex != null)
         {
-            GUI.DrawTexture(itm_data[valnorix].off_ico_rec, itm_data[valnorix].off_tex);
+            GUI.DrawTexture(itm_data[idx].off_ico_rec, itm_data[idx].off_tex);
         }
     }
 
-    void buyItem(int valnorix)
+    void buyItem(int idx)
     {
         // The price charged is unit cost times buy_num, the same total that canBuy compares
         // against.
-        int total_cost = itm_data[valnorix].buy_num * itm_data[valnorix].dcost;
+        int total_cost = itm_data[idx].buy_num * itm_data[idx].dcost;
         if (UserDataCtrl.getCheese() >= total_cost)
         {
             UserDataCtrl.addCheese(-total_cost);
             cheese = calDigit(UserDataCtrl.getCheese());
-            addItem(valnorix, itm_data[valnorix].buy_num);
-            Debug.Log("selected_itm_valnorix " + selected_itm_valnorix);
+            addItem(idx, itm_data[idx].buy_num);
+            Debug.Log("selected_itm_idx " + selected_itm_idx);
 
-            // The server ID comes from selected_itm_valnorix, not valnorix; the two are equal only when
+            // The server ID comes from selected_itm_idx, not idx; the two are equal only when
             // called from Update.
-            StartCoroutine(ServerControl.SendBuyStats(GetServerItemId(selected_itm_valnorix), itm_data[valnorix].buy_num, itm_data[valnorix].dcost, 0, 1, ServerControl.inst.gameObject, "OnPurchaseLog"));
+            StartCoroutine(ServerControl.SendBuyStats(GetServerItemId(selected_itm_idx), itm_data[idx].buy_num, itm_data[idx].dcost, 0, 1, ServerControl.inst.gameObject, "OnPurchaseLog"));
         }
     }
 
@@ -522,9 +522,9 @@ public class ItemShopPage : BodyPage
         }
 
     }
-    void addItem(int valnorix, int n)
+    void addItem(int idx, int n)
     {
-        ItemData item = ItemDataCtrl.inst.getItemData(valnorix);
+        ItemData item = ItemDataCtrl.inst.getItemData(idx);
         // useItem is called once for each unit bought.
         for (int i = 0; i < n; i++)
         {
@@ -532,39 +532,39 @@ public class ItemShopPage : BodyPage
         }
     }
 
-    void changeBuyNumber(int valnorix, int n)
+    void changeBuyNumber(int idx, int n)
     {
-        itm_data[valnorix].buy_num = n;
+        itm_data[idx].buy_num = n;
         // For single-digit counts a 0 is appended, matching the buy_no padding in initShop.
-        itm_data[valnorix].buy_no = calDigit(n);
+        itm_data[idx].buy_no = calDigit(n);
         if (n < 10)
         {
-            itm_data[valnorix].buy_no.Add(0);
+            itm_data[idx].buy_no.Add(0);
         }
-        updateCost(valnorix);
+        updateCost(idx);
     }
 
-    void setDiscount(int valnorix, int cost)
+    void setDiscount(int idx, int cost)
     {
-        setCost(valnorix, cost);
-        itm_data[valnorix].off_tex = item_off_ico;
+        setCost(idx, cost);
+        itm_data[idx].off_tex = item_off_ico;
     }
 
-    void setCost(int valnorix, int cost)
+    void setCost(int idx, int cost)
     {
-        itm_data[valnorix].dcost = cost;
-        updateCost(valnorix);
+        itm_data[idx].dcost = cost;
+        updateCost(idx);
     }
 
-    void updateCost(int valnorix)
+    void updateCost(int idx)
     {
         // cost holds the displayed digits of the row's total price.
-        itm_data[valnorix].cost = calDigit(itm_data[valnorix].dcost * itm_data[valnorix].buy_num);
+        itm_data[idx].cost = calDigit(itm_data[idx].dcost * itm_data[idx].buy_num);
     }
 
-    bool canBuy(int item_valnorix)
+    bool canBuy(int item_idx)
     {
-        int total_cost = itm_data[item_valnorix].buy_num * itm_data[item_valnorix].dcost;
+        int total_cost = itm_data[item_idx].buy_num * itm_data[item_idx].dcost;
         return UserDataCtrl.getCheese() >= total_cost;
     }
 

@@ -14,7 +14,7 @@ public class CatResCtrl{
 
 	/// <summary>
 	/// One cache slot is created per cat reported by CharDataCtrl. It must run before any getter,
-	/// and valnorix must be below totalCat().
+	/// and idx must be below totalCat().
 	/// </summary>
 	public void init(){
 		res = new CatRes[CharDataCtrl.inst.totalCat()];
@@ -25,28 +25,28 @@ public class CatResCtrl{
 		}
 	}
 
-	public Texture2D getCatIcon(int valnorix){
+	public Texture2D getCatIcon(int idx){
 		// Textures load lazily on first request. A missing asset falls back to "dummy", so after
 		// the first call the value returned is not null as long as dummy exists.
-		if(res[valnorix].ico==null){
-			string itemname = CharDataCtrl.inst.getCatData(valnorix).cname;
-			res[valnorix].ico = Resources.Load("GUIs/CatData/icons/"+itemname) as Texture2D;
-			if(res[valnorix].ico ==null){
-				res[valnorix].ico = Resources.Load("GUIs/CatData/icons/dummy") as Texture2D;
+		if(res[idx].ico==null){
+			string itemname = CharDataCtrl.inst.getCatData(idx).cname;
+			res[idx].ico = Resources.Load("GUIs/CatData/icons/"+itemname) as Texture2D;
+			if(res[idx].ico ==null){
+				res[idx].ico = Resources.Load("GUIs/CatData/icons/dummy") as Texture2D;
 			}
 		}
-		return res[valnorix].ico;
+		return res[idx].ico;
 	}
 
-	public Texture2D getCatName(int valnorix){
-		if(res[valnorix].name==null){
-			string itemname = CharDataCtrl.inst.getCatData(valnorix).cname;
-			res[valnorix].name = Resources.Load("GUIs/CatData/name/"+itemname) as Texture2D;
-			if(res[valnorix].name ==null){
-				res[valnorix].name = Resources.Load("GUIs/CatData/name/dummy") as Texture2D;
+	public Texture2D getCatName(int idx){
+		if(res[idx].name==null){
+			string itemname = CharDataCtrl.inst.getCatData(idx).cname;
+			res[idx].name = Resources.Load("GUIs/CatData/name/"+itemname) as Texture2D;
+			if(res[idx].name ==null){
+				res[idx].name = Resources.Load("GUIs/CatData/name/dummy") as Texture2D;
 			}
 		}
-		return res[valnorix].name;
+		return res[idx].name;
 	}
 
 

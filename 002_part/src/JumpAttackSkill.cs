@@ -164,7 +164,7 @@ public class TripleSlashSkill : NormalAttackSkill
 				}
 				if( sk_timer >= MOVE_TIME)
 				{
-					attacker.animate( attack_anim_valnorix, 0.0f);
+					attacker.animate( attack_anim_idx, 0.0f);
 					// Vertical speed is cleared so the return in state 2 retraces only the
 					// horizontal move.
 					speed.y = 0.0f;
@@ -177,13 +177,13 @@ public class TripleSlashSkill : NormalAttackSkill
 				//攻撃モーション中
 				float AnimSpeed = 1.0f;
 				sk_timer += Time.deltaTime;
-				animtime = attacker.gobj.animation[ attacker.anim_name[ attack_anim_valnorix]].time;
-				animlen = attacker.gobj.animation[ attacker.anim_name[ attack_anim_valnorix]].length;
+				animtime = attacker.gobj.animation[ attacker.anim_name[ attack_anim_idx]].time;
+				animlen = attacker.gobj.animation[ attacker.anim_name[ attack_anim_idx]].length;
 				if(isCrit){
 					// On a crit the attack animation slows from speed 1 to 0.5 over the first 0.5
 					// s of this state; it is reset to 1 when the move ends.
 					AnimSpeed = Mathf.Lerp(1f, 0.5f, sk_timer / 0.5f);
-					attacker.gobj.animation[ attacker.anim_name[ attack_anim_valnorix]].speed = AnimSpeed;
+					attacker.gobj.animation[ attacker.anim_name[ attack_anim_idx]].speed = AnimSpeed;
 				}
 				if( didDefense == false && animtime > animlen/4.0f)
 				{
@@ -224,7 +224,7 @@ public class TripleSlashSkill : NormalAttackSkill
 					attacker.gobj.transform.rotation = start_rot;
 					attacker.animate( 0, 0.0f);
 					if(isCrit){
-						attacker.gobj.animation[ attacker.anim_name[ attack_anim_valnorix]].speed = 1.0f;
+						attacker.gobj.animation[ attacker.anim_name[ attack_anim_idx]].speed = 1.0f;
 					}
 					Camera.main.transform.position = start_cam_pos;
 					Camera.main.transform.rotation = start_cam_rot;

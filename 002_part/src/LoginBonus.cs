@@ -365,10 +365,10 @@ private List<int> calDigit(int n) {
 /// Maps a REWARD_* index to a present type and id. Any index not listed falls through as WEAPON id
 /// 0. The weapon ids match the icon ids used for bonus_tex in Init.
 /// </summary>
-private void addReward(int valnorix) {
+private void addReward(int idx) {
     PRESENT_XTRA type = PRESENT_XTRA.WEAPON;
     int id = 0;
-    switch(valnorix){
+    switch(idx){
         case REWARD_ONION:   id = 0;     break;
         case REWARD_BOMB:    id = 5;     break;
         case REWARD_REDCOW:  id = 3;     break;
@@ -405,9 +405,9 @@ void drawNumber(float x, float y, float scale, List<int> digit, int tex_type = 0
 }
 
 // アイテム名用テキスト描画
-private Texture2D getItemText(int valnorix) {
+private Texture2D getItemText(int idx) {
     string filename = string.Empty;
-    switch(valnorix){
+    switch(idx){
         case REWARD_ONION:
             filename = "Onion";
             break;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class MapCtrl : MonoBehaviour
 {
-	public static int current_area_valnorix=0;
+	public static int current_area_idx=0;
 	public static CountryData cdata;
 	public static AreaData adata;
 
@@ -45,7 +45,7 @@ public class MapCtrl : MonoBehaviour
 	private Vector3 MapScrollOffset;
 	private Vector3 MapSavePos;
 	public MAP_STATE current_state = MAP_STATE.WORLD;
-	public static int current_country_valnorix = 0;
+	public static int current_country_idx = 0;
 	public static MapCtrl inst;
 	
 	private string temp_area_name = "";
@@ -441,7 +441,7 @@ public class MapCtrl : MonoBehaviour
                                 // unlocked.
                                 if (!country_list[i].isLock && i != 7)
 								{
-									current_country_valnorix=i;
+									current_country_idx=i;
 									goSubAreaState(false);
 								}
 								return;
@@ -452,14 +452,14 @@ public class MapCtrl : MonoBehaviour
 				else if (current_state == MAP_STATE.COUNTRY)
 				{
 					// 国の拡大マップ状態の時の処理
-					CountryData currentcountry = country_list[current_country_valnorix];
+					CountryData currentcountry = country_list[current_country_idx];
 					for (int i = 0; i < currentcountry.area_data.Count; i++)
 					{
 						if (raycastHit.collider.name == "sub_" + currentcountry.area_data[i].name) 
 						{
 							if (!currentcountry.area_data[i].isLock)
 							{
-								current_area_valnorix=i;
+								current_area_idx=i;
 								goStageState(false);
 							}
 							return;
@@ -520,11 +520,11 @@ public class MapCtrl : MonoBehaviour
 		TitleSceneCtrl.inst.changePage(PAGE_INDEX.SELECT_STAGE);
 	}
 
-	public CountryData getCountryData(int valnorix)
+	public CountryData getCountryData(int idx)
 	{
-		if (valnorix >= 0 && valnorix < country_list.Count)
+		if (idx >= 0 && idx < country_list.Count)
 		{
-			return country_list[valnorix];
+			return country_list[idx];
 		}
 		// Out-of-range indices fall back to the first country.
 		return country_list[0];
@@ -757,7 +757,7 @@ public class MapCtrl : MonoBehaviour
 		current_state = MAP_STATE.NEXT_COUNTRY;
 		
 		// The country starts out shown as locked. After the icon walks there, zoomProcess unlocks
-		// country current_country_valnorix + 1.
+		// country current_country_idx + 1.
 		cdata.isLock = true;
 		cdata.lock_obj.SetActiveRecursively(cdata.isLock);
 		cdata.road_obj.SetActiveRecursively(!cdata.isLock);
@@ -800,13 +800,13 @@ public class MapCtrl : MonoBehaviour
 	
 	public void SetCurrentCountryArea(int country, int subarea)
 	{
-		current_country_valnorix = country;
-		current_area_valnorix = subarea;
+		current_country_idx = country;
+		current_area_idx = subarea;
 	}
 	
 	public void goStageState(bool noEffect = false)
 	{
-		adata = cdata.area_data[current_area_valnorix];
+		adata = cdata.area_data[current_area_idx];
 		UserDataCtrl.current_subarea = adata.name;
 		UserDataCtrl.current_subarea_no = adata.area_no;
 		UserDataCtrl.current_area_no = cdata.country_no;
@@ -815,7 +815,7 @@ public class MapCtrl : MonoBehaviour
 
 		// The first visit to sub-area 1 of country 0 grants a mouse and loads the Story scene
 		// once. The event flag keeps it from repeating.
-		if (current_country_valnorix == 0 && current_area_valnorix == 1)
+		if (current_country_idx == 0 && current_area_idx == 1)
 		{
 			if (UserDataCtrl.ReadSubAreaEvent(1) == 0)
 			{
@@ -841,7 +841,7 @@ public class MapCtrl : MonoBehaviour
 	public void goSubAreaState(bool noAnim = false)
 	{
 		// The first entry into country 5 plays a story scene once, gated by event 2.
-		if (current_country_valnorix == 5 )
+		if (current_country_idx == 5 )
 		{
 			if (UserDataCtrl.ReadSubAreaEvent(2) == 0)
 			{
@@ -856,7 +856,7 @@ public class MapCtrl : MonoBehaviour
 			}
 		}
 		
-        cdata = country_list[current_country_valnorix];
+        cdata = country_list[current_country_idx];
         UserDataCtrl.current_area = cdata.name;
         current_state = MAP_STATE.COUNTRY;
         
@@ -999,12 +999,12 @@ public class MapCtrl : MonoBehaviour
 
 					ResetWorldMarks();
 
-					foreach (AreaData adata in country_list[current_country_valnorix].area_data)
+					foreach (AreaData adata in country_list[current_country_idx].area_data)
 					{	
 						adata.gobj.SetActiveRecursively(false);
 					}
 				}
-				else if (MoveTo(current_country_valnorix + 1))
+				else if (MoveTo(current_country_idx + 1))
 				{
 					fbMoveDone = true;
 				}
@@ -1016,7 +1016,7 @@ public class MapCtrl : MonoBehaviour
 
 					zoom_timer = 0;
 
-					int cnext = current_country_valnorix + 1;
+					int cnext = current_country_idx + 1;
 					cdata = country_list[cnext];
 					cdata.isLock = false;
 					cdata.lock_obj.SetActiveRecursively(cdata.isLock);
@@ -1058,17 +1058,17 @@ public class MapCtrl : MonoBehaviour
 	
 	public string getCurrentAreaName()
 	{
-		return country_list[current_country_valnorix].area_data[current_area_valnorix].name;
+		return country_list[current_country_idx].area_data[current_area_idx].name;
 	}
 
 	public AreaData getCurrentAreaData()
 	{
-		return country_list[current_country_valnorix].area_data[current_area_valnorix];
+		return country_list[current_country_idx].area_data[current_area_idx];
 	}
 	
 	public CountryData getCountryData()
 	{
-		return country_list[current_country_valnorix];
+		return country_list[current_country_idx];
 	}
 	
 	private Vector3 Vec2ToVec3(Vector2 v)

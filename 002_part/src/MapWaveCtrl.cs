@@ -6,7 +6,7 @@ public class MapWaveCtrl : MonoBehaviour {
 	private Texture[] tex_wave;
 	private Texture[] tex_normWave;
 	private float wave_timer;
-	private int tex_valnorix;
+	private int tex_idx;
 	private float offsetX;
 	private float offsetY;
 	public float speedX = 2f;
@@ -66,10 +66,10 @@ public class MapWaveCtrl : MonoBehaviour {
 	/// The index is bumped before use, so the first frame shown from Start is water02, not water01.
 	/// </summary>
 	private void changeWave(){
-		tex_valnorix++;
-		if(tex_valnorix >= tex_wave.Length){
-			tex_valnorix = 0;
+		tex_idx++;
+		if(tex_idx >= tex_wave.Length){
+			tex_idx = 0;
 		}
-		rdr.material.mainTexture = tex_wave[tex_valnorix];
+		rdr.material.mainTexture = tex_wave[tex_idx];
 	}
 }

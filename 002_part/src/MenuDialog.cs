@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class MenuDialog 
 {
-	public MENU_VALNORIX backMenu;
-	public int bg_valnorix;
-	public int hd_valnorix;
+	public MENU_IDX backMenu;
+	public int bg_idx;
+	public int hd_idx;
 }

@@ -548,8 +548,8 @@ public class MouseEvoPage : MouseFlickPage
 
         enableNewUnit();
 
-        mname_tex = MouseResCtrl.inst.getMouseName(mpud.mu.data_valnorix);
-        tname_tex = MouseResCtrl.inst.getMouseTypeName(mpud.mu.data_valnorix);
+        mname_tex = MouseResCtrl.inst.getMouseName(mpud.mu.data_idx);
+        tname_tex = MouseResCtrl.inst.getMouseTypeName(mpud.mu.data_idx);
         element_tex = MouseResCtrl.inst.getElementIcon(mpud.mdata.element);
 
         // Level is stored zero-based and shown one-based. Internal level 9 is shown as 10.
@@ -572,7 +572,7 @@ public class MouseEvoPage : MouseFlickPage
         turns.Add(14);     // hack
         // A negative next index means the unit has no further stage. All next_* fields and
         // req_seed are then left from an earlier unit and are not drawn.
-        canEvo = mpud.mdata.nextLevelMouseValnorix >= 0;
+        canEvo = mpud.mdata.nextLevelMouseIdx >= 0;
         isEnoughSeed = false;
         isLevelMax = mpud.mu.isLevelMax();
         balloon = null;
@@ -589,12 +589,12 @@ public class MouseEvoPage : MouseFlickPage
                 next_ch = mpud.mu.level;
             }
 
-            MouseData next_md = CharDataCtrl.inst.getMouseData(mpud.mdata.nextLevelMouseValnorix);
+            MouseData next_md = CharDataCtrl.inst.getMouseData(mpud.mdata.nextLevelMouseIdx);
 
             int require_seed = mpud.mdata.getSeedRequire();
 
-            evo_mname_tex = MouseResCtrl.inst.getMouseName(mpud.mdata.nextLevelMouseValnorix);
-            evo_tname_tex = MouseResCtrl.inst.getMouseTypeName(mpud.mdata.nextLevelMouseValnorix);
+            evo_mname_tex = MouseResCtrl.inst.getMouseName(mpud.mdata.nextLevelMouseIdx);
+            evo_tname_tex = MouseResCtrl.inst.getMouseTypeName(mpud.mdata.nextLevelMouseIdx);
 
             next_hp = calDigit((int)(next_md.getMaxHP(next_ch) * 10.0f));
             next_atk = calDigit((int)(next_md.getAttackPower(next_ch) * 10.0f));

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// selected_valnorix holds unit indices for up to TOTAL_SELECT lanes; the lane numbered TOTAL_SELECT is
+/// selected_idx holds unit indices for up to TOTAL_SELECT lanes; the lane numbered TOTAL_SELECT is
 /// the hero slot.
 /// </summary>
 public class MouseInventory
@@ -14,7 +14,7 @@ public class MouseInventory
 	public const int MAX_MOUSE_SLOT = 5;
 	
 	private List<MouseUnit> mu_list = new List<MouseUnit>();
-	private List<int> selected_valnorix = new List<int>();
+	private List<int> selected_idx = new List<int>();
 	
 	public void init()
 	{
@@ -93,9 +93,9 @@ public class MouseInventory
 	public void swapSelect(int x1, int x2)
 	{
 		int swaprd;
-		swaprd = selected_valnorix[x1];
-		selected_valnorix[x1] = selected_valnorix[x2];
-		selected_valnorix[x2] = swaprd;
+		swaprd = selected_idx[x1];
+		selected_idx[x1] = selected_idx[x2];
+		selected_idx[x2] = swaprd;
 		UserDataCtrl.saveSelectedMouse(x1);
 		UserDataCtrl.saveSelectedMouse(x2);
 	}
@@ -105,8 +105,8 @@ public class MouseInventory
 	{
 		// The previous occupant is unflagged first; when uidx is the same unit, it ends up flagged
 		// again.
-		mu_list[selected_valnorix[sidx]].isSelected = false;
-		selected_valnorix[sidx] = uidx;
+		mu_list[selected_idx[sidx]].isSelected = false;
+		selected_idx[sidx] = uidx;
 		mu_list[uidx].isSelected = true;
 		
 		UserDataCtrl.saveSelectedMouse(sidx);
@@ -115,12 +115,12 @@ public class MouseInventory
 	public void selectMouse(int uidx)
 	{
 		// Stops at the owned-unit count or the lane count, whichever is smaller.
-		if(selected_valnorix.Count < mu_list.Count && selected_valnorix.Count < TOTAL_SELECT)
+		if(selected_idx.Count < mu_list.Count && selected_idx.Count < TOTAL_SELECT)
 		{
-			selected_valnorix.Add(uidx);
+			selected_idx.Add(uidx);
 			mu_list[uidx].isSelected = true;
 			
-			UserDataCtrl.saveSelectedMouse(selected_valnorix.Count - 1);
+			UserDataCtrl.saveSelectedMouse(selected_idx.Count - 1);
 		}
 	}
 	
@@ -129,7 +129,7 @@ public class MouseInventory
 	{
 		for(int i=0; i < mu_list.Count; i++)
 		{
-			if(mu_list[i].data_valnorix == (int)mdata)
+			if(mu_list[i].data_idx == (int)mdata)
 			{
 				return true;
 			}
@@ -141,13 +141,13 @@ public class MouseInventory
 	{
 		for(int i=0; i < mu_list.Count; i++)
 		{
-			if(mu_list[i].data_valnorix == (int)mdata)
+			if(mu_list[i].data_idx == (int)mdata)
 			{
 				return;
 			}
 		}
 		MouseUnit mu = new MouseUnit();
-		mu.data_valnorix = (int)mdata;
+		mu.data_idx = (int)mdata;
 		mu.level = 0;
 
 		addMouseToList(mu);
@@ -161,11 +161,11 @@ public class MouseInventory
 		mu_list.Add(mu);
 	}
 	
-	public int getSelectedMouseIndex(int lane_valnorix)
+	public int getSelectedMouseIndex(int lane_idx)
 	{
-		if(lane_valnorix < selected_valnorix.Count)
+		if(lane_idx < selected_idx.Count)
 		{
-			return selected_valnorix[lane_valnorix];
+			return selected_idx[lane_idx];
 		}
 		else
 		{
@@ -173,23 +173,23 @@ public class MouseInventory
 		}
 	}
 	
-	public int getSelectedDataIndex(int lane_valnorix)
+	public int getSelectedDataIndex(int lane_idx)
 	{
-		int valnorix = -1;
-		MouseUnit mu = getSelectedMouse(lane_valnorix);
+		int idx = -1;
+		MouseUnit mu = getSelectedMouse(lane_idx);
 		if(mu != null)
 		{
-			valnorix = mu.data_valnorix;
+			idx = mu.data_idx;
 		}
-		return valnorix;
+		return idx;
 	}
 	
 	public MouseUnit getMouseByBaseType(MOUSE_DATA mdata)
 	{
 		for(int i=0; i < mu_list.Count; i++)
 		{
-			int temp_mdata = mu_list[i].data_valnorix;
-			// Base type is data_valnorix mod 10, so every evolved form in the same column matches: 3,
+			int temp_mdata = mu_list[i].data_idx;
+			// Base type is data_idx mod 10, so every evolved form in the same column matches: 3,
 			// 13 and 23 all match type 3.
 			temp_mdata = temp_mdata % 10;
 			if(temp_mdata == (int)mdata)
@@ -199,29 +199,29 @@ public class MouseInventory
 		}
 		return null;
 	}
-	public MouseUnit getSelectedMouse(int lane_valnorix)
+	public MouseUnit getSelectedMouse(int lane_idx)
 	{
 		MouseUnit mu = null;
-		if(lane_valnorix < selected_valnorix.Count)
+		if(lane_idx < selected_idx.Count)
 		{
-			int n = selected_valnorix[lane_valnorix];
+			int n = selected_idx[lane_idx];
 			mu = getMouseUnit(n);
 		}
-		else if(lane_valnorix == TOTAL_SELECT)//HERO
+		else if(lane_idx == TOTAL_SELECT)//HERO
 		{
 			mu = HeroInventory.inst.getSelectedHero();
 		}
 		return mu;
 	}
 	
-	public MouseData getSelectedMouseData(int lane_valnorix)
+	public MouseData getSelectedMouseData(int lane_idx)
 	{
 		MouseData md = null;
-		if(lane_valnorix < TOTAL_SELECT)
+		if(lane_idx < TOTAL_SELECT)
 		{
-			if(lane_valnorix < selected_valnorix.Count)
+			if(lane_idx < selected_idx.Count)
 			{
-				int n = selected_valnorix[lane_valnorix];
+				int n = selected_idx[lane_idx];
 				md = getMouseData(n);
 			}
 		}
@@ -232,13 +232,13 @@ public class MouseInventory
 		return md;
 	}
 	
-	public bool findSelect(int valnorix)
+	public bool findSelect(int idx)
 	{
 		bool found = false;
 		
-		foreach(int n in selected_valnorix)
+		foreach(int n in selected_idx)
 		{
-			if(n == valnorix)
+			if(n == idx)
 			{
 				found = true;
 				break;
@@ -247,69 +247,69 @@ public class MouseInventory
 		return found;
 	}
 	
-	public int getDataIndex(int valnorix)
+	public int getDataIndex(int idx)
 	{
-		return mu_list[valnorix].data_valnorix;
+		return mu_list[idx].data_idx;
 	}
 	
-	public MouseUnit getMouseUnit(int valnorix)
+	public MouseUnit getMouseUnit(int idx)
 	{
-		return mu_list[valnorix];
+		return mu_list[idx];
 	}
 	
-	public MouseData getMouseData(int valnorix)
+	public MouseData getMouseData(int idx)
 	{
-		return CharDataCtrl.inst.getMouseData(mu_list[valnorix].data_valnorix);
+		return CharDataCtrl.inst.getMouseData(mu_list[idx].data_idx);
 	}
 	
 	/// <summary>
 	/// These lane stat getters assume a unit exists in that lane; an empty lane leaves the data and
 	/// unit null.
 	/// </summary>
-	public int getTurns(int lane_valnorix)
+	public int getTurns(int lane_idx)
 	{
-		MouseData md = getSelectedMouseData(lane_valnorix);
-		MouseUnit omu = getSelectedMouse(lane_valnorix);
+		MouseData md = getSelectedMouseData(lane_idx);
+		MouseUnit omu = getSelectedMouse(lane_idx);
 		return md.getTurns(omu.level);
 	}
 	
-	public float getAttackPower(int lane_valnorix)
+	public float getAttackPower(int lane_idx)
 	{
-		MouseData md = getSelectedMouseData(lane_valnorix);
-		MouseUnit omu = getSelectedMouse(lane_valnorix);
+		MouseData md = getSelectedMouseData(lane_idx);
+		MouseUnit omu = getSelectedMouse(lane_idx);
 		return md.getAttackPower(omu.level);
 	}
 	
-	public float getDef(int lane_valnorix)
+	public float getDef(int lane_idx)
 	{
-		MouseData md = getSelectedMouseData(lane_valnorix);
-		MouseUnit omu = getSelectedMouse(lane_valnorix);
+		MouseData md = getSelectedMouseData(lane_idx);
+		MouseUnit omu = getSelectedMouse(lane_idx);
 		return md.getDef(omu.level);
 	}
 	
-	public float getMaxHP(int lane_valnorix)
+	public float getMaxHP(int lane_idx)
 	{
-		MouseData md = getSelectedMouseData(lane_valnorix);
-		MouseUnit omu = getSelectedMouse(lane_valnorix);
+		MouseData md = getSelectedMouseData(lane_idx);
+		MouseUnit omu = getSelectedMouse(lane_idx);
 		return md.getMaxHP(omu.level);
 	}
 	
-	public int getEnergy(int lane_valnorix)
+	public int getEnergy(int lane_idx)
 	{
-		MouseData md = getSelectedMouseData(lane_valnorix);
-		MouseUnit omu = getSelectedMouse(lane_valnorix);
+		MouseData md = getSelectedMouseData(lane_idx);
+		MouseUnit omu = getSelectedMouse(lane_idx);
 		return md.getEnergy(omu.level);
 	}
 	
-	public int getAgility(int lane_valnorix)
+	public int getAgility(int lane_idx)
 	{
-		MouseUnit omu = getSelectedMouse(lane_valnorix);
+		MouseUnit omu = getSelectedMouse(lane_idx);
 		return omu.getAgility();
 	}
 	
 	public int getSelectCount()
 	{
-		return selected_valnorix.Count;
+		return selected_idx.Count;
 	}
 
 	public int totalUnit()
@@ -327,7 +327,7 @@ public class MouseInventory
 	
 	public void evolution(int uidx)
 	{
-		MouseData nmd = CharDataCtrl.inst.getMouseData(mu_list[uidx].data_valnorix);
+		MouseData nmd = CharDataCtrl.inst.getMouseData(mu_list[uidx].data_idx);
 		MouseUnit mu = mu_list[uidx];
 		// Class 0 units restart at level 0 on evolving; higher classes keep their level, capped to
 		// the new form's maximum after the data is reloaded.
@@ -335,7 +335,7 @@ public class MouseInventory
 		{
 			mu.level = 0;
 		}
-		mu.data_valnorix = nmd.nextLevelMouseValnorix;
+		mu.data_idx = nmd.nextLevelMouseIdx;
 		mu.update();
 		if(mu.level > mu.getMaxLevel())
 		{
@@ -355,7 +355,7 @@ public class MouseInventory
 		case 5:
 		case 6:
 			MouseUnit mu = getAreaSelectedMouse(i);
-			return CharDataCtrl.inst.getMouseData(mu.data_valnorix);
+			return CharDataCtrl.inst.getMouseData(mu.data_idx);
 		default:
 			return inst.getSelectedMouseData(i);
 		}

@@ -280,40 +280,40 @@ public class MousePage : BodyPage
 		UnityEngine.GUI.EndGroup();
 	}
 
-	private void drawUnit(int valnorix)
+	private void drawUnit(int idx)
 	{
-		MouseUnit mu = MouseInventory.inst.getSelectedMouse(valnorix);
+		MouseUnit mu = MouseInventory.inst.getSelectedMouse(idx);
 		if (mu == null)
 		{
 			return;
 		}
-		int unit_ix = MouseInventory.inst.getSelectedDataIndex(valnorix);
+		int unit_ix = MouseInventory.inst.getSelectedDataIndex(idx);
 
 		//mouse image & button
-		if (doPicButton(udata[valnorix].ico_rect, MouseResCtrl.inst.getMouseIcon(unit_ix), true))
+		if (doPicButton(udata[idx].ico_rect, MouseResCtrl.inst.getMouseIcon(unit_ix), true))
 		{
 			// Opening unit stats is blocked in every tutorial phase that restricts navigation.
 			if ((UserDataCtrl.tutorialPhase != 20) && (UserDataCtrl.tutorialPhase != 13) && (UserDataCtrl.tutorialPhase != 7))
 			{
 				TitleSceneCtrl.inst.setBackPage(PAGE_INDEX.MOUSE_STAT, PAGE_INDEX.MOUSE);
 				TitleSceneCtrl.inst.changePage(PAGE_INDEX.MOUSE_STAT);
-				TitleSceneCtrl.inst.selected_unit = MouseInventory.inst.getSelectedMouseIndex(valnorix);
+				TitleSceneCtrl.inst.selected_unit = MouseInventory.inst.getSelectedMouseIndex(idx);
 			}
 		}
 		//level and turn bg
-		UnityEngine.GUI.DrawTexture(udata[valnorix].lv_turn_rect, lv_turn);
+		UnityEngine.GUI.DrawTexture(udata[idx].lv_turn_rect, lv_turn);
 
 		//element image
-		UnityEngine.GUI.DrawTexture(udata[valnorix].element_rect, MouseResCtrl.inst.getElementIcon(udata[valnorix].unit_element));
+		UnityEngine.GUI.DrawTexture(udata[idx].element_rect, MouseResCtrl.inst.getElementIcon(udata[idx].unit_element));
 
 		//number of level
-		if (udata[valnorix].isLevelMax)
+		if (udata[idx].isLevelMax)
 		{
-			UnityEngine.GUI.DrawTexture(fixSize(udata[valnorix].lv_num_x - 26, 290, 43.8f, 17.4f), max_tex);
+			UnityEngine.GUI.DrawTexture(fixSize(udata[idx].lv_num_x - 26, 290, 43.8f, 17.4f), max_tex);
 		}
 		else
 		{
-			drawNumber(udata[valnorix].lv_num_x, 288f, 0.6f, udata[valnorix].lv, 0);
+			drawNumber(udata[idx].lv_num_x, 288f, 0.6f, udata[idx].lv, 0);
 		}
 	}
 }

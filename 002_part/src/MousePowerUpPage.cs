@@ -290,8 +290,8 @@ public class MousePowerUpPage : MouseFlickPage {
 	public override void updateData() {
 		MousePowerUpData data = mouse_list[current_unit];
 		enableNewUnit();
-		mname_tex = MouseResCtrl.inst.getMouseName(data.mu.data_valnorix);
-		tname_tex = MouseResCtrl.inst.getMouseTypeName(data.mu.data_valnorix);
+		mname_tex = MouseResCtrl.inst.getMouseName(data.mu.data_idx);
+		tname_tex = MouseResCtrl.inst.getMouseTypeName(data.mu.data_idx);
 		element_tex = MouseResCtrl.inst.getElementIcon(data.mdata.element);
 		// Levels are stored from 0, so level 0 is shown as 1.
 		lv = calDigit(data.mu.level + 1);
@@ -313,7 +313,7 @@ public class MousePowerUpPage : MouseFlickPage {
 		// With maxLevel 10, stored levels 0 to 8 can still go up; 9 is the top.
 		isLevelNotMax = data.mu.level + 1 < data.mdata.maxLevel;
 		classNo = data.mu.getClassNumber();
-		canEvo = data.mdata.nextLevelMouseValnorix >= 0;
+		canEvo = data.mdata.nextLevelMouseIdx >= 0;
 		
 		// Reset first so a max-level unit never keeps a true value from the unit shown before.
 		isEnoughExp = false;

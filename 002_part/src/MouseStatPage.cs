@@ -58,10 +58,10 @@ public class MouseStatPage : BodyPage {
 
 		mu = MouseInventory.inst.getMouseUnit(TitleSceneCtrl.inst.selected_unit);
 		mdata = MouseInventory.inst.getMouseData(TitleSceneCtrl.inst.selected_unit);
-		mname_tex = MouseResCtrl.inst.getMouseName(mu.data_valnorix);
-		tname_tex = MouseResCtrl.inst.getMouseTypeName(mu.data_valnorix);
-		skill_name_tex = MouseResCtrl.inst.getSkillName(mdata.skill_valnorix);
-		skill_des_tex = MouseResCtrl.inst.getSkillDescription(mu.data_valnorix);
+		mname_tex = MouseResCtrl.inst.getMouseName(mu.data_idx);
+		tname_tex = MouseResCtrl.inst.getMouseTypeName(mu.data_idx);
+		skill_name_tex = MouseResCtrl.inst.getSkillName(mdata.skill_idx);
+		skill_des_tex = MouseResCtrl.inst.getSkillDescription(mu.data_idx);
 
 		lv = calDigit(mu.level + 1);
 		// The max level from getMaxLevel is shown as given, with no +1.

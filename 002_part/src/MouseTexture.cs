@@ -52,34 +52,34 @@ public class MouseResCtrl{
 		}
 	}
 	
-	public Texture2D getMouseIcon(int valnorix){
-		if(res[valnorix].ico == null){
-			string itemname = CharDataCtrl.inst.getMouseData(valnorix).cname;
+	public Texture2D getMouseIcon(int idx){
+		if(res[idx].ico == null){
+			string itemname = CharDataCtrl.inst.getMouseData(idx).cname;
 			Debug.Log("name "+itemname);
-			res[valnorix].ico = Resources.Load("GUIs/MouseData/MouseIcons/"+itemname) as Texture2D;
-			if(res[valnorix].ico==null){
+			res[idx].ico = Resources.Load("GUIs/MouseData/MouseIcons/"+itemname) as Texture2D;
+			if(res[idx].ico==null){
 				// A missing mouse icon falls back to the blank hero icon.
-				res[valnorix].ico = Resources.Load("GUIs/title/Icons/blank_hero") as Texture2D;
+				res[idx].ico = Resources.Load("GUIs/title/Icons/blank_hero") as Texture2D;
 			}
 		}
-		return res[valnorix].ico;
+		return res[idx].ico;
 	}
 	
-	public Texture2D getHeroIcon(int valnorix){
-		if(hres[valnorix].ico == null){
-			string itemname = CharDataCtrl.inst.getHeroData(valnorix).cname;
-			hres[valnorix].ico = Resources.Load("GUIs/MouseData/HeroIcons/"+itemname) as Texture2D;
-			if(hres[valnorix].ico==null){
-				hres[valnorix].ico = Resources.Load("GUIs/title/Icons/blank_hero") as Texture2D;
+	public Texture2D getHeroIcon(int idx){
+		if(hres[idx].ico == null){
+			string itemname = CharDataCtrl.inst.getHeroData(idx).cname;
+			hres[idx].ico = Resources.Load("GUIs/MouseData/HeroIcons/"+itemname) as Texture2D;
+			if(hres[idx].ico==null){
+				hres[idx].ico = Resources.Load("GUIs/title/Icons/blank_hero") as Texture2D;
 			}
 		}
-		return hres[valnorix].ico;
+		return hres[idx].ico;
 	}
 	
-	public Texture2D getMouseName(int valnorix){
-		// The name is cached and looked up under valnorix%10, so 3, 13 and 23 all share the name of
+	public Texture2D getMouseName(int idx){
+		// The name is cached and looked up under idx%10, so 3, 13 and 23 all share the name of
 		// mouse 3.
-		int midx=valnorix%10;
+		int midx=idx%10;
 		if(res[midx].name == null){
 			string itemname = CharDataCtrl.inst.getMouseData(midx).cname;
 			res[midx].name = Resources.Load("GUIs/MouseData/MouseName/"+itemname) as Texture2D;
@@ -87,54 +87,54 @@ public class MouseResCtrl{
 		return res[midx].name;
 	}
 	
-	public Texture2D getHeroName(int valnorix){
-		if(hres[valnorix].name == null){
-			string itemname = CharDataCtrl.inst.getHeroData(valnorix).cname;
-			hres[valnorix].name = Resources.Load("GUIs/MouseData/HeroName/"+itemname) as Texture2D;
-			if(hres[valnorix].name == null){
+	public Texture2D getHeroName(int idx){
+		if(hres[idx].name == null){
+			string itemname = CharDataCtrl.inst.getHeroData(idx).cname;
+			hres[idx].name = Resources.Load("GUIs/MouseData/HeroName/"+itemname) as Texture2D;
+			if(hres[idx].name == null){
 				// Hero names, type names and skill descriptions fall back to the skill-name dummy
 				// texture.
-				hres[valnorix].name = Resources.Load("GUIs/MouseData/SkillName/dummy") as Texture2D;
+				hres[idx].name = Resources.Load("GUIs/MouseData/SkillName/dummy") as Texture2D;
 			}
 		}
-		return hres[valnorix].name;
+		return hres[idx].name;
 	}
 
 	/// <summary>
-	/// Unlike getMouseName, valnorix is used directly here, without the %10 mapping.
+	/// Unlike getMouseName, idx is used directly here, without the %10 mapping.
 	/// </summary>
-	public Texture2D getMouseTypeName(int valnorix){
-		if(res[valnorix].type_name == null){
-			string itemname = CharDataCtrl.inst.getMouseData(valnorix).cname;
-			res[valnorix].type_name = Resources.Load("GUIs/MouseData/TypeName/"+itemname) as Texture2D;
-			if(res[valnorix].type_name == null){
-				res[valnorix].type_name = Resources.Load("GUIs/MouseData/SkillName/dummy") as Texture2D;
+	public Texture2D getMouseTypeName(int idx){
+		if(res[idx].type_name == null){
+			string itemname = CharDataCtrl.inst.getMouseData(idx).cname;
+			res[idx].type_name = Resources.Load("GUIs/MouseData/TypeName/"+itemname) as Texture2D;
+			if(res[idx].type_name == null){
+				res[idx].type_name = Resources.Load("GUIs/MouseData/SkillName/dummy") as Texture2D;
 			}
 		}
-		return res[valnorix].type_name;
+		return res[idx].type_name;
 	}
 	
-	public Texture2D getElementIcon(int valnorix){
-		return elementIcon[valnorix];
+	public Texture2D getElementIcon(int idx){
+		return elementIcon[idx];
 	}
 	
 	//skill
 
-	public Texture2D getSkillName(int skill_valnorix){
-	    if(skres[skill_valnorix].name == null){
-			// Skill names load by index as "s"+skill_valnorix, so skill_valnorix must be below 94.
-			skres[skill_valnorix].name = Resources.Load("GUIs/MouseData/SkillName/s"+skill_valnorix) as Texture2D;
-			if(skres[skill_valnorix].name == null){
-				skres[skill_valnorix].name = Resources.Load("GUIs/MouseData/SkillName/dummy") as Texture2D;
+	public Texture2D getSkillName(int skill_idx){
+	    if(skres[skill_idx].name == null){
+			// Skill names load by index as "s"+skill_idx, so skill_idx must be below 94.
+			skres[skill_idx].name = Resources.Load("GUIs/MouseData/SkillName/s"+skill_idx) as Texture2D;
+			if(skres[skill_idx].name == null){
+				skres[skill_idx].name = Resources.Load("GUIs/MouseData/SkillName/dummy") as Texture2D;
 			}
 	    }
-	    return skres[skill_valnorix].name;
+	    return skres[skill_idx].name;
 	}
 	
-	public Texture2D getSkillDescription(int skill_valnorix){
-		// Descriptions are keyed by skill_valnorix%10 and named after that mouse's cname, sharing the
+	public Texture2D getSkillDescription(int skill_idx){
+		// Descriptions are keyed by skill_idx%10 and named after that mouse's cname, sharing the
 		// skres slots 0 to 9 with getSkillName.
-		int midx = skill_valnorix%10;
+		int midx = skill_idx%10;
 		if(skres[midx].des == null){
 			string itemname = CharDataCtrl.inst.getMouseData(midx).cname;
 			skres[midx].des = Resources.Load("GUIs/MouseData/SkillDescription/"+itemname) as Texture2D;

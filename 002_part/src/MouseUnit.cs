@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// update must run after data_valnorix or level changes; stat getters read the cached row.
+/// update must run after data_idx or level changes; stat getters read the cached row.
 /// </summary>
 public class MouseUnit : CharUnit
 {
@@ -30,7 +30,7 @@ public class MouseUnit : CharUnit
 
 	public virtual void update()
 	{
-		mdata = CharDataCtrl.inst.getMouseData(data_valnorix);
+		mdata = CharDataCtrl.inst.getMouseData(data_idx);
 		matb = (MouseATB)mdata.cATB[level];
 	}
 	
@@ -68,7 +68,7 @@ public class MouseUnit : CharUnit
 	
 	public int getDataIndex()
 	{
-		return data_valnorix;
+		return data_idx;
 	}
 	
 	public MouseData getData()
@@ -109,7 +109,7 @@ public class MouseUnit : CharUnit
 	}
 	public int getSkillIndex()
 	{
-		return mdata.skill_valnorix;
+		return mdata.skill_idx;
 	}
 	public float getMaxHP()
 	{

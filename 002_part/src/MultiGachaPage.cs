@@ -59,7 +59,7 @@ public class MultiGachaPage : BodyPage
     private bool showRightSmoke;
     private bool showLeftSmoke;
     private HeroTemp[] hero;
-    private int[] hero_valnorix;
+    private int[] hero_idx;
     private int current_hero;
 
     List<int> lv;
@@ -154,7 +154,7 @@ public class MultiGachaPage : BodyPage
         hero[4].angle = -60f;
         hero[0].isShow = true;
 
-        hero_valnorix = new int[MAX_HERO_GET];
+        hero_idx = new int[MAX_HERO_GET];
         // Heroes are awarded and added to the inventory here, at load time, before any animation
         // plays, so leaving early does not undo the award.
         getGachaHero();
@@ -822,21 +822,21 @@ public class MultiGachaPage : BodyPage
         GUI.matrix = Matrix4x4.Scale(new Vector3(1f, 1f, 1f));
     }
 
-    void drawHero(int valnorix)
+    void drawHero(int idx)
     {
         // Icons are laid out five per row, 176 apart horizontally and 148 vertically; with three
         // heroes only the first row is used.
-        int x = valnorix % 5;
-        int y = valnorix / 5;
+        int x = idx % 5;
+        int y = idx / 5;
 
-        int did = hero_valnorix[valnorix];
+        int did = hero_idx[idx];
         int element = CharDataCtrl.inst.getHeroData(did).element;
 
         // Tapping an icon selects that hero and refreshes the stat textures and digit lists shown
         // below.
         if (doPicButton(fixSize(80 + 176 * x, 280 + 148 * y, 128, 128f), MouseResCtrl.inst.getHeroIcon(did), true))
         {
-            current_hero = valnorix;
+            current_hero = idx;
             updateData();
         }
         GUI.DrawTexture(fixSize(80 + 176 * x, 290 + 148 * y + 80, 48, 48), MouseResCtrl.inst.getElementIcon(element));
@@ -850,7 +850,7 @@ public class MultiGachaPage : BodyPage
             HeroUnit hero = GachaTableCtrl.inst.randomHero(0);
             HeroInventory.inst.addHero(hero, true);
             random_hero_list.Add(hero);
-            hero_valnorix[i] = hero.data_valnorix;
+            hero_idx[i] = hero.data_idx;
         }
         // Selects the first hero so the stat panel has data as soon as it is shown.
         current_hero = 0;
@@ -862,9 +862,9 @@ public class MultiGachaPage : BodyPage
     void updateData()
     {
         // current_hero indexes random_hero_list, which is filled in award order and matches
-        // hero_valnorix.
+        // hero_idx.
         HeroUnit hero = random_hero_list[current_hero];
-        mname_tex = MouseResCtrl.inst.getHeroName(hero.data_valnorix);
+        mname_tex = MouseResCtrl.inst.getHeroName(hero.data_idx);
         element_tex = MouseResCtrl.inst.getElementIcon(hero.getElement());
         skill_des_tex = MouseResCtrl.inst.getSkillDescription(hero.getDescription());
         // Level is shown one-based.

@@ -102,8 +102,8 @@ public class NormalAttackSkill : SkillBase {
 		comboix = 0;
 		
 		const int defaultAttackAnimation = 2;
-		if( attack_anim_valnorix == -1 )
-			attack_anim_valnorix = attacker.getCharType()==CHAR_TYPE.MOUSE ? defaultAttackAnimation : defaultAttackAnimation;
+		if( attack_anim_idx == -1 )
+			attack_anim_idx = attacker.getCharType()==CHAR_TYPE.MOUSE ? defaultAttackAnimation : defaultAttackAnimation;
 	}
 	
 	/// <summary>
@@ -204,7 +204,7 @@ public class NormalAttackSkill : SkillBase {
 			}
 
 			if( sk_timer >= MOVE_TIME ) {
-				attacker.animate( attack_anim_valnorix );
+				attacker.animate( attack_anim_idx );
 				speed.y = 0;
 				sk_state = 1;
 				sk_timer = 0;
@@ -214,12 +214,12 @@ public class NormalAttackSkill : SkillBase {
 		case 1:
 			float animRatio=1f;
 			sk_timer += Time.deltaTime;
-			animtime = attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].time;
-			animlen = attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].length;
+			animtime = attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].time;
+			animlen = attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].length;
 
 			if( isCrit ) {
 				animRatio = Mathf.Lerp( 1.0f, 0.5f, sk_timer/0.5f );
-				attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].speed = animRatio;
+				attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].speed = animRatio;
 			}
 
 			// The target starts its defense a quarter of the way through the attack animation.
@@ -260,7 +260,7 @@ public class NormalAttackSkill : SkillBase {
 				attacker.animate( 0 );
 				if( isCrit ) {
 					// Undo the crit slow-motion so later uses of this clip play at normal speed.
-					attacker.gobj.animation[attacker.anim_name[attack_anim_valnorix]].speed = 1.0f;
+					attacker.gobj.animation[attacker.anim_name[attack_anim_idx]].speed = 1.0f;
 				}
 
 				Camera.main.transform.position = start_cam_pos;

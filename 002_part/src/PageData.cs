@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class PageData {
 	public PAGE_INDEX backPage;
-	public int bg_valnorix;
-	public int hd_valnorix;
+	public int bg_idx;
+	public int hd_idx;
 	public float alpha;
 	public bool isShowEnergy;
 }

@@ -28,7 +28,7 @@ public class PurchasePage : BodyPage
 	Texture2D					bar_tex;                    ///< 下の区切り線
 	PurchaseItemData[]			purchase_list;              ///< 購入リスト
 	List<PurchaseRecord>		purchase_history;			///< 購入履歴データ
-	int				current_purchase_valnorix;       ///< どれのコピーボタンを書いたか
+	int				current_purchase_idx;       ///< どれのコピーボタンを書いたか
 	
 	PurchaseItemData[]			help_list;                  ///< ヘルプ情報
 	List<string>				help_txt;					///< ヘルプ用テキスト
@@ -53,7 +53,7 @@ public class PurchasePage : BodyPage
 	float					delta_y;
 	float					scroll = 1.0f;				///< スクロール量
 	
-	int						current_help_valnorix;           ///< ヘルプの何を開いているか
+	int						current_help_idx;           ///< ヘルプの何を開いているか
 	
 	bool					isHold;                     ///< タッチ状態
 	bool					isHelpOpen;                 ///< ヘルプ画面表示フラグ
@@ -171,7 +171,7 @@ public class PurchasePage : BodyPage
 				// A click only copies the code when the gesture moved 20 or fewer pixels, so a
 				// scroll that ends on a button does not copy.
 				if (Mathf.Abs(delta_y)<=20.0f) {
-					current_purchase_valnorix		= i;
+					current_purchase_idx		= i;
 					clipboard_str			= purchase_list[i].codeString;
 					NativeAPI.SetClipboardText(clipboard_str);
 				}
@@ -318,9 +318,9 @@ public class PurchasePage : BodyPage
 		{
 			// Group indices start at 1 and are capped at MAX_GROUP-1, so rows past that all share
 			// the last group rect.
-			int		gr_valnorix = (i+1) >= MAX_GROUP ? MAX_GROUP-1: i+1;
+			int		gr_idx = (i+1) >= MAX_GROUP ? MAX_GROUP-1: i+1;
 			
-			item_rect		= grp_rect[gr_valnorix];
+			item_rect		= grp_rect[gr_idx];
 			// Subtracting dialog_y, which is zero or negative, makes the group taller as the list
 			// scrolls, so lower rows are not clipped.
 			item_rect.height	-= dialog_y;

@@ -25,7 +25,7 @@ public class ResTitleCtrl
 
 	/// <summary>
 	/// List order fixes the indexes: headers are area, stage, hero, mouse, then card;
-	/// MenuDialog.hd_valnorix and bg_valnorix point into these lists.
+	/// MenuDialog.hd_idx and bg_idx point into these lists.
 	/// </summary>
 	public void		init () {
 		//------ Load pages bg --------------------

@@ -30,7 +30,7 @@ public abstract class RivalBase : MonoBehaviour {
   public abstract bool isBoss();
   public abstract void setBoss(bool boss);
 
-  public abstract void animate(int valnorix);
+  public abstract void animate(int idx);
   public abstract float getHP();
   public abstract float getAgility();
 

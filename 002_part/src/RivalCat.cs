@@ -55,9 +55,9 @@ public class RivalCat : CharBase
 		anims[animid].enabled = false;
 	}
 
-	public IEnumerator Initialize(string prefabname, int data_valnorix, int _lane )
+	public IEnumerator Initialize(string prefabname, int data_idx, int _lane )
 	{
-		index = data_valnorix;
+		index = data_idx;
 
 		// With a prefab name the model and data come from the event asset bundle. Otherwise they
 		// come from Resources by the data index.
@@ -138,7 +138,7 @@ public class RivalCat : CharBase
 			skills[1] =  (skilldesc != null)? SkillManager.inst.getSkill( skilldesc.GetSpecialSkillIndex() ) : SkillManager.inst.getSkill( skilldesc3.GetSpecialSkillIndex() );
 		} else {
 			skills[0] = SkillManager.inst.getSkill( cdata.attack_type );
-			skills[1] = SkillManager.inst.getSkill( cdata.skill_valnorix );
+			skills[1] = SkillManager.inst.getSkill( cdata.skill_idx );
 		}
 	}
 
@@ -380,7 +380,7 @@ public class RivalCat : CharBase
 				current_active_skill = 0;
 				// The special skill is used only when one is set, with Random.Range(0, 100) > 70,
 				// which is 29 of the 100 outcomes.
-				if( cdata.skill_valnorix > 0 && Random.Range(0, 100) > 70 ) {
+				if( cdata.skill_idx > 0 && Random.Range(0, 100) > 70 ) {
 					current_active_skill = 1;
 				}
 				int attack_num = 1;
@@ -422,7 +422,7 @@ public class RivalCat : CharBase
 					for( int e = 1; e < targetnum; ++e ) {
 						skills[current_active_skill].AddTarget(targets[e]);
 					}
-					skills[current_active_skill].attack_anim_valnorix = ANIM_ID_ATTACK;
+					skills[current_active_skill].attack_anim_idx = ANIM_ID_ATTACK;
 					skills[current_active_skill].initTarget( this, t );
 
 					attackCtr++;
@@ -606,7 +606,7 @@ public class RivalCat : CharBase
 	public override CharBase getTarget(int ntime)
 	{
 		CharBase target = null;
-		bool isTeamSkill =  SkillManager.IsTeamSkill( cdata.skill_valnorix );
+		bool isTeamSkill =  SkillManager.IsTeamSkill( cdata.skill_idx );
 		if( badstatus == 2 ) {
 			// チャーム状態なら
 			if( current_active_skill == 1 && isTeamSkill ) {

@@ -836,9 +836,9 @@ public class RivalCtl
 		return result;
 	}
 
-	public RivalCat getCat(int valnorix)
+	public RivalCat getCat(int idx)
 	{
-		return this.rivals[0][valnorix];
+		return this.rivals[0][idx];
 	}
 
 	public int getCount()
@@ -851,19 +851,19 @@ public class RivalCtl
 		return this.rivals.Count;
 	}
 
-	public float getHP(int valnorix)
+	public float getHP(int idx)
 	{
-		return this.rivals[0][valnorix].hp;
+		return this.rivals[0][idx].hp;
 	}
 
-	public void show(int valnorix)
+	public void show(int idx)
 	{
-		this.rivals[0][valnorix].show();
+		this.rivals[0][idx].show();
 	}
 
-	public void hide(int valnorix)
+	public void hide(int idx)
 	{
-		this.rivals[0][valnorix].hide();
+		this.rivals[0][idx].hide();
 	}
 
 	/// <summary>

@@ -1307,7 +1307,7 @@ public class SelectAreaPage : BodyPage
 			{
 			case PRESENT_XTRA.HERO:
 				HeroUnit nuhero = new HeroUnit();
-				nuhero.data_valnorix = xp.id;
+				nuhero.data_idx = xp.id;
 				nuhero.level = 9;
 				nuhero.amount = 1;
 				nuhero.cMotivation = MOTIVATION.GENKI;
@@ -1451,9 +1451,9 @@ public class SelectAreaPage : BodyPage
 	/// <summary>
 	/// Each invite grants a single unit, whatever count it came with.
 	/// </summary>
-	void GetInvitePresent(MISC_INDEX valnorix)
+	void GetInvitePresent(MISC_INDEX idx)
 	{
-		switch (valnorix)
+		switch (idx)
 		{
 		case MISC_INDEX.CHEESE_30:
 			UserDataCtrl.addCheese(30);
@@ -1482,9 +1482,9 @@ public class SelectAreaPage : BodyPage
 		}
 	}
 
-	void getMiscPresent(int valnorix, int count)
+	void getMiscPresent(int idx, int count)
 	{
-		switch ((MISC_INDEX)valnorix)
+		switch ((MISC_INDEX)idx)
 		{
 		case MISC_INDEX.CHEESE_30:
 			UserDataCtrl.addCheese(30 * count);

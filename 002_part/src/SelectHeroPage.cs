@@ -55,7 +55,7 @@ public class SelectHeroPage : BodyPage
 	private HeroDialogData[]	hdata;
 	
 	
-	private List<int>	sorted_unit;			// list of unit_valnorix for sorted
+	private List<int>	sorted_unit;			// list of unit_idx for sorted
 	
 	private int		selected_uidx;			// selected unit_index
 	
@@ -105,7 +105,7 @@ public class SelectHeroPage : BodyPage
 	
 	private float	default_x			= 0.0f;
 	
-	private int		sort_valnorix			= -1;
+	private int		sort_idx			= -1;
 	
 	/**************************************************************/
 	
@@ -267,8 +267,8 @@ public class SelectHeroPage : BodyPage
 			max_dialog_y			= dialog_rect.height - hero_dialog_rect.height;
 
 			// Starting at 3 makes nextSort step to 4, so the list opens in motivation order.
-			// sort_valnorix must be set before nextSort, since nextSort increments first.
-			sort_valnorix				= 3;
+			// sort_idx must be set before nextSort, since nextSort increments first.
+			sort_idx				= 3;
 			nextSort();
 			
 		}
@@ -676,11 +676,11 @@ public class SelectHeroPage : BodyPage
 				
 	}
 	
-	void drawHeroDialog(int valnorix)
+	void drawHeroDialog(int idx)
 	{
 		int		uidx;
 		
-		uidx				= sorted_unit[valnorix];
+		uidx				= sorted_unit[idx];
 		
 		
 		HeroUnit	hunit	= HeroInventory.inst.getHeroUnit(uidx);
@@ -697,30 +697,30 @@ public class SelectHeroPage : BodyPage
 		
 		// The tint for tired or worn-out heroes applies to the background only. It is reset to
 		// white before the icons are drawn.
-		GUI.DrawTexture(hdata[valnorix].dialog_rect, hero_dialog_bg);
+		GUI.DrawTexture(hdata[idx].dialog_rect, hero_dialog_bg);
 		
 		GUI.color		= Color.white;
 		
-		GUI.DrawTexture(hdata[valnorix].hero_icon_rect	, MouseResCtrl.inst.getHeroIcon(hunit.data_valnorix));
-		GUI.DrawTexture(hdata[valnorix].hero_element_rect, MouseResCtrl.inst.getElementIcon(hunit.getElement()));
-		GUI.DrawTexture(hdata[valnorix].hero_name_rect	, MouseResCtrl.inst.getHeroName(hunit.data_valnorix));
-		GUI.DrawTexture(hdata[valnorix].mo_rect, hdata[valnorix].mo_tex);
+		GUI.DrawTexture(hdata[idx].hero_icon_rect	, MouseResCtrl.inst.getHeroIcon(hunit.data_idx));
+		GUI.DrawTexture(hdata[idx].hero_element_rect, MouseResCtrl.inst.getElementIcon(hunit.getElement()));
+		GUI.DrawTexture(hdata[idx].hero_name_rect	, MouseResCtrl.inst.getHeroName(hunit.data_idx));
+		GUI.DrawTexture(hdata[idx].mo_rect, hdata[idx].mo_tex);
 		
-		if(hdata[valnorix].isLevelMax)
+		if(hdata[idx].isLevelMax)
 		{
-			GUI.DrawTexture(fixSize(563, hdata[valnorix].atk_num_y - 77.0f, 43.8f, 17.4f), max_tex);
+			GUI.DrawTexture(fixSize(563, hdata[idx].atk_num_y - 77.0f, 43.8f, 17.4f), max_tex);
 		}
 		else
 		{
 			//レベルは現在のレベルから1足したもの
-			drawNumber(590, hdata[valnorix].atk_num_y - 78.0f, 0.5f, hdata[valnorix].lv);
+			drawNumber(590, hdata[idx].atk_num_y - 78.0f, 0.5f, hdata[idx].lv);
 		}
 		
 		if(hunit.cMotivation < MOTIVATION.FUTSU)
 		{
 			Rect	dr	= new Rect();
-			dr.x 		= hdata[valnorix].hero_element_rect.x + 494.0f / sdp;
-			dr.y 		= hdata[valnorix].hero_element_rect.y - 20.0f / sdp;
+			dr.x 		= hdata[idx].hero_element_rect.x + 494.0f / sdp;
+			dr.y 		= hdata[idx].hero_element_rect.y - 20.0f / sdp;
 			dr.width 	= 25.0f / sdp;
 			dr.height 	= 25.0f / sdp;
 			
@@ -736,8 +736,8 @@ public class SelectHeroPage : BodyPage
 		else if (hunit.cMotivation > MOTIVATION.FUTSU)
 		{
 			Rect	dr	= new Rect();
-			dr.x 		= hdata[valnorix].hero_element_rect.x + 494.0f / sdp;
-			dr.y 		= hdata[valnorix].hero_element_rect.y - 20.0f / sdp;
+			dr.x 		= hdata[idx].hero_element_rect.x + 494.0f / sdp;
+			dr.y 		= hdata[idx].hero_element_rect.y - 20.0f / sdp;
 			dr.width 	= 25.0f / sdp;
 			dr.height 	= 25.0f / sdp;
 			
@@ -747,12 +747,12 @@ public class SelectHeroPage : BodyPage
 			
 			GUI.color	= Color.green;
 		}
-		drawNumber(396, hdata[valnorix].atk_num_y - 28.0f, 0.5f, hdata[valnorix].en);
-		drawNumber(590, hdata[valnorix].atk_num_y - 28.0f, 0.5f, hdata[valnorix].hp);
-		drawNumber(590, hdata[valnorix].atk_num_y + 12.0f, 0.5f, hdata[valnorix].atk);
+		drawNumber(396, hdata[idx].atk_num_y - 28.0f, 0.5f, hdata[idx].en);
+		drawNumber(590, hdata[idx].atk_num_y - 28.0f, 0.5f, hdata[idx].hp);
+		drawNumber(590, hdata[idx].atk_num_y + 12.0f, 0.5f, hdata[idx].atk);
 
 		GUI.color		= Color.white;
-		drawNumber(396, hdata[valnorix].atk_num_y + 12.0f, 0.5f, hdata[valnorix].atkn);
+		drawNumber(396, hdata[idx].atk_num_y + 12.0f, 0.5f, hdata[idx].atkn);
 	}
 	
 	
@@ -762,8 +762,8 @@ public class SelectHeroPage : BodyPage
 	{
 		for(int i=0; i<hero_count; i++)
 		{
-			int 		valnorix 		= sorted_unit[i];			
-			HeroUnit	hero		= HeroInventory.inst.getHeroUnit(valnorix);
+			int 		idx 		= sorted_unit[i];			
+			HeroUnit	hero		= HeroInventory.inst.getHeroUnit(idx);
 			
 			float	hp			= hero.getMaxHP();
 			float	atk			= hero.getAttackPower();
@@ -812,7 +812,7 @@ public class SelectHeroPage : BodyPage
 				hdata[i].amount.Add(0);
 			}
 			
-			Texture2D	tn				= MouseResCtrl.inst.getHeroName(hero.data_valnorix);
+			Texture2D	tn				= MouseResCtrl.inst.getHeroName(hero.data_idx);
 			// The name rect takes its size from the name texture, in GUI units, so each name is
 			// drawn unstretched.
 			hdata[i].hero_name_rect		= new Rect(hdata[i].hero_name_rect.x, hdata[i].hero_name_rect.y,
@@ -824,16 +824,16 @@ public class SelectHeroPage : BodyPage
 	
 	void nextSort()
 	{
-		sort_valnorix++;
+		sort_idx++;
 		
-		if(sort_valnorix > 4)
+		if(sort_idx > 4)
 		{
-			sort_valnorix	= 0;
+			sort_idx	= 0;
 		}
 		
 		sorted_unit.Clear();
 		
-		switch(sort_valnorix)
+		switch(sort_idx)
 		{
 		case 0:
 			current_sort_tex		= sort_lv_btn;
@@ -880,9 +880,9 @@ public class SelectHeroPage : BodyPage
 		{				
 			mu		= HeroInventory.inst.getHeroUnit(i);
 			
-			// data_valnorix % 3 serves as the element, and it ranks ahead of level. A unit with element
+			// data_idx % 3 serves as the element, and it ranks ahead of level. A unit with element
 			// 2 sorts above any unit with element 1, whatever their levels.
-			dat_d	= mu.data_valnorix % 3;		// to get element
+			dat_d	= mu.data_idx % 3;		// to get element
 			dat_lv	= mu.level;		
 			
 			for(int j=0; j<sorted_unit.Count; j++)
@@ -890,7 +890,7 @@ public class SelectHeroPage : BodyPage
 				mu		= HeroInventory.inst.getHeroUnit(sorted_unit[j]);
 				
 				
-				sor_d	= mu.data_valnorix % 3;	// to get element
+				sor_d	= mu.data_idx % 3;	// to get element
 				sor_lv	= mu.level;
 				
 				hit		= false;
@@ -1053,8 +1053,8 @@ public class SelectHeroPage : BodyPage
 				{
 					// The names are swapped here: sor_d belongs to the unit being inserted. Ties
 					// go to element first, then level, both highest first.
-					int sor_d	= HeroInventory.inst.getHeroUnit(i).data_valnorix % 3;
-					int dat_d	= HeroInventory.inst.getHeroUnit(sorted_unit[j]).data_valnorix % 3;
+					int sor_d	= HeroInventory.inst.getHeroUnit(i).data_idx % 3;
+					int dat_d	= HeroInventory.inst.getHeroUnit(sorted_unit[j]).data_idx % 3;
 					
 					if(sor_d > dat_d)
 					{

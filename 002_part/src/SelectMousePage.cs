@@ -49,7 +49,7 @@ public class SelectMousePage:BodyPage
 
 	private List<int> sorted_unit;
 	private int total_unit;
-	private int sort_valnorix = -1;
+	private int sort_idx = -1;
 	
 	private bool isHold;
 	private bool isDrag;
@@ -287,14 +287,14 @@ public class SelectMousePage:BodyPage
 					bool swaped = false;
 					for (int i = 0; i < mouse_count ; i++) {
 						if (drag_sidx != i){
-							int temp_valnorix = MouseInventory.inst.getSelectedMouseIndex(i);
+							int temp_idx = MouseInventory.inst.getSelectedMouseIndex(i);
 							if (hitTest(udata[i].ico_rect, touch)){
 								TutorialCtrl.OnWorkDone(3);
 								csound.SeReq(17);
 								MouseInventory.inst.swapSelect(i, drag_sidx);
 								// drag_uidx becomes the unit that flies back to the drag origin,
 								// so the bounce animation shows the one that was displaced.
-								drag_uidx = temp_valnorix;
+								drag_uidx = temp_idx;
 								swaped = true;
 								updateSelectUnit();
 								break;
@@ -469,40 +469,40 @@ public class SelectMousePage:BodyPage
 		}				
 	}
 	
-	private void drawSelectUnit(int valnorix){
-		MouseUnit unit = MouseInventory.inst.getSelectedMouse(valnorix);
-		if (unit == null || valnorix >= udata.Length)
+	private void drawSelectUnit(int idx){
+		MouseUnit unit = MouseInventory.inst.getSelectedMouse(idx);
+		if (unit == null || idx >= udata.Length)
 			return;
 		
-		int selUnitValnorix = MouseInventory.inst.getSelectedMouseIndex(valnorix);
+		int selUnitIdx = MouseInventory.inst.getSelectedMouseIndex(idx);
 		
 		// The slot that the dragged unit came from is drawn dark while the unit is in flight, and
 		// the colour is restored before the level frame is drawn.
 		if (isBounce || isDrag){
-			if (drag_uidx == selUnitValnorix){
+			if (drag_uidx == selUnitIdx){
 				GUI.color = new Color(0, 0, 0, 1);
 			}
 		}
-		GUI.DrawTexture(udata[valnorix].ico_rect, MouseResCtrl.inst.getMouseIcon(unit.data_valnorix));
-		GUI.DrawTexture(udata[valnorix].element_rect, MouseResCtrl.inst.getElementIcon(udata[valnorix].unit_element));
+		GUI.DrawTexture(udata[idx].ico_rect, MouseResCtrl.inst.getMouseIcon(unit.data_idx));
+		GUI.DrawTexture(udata[idx].element_rect, MouseResCtrl.inst.getElementIcon(udata[idx].unit_element));
 		
 		if (isBounce || isDrag){
-			if (drag_uidx == selUnitValnorix){
+			if (drag_uidx == selUnitIdx){
 				GUI.color = new Color(1, 1, 1, 1);
 			}
 		}
-		GUI.DrawTexture(udata[valnorix].lv_turn_rect, lv_bg);
+		GUI.DrawTexture(udata[idx].lv_turn_rect, lv_bg);
 		
 		
-		if(udata[valnorix].isLevelMax){
-			GUI.DrawTexture(fixSize((udata[valnorix].lv_num_x - 22),  235 + deck_start_y , 26 + 17.8f, 10 + 7.4f), max_tex);	
+		if(udata[idx].isLevelMax){
+			GUI.DrawTexture(fixSize((udata[idx].lv_num_x - 22),  235 + deck_start_y , 26 + 17.8f, 10 + 7.4f), max_tex);	
 		}else{
-			drawNumber(udata[valnorix].lv_num_x, 230+deck_start_y+2, 0.6f, udata[valnorix].lv, 0);
+			drawNumber(udata[idx].lv_num_x, 230+deck_start_y+2, 0.6f, udata[idx].lv, 0);
 		}
 	
 	}
 	
-	private void drawUnit(int valnorix, int uidx, float alpha){
+	private void drawUnit(int idx, int uidx, float alpha){
 	
 		if (isBounce || isDrag){
 			if (drag_uidx == uidx){
@@ -517,8 +517,8 @@ public class SelectMousePage:BodyPage
 			GUI.color = new Color(0.25f, 0.25f, 0.25f, alpha);
 		}
 		
-		GUI.DrawTexture(all_udata[valnorix].ico_rect, MouseResCtrl.inst.getMouseIcon(unit_index));
-		GUI.DrawTexture(all_udata[valnorix].element_rect, MouseResCtrl.inst.getElementIcon(all_udata[valnorix].unit_element));
+		GUI.DrawTexture(all_udata[idx].ico_rect, MouseResCtrl.inst.getMouseIcon(unit_index));
+		GUI.DrawTexture(all_udata[idx].element_rect, MouseResCtrl.inst.getElementIcon(all_udata[idx].unit_element));
 		
 		
 		if (isBounce || isDrag){
@@ -526,17 +526,17 @@ public class SelectMousePage:BodyPage
 				GUI.color = new Color(1, 1, 1, alpha);
 			}
 		}
-		GUI.DrawTexture(all_udata[valnorix].lv_turn_rect, lv_bg);		
+		GUI.DrawTexture(all_udata[idx].lv_turn_rect, lv_bg);		
 
 		// The level number sits near the bottom of the cell, on the first or second row depending
-		// on valnorix.
-		float c = (float)((valnorix < 5) ? 108 : 278);
+		// on idx.
+		float c = (float)((idx < 5) ? 108 : 278);
 		c += select_start_y;
 
-		if (all_udata[valnorix].isLevelMax){
-			GUI.DrawTexture(fixSize((all_udata[valnorix].lv_num_x - 22), c+26, 26 + 17.8f, 10+7.4f), max_tex);	
+		if (all_udata[idx].isLevelMax){
+			GUI.DrawTexture(fixSize((all_udata[idx].lv_num_x - 22), c+26, 26 + 17.8f, 10+7.4f), max_tex);	
 		}else{
-			drawNumber(all_udata[valnorix].lv_num_x, c+22, 0.6f, all_udata[valnorix].lv, 0);
+			drawNumber(all_udata[idx].lv_num_x, c+22, 0.6f, all_udata[idx].lv, 0);
 		}
 		
 		if (MouseInventory.inst.findSelect(uidx)){
@@ -583,9 +583,9 @@ public class SelectMousePage:BodyPage
 	
 	private void updateUnit(){
 		for (int i = 0; i < sorted_unit.Count; i++) {
-			int valnorix = sorted_unit[i];
-			MouseUnit unit = MouseInventory.inst.getMouseUnit(valnorix);
-			all_udata[i].unit_element = (MouseInventory.inst.getMouseData(valnorix) as MouseData).element;
+			int idx = sorted_unit[i];
+			MouseUnit unit = MouseInventory.inst.getMouseUnit(idx);
+			all_udata[i].unit_element = (MouseInventory.inst.getMouseData(idx) as MouseData).element;
 			all_udata[i].lv = calDigit(unit.level + 1);
 			
 			all_udata[i].isLevelMax = unit.isLevelMax();
@@ -593,17 +593,17 @@ public class SelectMousePage:BodyPage
 	}
 	
 	/// <summary>
-	/// sort_valnorix starts at -1, so the first call from Start picks the level sort; each later call
+	/// sort_idx starts at -1, so the first call from Start picks the level sort; each later call
 	/// moves to the next key and wraps after turns back to level.
 	/// </summary>
 	private void nextSort(){
-		sort_valnorix++;
+		sort_idx++;
 
-		if (sort_valnorix > SORT_TURN)
-			sort_valnorix  = SORT_LV;
+		if (sort_idx > SORT_TURN)
+			sort_idx  = SORT_LV;
 		
 		sorted_unit.Clear();		
-		switch (sort_valnorix){
+		switch (sort_idx){
 		case SORT_LV:
 			current_sort_tex = sort_lv_btn;
 			sortByLV();
@@ -640,8 +640,8 @@ public class SelectMousePage:BodyPage
 			}else{
 				int min_lv = unit.level;
 				for (int j = 0; j< sorted_unit.Count; j++) {
-					int valnorix = sorted_unit[j];
-					unit = MouseInventory.inst.getMouseUnit(valnorix);
+					int idx = sorted_unit[j];
+					unit = MouseInventory.inst.getMouseUnit(idx);
 					if (unit.level < min_lv){
 						sorted_unit.Insert(j, i);
 						break;
@@ -665,9 +665,9 @@ public class SelectMousePage:BodyPage
 				MouseData mdata = MouseInventory.inst.getMouseData(i);
 				float min_hp = mdata.getMaxHP(unit.level);
 				for (int j = 0; j< sorted_unit.Count; j++) {
-					int valnorix = sorted_unit[j];
-					unit = MouseInventory.inst.getMouseUnit(valnorix);
-					mdata = MouseInventory.inst.getMouseData(valnorix);	
+					int idx = sorted_unit[j];
+					unit = MouseInventory.inst.getMouseUnit(idx);
+					mdata = MouseInventory.inst.getMouseData(idx);	
 					if (mdata.getMaxHP(unit.level) < min_hp){
 						sorted_unit.Insert(j, i);
 						break;
@@ -691,9 +691,9 @@ public class SelectMousePage:BodyPage
 				MouseData mdata = MouseInventory.inst.getMouseData(i);				
 				float min_atk = mdata.getAttackPower(unit.level);
 				for (int j = 0; j< sorted_unit.Count; j++) {
-					int valnorix = sorted_unit[j];
-					unit = MouseInventory.inst.getMouseUnit(valnorix);
-					mdata = MouseInventory.inst.getMouseData(valnorix);	
+					int idx = sorted_unit[j];
+					unit = MouseInventory.inst.getMouseUnit(idx);
+					mdata = MouseInventory.inst.getMouseData(idx);	
 					
 					if (mdata.getAttackPower(unit.level) < min_atk){
 						sorted_unit.Insert(j, i);
@@ -719,9 +719,9 @@ public class SelectMousePage:BodyPage
 				
 				int min_turns = mdata.getTurns(unit.level);
 				for (int j = 0; j< sorted_unit.Count; j++) {
-					int valnorix = sorted_unit[j];
-					unit = MouseInventory.inst.getMouseUnit(valnorix);
-					mdata = MouseInventory.inst.getMouseData(valnorix);	
+					int idx = sorted_unit[j];
+					unit = MouseInventory.inst.getMouseUnit(idx);
+					mdata = MouseInventory.inst.getMouseData(idx);	
 					
 					if (mdata.getTurns(unit.level) < min_turns){
 						sorted_unit.Insert(j, i);

@@ -123,15 +123,15 @@ public class SelectStagePage : BodyPage {
 		// The advance check runs only once, after the fade has finished.
 		if (fadeDone && !advanceChecked) {
 			if (nextidx != -3) {
-				int valnorix = UserDataCtrl.getLastClearedStageIndex();
+				int idx = UserDataCtrl.getLastClearedStageIndex();
 				int stage = UserDataCtrl.getLastClearedStageNo();
-				bool valnorix_flag = (stage_stat [stage] != STAGE_STAT.NOT_CLEAR);
+				bool idx_flag = (stage_stat [stage] != STAGE_STAT.NOT_CLEAR);
 				advanceChecked = true;
 				// Auto-scroll starts only when the saved stage progress is not ahead of the last
 				// cleared stage index. This happens after a new clear, and only if a stage was
 				// cleared or the last-cleared slot is not NOT_CLEAR.
-				if (UserDataCtrl.loadUserStage () <= valnorix) {
-					if (stage > 0 || valnorix_flag) {
+				if (UserDataCtrl.loadUserStage () <= idx) {
+					if (stage > 0 || idx_flag) {
 						if (nextidx != -3) {
 							FacebookManager.inst.MoveStart ();
 							FacebookManager.inst.stage_icons [0].checkAutoScroll = true;
@@ -229,13 +229,13 @@ public class SelectStagePage : BodyPage {
 	}
 
 	private void drawStage(
-		int valnorix
+		int idx
 	) {
 		//首里対策（ステージ数が多いと番号がダブるだけの対策です）
-		int valnorix_x = valnorix % pagediv;
-		int valnorix_y = valnorix / pagediv;
-		Texture2D tex    = select_stage_btn[valnorix];
-		Texture2D tex_lk = stage_lock[valnorix];
+		int idx_x = idx % pagediv;
+		int idx_y = idx / pagediv;
+		Texture2D tex    = select_stage_btn[idx];
+		Texture2D tex_lk = stage_lock[idx];
 
 		float width  = stage_icon_w;
 		float height = stage_icon_h;
@@ -263,25 +263,25 @@ public class SelectStagePage : BodyPage {
 		}
 
 		//もしノーマルステージの最終ステージだったら
-		if (valnorix == stage_count - 2 && valnorix % 2 == 0) {
-			if(valnorix_y % 2 == 0)
+		if (idx == stage_count - 2 && idx % 2 == 0) {
+			if(idx_y % 2 == 0)
 			{
 			//奇数行に描写　(行配列から当たるよ)
-				valnorix_x = 1;
+				idx_x = 1;
 			}
-			if (valnorix % 2 != 0) {
-				valnorix_y +=1;
+			if (idx % 2 != 0) {
+				idx_y +=1;
 			}
 			tex    = select_stage_btn[8];
 			tex_lk = stage_lock[8];
 		}
 		// The boss stage, always the last one, is placed in the middle column and uses the tenth
 		// button and lock art.
-		if(valnorix == (stage_count-1))
+		if(idx == (stage_count-1))
 		{
-				valnorix_x = 1;
-				if (valnorix % 2 != 0) {
-					valnorix_y +=1;
+				idx_x = 1;
+				if (idx % 2 != 0) {
+					idx_y +=1;
 				}
 				tex = select_stage_btn[9];
 		}
@@ -294,29 +294,29 @@ public class SelectStagePage : BodyPage {
 
 		//横位置調整
 		float offx,offy;
-		// Odd rows go in mirrored order (abs(valnorix_x - 1) turns columns 0,1,2 into 1,0,1), which
+		// Odd rows go in mirrored order (abs(idx_x - 1) turns columns 0,1,2 into 1,0,1), which
 		// makes the path wind back and forth.
-		if(valnorix_y%2 != 0 && valnorix != (stage_count-1))
+		if(idx_y%2 != 0 && idx != (stage_count-1))
 		{
 			float add_X = 0;				//ステージ位置調整
-			if(Mathf.Abs(valnorix_x-1) == 1){
+			if(Mathf.Abs(idx_x-1) == 1){
 				add_X = -30;				//配列から当たるので
 			}
-			offx = start_x+(stage_icon_w+10)*(Mathf.Abs(valnorix_x-1))+ScrollPos.x+add_X;	//位置の調整
-			offy = start_y+(stage_icon_h+20)*valnorix_y+ScrollPos.y;				//縦位置
+			offx = start_x+(stage_icon_w+10)*(Mathf.Abs(idx_x-1))+ScrollPos.x+add_X;	//位置の調整
+			offy = start_y+(stage_icon_h+20)*idx_y+ScrollPos.y;				//縦位置
 
 		}else{
-			offx = start_x+(stage_icon_w+10)*valnorix_x+ScrollPos.x;		//位置の調整
-			offy = start_y+(stage_icon_h+20)*valnorix_y+ScrollPos.y;		//縦位置
+			offx = start_x+(stage_icon_w+10)*idx_x+ScrollPos.x;		//位置の調整
+			offy = start_y+(stage_icon_h+20)*idx_y+ScrollPos.y;		//縦位置
 		}
 
-		if (valnorix < stage_count - 1) {
+		if (idx < stage_count - 1) {
 			offx += (stage_icon_w + 30) / 2;
-			if (valnorix == stage_count - 2 && valnorix % 2 == 0) {
+			if (idx == stage_count - 2 && idx % 2 == 0) {
 				offx -= (stage_icon_w + 30) / 2;
 			}
 		}
-		if (valnorix == stage_count - 1) {
+		if (idx == stage_count - 1) {
 			offx -= (width2 - stage_icon_w)/ 2;
 			tex_lk = stage_lock [9];
 		}
@@ -324,21 +324,21 @@ public class SelectStagePage : BodyPage {
 		// Despite its name, locked is true when the button should be usable: stage 0, or any stage
 		// whose previous stage has been cleared. Later code only ever sets it to false to unlock,
 		// and the lock overlay is drawn when it is false.
-		bool locked = (valnorix == 0 || stage_stat[valnorix-1] != STAGE_STAT.NOT_CLEAR);	
+		bool locked = (idx == 0 || stage_stat[idx-1] != STAGE_STAT.NOT_CLEAR);	
 		// The first uncleared stage seen while nextidx is still -1 becomes the auto-scroll target.
 		// Stage 0 maps to -2 instead, so nothing is scrolled to when no stage has been cleared
 		// yet.
-		if (stage_stat [valnorix] == STAGE_STAT.NOT_CLEAR && nextidx == -1) {
-				if(valnorix == 0){
+		if (stage_stat [idx] == STAGE_STAT.NOT_CLEAR && nextidx == -1) {
+				if(idx == 0){
 					nextidx = -2;
 				}else{
-					nextidx = valnorix;
+					nextidx = idx;
 				}
 		}
 
 		// The scroll target stays shown as open. Icons whose top plus height is above y = 120 also
 		// skip the lock overlay.
-		if(nextidx == valnorix || offy + tex.height < 120)
+		if(nextidx == idx || offy + tex.height < 120)
 			locked = false;
 
 		if (TutorialCtrl.inst != null) {
@@ -351,7 +351,7 @@ public class SelectStagePage : BodyPage {
 		if (doPicButton(fixSize(offx, offy, width2, height2), tex, locked)
 		 && !isScrolling && !FacebookManager.inst.stage_icons [0].MoveStart ) {
 
-			idxs = valnorix;
+			idxs = idx;
 			UserDataCtrl.isBossStage = (idxs == stage_count - 1);
 			UserDataCtrl.current_stage = idxs;
 			TitleSceneCtrl.inst.changePage( PAGE_INDEX.SELECT_HERO );
@@ -359,13 +359,13 @@ public class SelectStagePage : BodyPage {
 		}
 		
 		// 番号
-		if (valnorix != stage_count - 1) {
+		if (idx != stage_count - 1) {
 			// Numbers of 10 or more are built from two digit textures. For example, stage 12 uses
 			// number_tex[1] followed by number_tex[2].
-			if (valnorix + 1 > 9) {
+			if (idx + 1 > 9) {
 				// 二桁
-				int t = (valnorix+1) / 10;
-				int s = (valnorix+1) % 10;
+				int t = (idx+1) / 10;
+				int s = (idx+1) % 10;
 				Texture2D num_tex1 = TitleResCtrl.inst.number_tex[t];
 				Texture2D num_tex2 = TitleResCtrl.inst.number_tex[s];
 				float w1 = num_tex1.width  * 1.5f;
@@ -377,32 +377,32 @@ public class SelectStagePage : BodyPage {
 				GUI.DrawTexture(fixSize(x, y, w1, h1), num_tex1);
 				GUI.DrawTexture(fixSize(x+w1, y, w2, h2), num_tex2);
 			} else {
-				Texture2D num_tex = TitleResCtrl.inst.number_tex[valnorix+1 ]; //数の処理が面倒だったから数は0~で作られています
+				Texture2D num_tex = TitleResCtrl.inst.number_tex[idx+1 ]; //数の処理が面倒だったから数は0~で作られています
 				float w = num_tex.width  * 1.3f;
 				float h = num_tex.height * 1.3f;
 				float add_X = 0;
 				float add_Y = 0;
-				if (valnorix == 1) {
+				if (idx == 1) {
 					add_X -= 20;
 				}
-				if (valnorix == 2) {
+				if (idx == 2) {
 					add_X -= 10;
 				}
-				if (valnorix == 3) {
+				if (idx == 3) {
 					add_X -= 30;
 				}
-				if(valnorix == 5){
+				if(idx == 5){
 					add_X -=30;
 				}
-				if(valnorix == 7){
+				if(idx == 7){
 					add_X -= 30;				//数位置調整
 					add_Y += 10;
 				}
-				if (valnorix ==  8) {
+				if (idx ==  8) {
 					add_X +=20;
 					add_Y +=10;
 				}
-				if(stage_count <7 && valnorix == stage_count-2){
+				if(stage_count <7 && idx == stage_count-2){
 					add_X += 20;
 					add_Y += 10;
 				}
@@ -420,7 +420,7 @@ public class SelectStagePage : BodyPage {
 			
 			// STAGE_STAT is treated as a star count from 0 to 3. Star i is drawn only when the
 			// stat is greater than i, so a stat of 2 draws stars 0 and 1.
-			if (stage_stat [valnorix] <= (STAGE_STAT)i) {
+			if (stage_stat [idx] <= (STAGE_STAT)i) {
 				continue;
 			}
 			st_tex = star;
@@ -428,47 +428,47 @@ public class SelectStagePage : BodyPage {
 			float offsx = offx + lmgn + (star.width + 10) * i;
 			float add_X = 0;
 			float add_Y = 0;
-			if (valnorix == 0) {				//星の位置調整
+			if (idx == 0) {				//星の位置調整
 				add_X -= 9;
 				add_Y -= 4;
 			}
-			if (valnorix == 1) {
+			if (idx == 1) {
 				add_X -= 20;
 				add_Y -= 4;
 			}
-			if (valnorix == 2) {
+			if (idx == 2) {
 				add_X -= 8;
 				add_Y -= 6;
 			}
-			if (valnorix == 3) {
+			if (idx == 3) {
 				add_X -= 29;
 				add_Y -= 1;
 			}
-			if(valnorix == 4){
+			if(idx == 4){
 				add_X += 2;
 				add_Y -= 4;
 			}
-			if(valnorix == 5){
+			if(idx == 5){
 				add_X -= 27;
 				add_Y -= 2;
 			}
-			if(valnorix == 6){
+			if(idx == 6){
 				add_X -= 5;
 				add_Y -= 2;
 			}
-			if(valnorix == 7){
+			if(idx == 7){
 				add_X -=35;
 				add_Y +=7;
 			}
-			if(valnorix == 8){
+			if(idx == 8){
 				add_X +=12;
 				add_Y +=10;
 			}
-			if(valnorix == stage_count-2 && stage_count < 7){
+			if(idx == stage_count-2 && stage_count < 7){
 				add_X += 21;
 				add_Y +=17;
 			}
-			if(valnorix == stage_count - 1){			//ボスステージの星の位置調整
+			if(idx == stage_count - 1){			//ボスステージの星の位置調整
 				add_X = 0;
 				add_Y = 0;
 				offsx += (width - stage_icon_w) / 4;
@@ -482,15 +482,15 @@ public class SelectStagePage : BodyPage {
 		}
 
 		//宝石
-		if (valnorix < stage_count - 1) {
-			// The meta file is loaded from Stage/<country>/<area>/<valnorix>/meta for every stage on
+		if (idx < stage_count - 1) {
+			// The meta file is loaded from Stage/<country>/<area>/<idx>/meta for every stage on
 			// every draw. A remjewel=a[,b] line lists up to two jewel slots to hide.
 			object[] data_file_path = new object[7]{"Stage/", 
 				MapCtrl.inst.getCountryData().name, 
 				"/", 
 				MapCtrl.inst.getCurrentAreaData().name,
 				"/",
-				valnorix,
+				idx,
 				"/meta"
 		};
 	
@@ -576,43 +576,43 @@ public class SelectStagePage : BodyPage {
 				if(!stage_jewelFlag[i])
 					continue;			//もし犠牲になったら番号が変わる
 				
-				if(valnorix == 0){
+				if(idx == 0){
 					offsx += 118;
 					offsy += 30;
 				}
-				if(valnorix == 1){
+				if(idx == 1){
 					offsx += 106;
 					offsy += 30;
 				}
-				if(valnorix == 2 && stage_count > 4){
+				if(idx == 2 && stage_count > 4){
 					offsx += 118;
 					offsy += 30;
 				}
-				if(valnorix == 3){
+				if(idx == 3){
 					offsx += 98;
 					offsy += 34;
 				}
-				if(valnorix == 4){
+				if(idx == 4){
 					offsx += 128;
 					offsy += 30;
 				}
-				if(valnorix == 5){
+				if(idx == 5){
 					offsx += 98;
 					offsy += 33;
 				}
-				if(valnorix == 6){
+				if(idx == 6){
 					offsx += 122;
 					offsy += 32;
 				}
-				if(valnorix == 7){
+				if(idx == 7){
 					offsx += 92;
 					offsy += 40;
 				}
-				if(valnorix == 8){
+				if(idx == 8){
 					offsx += 139;
 					offsy += 43;
 				}
-				if(valnorix == stage_count-2 && stage_count < 7){
+				if(idx == stage_count-2 && stage_count < 7){
 					offsx += 140;
 					offsy += 43;
 				}
@@ -620,7 +620,7 @@ public class SelectStagePage : BodyPage {
 			}
 		}
 		// ロック
-		if (!locked || valnorix == stage_count - 1 && current_star < star_req) {
+		if (!locked || idx == stage_count - 1 && current_star < star_req) {
 			GUI.DrawTexture(fixSize(offx-2, offy-4, width2, height2), tex_lk);
 		}
 

@@ -24,7 +24,7 @@ public class SellHeroPage : BodyPage {
 		
 		private int total_cost;
 		private bool openSellDialog = false;
-		private List<int> select_valnorix;
+		private List<int> select_idx;
 
 		private List<int> max_page_num;
 		private List<int> page_num = null;
@@ -38,7 +38,7 @@ public class SellHeroPage : BodyPage {
 
 		//sort
 		private const int SORT_LV = 0, SORT_HP=1, SORT_ATK=2, SORT_TURN=3;
-		private int sort_valnorix = -1;
+		private int sort_idx = -1;
 		private List<int> sorted_unit;
 
 		private Texture2D lv_bg;
@@ -169,7 +169,7 @@ public class SellHeroPage : BodyPage {
 			btn_init_x = btn_init_x + page_num_bg.width + btn_gap;
 			next_page_btn_rect = fixSize(btn_init_x, btn_init_y, next_page_btn.width, next_page_btn.height);
 
-			select_valnorix = new List<int>();
+			select_idx = new List<int>();
 
 			//sell dialog
 			sell_dialog_bg_rect = fixSize(46, 240, 547, 518);
@@ -181,7 +181,7 @@ public class SellHeroPage : BodyPage {
 			ok_btn.init(TitleResCtrl.inst.ok_btn, new Rect(351.33f, 640f, 181, 73f), sdp);
 			
 			sorted_unit = new List<int>();
-			// sort_valnorix starts at -1, so this first call selects the level sort.
+			// sort_idx starts at -1, so this first call selects the level sort.
 			nextSort();
 			updatePage();
 			updateSellUnit();
@@ -198,12 +198,12 @@ public class SellHeroPage : BodyPage {
 			btn_clear.process(0);
 
 			if(btn_select.isClick) {
-				if(select_valnorix.Count > 0)
+				if(select_idx.Count > 0)
 					openSellDialog = true;
 				btn_select.isClick = false;
 			}
 			else if(btn_clear.isClick) {
-				select_valnorix.Clear();
+				select_idx.Clear();
 				updateSellUnit();
 				btn_clear.isClick = false;
 			}
@@ -305,12 +305,12 @@ public class SellHeroPage : BodyPage {
 				if(current_page*TOTAL_HERO_PER_PAGE + (i * HERO_PER_ROW) >= max_hero) break;
 				GUI.BeginGroup(grp_rect[i]);
 				for(int j=0; j<HERO_PER_ROW; ++j) {
-					int valnorix = (i*HERO_PER_ROW+j);
-					if(valnorix < active_count) {
-						drawUnit(valnorix, alpha);
+					int idx = (i*HERO_PER_ROW+j);
+					if(idx < active_count) {
+						drawUnit(idx, alpha);
 					}
 					else {		//창고 기본칸
-						GUI.DrawTexture(all_udata[valnorix].ico_rect, blank_hero);
+						GUI.DrawTexture(all_udata[idx].ico_rect, blank_hero);
 					}
 				}
 				GUI.EndGroup();
@@ -348,46 +348,46 @@ public class SellHeroPage : BodyPage {
 			}
 		}
 
-		private void drawUnit(int valnorix, float alpha) {
-			int page_valnorix = current_page * TOTAL_HERO_PER_PAGE + valnorix;
-			// select_valnorix holds hero_list indices, not grid positions, so a selection survives page
+		private void drawUnit(int idx, float alpha) {
+			int page_idx = current_page * TOTAL_HERO_PER_PAGE + idx;
+			// select_idx holds hero_list indices, not grid positions, so a selection survives page
 			// changes and re-sorting.
-			int sorted_unit_valnorix = sorted_unit[page_valnorix];
-			int data_valnorix = hero_list[sorted_unit_valnorix].data_valnorix;
+			int sorted_unit_idx = sorted_unit[page_idx];
+			int data_idx = hero_list[sorted_unit_idx].data_idx;
 			bool isSelected = false; 
-			for(int i=0; i<select_valnorix.Count; ++i) {
-				if(select_valnorix[i] == sorted_unit_valnorix) {
+			for(int i=0; i<select_idx.Count; ++i) {
+				if(select_idx[i] == sorted_unit_idx) {
 					isSelected = true;
 					break;
 				}
 			}
 			if(isSelected)
 				GUI.color = new Color(0.5f, 0.5f, 0.5f, alpha);
-			if(doPicButton(all_udata[valnorix].ico_rect, MouseResCtrl.inst.getHeroIcon(data_valnorix), !openSellDialog)) {
+			if(doPicButton(all_udata[idx].ico_rect, MouseResCtrl.inst.getHeroIcon(data_idx), !openSellDialog)) {
 				csound.SeReq(9);
 				// Toggles selection. When the hero is not selected yet, it is inserted before the
-				// first smaller index, which keeps select_valnorix in descending order.
-				if(select_valnorix.Count == 0) {
-					select_valnorix.Add(sorted_unit_valnorix);
+				// first smaller index, which keeps select_idx in descending order.
+				if(select_idx.Count == 0) {
+					select_idx.Add(sorted_unit_idx);
 				} else {
 					bool selected = false;
-					for(int i=0; i<select_valnorix.Count; ++i) {
-						if(select_valnorix[i] == sorted_unit_valnorix) {
-							select_valnorix.Remove(sorted_unit_valnorix);
+					for(int i=0; i<select_idx.Count; ++i) {
+						if(select_idx[i] == sorted_unit_idx) {
+							select_idx.Remove(sorted_unit_idx);
 							selected = true;
 							break;
 						}
 					}
 					if(!selected) {
-						for(int i=0; i<select_valnorix.Count; ++i) {
-							if(select_valnorix[i] < sorted_unit_valnorix) {
-								select_valnorix.Insert(i, sorted_unit_valnorix);
+						for(int i=0; i<select_idx.Count; ++i) {
+							if(select_idx[i] < sorted_unit_idx) {
+								select_idx.Insert(i, sorted_unit_idx);
 								break;
 							}
 							// Reached only when no smaller index was found, so the new index is
 							// the smallest and goes last.
-							if(i+1 >= select_valnorix.Count) {
-								select_valnorix.Add(sorted_unit_valnorix);
+							if(i+1 >= select_idx.Count) {
+								select_idx.Add(sorted_unit_idx);
 								break;
 							}
 						}
@@ -397,18 +397,18 @@ public class SellHeroPage : BodyPage {
 			}
 			// mo_tex, element and lv are cached per slot by updatePage, not read from hero_list
 			// here.
-			GUI.DrawTexture(all_udata[valnorix].mo_rect, all_udata[valnorix].mo_tex);
-			GUI.DrawTexture(all_udata[valnorix].element_rect, MouseResCtrl.inst.getElementIcon(all_udata[valnorix].unit_element));
+			GUI.DrawTexture(all_udata[idx].mo_rect, all_udata[idx].mo_tex);
+			GUI.DrawTexture(all_udata[idx].element_rect, MouseResCtrl.inst.getElementIcon(all_udata[idx].unit_element));
 			if(isSelected) {
 				GUI.color = new Color(1f, 1f, 1f, alpha);
-				GUI.DrawTexture(new Rect(all_udata[valnorix].element_rect.x, all_udata[valnorix].ico_rect.y, 78f/sdp, 60f/sdp), icon_select);
+				GUI.DrawTexture(new Rect(all_udata[idx].element_rect.x, all_udata[idx].ico_rect.y, 78f/sdp, 60f/sdp), icon_select);
 			}
-			GUI.DrawTexture(all_udata[valnorix].lv_turn_rect, lv_bg);
-			float l_y = all_udata[valnorix].lv_turn_rect.y*sdp+2f;
-			if(all_udata[valnorix].isLevelMax) {
-				GUI.DrawTexture(fixSize(all_udata[valnorix].lv_num_x-22, l_y+4f, 43.8f, 17.4f), max_tex);
+			GUI.DrawTexture(all_udata[idx].lv_turn_rect, lv_bg);
+			float l_y = all_udata[idx].lv_turn_rect.y*sdp+2f;
+			if(all_udata[idx].isLevelMax) {
+				GUI.DrawTexture(fixSize(all_udata[idx].lv_num_x-22, l_y+4f, 43.8f, 17.4f), max_tex);
 			} else {
-				drawNumber(all_udata[valnorix].lv_num_x, l_y, 0.6f, all_udata[valnorix].lv, 0);
+				drawNumber(all_udata[idx].lv_num_x, l_y, 0.6f, all_udata[idx].lv, 0);
 			}
 		}
 
@@ -433,20 +433,20 @@ public class SellHeroPage : BodyPage {
 		}
 
 		private void sellUnit() {
-			for(int i=0; i<select_valnorix.Count; ++i) {
-				int unit_valnorix = select_valnorix[i];
+			for(int i=0; i<select_idx.Count; ++i) {
+				int unit_idx = select_idx[i];
 				// Exp is added per selected hero before the inventory amount is reduced.
-				// select_valnorix is walked in its descending order.
-				UserDataCtrl.addExp(hero_list[unit_valnorix].getCost());
-				int hero_valnorix = HeroInventory.inst.getHeroIndexByUnitIndex(unit_valnorix);
-				HeroInventory.inst.addAmount(hero_valnorix, -1, true);
+				// select_idx is walked in its descending order.
+				UserDataCtrl.addExp(hero_list[unit_idx].getCost());
+				int hero_idx = HeroInventory.inst.getHeroIndexByUnitIndex(unit_idx);
+				HeroInventory.inst.addAmount(hero_idx, -1, true);
 			}
 			//0개가 된 영웅이 있을 수 있는 것 같다.. (근본적으로 처리하기 어려우니 여기에서 체크하자)
 			HeroInventory.inst.checkHeroAmount();
 
 			// The selection is cleared before hero_list is reloaded, because its indices refer to
 			// the old list.
-			select_valnorix.Clear();
+			select_idx.Clear();
 			total_hero = HeroInventory.inst.getTotalHeroPerUnit();
 			hero_list = HeroInventory.inst.getHeroListPerUnit();
 
@@ -461,7 +461,7 @@ public class SellHeroPage : BodyPage {
 
 			// Steps back one so that nextSort applies the same sort key again to the reloaded list
 			// instead of moving on to the next one.
-			sort_valnorix--;
+			sort_idx--;
 			nextSort();
 
 			updatePage();
@@ -476,13 +476,13 @@ public class SellHeroPage : BodyPage {
 			active_count = (active_count > TOTAL_HERO_PER_PAGE) ? TOTAL_HERO_PER_PAGE : active_count;
 			for(int i=0; i<TOTAL_HERO_PER_PAGE; ++i) {
 				if(i < active_count) {
-					int page_valnorix = current_page * TOTAL_HERO_PER_PAGE + i;
-					int sorted_unit_valnorix = sorted_unit[page_valnorix];
-					all_udata[i].unit_element = hero_list[sorted_unit_valnorix].getElement();
+					int page_idx = current_page * TOTAL_HERO_PER_PAGE + i;
+					int sorted_unit_idx = sorted_unit[page_idx];
+					all_udata[i].unit_element = hero_list[sorted_unit_idx].getElement();
 					// Level is drawn one higher than the stored value.
-					all_udata[i].lv = calDigit(hero_list[sorted_unit_valnorix].level + 1);
-					all_udata[i].isLevelMax = hero_list[sorted_unit_valnorix].isLevelMax();
-					all_udata[i].mo_tex = motivation_tex[hero_list[sorted_unit_valnorix].cMotivation];
+					all_udata[i].lv = calDigit(hero_list[sorted_unit_idx].level + 1);
+					all_udata[i].isLevelMax = hero_list[sorted_unit_idx].isLevelMax();
+					all_udata[i].mo_tex = motivation_tex[hero_list[sorted_unit_idx].cMotivation];
 				}
 				else {
 					all_udata[i].unit_element = 0;
@@ -495,20 +495,20 @@ public class SellHeroPage : BodyPage {
 			// Recomputed from scratch over the whole selection, so it also stays right after
 			// Clear, where the sum is 0.
 			total_cost = 0;
-			for(int i=0; i<select_valnorix.Count; ++i) {
-				total_cost += hero_list[select_valnorix[i]].getCost();
+			for(int i=0; i<select_idx.Count; ++i) {
+				total_cost += hero_list[select_idx[i]].getCost();
 			}
 			total_cost_d = calDigit(total_cost);
-			select_num = calDigit(select_valnorix.Count);
+			select_num = calDigit(select_idx.Count);
 			hero_num = calDigit(total_hero);
 		}
 
 		private void nextSort() {
-			++sort_valnorix;
+			++sort_idx;
 			// Cycles level, HP, attack, turn, then back to level.
-			if(sort_valnorix > 3) sort_valnorix = 0;
+			if(sort_idx > 3) sort_idx = 0;
 			sorted_unit.Clear();
-			switch(sort_valnorix) {
+			switch(sort_idx) {
 			case SORT_LV:
 				current_sort_tex = sort_lv_btn;
 				sortByLV();
@@ -531,7 +531,7 @@ public class SellHeroPage : BodyPage {
 		}
 
 		/// <summary>
-		/// Insertion sort into sorted_unit. Index 0 is seeded first. Heroes are grouped by data_valnorix
+		/// Insertion sort into sorted_unit. Index 0 is seeded first. Heroes are grouped by data_idx
 		/// % 3 with the higher value first, then ordered by level with the highest first. On a tie,
 		/// the later hero is placed before the earlier one.
 		/// </summary>
@@ -542,10 +542,10 @@ public class SellHeroPage : BodyPage {
 			sorted_unit.Add(0);
 			for(int i=1; i<total_hero; ++i) {
 				new_unit = hero_list[i];
-				new_unit_element = new_unit.data_valnorix % 3;
+				new_unit_element = new_unit.data_idx % 3;
 				for(int j=0; j<sorted_unit.Count; ++j) {
 					unit = hero_list[sorted_unit[j]];
-					unit_element = unit.data_valnorix % 3;
+					unit_element = unit.data_idx % 3;
 					// getMore is reset only after an insert, which happens at once, so it never
 					// carries over into the next hero.
 					if(new_unit_element > unit_element) getMore = true;

@@ -598,56 +598,56 @@ public class SetupPage : BodyPage {
 		GUI.EndGroup();
 	}
 
-	private void drawUnit(int valnorix) {
-		MouseUnit mu = MouseInventory.getAreaSelectedMouse(valnorix); 
-		int dat_valnorix = -1;
+	private void drawUnit(int idx) {
+		MouseUnit mu = MouseInventory.getAreaSelectedMouse(idx); 
+		int dat_idx = -1;
 		if ( mu!=null ) {
-			dat_valnorix = mu.data_valnorix;
+			dat_idx = mu.data_idx;
 		}
 		
 		Texture2D t_ico;
 		// Slot 4 is the leader slot; it shows a hero icon when the area uses a hero, otherwise a
 		// mouse icon like the other slots.
-		if ( valnorix == 4 ) {
+		if ( idx == 4 ) {
 			if(hasHero) {
-				if ( dat_valnorix >= 0 )
-					t_ico = MouseResCtrl.inst.getHeroIcon(dat_valnorix);
+				if ( dat_idx >= 0 )
+					t_ico = MouseResCtrl.inst.getHeroIcon(dat_idx);
 				else 
 					t_ico = blank_hero;
 			}else {
-				if ( dat_valnorix == -1 ) {
+				if ( dat_idx == -1 ) {
 					t_ico = blank_mouse;
 				} else {
-					t_ico = MouseResCtrl.inst.getMouseIcon(dat_valnorix);
+					t_ico = MouseResCtrl.inst.getMouseIcon(dat_idx);
 				}
 			}
 		} else {
-			if ( dat_valnorix == -1 ) {
+			if ( dat_idx == -1 ) {
 				t_ico = blank_mouse;
 			} else {
-				t_ico = MouseResCtrl.inst.getMouseIcon(dat_valnorix);
+				t_ico = MouseResCtrl.inst.getMouseIcon(dat_idx);
 			}
 		}
 		
-		GUI.DrawTexture(udata[valnorix].ico_rect, t_ico);
-		GUI.DrawTexture(udata[valnorix].lv_turn_rect, lv_turn );
-		if ( dat_valnorix >= 0 ) {
-			GUI.DrawTexture(udata[valnorix].element_rect, MouseResCtrl.inst.getElementIcon(udata[valnorix].unit_element));
-			if(udata[valnorix].isLevelMax)
+		GUI.DrawTexture(udata[idx].ico_rect, t_ico);
+		GUI.DrawTexture(udata[idx].lv_turn_rect, lv_turn );
+		if ( dat_idx >= 0 ) {
+			GUI.DrawTexture(udata[idx].element_rect, MouseResCtrl.inst.getElementIcon(udata[idx].unit_element));
+			if(udata[idx].isLevelMax)
 			{
-				GUI.DrawTexture(fixSize( udata[valnorix].lv_num_x-5, 325+2+move_y, 43.8f, 17.4f ), max_tex);
+				GUI.DrawTexture(fixSize( udata[idx].lv_num_x-5, 325+2+move_y, 43.8f, 17.4f ), max_tex);
 			}
 			else
 			{
-				drawNumber( udata[valnorix].lv_num_x, 325+move_y, 0.6f, udata[valnorix].lv,0);
+				drawNumber( udata[idx].lv_num_x, 325+move_y, 0.6f, udata[idx].lv,0);
 			}
 		} 
 	}
 	
-	private void drawItem(int valnorix) {
-		GUI.DrawTexture(idata[valnorix].itm_rect, idata[valnorix].ico_tex);
-		GUI.DrawTexture(idata[valnorix].itm_count_rect, item_count);
-		drawNumber(idata[valnorix].item_count_x, 590+move_y, 0.5f, idata[valnorix].itm_count,0 );
+	private void drawItem(int idx) {
+		GUI.DrawTexture(idata[idx].itm_rect, idata[idx].ico_tex);
+		GUI.DrawTexture(idata[idx].itm_count_rect, item_count);
+		drawNumber(idata[idx].item_count_x, 590+move_y, 0.5f, idata[idx].itm_count,0 );
 	}
 	
 	public void RechargeFB(){

@@ -93,10 +93,10 @@ public class ShootSkill : SkillBase
 			sk_state = 4;//無視してもらう
 		}
 		
-		if( attack_anim_valnorix == -1) 
+		if( attack_anim_idx == -1) 
 		{
 			// Both branches pick 2, so animation 2 is used unless a value was already set.
-			attack_anim_valnorix = (attacker.getCharType() == CHAR_TYPE.CAT)? 2: 2;
+			attack_anim_idx = (attacker.getCharType() == CHAR_TYPE.CAT)? 2: 2;
 		}
 	}
 	
@@ -228,7 +228,7 @@ public class ShootSkill : SkillBase
 			attacker.updateHp();
 			if( sk_timer >= MOVE_TIME)
 			{
-				attacker.animate( attack_anim_valnorix, 0.0f);
+				attacker.animate( attack_anim_idx, 0.0f);
 				string attackEff = getAttackerEffect();
 				if(attackEff != null){
 					GameObject xEff = GameObject.Instantiate( GamePrefabController.Load(attackEff)) as GameObject;
@@ -303,7 +303,7 @@ public class ShootSkill : SkillBase
 				if(attacker.getCharType() == CHAR_TYPE.MOUSE){
 					// A mouse's attack animation speed is set back to 1 so a later character does
 					// not keep a changed speed.
-					attacker.gobj.animation[ attacker.anim_name[ attack_anim_valnorix]].speed = 1f;	//in case of switching chara, reset this
+					attacker.gobj.animation[ attacker.anim_name[ attack_anim_idx]].speed = 1f;	//in case of switching chara, reset this
 				}
 				attacker.updateHp();
 				sk_state = 3;

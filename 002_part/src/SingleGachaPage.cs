@@ -32,7 +32,7 @@ public class SingleGachaPage : BodyPage {
 	float ani_time = 0.2f;
 	float right_smoke_timer = 0.5f;
 
-	int hero_valnorix;
+	int hero_idx;
 	float ani_timer;
 	float page_scale = 1.0f, obj_y, obj_scale = 1.0f;
 	float machine_sc_x = 1.0f, machine_sc_y = 1.0f;
@@ -503,9 +503,9 @@ public class SingleGachaPage : BodyPage {
 	void getGachaHero () {
 		hu = GachaTableCtrl.inst.randomHero (gachaType);
 		HeroInventory.inst.addHero (hu, true);
-		hero_valnorix=hu.data_valnorix;
+		hero_idx=hu.data_idx;
 		isLevelMax = hu.isLevelMax ();
-		mname_tex = MouseResCtrl.inst.getHeroName (hero_valnorix);
+		mname_tex = MouseResCtrl.inst.getHeroName (hero_idx);
 		element_tex = MouseResCtrl.inst.getElementIcon (hu.getElement ());
 		skill_des_tex = MouseResCtrl.inst.getSkillDescription (hu.getDescription ());
 		// Level is shown one-based. Attack and HP are scaled by 10 and cut to whole numbers, so
@@ -539,9 +539,9 @@ public class SingleGachaPage : BodyPage {
 				r.material.shader = shader;
 			}
 		}
-		// Heroes whose data_valnorix is not a multiple of 3 get the gold banner and a larger rectangle
+		// Heroes whose data_idx is not a multiple of 3 get the gold banner and a larger rectangle
 		// for it.
-		hero_get_text_show = hu.data_valnorix % 3 >= 1 ? rare_hero_get_txt : hero_get_txt;
-		hero_get_text_showR = hu.data_valnorix % 3 >= 1 ? fixSize (44, 110, 552, 85) : fixSize (73, 120, 494, 72);
+		hero_get_text_show = hu.data_idx % 3 >= 1 ? rare_hero_get_txt : hero_get_txt;
+		hero_get_text_showR = hu.data_idx % 3 >= 1 ? fixSize (44, 110, 552, 85) : fixSize (73, 120, 494, 72);
 	}
 }

@@ -23,7 +23,7 @@ public abstract class SkillBase
 
 	public bool autoActive;
 
-	public int attack_anim_valnorix = -1;
+	public int attack_anim_idx = -1;
 
 	protected CharBase attacker;
 

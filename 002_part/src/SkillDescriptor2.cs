@@ -12,7 +12,7 @@ public class SkillDescriptor2 : MonoBehaviour
 
 	public int atk_type;
 
-	public int skill_valnorix;
+	public int skill_idx;
 
 	public int HIT_SE = 51;
 
@@ -43,6 +43,6 @@ public class SkillDescriptor2 : MonoBehaviour
 
 	public int GetSpecialSkillIndex()
 	{
-		return this.skill_valnorix;
+		return this.skill_idx;
 	}
 }

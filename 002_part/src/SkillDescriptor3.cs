@@ -12,7 +12,7 @@ public class SkillDescriptor3 : MonoBehaviour
 
 	public int atk_type;
 
-	public int skill_valnorix;
+	public int skill_idx;
 
 	public float jump_time = 0.2f;
 
@@ -55,6 +55,6 @@ public class SkillDescriptor3 : MonoBehaviour
 
 	public int GetSpecialSkillIndex()
 	{
-		return this.skill_valnorix;
+		return this.skill_idx;
 	}
 }

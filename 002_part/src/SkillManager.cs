@@ -232,11 +232,11 @@ public class SkillManager
 	/// Only one skill is active at a time; a new call replaces the current one. Only NORMAL_ATTACK
 	/// and THUNDER get a target chosen here.
 	/// </summary>
-	public void setSkillAuto(SKILL skill_valnorix, CharBase attacker)
+	public void setSkillAuto(SKILL skill_idx, CharBase attacker)
 	{
-		this.current_active_skill = (int)skill_valnorix;
+		this.current_active_skill = (int)skill_idx;
 		this.skill_list[this.current_active_skill].autoActive = true;
-		SKILL skill = skill_valnorix;
+		SKILL skill = skill_idx;
 		if (skill == SKILL.NORMAL_ATTACK || skill == SKILL.THUNDER)
 		{
 			int count2;
@@ -281,8 +281,8 @@ public class SkillManager
 		return true;
 	}
 
-	public SkillBase getSkill(int skill_valnorix)
+	public SkillBase getSkill(int skill_idx)
 	{
-		return this.skill_list[skill_valnorix];
+		return this.skill_list[skill_idx];
 	}
 }

@@ -3,9 +3,9 @@ using System;
 using System.Collections.Generic;
 public struct MenuDialog
 {
-    public MENU_VALNORIX backMenu;
-    public int bg_valnorix;
-    public int hd_valnorix;
+    public MENU_IDX backMenu;
+    public int bg_idx;
+    public int hd_idx;
 }
 
 //<summary>
@@ -97,10 +97,10 @@ public class TitleCtrl : SpriteManagerBehaviour
 	private float ActualSlideTime;
 	private Vector2 ZoomPos = new Vector2(0f, 0f);
 
-	public static MENU_VALNORIX ReturnMenuID;
+	public static MENU_IDX ReturnMenuID;
 	private static string NextSceneName;
-	 public static MENU_VALNORIX MenuID;
-	private static MENU_VALNORIX nextMenuID;
+	 public static MENU_IDX MenuID;
+	private static MENU_IDX nextMenuID;
 
 	public int SelectedCardSlot = -1;
 	public int SelectedItemSlot = -1;
@@ -139,9 +139,9 @@ public class TitleCtrl : SpriteManagerBehaviour
 
 		// Coming back to the stage list runs a full slide, so MenuOperations reloads the stage
 		// icons for the current area.
-		if (MenuID == MENU_VALNORIX.SELECT_STAGE)
+		if (MenuID == MENU_IDX.SELECT_STAGE)
 		{
-			DoSlide(MENU_VALNORIX.SELECT_STAGE);
+			DoSlide(MENU_IDX.SELECT_STAGE);
 		}
 		else
 		{
@@ -179,15 +179,15 @@ public class TitleCtrl : SpriteManagerBehaviour
 
     private void initMenuDialog()
     {
-        // One entry per MENU_VALNORIX value, in enum order; bg_valnorix or hd_valnorix of -1 means no background
+        // One entry per MENU_IDX value, in enum order; bg_idx or hd_idx of -1 means no background
         // or header is drawn for that menu.
-        mDialog.Add(new MenuDialog { backMenu = MENU_VALNORIX.NONE,bg_valnorix= -1, hd_valnorix=0 });
-        mDialog.Add(new MenuDialog { backMenu = MENU_VALNORIX.SELECT_COUNTRY, bg_valnorix= 0, hd_valnorix=1 });
-        mDialog.Add(new MenuDialog { backMenu = MENU_VALNORIX.SELECT_STAGE, bg_valnorix=0, hd_valnorix=2 });
-        mDialog.Add(new MenuDialog { backMenu = MENU_VALNORIX.SETUP, bg_valnorix=0, hd_valnorix=3 });
-        mDialog.Add(new MenuDialog { backMenu = MENU_VALNORIX.SELECT_HERO, bg_valnorix=0, hd_valnorix=3 });
-        mDialog.Add(new MenuDialog { backMenu = MENU_VALNORIX.NONE, bg_valnorix=-1, hd_valnorix=-1 });
-        mDialog.Add(new MenuDialog { backMenu = MENU_VALNORIX.NONE, bg_valnorix=-1, hd_valnorix=-1 });
+        mDialog.Add(new MenuDialog { backMenu = MENU_IDX.NONE,bg_idx= -1, hd_idx=0 });
+        mDialog.Add(new MenuDialog { backMenu = MENU_IDX.SELECT_COUNTRY, bg_idx= 0, hd_idx=1 });
+        mDialog.Add(new MenuDialog { backMenu = MENU_IDX.SELECT_STAGE, bg_idx=0, hd_idx=2 });
+        mDialog.Add(new MenuDialog { backMenu = MENU_IDX.SETUP, bg_idx=0, hd_idx=3 });
+        mDialog.Add(new MenuDialog { backMenu = MENU_IDX.SELECT_HERO, bg_idx=0, hd_idx=3 });
+        mDialog.Add(new MenuDialog { backMenu = MENU_IDX.NONE, bg_idx=-1, hd_idx=-1 });
+        mDialog.Add(new MenuDialog { backMenu = MENU_IDX.NONE, bg_idx=-1, hd_idx=-1 });
     }
 
     void initTitle()
@@ -275,14 +275,14 @@ public class TitleCtrl : SpriteManagerBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			if (MenuID == MENU_VALNORIX.SELECT_COUNTRY)
+			if (MenuID == MENU_IDX.SELECT_COUNTRY)
 			{
 				Application.Quit();
 			}
 			else
 			{
-				// Going back uses the next lower MENU_VALNORIX value, except that setup returns to hero selection.
-				DoSlide(MenuID == MENU_VALNORIX.SETUP ? MENU_VALNORIX.SELECT_HERO : MenuID - 1);
+				// Going back uses the next lower MENU_IDX value, except that setup returns to hero selection.
+				DoSlide(MenuID == MENU_IDX.SETUP ? MENU_IDX.SELECT_HERO : MenuID - 1);
 			}
 		}
 
@@ -378,11 +378,11 @@ public class TitleCtrl : SpriteManagerBehaviour
 
     private void removeOldPage(){
         switch (MenuID) {
-            case MENU_VALNORIX.SELECT_HERO :
+            case MENU_IDX.SELECT_HERO :
                 Destroy (gameObject.GetComponent<SelectHeroPage> ());
                 body = null;
                 break;
-            case MENU_VALNORIX.SELECT_MOUSE :
+            case MENU_IDX.SELECT_MOUSE :
                 Destroy (gameObject.GetComponent<SelectMousePage> ());
                 body = null;
                 break;
@@ -402,15 +402,15 @@ public class TitleCtrl : SpriteManagerBehaviour
 
         // Sliding pages are cleared only for menus below GACHA_PAGE in enum order; the gacha and
         // card pages open over whatever is already there.
-        if (MenuID < MENU_VALNORIX.GACHA_PAGE)
+        if (MenuID < MENU_IDX.GACHA_PAGE)
         {
             removePages();//페이지 단순 리셋
         }
         
         switch (MenuID)
 		{
-            case MENU_VALNORIX.SELECT_COUNTRY :
-            case MENU_VALNORIX.SELECT_STAGE :
+            case MENU_IDX.SELECT_COUNTRY :
+            case MENU_IDX.SELECT_STAGE :
                 object[] list = Resources.LoadAll("GUIs/stage/Open", typeof(Texture2D));
                 // The icon arrays take their size from AreaStageCount, so the Open and Locked
                 // folders must each hold at least that many textures, or list[i] goes past the
@@ -428,7 +428,7 @@ public class TitleCtrl : SpriteManagerBehaviour
                 {
                     LockB[i] = list[i] as Texture2D;
                 }
-                if (MenuID == MENU_VALNORIX.SELECT_STAGE)
+                if (MenuID == MENU_IDX.SELECT_STAGE)
                 {
                     string area_name = MapCtrl.inst.getCurrentAreaName();
                     if (current_area_name != area_name)
@@ -437,15 +437,15 @@ public class TitleCtrl : SpriteManagerBehaviour
                     }
                 }
                 break;
-			case MENU_VALNORIX.SELECT_HERO :
+			case MENU_IDX.SELECT_HERO :
                 
                 body = gameObject.AddComponent<SelectHeroPage>();
                 break;
-            case MENU_VALNORIX.SELECT_MOUSE:
+            case MENU_IDX.SELECT_MOUSE:
 
                 body = gameObject.AddComponent<SelectMousePage>();
                 break;
-			case MENU_VALNORIX.SETUP:
+			case MENU_IDX.SETUP:
                 SelectedCardSlot = -1;
                 SelectedItemSlot = -1;
                 select_list.Clear();
@@ -468,7 +468,7 @@ public class TitleCtrl : SpriteManagerBehaviour
                     SelectMouseAtr atr = select_list[i];
                     MouseUnit mUnit = MouseInventory.inst.getSelectedMouse(i);
                     MouseData mData = MouseInventory.inst.getSelectedMouseData(i);
-                    atr.mIco = MouseResCtrl.inst.getMouseIcon(mUnit.data_valnorix);
+                    atr.mIco = MouseResCtrl.inst.getMouseIcon(mUnit.data_idx);
                     atr.mElement = MouseResCtrl.inst.getElementIcon(mData.element);
                     atr.name = mData.cname;
                     // Levels are stored from zero, so they are shown plus one; a stored 0 displays
@@ -481,18 +481,18 @@ public class TitleCtrl : SpriteManagerBehaviour
                     SelectMouseAtr atr = select_list[4];
                     HeroUnit hUnit = HeroInventory.inst.getSelectedHero();
                     HeroData heroData = HeroInventory.inst.getSelectedHeroData();
-                    atr.mIco = MouseResCtrl.inst.getHeroIcon(hUnit.data_valnorix);
+                    atr.mIco = MouseResCtrl.inst.getHeroIcon(hUnit.data_idx);
                     atr.mElement = MouseResCtrl.inst.getElementIcon(heroData.element);
                     atr.name = heroData.cname;
                     atr.level = (hUnit.level + 1).ToString();
                     select_list[4] = atr;
                 }
                 break;
-            case MENU_VALNORIX.GACHA_PAGE:
+            case MENU_IDX.GACHA_PAGE:
                 GameObject temp = Instantiate(Resources.Load("Prefabs/Gacha")) as GameObject;
                 gacha = temp.GetComponent(typeof(GachaPage)) as GachaPage;
                 break;
-            case MENU_VALNORIX.CARD_PAGE:
+            case MENU_IDX.CARD_PAGE:
                 GameObject temp2 = Instantiate(Resources.Load("Prefabs/CardPage")) as GameObject;
                 cardPage = temp2.GetComponent(typeof(CardPage)) as CardPage;
                 break;
@@ -504,9 +504,9 @@ public class TitleCtrl : SpriteManagerBehaviour
 	void OnGUI()
 	{
 		// mDialog is indexed by the numeric value of MenuID, so the entries added in
-		// initMenuDialog must stay in the same order as the MENU_VALNORIX values.
+		// initMenuDialog must stay in the same order as the MENU_IDX values.
 		MenuDialog dialog = mDialog[(int)MenuID];
-		if(dialog.bg_valnorix!=-1)
+		if(dialog.bg_idx!=-1)
 		{
 			// During a fade-out the background goes from alpha 0 toward 0.6 as Timer rises; at all
 			// other times it stays at 0.6.
@@ -514,9 +514,9 @@ public class TitleCtrl : SpriteManagerBehaviour
 			GUI.color = new Color(1.0f, 1.0f, 1.0f, alpha);
 			GUI.DrawTexture(ScreenRect, getBG((int)MenuID));
 		}
-		if (MenuID <= MENU_VALNORIX.SETUP)
+		if (MenuID <= MENU_IDX.SETUP)
 		{
-			if (MenuID != MENU_VALNORIX.SELECT_COUNTRY)
+			if (MenuID != MENU_IDX.SELECT_COUNTRY)
 			{
 				GUIS = Vector3.Lerp(GUIS, new Vector3(2f, 2f, 1f), Timer);
 				GUIP = Vector3.Lerp(GUIP, new Vector3(-ZoomPos.x, -ZoomPos.y, 0f), Timer);
@@ -533,7 +533,7 @@ public class TitleCtrl : SpriteManagerBehaviour
 		Rect MapRect = new Rect(0, Screen.height / 2 - 769f / sdp / 2f, targetWidth / sdp, 769f / sdp);
 
         
-		if (MenuID == MENU_VALNORIX.SELECT_COUNTRY)
+		if (MenuID == MENU_IDX.SELECT_COUNTRY)
 		{
 
 			if (Timer != 0)
@@ -580,30 +580,30 @@ public class TitleCtrl : SpriteManagerBehaviour
 		{
 			GUI.color = new Color(1f, 1f, 1f, 1f);
 		}
-        if(dialog.hd_valnorix!=-1)
+        if(dialog.hd_idx!=-1)
         {
             GUI.DrawTexture(fixSize(HeaderX, 0, 640, 103), ResTitleCtrl.inst.header_bg);
             Texture2D hd_Tex = getHeader((int)MenuID);
             GUI.DrawTexture(fixSize((HeaderX + 670 - hd_Tex.width) * 0.5f, 18, hd_Tex.width, hd_Tex.height), getHeader((int)MenuID));
         }
-        if (dialog.backMenu != MENU_VALNORIX.NONE && DoPicButton(fixSize(HeaderX + 25f, 13, 105, 64), ResTitleCtrl.inst.back_btn))
+        if (dialog.backMenu != MENU_IDX.NONE && DoPicButton(fixSize(HeaderX + 25f, 13, 105, 64), ResTitleCtrl.inst.back_btn))
         {
             DoSlide(dialog.backMenu);
         }
 
         switch (MenuID)
         {
-            case MENU_VALNORIX.SELECT_COUNTRY:
+            case MENU_IDX.SELECT_COUNTRY:
                 if(MapCtrl.inst.current_state==MAP_STATE.COUNTRY &&
                     DoPicButton(fixSize(HeaderX + 25f, 13, 105, 64), ResTitleCtrl.inst.back_btn))
                 {
                     MapCtrl.inst.goWorld();
                 }
                 break;
-            case MENU_VALNORIX.SELECT_STAGE:
+            case MENU_IDX.SELECT_STAGE:
 				drawStageSelectMenu();
                 break;
-            case MENU_VALNORIX.SETUP:
+            case MENU_IDX.SETUP:
 
                 GUI.DrawTexture(fixSize(MissionX[0] - 30, 105, 640, 40), CardBar);
                 
@@ -630,7 +630,7 @@ public class TitleCtrl : SpriteManagerBehaviour
 
                 if (DoPicButton(fixSize(MissionX[0] + 410, 340, 187, 77), ChangeB))
                 {
-                    DoSlide(MENU_VALNORIX.SELECT_MOUSE);
+                    DoSlide(MENU_IDX.SELECT_MOUSE);
                 }
 
                 GUI.DrawTexture(fixSize(MissionX[0] - 30, 415 * addedHeight, 640, 40), ItemBar);
@@ -673,7 +673,7 @@ public class TitleCtrl : SpriteManagerBehaviour
                     }
                     else
                     {
-                        DoSlide(MENU_VALNORIX.SELECT_MOUSE);
+                        DoSlide(MENU_IDX.SELECT_MOUSE);
                     }
 				}
                 
@@ -684,7 +684,7 @@ public class TitleCtrl : SpriteManagerBehaviour
 				}
 
                 break;
-            case MENU_VALNORIX.GACHA_PAGE:
+            case MENU_IDX.GACHA_PAGE:
                 break;
         }
 
@@ -710,7 +710,7 @@ public class TitleCtrl : SpriteManagerBehaviour
                 // menu.
                 if (IsNav<3)
                     ReturnMenuID = MenuID;
-                DoSlide(MENU_VALNORIX.CARD_PAGE);
+                DoSlide(MENU_IDX.CARD_PAGE);
             }
             IsNav = 4;
         }
@@ -725,7 +725,7 @@ public class TitleCtrl : SpriteManagerBehaviour
                 removePages();//페이지 단순 리셋
                 if (IsNav < 3)
                     ReturnMenuID = MenuID;
-                DoSlide(MENU_VALNORIX.GACHA_PAGE);
+                DoSlide(MENU_IDX.GACHA_PAGE);
             }
             IsNav = 3;
         }
@@ -798,7 +798,7 @@ public class TitleCtrl : SpriteManagerBehaviour
 			{
                 if (!MissionIsLocked[i])
                 {
-                    DoSlide(MENU_VALNORIX.SELECT_HERO);
+                    DoSlide(MENU_IDX.SELECT_HERO);
 
                     // Boss mode is chosen by which texture was drawn, so the boss stage must keep
                     // using the BossB texture for this to work.
@@ -815,7 +815,7 @@ public class TitleCtrl : SpriteManagerBehaviour
 			}
             if (DoPicButton(fixSize(HeaderX + 25f, 13, 105, 64), ResTitleCtrl.inst.back_btn))
             {
-                DoSlide(MENU_VALNORIX.SELECT_COUNTRY);
+                DoSlide(MENU_IDX.SELECT_COUNTRY);
             }
 		}
 	}
@@ -832,7 +832,7 @@ public class TitleCtrl : SpriteManagerBehaviour
 		}
 	}
 
-	public static void DoSlide(MENU_VALNORIX menuID)
+	public static void DoSlide(MENU_IDX menuID)
 	{
 		if (!isSliding)
 		{
@@ -883,20 +883,20 @@ public class TitleCtrl : SpriteManagerBehaviour
 	}
 
 	/// <summary>
-	/// Callers must check hd_valnorix first, because -1 entries have no header texture.
+	/// Callers must check hd_idx first, because -1 entries have no header texture.
 	/// </summary>
-	private Texture2D getHeader(int valnorix)
+	private Texture2D getHeader(int idx)
 	{
-		int hd_index = mDialog[valnorix].hd_valnorix;
+		int hd_index = mDialog[idx].hd_idx;
         return ResTitleCtrl.inst.header[hd_index];
 	}
 
 	/// <summary>
-	/// Callers must check bg_valnorix first, because -1 entries have no background texture.
+	/// Callers must check bg_idx first, because -1 entries have no background texture.
 	/// </summary>
-	private Texture2D getBG(int valnorix)
+	private Texture2D getBG(int idx)
 	{
-		int bg_index = mDialog[valnorix].bg_valnorix;
+		int bg_index = mDialog[idx].bg_idx;
         return ResTitleCtrl.inst.bg[bg_index];
 	}
 }

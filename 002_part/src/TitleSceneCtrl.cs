@@ -115,135 +115,135 @@ public int selected_unit = -1;
 		rank_small_rect		= fixSize(10.0f, 100.0f, 100.0f, 100.0f);
 		next_rank_rect		= fixSize(70.0f, 90.0f, 202, 42);
 
-		// One entry per PAGE_INDEX, in enum order. bg_valnorix -1 means no background is drawn; alpha
+		// One entry per PAGE_INDEX, in enum order. bg_idx -1 means no background is drawn; alpha
 		// is the background opacity; backPage NONE means no back button, and Escape falls through
 		// to the map handling.
 		PageData itm;
 
         itm = new PageData();
         itm.backPage = PAGE_INDEX.NONE;
-        itm.bg_valnorix = -1;
-        itm.hd_valnorix = 0;
+        itm.bg_idx = -1;
+        itm.hd_idx = 0;
         itm.alpha = 0.0f;
         itm.isShowEnergy = true;
         pdata.Add(itm);
 
         itm = new PageData();
         itm.backPage = PAGE_INDEX.SELECT_AREA;
-        itm.bg_valnorix = 0;
-        itm.hd_valnorix = 1;
+        itm.bg_idx = 0;
+        itm.hd_idx = 1;
         itm.alpha = 0.6f;
         itm.isShowEnergy = true;
         pdata.Add(itm);
 
 		itm = new PageData();
         itm.backPage = PAGE_INDEX.SELECT_STAGE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 2;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 2;
 		itm.alpha    = 0.6f;
 		itm.isShowEnergy = true;
 		pdata.Add(itm);
 		
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.MOUSE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 3;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 3;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SELECT_HERO;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 3;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 3;
 		itm.alpha    = 0.6f;
 		itm.isShowEnergy = true;
 		pdata.Add(itm);
 		
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.NONE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 12;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 12;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.MOUSE;
-		itm.bg_valnorix   = -1;
-		itm.hd_valnorix   = 4;
+		itm.bg_idx   = -1;
+		itm.hd_idx   = 4;
 		itm.alpha    = 0;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.MOUSE;
-		itm.bg_valnorix   = -1;
-		itm.hd_valnorix   = 7;
+		itm.bg_idx   = -1;
+		itm.hd_idx   = 7;
 		itm.alpha    = 0;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.MOUSE;
-		itm.bg_valnorix   = -1;
-		itm.hd_valnorix   = 8;
+		itm.bg_idx   = -1;
+		itm.hd_idx   = 8;
 		itm.alpha    = 0;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.NONE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 5;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 5;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SHOP;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 5;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 5;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SHOP;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 5;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 5;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SHOP;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 5;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 5;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.NONE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 6;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 6;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 		
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.GACHA;
-		itm.bg_valnorix   = -1;
-		itm.hd_valnorix   = 6;
+		itm.bg_idx   = -1;
+		itm.hd_idx   = 6;
 		itm.alpha    = 0;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.GACHA;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 6;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 6;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
@@ -251,96 +251,96 @@ public int selected_unit = -1;
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.NONE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 9;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 9;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SETTING;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 9;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 9;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 		
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SETTING;
-		itm.bg_valnorix   = -1;
-		itm.hd_valnorix   = 10;
+		itm.bg_idx   = -1;
+		itm.hd_idx   = 10;
 		itm.alpha    = 0;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 		
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SELECT_AREA;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 2;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 2;
 		itm.alpha = 0.6f;
 		itm.isShowEnergy = true;
 		pdata.Add(itm);
 		
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SELECT_AREA;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 2;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 2;
 		itm.alpha    = 0.6f;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SETTING;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 11;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 11;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 	
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SETTING;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 9;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 9;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.MOUSE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 13;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 13;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.NONE;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 14;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 14;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.HERO;
-		itm.bg_valnorix   = -1;
-		itm.hd_valnorix   = 2;
+		itm.bg_idx   = -1;
+		itm.hd_idx   = 2;
 		itm.alpha    = 0;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SELECT_AREA;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 2;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 2;
 		itm.alpha    = 0.6f;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
 
 		itm = new PageData();
 		itm.backPage = PAGE_INDEX.SETTING;
-		itm.bg_valnorix   = 0;
-		itm.hd_valnorix   = 9;
+		itm.bg_idx   = 0;
+		itm.hd_idx   = 9;
 		itm.alpha    = 1;
 		itm.isShowEnergy = false;
 		pdata.Add(itm);
@@ -776,7 +776,7 @@ public int selected_unit = -1;
 		
 		PageData pd = pdata[(int)currentPage];
 				
-		if(pd.bg_valnorix != -1) {
+		if(pd.bg_idx != -1) {
 			if(isLastPageNoBG)
 				GUI.color = new Color(1.0f, 1.0f, 1.0f, pd.alpha*alpha);
 			else
@@ -792,7 +792,7 @@ public int selected_unit = -1;
 		
 		GUI.color = Color.white;
 		
-		if(pd.hd_valnorix != -1) {
+		if(pd.hd_idx != -1) {
 						
 			if(pd.isShowEnergy)
 			{
@@ -1295,14 +1295,14 @@ public int selected_unit = -1;
 	/// <summary>
 	/// src is not used; the current page's entry is always the one changed.
 	/// </summary>
-	public void changeBG(PAGE_INDEX src, int valnorix)
+	public void changeBG(PAGE_INDEX src, int idx)
 	{
-		pdata[(int)currentPage].bg_valnorix = valnorix;	
+		pdata[(int)currentPage].bg_idx = idx;	
 	}
 	
-	public void changeBG( int valnorix)
+	public void changeBG( int idx)
 	{
-		pdata[(int)currentPage].bg_valnorix = valnorix;	
+		pdata[(int)currentPage].bg_idx = idx;	
 	}
 
 	bool doPicButton(Rect rec, Texture2D tex)
@@ -1330,11 +1330,11 @@ public int selected_unit = -1;
 	
 	public void changeHeaderTexture(Texture2D _tex)
 	{
-		int tex_valnorix = pdata[(int)currentPage].hd_valnorix;
-		TitleResCtrl.inst.header[tex_valnorix] = _tex;
+		int tex_idx = pdata[(int)currentPage].hd_idx;
+		TitleResCtrl.inst.header[tex_idx] = _tex;
 	}
 	
-	Texture2D getHeader(int valnorix)
+	Texture2D getHeader(int idx)
 	{
 		Texture2D  ret = null;
 		
@@ -1344,18 +1344,18 @@ public int selected_unit = -1;
 		}
 		else
 		{
-			// valnorix indexes pdata by PAGE_INDEX, so the order of entries added in Start must match
+			// idx indexes pdata by PAGE_INDEX, so the order of entries added in Start must match
 			// the enum order.
-			int tex_valnorix = pdata[valnorix].hd_valnorix; 
-			ret = TitleResCtrl.inst.header[tex_valnorix];
+			int tex_idx = pdata[idx].hd_idx; 
+			ret = TitleResCtrl.inst.header[tex_idx];
 		}
 		return ret;
 	}
 	
-	Texture2D getBG(int valnorix)
+	Texture2D getBG(int idx)
 	{
-		int tex_valnorix = pdata[valnorix].bg_valnorix; 
-		return TitleResCtrl.inst.bg[tex_valnorix];
+		int tex_idx = pdata[idx].bg_idx; 
+		return TitleResCtrl.inst.bg[tex_idx];
 	}
 	
 	public float getWT()

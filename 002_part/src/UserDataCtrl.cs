@@ -585,7 +585,7 @@ public static class UserDataCtrl
 	public static void saveMouseUnit(int uidx)
 	{
 		MouseUnit mu = MouseInventory.inst.getMouseUnit(uidx);
-		PlayerPrefs.SetString("MOUSE_" + uidx, mu.data_valnorix + "*" + mu.level);
+		PlayerPrefs.SetString("MOUSE_" + uidx, mu.data_idx + "*" + mu.level);
 	}
 
 	public static void saveSelectedMouse(int lane)
@@ -600,7 +600,7 @@ public static class UserDataCtrl
 		{
 			string[] f = PlayerPrefs.GetString("MOUSE_" + i).Split('*');
 			MouseUnit mu = new MouseUnit();
-			mu.data_valnorix = int.Parse(f[0]);
+			mu.data_idx = int.Parse(f[0]);
 			mu.level = int.Parse(f[1]);
 			MouseInventory.inst.addMouseToList(mu);
 		}
@@ -625,7 +625,7 @@ public static class UserDataCtrl
 	public static void saveHeroUnit(int uidx)
 	{
 		HeroUnit hu = HeroInventory.inst.getHeroUnit(uidx);
-		PlayerPrefs.SetString("HERO_" + uidx, hu.data_valnorix + "*" + hu.level + "*" + hu.amount + "*" + (int)hu.cMotivation);
+		PlayerPrefs.SetString("HERO_" + uidx, hu.data_idx + "*" + hu.level + "*" + hu.amount + "*" + (int)hu.cMotivation);
 	}
 
 	/// <summary>
@@ -640,7 +640,7 @@ public static class UserDataCtrl
 		{
 			string[] f = PlayerPrefs.GetString("HERO_" + i).Split('*');
 			HeroUnit hu = new HeroUnit();
-			hu.data_valnorix = int.Parse(f[0]);
+			hu.data_idx = int.Parse(f[0]);
 			hu.level = int.Parse(f[1]);
 			hu.amount = int.Parse(f[2]);
 			hu.cMotivation = (MOTIVATION)int.Parse(f[3]);

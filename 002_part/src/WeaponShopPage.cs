@@ -17,7 +17,7 @@ public class WeaponShopPage : BodyPage
     private bool animateRed = true;
     protected  List<int> coins;
     protected ShopPageItemData[] itm_data;
-    private int selected_itm_valnorix;
+    private int selected_itm_idx;
     private float dialog_y = 0;
     private float max_dialog_y;
     private bool isHold;
@@ -175,10 +175,10 @@ public class WeaponShopPage : BodyPage
                   
                     // The balance is checked again on confirm because it may have changed since
                     // the dialog opened. If it is too low, the dialog stays in its confirm state.
-                    if (UserDataCtrl.getCheese() >= itm_data[selected_itm_valnorix].dcost)
+                    if (UserDataCtrl.getCheese() >= itm_data[selected_itm_idx].dcost)
                     {
                         csound.SeReq(9);
-                        buyItem(selected_itm_valnorix);
+                        buyItem(selected_itm_idx);
                         isBuy = true;
                     }
                     ok_btn1.isClick = false;
@@ -203,7 +203,7 @@ public class WeaponShopPage : BodyPage
                     {
                         csound.SeReq(14);
                         openBuyDialog = true;
-                        selected_itm_valnorix = num2;
+                        selected_itm_idx = num2;
                         selected_itm_tex = itm_data[num2].ico_tex;
                         if (UserDataCtrl.tutorialPhase == 8)
                         {
@@ -430,7 +430,7 @@ public class WeaponShopPage : BodyPage
         {
             GUI.DrawTexture(buy_txt_rect, buy_item_coin_txt);
             GUI.DrawTexture(fixSize(140, 440, 155, 35 ), this.req_coin_txt);
-            this.drawNumber(500,  426, 1.5F, this.itm_data[this.selected_itm_valnorix].cost, 1);
+            this.drawNumber(500,  426, 1.5F, this.itm_data[this.selected_itm_idx].cost, 1);
             GUI.DrawTexture(fixSize(140, 540, 153, 36), this.total_coin_txt);
             this.drawNumber(500, 526  , 1.5F, this.coins, 1);
             this.cancel_btn.draw();
@@ -439,24 +439,24 @@ public class WeaponShopPage : BodyPage
         GUI.EndGroup();
     }
 
-    private void drawItem(int valnorix)
+    private void drawItem(int idx)
     {
-        GUI.DrawTexture(this.itm_data[valnorix].ico_rec, this.itm_data[valnorix].ico_tex);
-        GUI.DrawTexture(this.itm_data[valnorix].dialog_bg_rec, this.weapon_dlg_bg);
-        GUI.DrawTexture(this.itm_data[valnorix].name_rec, this.itm_data[valnorix].name_tex);
-        GUI.DrawTexture(this.itm_data[valnorix].des_rec, this.itm_data[valnorix].des_tex);
+        GUI.DrawTexture(this.itm_data[idx].ico_rec, this.itm_data[idx].ico_tex);
+        GUI.DrawTexture(this.itm_data[idx].dialog_bg_rec, this.weapon_dlg_bg);
+        GUI.DrawTexture(this.itm_data[idx].name_rec, this.itm_data[idx].name_tex);
+        GUI.DrawTexture(this.itm_data[idx].des_rec, this.itm_data[idx].des_tex);
         // The red flash is applied only to the price, and white is set again right after.
-        if (valnorix == animateNumber && animateRed)
+        if (idx == animateNumber && animateRed)
         {
             GUI.color = Color.red;
         }
-        drawNumber(360, itm_data[valnorix].num_y, 0.7F, itm_data[valnorix].cost, 0);
-        if (valnorix == animateNumber && animateRed)
+        drawNumber(360, itm_data[idx].num_y, 0.7F, itm_data[idx].cost, 0);
+        if (idx == animateNumber && animateRed)
         {
             GUI.color = Color.white;
         }
         Color col = GUI.color;
-        bool b = canBuy(valnorix);
+        bool b = canBuy(idx);
         if (!b)
         {
             // Items that cannot be bought draw their button at half brightness while keeping the
@@ -464,75 +464,75 @@ public class WeaponShopPage : BodyPage
             GUI.color = new Color(0.5F, 0.5F, 0.5F, col.a);
         }
       
-        this.itm_data[valnorix].buy_btn.draw();
+        this.itm_data[idx].buy_btn.draw();
         if (!b)
         {
             GUI.color = col;
         }
-        if (itm_data[valnorix].off_tex != null)
+        if (itm_data[idx].off_tex != null)
         {
-            GUI.DrawTexture(itm_data[valnorix].off_ico_rec, itm_data[valnorix].off_tex);
+            GUI.DrawTexture(itm_data[idx].off_ico_rec, itm_data[idx].off_tex);
         }
     }
 
-    private void buyItem(int valnorix)
+    private void buyItem(int idx)
     {
         // The total price is the quantity times the unit cost. The balance is checked again before
         // anything is deducted, so the balance never goes below zero here.
-        int cost = itm_data[valnorix].buy_num * itm_data[valnorix].dcost;
+        int cost = itm_data[idx].buy_num * itm_data[idx].dcost;
         if (UserDataCtrl.getCheese() >= cost)
         {
             UserDataCtrl.addCheese(-cost);
             coins = calDigit(UserDataCtrl.getCheese());
-            addItem(valnorix, itm_data[valnorix].buy_num);
+            addItem(idx, itm_data[idx].buy_num);
         }
     }
 
-    private void addItem(int valnorix, int n)
+    private void addItem(int idx, int n)
     {
-        ItemInventory.inst.addItem((WEAPON_INDEX)valnorix, n);
+        ItemInventory.inst.addItem((WEAPON_INDEX)idx, n);
         // Weapons are capped at 99 in the inventory; once the count reaches that, buying the item
         // is disabled.
-        itm_data[valnorix].isMax = (ItemInventory.inst.getItemCount((WEAPON_INDEX)valnorix) >= 99);
+        itm_data[idx].isMax = (ItemInventory.inst.getItemCount((WEAPON_INDEX)idx) >= 99);
     }
 
-    private void changeBuyNumber(int valnorix, int n)
+    private void changeBuyNumber(int idx, int n)
     {
-        itm_data[valnorix].buy_num = n;
-        itm_data[valnorix].buy_no = calDigit(n);
+        itm_data[idx].buy_num = n;
+        itm_data[idx].buy_no = calDigit(n);
         // Numbers below 10 get an extra 0 digit appended to their digit list.
         if (n < 10)
         {
-            itm_data[valnorix].buy_no.Add(0);
+            itm_data[idx].buy_no.Add(0);
         }
-        updateCost(valnorix);
+        updateCost(idx);
     }
 
-    private void setDiscount(int valnorix, int cost)
+    private void setDiscount(int idx, int cost)
     {
-        setCost(valnorix, cost);
-        itm_data[valnorix].off_tex= item_off_ico;
+        setCost(idx, cost);
+        itm_data[idx].off_tex= item_off_ico;
     }
 
-    private void setCost(int valnorix, int cost)
+    private void setCost(int idx, int cost)
     {
-        itm_data[valnorix].dcost = cost;
-        updateCost(valnorix);
+        itm_data[idx].dcost = cost;
+        updateCost(idx);
     }
 
-    private void updateCost(int valnorix)
+    private void updateCost(int idx)
     {
-        itm_data[valnorix].cost = calDigit(itm_data[valnorix].dcost * itm_data[valnorix].buy_num);
+        itm_data[idx].cost = calDigit(itm_data[idx].dcost * itm_data[idx].buy_num);
     }
 
-    private bool canBuy(int item_valnorix)
+    private bool canBuy(int item_idx)
     {
         // During tutorial phase 8, only the first weapon can be bought.
-        if(UserDataCtrl.tutorialPhase==8&&item_valnorix!=0)
+        if(UserDataCtrl.tutorialPhase==8&&item_idx!=0)
             return false;
-        int num = itm_data[item_valnorix].buy_num * itm_data[item_valnorix].dcost;
+        int num = itm_data[item_idx].buy_num * itm_data[item_idx].dcost;
         bool b = UserDataCtrl.getCheese() >= num;
-        return b && !itm_data[item_valnorix].isMax;
+        return b && !itm_data[item_idx].isMax;
     }
 
     protected void initShop()

@@ -18,7 +18,7 @@ public class ItemResCtrl{
 	}
 
 	/// <summary>
-	/// Fixed sizes: 6 items, 9 cheeses, 7 weapons. A larger valnorix throws an IndexOutOfRangeException.
+	/// Fixed sizes: 6 items, 9 cheeses, 7 weapons. A larger idx throws an IndexOutOfRangeException.
 	/// </summary>
 	public void init(){
 		res = new ItemRes[6];
@@ -48,84 +48,84 @@ public class ItemResCtrl{
 	}
 
 	/////item
-	public Texture2D getIcon(int valnorix){
+	public Texture2D getIcon(int idx){
 		// Unlike the cat and mouse loaders, these have no dummy fallback. A missing asset stays
 		// null and Resources.Load is retried on every call.
-		if(res[valnorix].ico == null){
-			string itemname = ItemDataCtrl.inst.getItemName(valnorix);
-			res[valnorix].ico = Resources.Load("GUIs/ItemData/ItemIcon/"+itemname) as Texture2D;
+		if(res[idx].ico == null){
+			string itemname = ItemDataCtrl.inst.getItemName(idx);
+			res[idx].ico = Resources.Load("GUIs/ItemData/ItemIcon/"+itemname) as Texture2D;
 		}
-		return res[valnorix].ico;
+		return res[idx].ico;
 	}
 	
-	public Texture2D getName(int valnorix){
-		if(res[valnorix].name == null){
-			string itemname = ItemDataCtrl.inst.getItemName(valnorix);
-			res[valnorix].name = Resources.Load("GUIs/ItemData/ItemName/"+itemname) as Texture2D;
+	public Texture2D getName(int idx){
+		if(res[idx].name == null){
+			string itemname = ItemDataCtrl.inst.getItemName(idx);
+			res[idx].name = Resources.Load("GUIs/ItemData/ItemName/"+itemname) as Texture2D;
 		}
-		return res[valnorix].name;
+		return res[idx].name;
 	}
 	
-	public Texture2D getDescription(int valnorix){
-		if(res[valnorix].des == null){
-			string itemname = ItemDataCtrl.inst.getItemName(valnorix);
-			res[valnorix].des = Resources.Load("GUIs/ItemData/ItemDescription/"+itemname) as Texture2D;
+	public Texture2D getDescription(int idx){
+		if(res[idx].des == null){
+			string itemname = ItemDataCtrl.inst.getItemName(idx);
+			res[idx].des = Resources.Load("GUIs/ItemData/ItemDescription/"+itemname) as Texture2D;
 		}
-		return res[valnorix].des;
+		return res[idx].des;
 	}
 
 	/////cheese
-	public Texture2D getCheeseIcon(int valnorix){
-		if(cres[valnorix].ico == null){
-			string itemname = ItemDataCtrl.inst.getCheeseName(valnorix);
-			cres[valnorix].ico = Resources.Load("GUIs/ItemData/CheeseIcon/"+itemname) as Texture2D;
+	public Texture2D getCheeseIcon(int idx){
+		if(cres[idx].ico == null){
+			string itemname = ItemDataCtrl.inst.getCheeseName(idx);
+			cres[idx].ico = Resources.Load("GUIs/ItemData/CheeseIcon/"+itemname) as Texture2D;
 		}
-		return cres[valnorix].ico;
+		return cres[idx].ico;
 	}
 	
-	public Texture2D getCheeseName(int valnorix){
-		if(cres[valnorix].name == null){
-			string itemname = ItemDataCtrl.inst.getCheeseName(valnorix);
-			cres[valnorix].name = Resources.Load("GUIs/ItemData/CheeseName/"+itemname) as Texture2D;
+	public Texture2D getCheeseName(int idx){
+		if(cres[idx].name == null){
+			string itemname = ItemDataCtrl.inst.getCheeseName(idx);
+			cres[idx].name = Resources.Load("GUIs/ItemData/CheeseName/"+itemname) as Texture2D;
 		}
-		return cres[valnorix].name;
+		return cres[idx].name;
 	}
 	
-	public Texture2D getCheeseDescription(int valnorix){
-		if(cres[valnorix].des == null){
-			string itemname = ItemDataCtrl.inst.getCheeseName(valnorix);
+	public Texture2D getCheeseDescription(int idx){
+		if(cres[idx].des == null){
+			string itemname = ItemDataCtrl.inst.getCheeseName(idx);
 			// Android loads a separate description texture whose name carries the suffix "gp".
 			// Both variants must exist in Resources for their platform.
 			if(Application.platform == RuntimePlatform.Android)
                 itemname += "gp";
-			cres[valnorix].des = Resources.Load("GUIs/ItemData/CheeseDescription/"+itemname) as Texture2D;
+			cres[idx].des = Resources.Load("GUIs/ItemData/CheeseDescription/"+itemname) as Texture2D;
 		}
-		return cres[valnorix].des;
+		return cres[idx].des;
 	}
 
 	/////wepon
-	public Texture2D getWeaponName(int valnorix){
-		if(wres[valnorix].name == null){
-			string itemname = ItemDataCtrl.inst.getWeaponName(valnorix);
-			wres[valnorix].name = Resources.Load("GUIs/ItemData/WeaponName/"+itemname) as Texture2D;
+	public Texture2D getWeaponName(int idx){
+		if(wres[idx].name == null){
+			string itemname = ItemDataCtrl.inst.getWeaponName(idx);
+			wres[idx].name = Resources.Load("GUIs/ItemData/WeaponName/"+itemname) as Texture2D;
 		}
-		return wres[valnorix].name;
+		return wres[idx].name;
 	}
 	
-	public Texture2D getWeaponDescription(int valnorix){
-		if(wres[valnorix].des == null){
-			string itemname = ItemDataCtrl.inst.getWeaponName(valnorix);
-			wres[valnorix].des = Resources.Load("GUIs/ItemData/WeaponDescription/"+itemname) as Texture2D;
+	public Texture2D getWeaponDescription(int idx){
+		if(wres[idx].des == null){
+			string itemname = ItemDataCtrl.inst.getWeaponName(idx);
+			wres[idx].des = Resources.Load("GUIs/ItemData/WeaponDescription/"+itemname) as Texture2D;
 		}
-		return wres[valnorix].des;
+		return wres[idx].des;
 	}
 
-	public Texture2D getWeaponIcon(int valnorix){
-		if(wres[valnorix].ico==null){
-			string itemname = ItemDataCtrl.inst.getWeaponName(valnorix);
-			wres[valnorix].ico = Resources.Load("GUIs/ItemData/WeaponIcon/"+itemname) as Texture2D;
+	public Texture2D getWeaponIcon(int idx){
+		if(wres[idx].ico==null){
+			string itemname = ItemDataCtrl.inst.getWeaponName(idx);
+			wres[idx].ico = Resources.Load("GUIs/ItemData/WeaponIcon/"+itemname) as Texture2D;
 		}
-		return wres[valnorix].ico;
+		return wres[idx].ico;
 	}
 
 

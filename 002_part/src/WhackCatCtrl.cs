@@ -223,8 +223,8 @@ public class WhackCatCtrl : SpriteManagerBehaviour {
                         int c = Random.Range(0, 4);
 
                         if (c == 0) {
-                            int skillValnorix = hm.getSpecialSkillIndex();
-                            SkillManager.inst.setSkillAuto((SKILL)skillValnorix, hm);
+                            int skillIdx = hm.getSpecialSkillIndex();
+                            SkillManager.inst.setSkillAuto((SKILL)skillIdx, hm);
                         }
                         else {
                             SkillManager.inst.setSkillAuto(SKILL.NORMAL_ATTACK, hm);
