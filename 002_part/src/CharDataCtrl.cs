@@ -111,7 +111,7 @@ public class CharDataCtrl
 			matb.energy 		= int.Parse(parts[10]);
 			matb.spturn 		= int.Parse(parts[11]);
 			matb.cost			= (parts.Length>12) ? int.Parse(parts[12]): 0;
-			clist.Add((CharATB)matb);
+			clist.Add(matb);
 		}
 		return clist;
 	}

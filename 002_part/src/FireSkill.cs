@@ -37,13 +37,13 @@ public class FireSkill : SkillBase {
 				attacker.animate(7,0f);
 				// The power ring is shown only for a mouse and is destroyed in state 1 under the same
 				// check.
-				power_ring = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/PowerRingP")) as GameObject;
+				power_ring = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/PowerRingP"));
 				Attacher ring_attacher = power_ring.GetComponentInChildren<Attacher>();
 				power_ring.transform.position = attacker.gobj.transform.position;
 				ring_attacher.Alpha = 1.0f;
 				ring_attacher.color = attacker.getElement();
 			}
-			fireball = (GameObject)GameObject.Instantiate(Resources.Load("fx/fireballplane")) as GameObject;
+			fireball = (GameObject)GameObject.Instantiate(Resources.Load("fx/fireballplane"));
 			fireball.transform.position = attacker.gobj.transform.position;
 			fireball.transform.rotation = attacker.gobj.transform.rotation;
 			fireball.transform.Translate(0.5f,1,0.5f);
@@ -110,7 +110,7 @@ public class FireSkill : SkillBase {
 			}
 			break;
 		case 5:
-			explode = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/onhit_particle/explode")) as GameObject;
+			explode = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/onhit_particle/explode"));
 			explode.transform.position = target.gobj.transform.position+Vector3.up*2;
 			explode.transform.rotation = target.gobj.transform.rotation;
 			sk_state = 6;

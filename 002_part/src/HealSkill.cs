@@ -30,7 +30,7 @@ public class HealSkill : SkillBase {
 		case -1:
 			if(attacker.getCharType() == CHAR_TYPE.MOUSE)
 			{
-				power_ring = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/PowerRingP")) as GameObject;
+				power_ring = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/PowerRingP"));
 				Attacher ring_attacher = power_ring.GetComponentInChildren<Attacher>();
 				power_ring.transform.position = attacker.gobj.transform.position;
 				ring_attacher.Alpha = 1.0f;
@@ -55,7 +55,7 @@ public class HealSkill : SkillBase {
 			{
 				attacker.updateHp();
 				target.updateHp();
-				heal_obj = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/power/Heal")) as GameObject;
+				heal_obj = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/power/Heal"));
 				heal_obj.transform.position = target.gobj.transform.position;
 				sk_state = 2;
 				sk_timer = 0;

@@ -156,15 +156,15 @@ public class HeroMouse : CharBase {
 					}
 					if(ctc>0){
 						CharBase tg=ctarget[0];
-						skills[(int)current_active_skill].SetTargetNum(ctc);
+						skills[current_active_skill].SetTargetNum(ctc);
 						for(int i=1;i<ctc;i++){
-							skills[(int)current_active_skill].AddTarget(ctarget[i]);
+							skills[current_active_skill].AddTarget(ctarget[i]);
 						}
-						skills[(int)current_active_skill].attack_anim_idx=(current_active_skill==0)?ANIM_ID_ATTACK:ANIM_ID_SPECIAL;
-						skills[(int)current_active_skill].initTarget(this,tg);
+						skills[current_active_skill].attack_anim_idx=(current_active_skill==0)?ANIM_ID_ATTACK:ANIM_ID_SPECIAL;
+						skills[current_active_skill].initTarget(this,tg);
 						attackLane|=(1 << (tg.GetLane()&31));
 						if(battleMode==BATTLE_MODE.ATTACK){
-							skills[(int)current_active_skill].attackHt=attack_height;
+							skills[current_active_skill].attackHt=attack_height;
 						}
 					}else{
 						state=MOUSE_STATE.STANDING;
@@ -179,7 +179,7 @@ public class HeroMouse : CharBase {
 			}
 			break;
 		case (MOUSE_STATE.ATTACK):
-			if(skills[(int)current_active_skill].skillActive()){
+			if(skills[current_active_skill].skillActive()){
 				//攻撃武器マルチターゲット対応
 				attackRemain--;
 				if(attackRemain==0){

@@ -579,7 +579,7 @@ public class JewelControl : SpriteManagerBehaviour {
 					
 				case JEWEL_STATE.JEWEL_STATE_ANIMATE:
 
-					Vector2 moveaway = (Vector2)jp.moveto[jp.movetoi] - jp.pos;
+					Vector2 moveaway = jp.moveto[jp.movetoi] - jp.pos;
 					float magaway = moveaway.magnitude;
 					
 					// The jewel speeds up on the way to waypoint 0 until it reaches speed. The
@@ -667,7 +667,7 @@ public class JewelControl : SpriteManagerBehaviour {
 					jp.animT -= Time.deltaTime;
 					if (jp.animT <= 0) {
 
-						UnityEngine.Object.Instantiate((Object)GamePrefabController.Load("Prefabs/special/puzzle/rockhit0"), get3DPos(jp.sprite), Quaternion.identity	);
+						UnityEngine.Object.Instantiate(GamePrefabController.Load("Prefabs/special/puzzle/rockhit0"), get3DPos(jp.sprite), Quaternion.identity	);
 
 						ThrowAwayJewel (ref jp);
 						csound.SeReq(28);

@@ -303,9 +303,9 @@ public class MousePowerUpPage : MouseFlickPage {
 		atkn = calDigit(data.mdata.getAttackTime(data.mu.level));
 		sp_pow = calDigit((int)(data.mu.getSpecialPower() * 10.0f));
 		def = calDigit((int)(data.mdata.getDef(data.mu.level)));
-		turns = calDigit((int)(data.mdata.getTurns(data.mu.level)));
-		agi = calDigit((int)(data.mdata.getAgility(data.mu.level)));
-		cri = calDigit((int)(data.mdata.getCriticalRate(data.mu.level)));
+		turns = calDigit(data.mdata.getTurns(data.mu.level));
+		agi = calDigit(data.mdata.getAgility(data.mu.level));
+		cri = calDigit(data.mdata.getCriticalRate(data.mu.level));
 		class_num = calDigit(data.mu.getClassNumber());
 		max_class_num = calDigit(2);
 		// Glyph 14 is added after the turn digits, so the list holds more than digits.
@@ -328,7 +328,7 @@ public class MousePowerUpPage : MouseFlickPage {
 			next_atkn = calDigit(data.mdata.getAttackTime(data.mu.level + 1));
 			next_sp_pow = calDigit((int)(data.mdata.getSpecialPower(data.mu.level + 1) * 10.0f));
 			next_def = calDigit((int)(data.mdata.getDef(data.mu.level + 1)));
-			next_turns = calDigit((int)(data.mdata.getTurns(data.mu.level + 1)));
+			next_turns = calDigit(data.mdata.getTurns(data.mu.level + 1));
 			next_turns.Add(14);
 			req_exp = calDigit(lv1exp);
 			isEnoughExp = UserDataCtrl.getExp() >= lv1exp;
@@ -344,7 +344,7 @@ public class MousePowerUpPage : MouseFlickPage {
 				map_col = map_obj.collider;
 				map_col.enabled = false;
 			}
-			Renderer[] rs = (Renderer[])map_obj.GetComponentsInChildren<Renderer>();
+			Renderer[] rs = map_obj.GetComponentsInChildren<Renderer>();
 			rdr.Clear();
 			foreach(Renderer r in rs) {
 				// Only renderers that were visible are hidden and recorded, so the restore brings

@@ -72,9 +72,9 @@ public class MouseStatPage : BodyPage {
 		atk = calDigit((int)(mdata.getAttackPower(mu.level) * 10.0f));
 		atk_time = calDigit(mdata.getAttackTime(mu.level));
 		def = calDigit((int)(mdata.getDef(mu.level)));
-		turns = calDigit((int)(mdata.getTurns(mu.level)));
-		agi = calDigit((int)(mdata.getAgility(mu.level)));
-		cri = calDigit((int)(mdata.getCriticalRate(mu.level)));
+		turns = calDigit(mdata.getTurns(mu.level));
+		agi = calDigit(mdata.getAgility(mu.level));
+		cri = calDigit(mdata.getCriticalRate(mu.level));
 		sp_pow = calDigit((int)(mdata.getSpecialPower(mu.level) * 10.0f));
 		sp_turn = calDigit(mu.getSpecialTurn());
 		sp_time = calDigit(mdata.getSpecialTime(mu.level));
@@ -197,7 +197,7 @@ public class MouseStatPage : BodyPage {
 			mouse_obj.transform.position = default_pos + Camera.main.transform.right * (old_x / 60);
 
 			shader = Resources.Load("shaders/UnlitAlphaCulloffOv") as Shader;
-			Renderer[] rends = (Renderer[])mouse_obj.GetComponentsInChildren<Renderer>();
+			Renderer[] rends = mouse_obj.GetComponentsInChildren<Renderer>();
 			foreach(Renderer r in rends) {
 				// The shadow renderer keeps its own shader; every other material gets the unlit
 				// alpha shader.
@@ -227,7 +227,7 @@ public class MouseStatPage : BodyPage {
 	void disableMap() {
 		GameObject map_obj = GameObject.Find("map");
 		if(map_obj != null) {
-			Renderer[] rs = (Renderer[])map_obj.GetComponentsInChildren<Renderer>();
+			Renderer[] rs = map_obj.GetComponentsInChildren<Renderer>();
 			rdr.Clear();
 			foreach(Renderer r in rs) {
 				if(r.enabled) {

@@ -179,7 +179,7 @@ public class PuzzleGUICtrl : SpriteManagerBehaviour {
 					// f runs 0 to 0.5 as modt falls from 1 to 0.75, shrinking scale from 1 to 0.5.
 					float f = (1 - modt)*2;
 					scale = 1 - f;
-					float r = f*(float)Mathf.PI/2;
+					float r = f*Mathf.PI/2;
 					float dx = Mathf.Sin(r) * xd;
 					float dy = my - Mathf.Cos(r) * my;
 					p.x += dx;
@@ -189,7 +189,7 @@ public class PuzzleGUICtrl : SpriteManagerBehaviour {
 					{
 					float f = 0.5f;
 					scale = 1 - f;
-					float r = f*(float)Mathf.PI/2;
+					float r = f*Mathf.PI/2;
 					float dx = Mathf.Sin(r) * xd;
 					float dy = my - Mathf.Cos(r) * my;
 					p.x += dx;

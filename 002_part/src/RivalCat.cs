@@ -107,7 +107,7 @@ public class RivalCat : CharBase
 
 		anims[ANIM_ID_DEAD].speed = 2.0f;
 
-		(anims[ANIM_ID_DAMAGE] as AnimationState).speed = 1.5f;
+		anims[ANIM_ID_DAMAGE].speed = 1.5f;
 
 		lane = _lane;
 		moveToPos = gobj.transform.position;
@@ -445,7 +445,7 @@ public class RivalCat : CharBase
 			}
 			// The DEAD clip is ClampForever, so its time passes its length instead of looping.
 			// That is the signal to remove the cat.
-			if( (anims[ANIM_ID_DEAD] as AnimationState).time >= (anims[ANIM_ID_DEAD] as AnimationState).length ) {
+			if( anims[ANIM_ID_DEAD].time >= anims[ANIM_ID_DEAD].length ) {
 				state = RIVAL_STATE.DEAD;
 				GameCtrl.inst.rivalctl.KillRival(gobj);
 			}
@@ -469,7 +469,7 @@ public class RivalCat : CharBase
 			} else {
 			}
 
-			if ((anims[ANIM_ID_DAMAGE] as AnimationState).time >= (anims[ANIM_ID_DAMAGE] as AnimationState).length) {
+			if (anims[ANIM_ID_DAMAGE].time >= anims[ANIM_ID_DAMAGE].length) {
 				gobj.animation.CrossFade(anim_name[idle_anim], 0.2f);
 				ctr2++;
 			} else if (!gobj.animation.IsPlaying (anim_name[ANIM_ID_DAMAGE])) {

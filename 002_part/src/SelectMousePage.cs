@@ -139,7 +139,7 @@ public class SelectMousePage:BodyPage
 				totalEnergy += MouseInventory.inst.getEnergy(i);
 				totalAgility += MouseInventory.inst.getAgility(i);
 				
-				udata[i].unit_element = (MouseInventory.inst.getSelectedMouseData(i) as MouseData).element;
+				udata[i].unit_element = MouseInventory.inst.getSelectedMouseData(i).element;
 
 				udata[i].isLevelMax = unit.isLevelMax();
 			}
@@ -163,14 +163,14 @@ public class SelectMousePage:BodyPage
 			
 			if(i < total_unit){
 				unit = MouseInventory.inst.getMouseUnit(i);		
-				all_udata[i].unit_element = (MouseInventory.inst.getMouseData(i) as MouseData).element;
+				all_udata[i].unit_element = MouseInventory.inst.getMouseData(i).element;
 				all_udata[i].lv = calDigit(unit.level + 1);
 				all_udata[i].isLevelMax = unit.isLevelMax();
 				
 			}else{
 				// Cells past the owned units are placeholders that take the element of unit 0 and
 				// level 1.
-				all_udata[i].unit_element = (MouseInventory.inst.getMouseData(0) as MouseData).element;
+				all_udata[i].unit_element = MouseInventory.inst.getMouseData(0).element;
 				all_udata[i].lv = calDigit(1);
 			}
 		}
@@ -530,7 +530,7 @@ public class SelectMousePage:BodyPage
 
 		// The level number sits near the bottom of the cell, on the first or second row depending
 		// on idx.
-		float c = (float)((idx < 5) ? 108 : 278);
+		float c = (idx < 5) ? 108 : 278;
 		c += select_start_y;
 
 		if (all_udata[idx].isLevelMax){
@@ -556,7 +556,7 @@ public class SelectMousePage:BodyPage
         int mouse_count = (total_unit > MAX_SLOT)?MAX_SLOT : total_unit;
 		for (int i = 0; i < mouse_count ; i++) {
             unit = MouseInventory.inst.getSelectedMouse(i);
-            udata[i].unit_element = (MouseInventory.inst.getSelectedMouseData(i) as MouseData).element;
+            udata[i].unit_element = MouseInventory.inst.getSelectedMouseData(i).element;
 			udata[i].lv = calDigit(unit.level + 1);
 			udata[i].isLevelMax = unit.isLevelMax();
 			
@@ -585,7 +585,7 @@ public class SelectMousePage:BodyPage
 		for (int i = 0; i < sorted_unit.Count; i++) {
 			int idx = sorted_unit[i];
 			MouseUnit unit = MouseInventory.inst.getMouseUnit(idx);
-			all_udata[i].unit_element = (MouseInventory.inst.getMouseData(idx) as MouseData).element;
+			all_udata[i].unit_element = MouseInventory.inst.getMouseData(idx).element;
 			all_udata[i].lv = calDigit(unit.level + 1);
 			
 			all_udata[i].isLevelMax = unit.isLevelMax();

@@ -114,7 +114,7 @@ public class ServerControl : MonoBehaviour
 				// healing
 				if( eminremain > 10 )
 				{
-					NativeAPI.SetNotify(DateTime.Now.AddMinutes((double)eminremain), CalendarUnit_X.Nothing ,LangSupport.lang_strings[18], "Play",1,null,true,1);
+					NativeAPI.SetNotify(DateTime.Now.AddMinutes(eminremain), CalendarUnit_X.Nothing ,LangSupport.lang_strings[18], "Play",1,null,true,1);
 				}
 				
 				// comeback

@@ -59,8 +59,8 @@ public class SpriteAnimate : SpriteManagerBehaviour{
 
 		// Integer division drops any partial blocks, e.g. a 512x512 sheet with 64 blocks gives
 		// 8x8.
-		numRows = (int)texH / animBlockSize;
-		numCols = (int)texW / animBlockSize;
+		numRows = texH / animBlockSize;
+		numCols = texW / animBlockSize;
 
 	}
 

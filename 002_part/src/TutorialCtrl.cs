@@ -526,7 +526,7 @@ public class TutorialCtrl : SpriteManagerBehaviour {
 
 				// Gives the first hero's special attack a zero turn counter and enables it, so the
 				// combo step can be triggered right away.
-				HeroMouse h = GameCtrl.inst.heroctl.GetHeroByIndex( 0 ) as HeroMouse;
+				HeroMouse h = GameCtrl.inst.heroctl.GetHeroByIndex( 0 );
 				h.spturn = 0;
 				h.SpecialAttackEnable();
 

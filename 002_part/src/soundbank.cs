@@ -13,7 +13,7 @@ public class soundbank : MonoBehaviour {
 	public AudioClip[]	aclips;
 	public AudioClip[]	bgm;
 	public AudioSource[]	audiosrc;
-	int SECOUNT = ((int)(94));
+	int SECOUNT = 94;
 
 	public int nLoopSrc = 1;
 
