@@ -273,15 +273,14 @@ public class RivalCtl
 	public void SetVictory()
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= rIVAL_ATTACK_DIST)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST)
 				{
 					rivalCat.Victory();
 					GameCtrl.inst.beffect.HideCatGauge(rivalCat);
@@ -293,15 +292,14 @@ public class RivalCtl
 	public void StartAttack()
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= rIVAL_ATTACK_DIST)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST)
 				{
 					rivalCat.StartAttack();
 				}
@@ -330,7 +328,6 @@ public class RivalCtl
 	/// </summary>
 	public bool IsGameOver()
 	{
-		bool result;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
@@ -343,8 +340,7 @@ public class RivalCtl
 				}
 			}
 		}
-		result = false;
-		return result;
+		return false;
 	}
 
 	public void updateHp()
@@ -370,9 +366,9 @@ public class RivalCtl
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - myz;
+				float dz = rivalCat.gobj.transform.position.z - myz;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= within)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= within)
 				{
 					return false;
 				}
@@ -388,9 +384,9 @@ public class RivalCtl
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - myz;
+				float dz = rivalCat.gobj.transform.position.z - myz;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= within)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= within)
 				{
 					rivalCat.DoStand();
 				}
@@ -404,22 +400,21 @@ public class RivalCtl
 	public int GetNumAttackers()
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num2 = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num2 > 0f && num2 <= rIVAL_ATTACK_DIST && rivalCat.attackWaitTurn <= 1)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST && rivalCat.attackWaitTurn <= 1)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 	/// <summary>
 	/// Stricter than HasLiveRival: also excludes DYING cats and cats not ready. Returns null when
@@ -427,24 +422,24 @@ public class RivalCtl
 	/// </summary>
 	public RivalCat GetRandomTarget(float myz, float within)
 	{
-		RivalCat[] array = new RivalCat[this.rivals[0].Count];
-		int num = 0;
+		RivalCat[] candidates = new RivalCat[this.rivals[0].Count];
+		int count = 0;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num2 = rivalCat.gobj.transform.position.z - myz;
+				float dz = rivalCat.gobj.transform.position.z - myz;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (rivalCat.IsReady() && state != RIVAL_STATE.DYING && state != RIVAL_STATE.DEAD && num2 > 0f && num2 <= within)
+				if (rivalCat.IsReady() && state != RIVAL_STATE.DYING && state != RIVAL_STATE.DEAD && dz > 0f && dz <= within)
 				{
-					array[num++] = rivalCat;
+					candidates[count++] = rivalCat;
 				}
 			}
 		}
-		if (num > 0)
+		if (count > 0)
 		{
-			return array[UnityEngine.Random.Range(0, num)];
+			return candidates[UnityEngine.Random.Range(0, count)];
 		}
 		return null;
 	}
@@ -457,8 +452,8 @@ public class RivalCtl
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - myz;
-				if (rivalCat.IsReady() && num > 0f && num <= within)
+				float dz = rivalCat.gobj.transform.position.z - myz;
+				if (rivalCat.IsReady() && dz > 0f && dz <= within)
 				{
 					list.Add(rivalCat);
 				}
@@ -476,9 +471,9 @@ public class RivalCtl
 				RivalCat rivalCat = this.rivals[0][i];
 				if (rivalCat != null)
 				{
-					float num = rivalCat.gobj.transform.position.z - myz;
+					float dz = rivalCat.gobj.transform.position.z - myz;
 					RIVAL_STATE state = rivalCat.GetState();
-					if (state != RIVAL_STATE.DEAD && num > 0f && num <= within)
+					if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= within)
 					{
 						return true;
 					}
@@ -491,15 +486,14 @@ public class RivalCtl
 	public void AddTurns(int t)
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= rIVAL_ATTACK_DIST)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST)
 				{
 					rivalCat.AddTurns(t);
 				}
@@ -510,15 +504,14 @@ public class RivalCtl
 	public void ResetAttackTurn()
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= rIVAL_ATTACK_DIST)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST)
 				{
 					rivalCat.ResetAttackTurn();
 				}
@@ -529,15 +522,14 @@ public class RivalCtl
 	public void ResetPuzzleTurn()
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= rIVAL_ATTACK_DIST)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST)
 				{
 					rivalCat.ResetTurn();
 				}
@@ -551,15 +543,14 @@ public class RivalCtl
 	public void OnPuzzleTurn()
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= rIVAL_ATTACK_DIST)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST)
 				{
 					rivalCat.OnTurn();
 				}
@@ -575,28 +566,28 @@ public class RivalCtl
 	public RivalCat GetCloseRivalSkipByAgil(int skip, float myz, float within)
 	{
 		List<RivalCat> list = new List<RivalCat>();
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num2 = rivalCat.gobj.transform.position.z - myz;
+				float dz = rivalCat.gobj.transform.position.z - myz;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (rivalCat.IsReady() && state != RIVAL_STATE.DYING && state != RIVAL_STATE.DEAD && num2 > 0f && num2 <= within)
+				if (rivalCat.IsReady() && state != RIVAL_STATE.DYING && state != RIVAL_STATE.DEAD && dz > 0f && dz <= within)
 				{
 					list.Add(rivalCat);
-					num++;
+					count++;
 				}
 			}
 		}
-		if (num > 0)
+		if (count > 0)
 		{
 			list.Sort((RivalCat r1, RivalCat r2) => 
 			{
 				return (r1.getAgility() != r2.getAgility()) ? ((r1.getAgility() <= r2.getAgility()) ? 1 : -1) : 0;
 			});
-			if (skip < num)
+			if (skip < count)
 			{
 				return list[skip];
 			}
@@ -614,9 +605,9 @@ public class RivalCtl
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num2 = rivalCat.gobj.transform.position.z - myz;
+				float dz = rivalCat.gobj.transform.position.z - myz;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (rivalCat.IsReady() && state != RIVAL_STATE.DYING && state != RIVAL_STATE.DEAD && num2 > 0f && num2 <= within)
+				if (rivalCat.IsReady() && state != RIVAL_STATE.DYING && state != RIVAL_STATE.DEAD && dz > 0f && dz <= within)
 				{
 					if (skip == 0)
 					{
@@ -645,14 +636,14 @@ public class RivalCtl
 				{
 					if (rivalCat.GetState() != RIVAL_STATE.DEAD)
 					{
-						float num = rivalCat.gobj.transform.position.z;
+						float z = rivalCat.gobj.transform.position.z;
 						if (rivalCat.badstatus == 2)
 						{
-							num += 4f;
+							z += 4f;
 						}
-						if (num > 0f && num < result)
+						if (z > 0f && z < result)
 						{
-							result = num;
+							result = z;
 						}
 					}
 				}
@@ -675,8 +666,8 @@ public class RivalCtl
 				{
 					if (rivalCat.GetLane() == lane)
 					{
-						float num2 = z - rivalCat.gobj.transform.position.z;
-						if (num2 > 0f && num2 <= 3f)
+						float dz = z - rivalCat.gobj.transform.position.z;
+						if (dz > 0f && dz <= 3f)
 						{
 							return true;
 						}
@@ -701,8 +692,8 @@ public class RivalCtl
 				{
 					if (rivalCat.GetLane() == lane)
 					{
-						float num2 = Mathf.Abs(rivalCat.gobj.transform.position.z);
-						if (num2 <= z)
+						float absZ = Mathf.Abs(rivalCat.gobj.transform.position.z);
+						if (absZ <= z)
 						{
 							return true;
 						}
@@ -716,15 +707,14 @@ public class RivalCtl
 	public void KillRow()
 	{
 		float z = GameCtrl.inst.heroctl.heroZ();
-		float rIVAL_ATTACK_DIST = GameCtrl.RIVAL_ATTACK_DIST;
 		for (int i = 0; i < this.rivals[0].Count; i++)
 		{
 			RivalCat rivalCat = this.rivals[0][i];
 			if (rivalCat != null)
 			{
-				float num = rivalCat.gobj.transform.position.z - z;
+				float dz = rivalCat.gobj.transform.position.z - z;
 				RIVAL_STATE state = rivalCat.GetState();
-				if (state != RIVAL_STATE.DEAD && num > 0f && num <= rIVAL_ATTACK_DIST)
+				if (state != RIVAL_STATE.DEAD && dz > 0f && dz <= GameCtrl.RIVAL_ATTACK_DIST)
 				{
 					rivalCat.AddDamageDebug();
 				}
@@ -763,8 +753,8 @@ public class RivalCtl
 			{
 				if (r == rivalCat.gobj)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(GamePrefabController.Load("Prefabs/diechar")) as GameObject;
-					gameObject.transform.position = rivalCat.gobj.transform.position;
+					GameObject dieEffect = UnityEngine.Object.Instantiate(GamePrefabController.Load("Prefabs/diechar")) as GameObject;
+					dieEffect.transform.position = rivalCat.gobj.transform.position;
 					rivalCat.Clean();
 					if (rivalCat == GameCtrl.inst.attackCatTarget)
 					{
@@ -807,8 +797,8 @@ public class RivalCtl
 	{
 		for (int i = 0; i < this.rival_trash.Count; i++)
 		{
-			Vector3 vector = this.rival_trash[i].gobj.transform.position - eyepos;
-			if (Vector3.Dot(vector, eyedir) < 0f)
+			Vector3 fromEye = this.rival_trash[i].gobj.transform.position - eyepos;
+			if (Vector3.Dot(fromEye, eyedir) < 0f)
 			{
 				UnityEngine.Object.Destroy(this.rival_trash[i].gobj);
 				this.rival_trash.RemoveAt(i);
@@ -877,16 +867,16 @@ public class RivalCtl
 		}
 		else
 		{
-			bool flag = false;
+			bool found = false;
 			foreach (CAT_DATA current in this.cidx_list)
 			{
 				if (current == cdata)
 				{
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!found)
 			{
 				this.cidx_list.Add(cdata);
 			}
