@@ -47,11 +47,11 @@ public class WeaponShopPage : BodyPage
     private void Start()
     {
        
-        int num = ItemDataCtrl.inst.weaponCount();
-        itm_data = new ShopPageItemData[num];
+        int weapon_count = ItemDataCtrl.inst.weaponCount();
+        itm_data = new ShopPageItemData[weapon_count];
         // One GUI group holds the header and one more is added per weapon, so the group count is
         // the weapon count plus one.
-        MAX_GROUP = num + 1;
+        MAX_GROUP = weapon_count + 1;
         init();
 
         scrollview_bg = Resources.Load("GUIs/title/backgrounds/scrollview_bg")as Texture2D;
@@ -96,22 +96,22 @@ public class WeaponShopPage : BodyPage
     {
         if(isLoading)return;
        
-        float num = Time.deltaTime;
-        if (num <= 0)
+        float dt = Time.deltaTime;
+        if (dt <= 0)
         {
             // A zero or negative frame time is replaced with about one 60 fps frame, so the
             // countdowns and button animations still advance.
-            num = 0.016F;
+            dt = 0.016F;
         }
         if (openCheeseDialog > 0)
         {
-            openCheeseDialog -= num;
+            openCheeseDialog -= dt;
             if (openCheeseDialog <= 0)
             {
                 openCheeseDialog = 0;
                 CommonDialog commonDialog= CommonDialog.CreateDialog(547,518);
-                Texture2D texture2D =  Resources.Load("GUIs/title/buttons/ok_btn") as Texture2D;
-                commonDialog.Set1Button(texture2D, "GoToCheeseShop");
+                Texture2D ok_tex =  Resources.Load("GUIs/title/buttons/ok_btn") as Texture2D;
+                commonDialog.Set1Button(ok_tex, "GoToCheeseShop");
                 commonDialog.deleg = gameObject;
                 commonDialog.SetMessage(Resources.Load("GUIs/title/txt/go_to_cheese_shop") as Texture2D,false);
             }
@@ -123,8 +123,8 @@ public class WeaponShopPage : BodyPage
         // means no item is flashing.
         if (animateNumber != (-1))
         {
-            ani_num_timer += num;
-            swap_color_timer += num;
+            ani_num_timer += dt;
+            swap_color_timer += dt;
             if (swap_color_timer >= SWAP_COLOR_TIME)
             {
                 animateRed = !animateRed;
@@ -142,7 +142,7 @@ public class WeaponShopPage : BodyPage
         {
             if (isBuy)
             {
-                ok_btn2.process(num);
+                ok_btn2.process(dt);
                 if (ok_btn2.isClick)
                 {
                     isBuy = false;
@@ -156,8 +156,8 @@ public class WeaponShopPage : BodyPage
             }
             else
             {
-                cancel_btn.process(num);
-                ok_btn1.process(num);
+                cancel_btn.process(dt);
+                ok_btn1.process(dt);
                 if (cancel_btn.isClick)
                 {
                     // In tutorial phase 8 the purchase cannot be cancelled, so the dialog stays
@@ -191,20 +191,20 @@ public class WeaponShopPage : BodyPage
                 }
             }
         }
-        int num2 = 0;
-        while (num2 < itm_data.Length)
+        int idx = 0;
+        while (idx < itm_data.Length)
         {
-            itm_data[num2].buy_btn.process(num);
-            if (itm_data[num2].buy_btn.isClick)
+            itm_data[idx].buy_btn.process(dt);
+            if (itm_data[idx].buy_btn.isClick)
             {
                 if (openBuyDialog == false && !pageClose)
                 {
-                    if (canBuy(num2))
+                    if (canBuy(idx))
                     {
                         csound.SeReq(14);
                         openBuyDialog = true;
-                        selected_itm_idx = num2;
-                        selected_itm_tex = itm_data[num2].ico_tex;
+                        selected_itm_idx = idx;
+                        selected_itm_tex = itm_data[idx].ico_tex;
                         if (UserDataCtrl.tutorialPhase == 8)
                         {
                             TutorialCtrl.OnWorkDone(1);
@@ -213,10 +213,10 @@ public class WeaponShopPage : BodyPage
                     else
                     {
                         csound.SeReq(17);
-                        animateNumber = num2;
+                        animateNumber = idx;
                         // During tutorial phase 8, and for items already at the 99 cap, a failed
                         // buy only flashes the price instead of offering the currency shop.
-                        if (UserDataCtrl.tutorialPhase != 8 &&  !itm_data[num2].isMax)
+                        if (UserDataCtrl.tutorialPhase != 8 &&  !itm_data[idx].isMax)
                         {
                             // The currency-shop dialog opens after a one-second delay, counted
                             // down in Update. pageClose blocks further item clicks and list
@@ -226,12 +226,12 @@ public class WeaponShopPage : BodyPage
                         }
                     }
                 }
-                itm_data[num2].buy_btn.isClick = false;
+                itm_data[idx].buy_btn.isClick = false;
                 // Only one item click is handled per frame, and touch and mouse input are skipped
                 // for that frame.
                 return;
             }
-            num2++;
+            idx++;
         }
         if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
         {
@@ -241,8 +241,7 @@ public class WeaponShopPage : BodyPage
                 for (int i = 0; i < touchCount; i++)
                 {
                     Touch touch = Input.GetTouch(i);
-                    Vector2 position = touch.position;
-                    doTouchSelect(position, touch.phase);
+                    doTouchSelect(touch.position, touch.phase);
                 }
             }
         }
@@ -251,14 +250,12 @@ public class WeaponShopPage : BodyPage
             bool mouseButtonDown = Input.GetMouseButtonDown(0);
             if (Input.GetMouseButtonUp(0))
             {
-                Vector2 touch2 = Input.mousePosition;
-                doTouchSelect(touch2, TouchPhase.Ended);
+                doTouchSelect(Input.mousePosition, TouchPhase.Ended);
                 return;
             }
             if (Input.GetMouseButton(0))
             {
-                Vector2 touch3 = Input.mousePosition;
-                doTouchSelect(touch3, mouseButtonDown ? TouchPhase.Began : TouchPhase.Moved);
+                doTouchSelect(Input.mousePosition, mouseButtonDown ? TouchPhase.Began : TouchPhase.Moved);
                 return;
             }
         }
@@ -270,16 +267,16 @@ public class WeaponShopPage : BodyPage
         if (touch.y < 122 / sdp)return;
         if (!openBuyDialog && !pageClose)
         {
-            int num = 0;
-            while (num < itm_data.Length)
+            int idx = 0;
+            while (idx < itm_data.Length)
             {
                 // The buttons are laid out in unscrolled list coordinates, so the current list and
                 // scroll offsets are added to the touch before hit testing.
-                if (itm_data[num].buy_btn.doTouchSelect(touch+ new Vector2(0, dialog_rect.y + dialog_y), phase))
+                if (itm_data[idx].buy_btn.doTouchSelect(touch+ new Vector2(0, dialog_rect.y + dialog_y), phase))
                 {
                     return;
                 }
-                num++;
+                idx++;
             }
         }
         else
@@ -456,8 +453,8 @@ public class WeaponShopPage : BodyPage
             GUI.color = Color.white;
         }
         Color col = GUI.color;
-        bool b = canBuy(idx);
-        if (!b)
+        bool can_buy = canBuy(idx);
+        if (!can_buy)
         {
             // Items that cannot be bought draw their button at half brightness while keeping the
             // page's alpha.
@@ -465,7 +462,7 @@ public class WeaponShopPage : BodyPage
         }
       
         this.itm_data[idx].buy_btn.draw();
-        if (!b)
+        if (!can_buy)
         {
             GUI.color = col;
         }
@@ -530,14 +527,13 @@ public class WeaponShopPage : BodyPage
         // During tutorial phase 8, only the first weapon can be bought.
         if(UserDataCtrl.tutorialPhase==8&&item_idx!=0)
             return false;
-        int num = itm_data[item_idx].buy_num * itm_data[item_idx].dcost;
-        bool b = UserDataCtrl.getCheese() >= num;
-        return b && !itm_data[item_idx].isMax;
+        int cost = itm_data[item_idx].buy_num * itm_data[item_idx].dcost;
+        return UserDataCtrl.getCheese() >= cost && !itm_data[item_idx].isMax;
     }
 
     protected void initShop()
     {
-        float num = 0;
+        float row_y = 0;
         for (int i = 0; i < itm_data.Length; i++)
         {
             itm_data[i] = new ShopPageItemData();
@@ -546,27 +542,27 @@ public class WeaponShopPage : BodyPage
             this.itm_data[i].des_tex = ItemResCtrl.inst.getWeaponDescription(i);
             // Each item row is 152 units tall; its icon, texts and buttons are offset from the
             // row's top.
-            num = (float)( 152 * i);
-            this.itm_data[i].ico_rec = this.fixSize(5F, num + 18, this.itm_data[i].ico_tex.width, this.itm_data[i].ico_tex.height);
-            this.itm_data[i].off_ico_rec = this.fixSize(0F, num - 5, 74, 62);
-            this.itm_data[i].dialog_bg_rec = this.fixSize(120F, num, 490, 141);
-            this.itm_data[i].name_rec = this.fixSize(150F, num + 10, this.itm_data[i].name_tex.width, this.itm_data[i].name_tex.height);
-            this.itm_data[i].des_rec = this.fixSize(150F, num +38 , this.itm_data[i].des_tex.width, this.itm_data[i].des_tex.height);
-            this.itm_data[i].add_number_btn_rec = this.fixSize(320F + 100, num + 26, 44, 66);
-            this.itm_data[i].buy_btn_rec = this.fixSize(465, num + 28, 105, 62);
-            this.itm_data[i].num_y = num + 88;
+            row_y = (float)( 152 * i);
+            this.itm_data[i].ico_rec = this.fixSize(5F, row_y + 18, this.itm_data[i].ico_tex.width, this.itm_data[i].ico_tex.height);
+            this.itm_data[i].off_ico_rec = this.fixSize(0F, row_y - 5, 74, 62);
+            this.itm_data[i].dialog_bg_rec = this.fixSize(120F, row_y, 490, 141);
+            this.itm_data[i].name_rec = this.fixSize(150F, row_y + 10, this.itm_data[i].name_tex.width, this.itm_data[i].name_tex.height);
+            this.itm_data[i].des_rec = this.fixSize(150F, row_y +38 , this.itm_data[i].des_tex.width, this.itm_data[i].des_tex.height);
+            this.itm_data[i].add_number_btn_rec = this.fixSize(320F + 100, row_y + 26, 44, 66);
+            this.itm_data[i].buy_btn_rec = this.fixSize(465, row_y + 28, 105, 62);
+            this.itm_data[i].num_y = row_y + 88;
             this.itm_data[i].buy_no = calDigit(itm_data[i].buy_num);
             this.itm_data[i].buy_no.Add(0);
             setCost(i, ItemDataCtrl.inst.getWeaponCost(i));
             itm_data[i].buy_btn = new AniButton();
-            itm_data[i].buy_btn.init(this.open_item_btn_tex,new Rect(480, num + 40, 105, 62), sdp);
+            itm_data[i].buy_btn.init(this.open_item_btn_tex,new Rect(480, row_y + 40, 105, 62), sdp);
             itm_data[i].isMax = (ItemInventory.inst.getItemCount((WEAPON_INDEX)i) >= 99);
         }
       
       
         // The last row's top plus its 142-unit height gives the full height of the scrolling
         // content.
-        max_y = num + 142;
+        max_y = row_y + 142;
         this.dialog_rect = this.fixSize(10F, 200 , 610, ht - 320);
 
         this.itm_dialog_rect = this.fixSize(0F, 0, 620, this.max_y);
