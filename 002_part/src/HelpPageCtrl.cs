@@ -87,15 +87,13 @@ public class HelpPage : BodyPage
 		// topic count.
 		this.help_list = new HelpItemData[this.help_txt.Count];
 		this.max_y = this.ht - 200f - (float)(this.help_txt.Count * 84);
-		float y = 40f;
-		float num = 20f;
-		UnityEngine.Rect pos_rect = new UnityEngine.Rect((this.wt - 478f) * 0.5f, num, 478f, 84f);
-		UnityEngine.Rect rect = new UnityEngine.Rect();
+		UnityEngine.Rect pos_rect = new UnityEngine.Rect((this.wt - 478f) * 0.5f, 20f, 478f, 84f);
+		UnityEngine.Rect title_rect = new UnityEngine.Rect();
 		for (int i = 0; i < this.help_txt.Count; i++) {
 			this.help_list[i] = new HelpItemData();
 			this.help_list[i].open_btn = new AniButton();
 			// Rows are 124 units apart, e.g. row 3 starts at 20 + 124 * 3 = 392.
-			pos_rect.y = num + (y + 84f) * (float)i;
+			pos_rect.y = 20f + (40f + 84f) * (float)i;
 			this.help_list[i].open_btn.init(this.help_btn_tex, pos_rect, this.sdp);
 			// Title images are looked up by topic index, and h0 is used when one is missing.
 			this.help_list[i].title = (UnityEngine.Resources.Load("GUIs/HelpData/title/h" + i) as UnityEngine.Texture2D);
@@ -103,11 +101,11 @@ public class HelpPage : BodyPage
 				this.help_list[i].title = (UnityEngine.Resources.Load("GUIs/HelpData/title/h0") as UnityEngine.Texture2D);
 			}
 			// The title is centred on the 478 by 84 button.
-			rect.x = pos_rect.x + (478 - this.help_list[i].title.width) * 0.5f;
-			rect.y = pos_rect.y + (84 - this.help_list[i].title.height) * 0.5f;
-			rect.width = (float)this.help_list[i].title.width;
-			rect.height = (float)this.help_list[i].title.height;
-			this.help_list[i].open_btn.inputPic(this.help_list[i].title, rect);
+			title_rect.x = pos_rect.x + (478 - this.help_list[i].title.width) * 0.5f;
+			title_rect.y = pos_rect.y + (84 - this.help_list[i].title.height) * 0.5f;
+			title_rect.width = (float)this.help_list[i].title.width;
+			title_rect.height = (float)this.help_list[i].title.height;
+			this.help_list[i].open_btn.inputPic(this.help_list[i].title, title_rect);
 			// The title sits so its bottom edge lands at y = 190 on the open page.
 			this.help_list[i].title_on_dialog_rect = this.fixSize((this.wt - (float)this.help_list[i].title.width) * 0.5f, (float)(190 - this.help_list[i].title.height), (float)this.help_list[i].title.width, (float)this.help_list[i].title.height);
 		}
@@ -119,8 +117,8 @@ public class HelpPage : BodyPage
 		this.scrollview_btn_scale = this.dialog_rect.height / this.itm_dialog_rect.height;
 		this.scrollview_btn_rect = this.fixSize(620f, 200f, 20f, 89f);
 		this.max_dialog_y = this.dialog_rect.height - this.itm_dialog_rect.height;
-		float num2 = this.label_size / (float)UnityEngine.Screen.height;
-		this.detail_rect = this.fixSize((this.wt - 500f) * 0.5f, 210f, 500f * num2, 650f * num2);
+		float label_scale = this.label_size / (float)UnityEngine.Screen.height;
+		this.detail_rect = this.fixSize((this.wt - 500f) * 0.5f, 210f, 500f * label_scale, 650f * label_scale);
 		this.help_bg_rect = this.fixSize((this.wt - 621f) * 0.5f, 100f, 621f, 738f);
 		this.help_bar_rect = this.fixSize((this.wt - 610f) * 0.5f, 150f, 610f, 47f);
 		this.isLoading = false;
@@ -150,18 +148,15 @@ public class HelpPage : BodyPage
 			if (touchCount > 0) {
 				for (int j = 0; j < touchCount; j++) {
 					UnityEngine.Touch touch = UnityEngine.Input.GetTouch(j);
-					UnityEngine.Vector2 position = touch.position;
-					this.doTouchSelect(position, touch.phase);
+					this.doTouchSelect(touch.position, touch.phase);
 				}
 			}
 		} else {
 			bool mouseButtonDown = UnityEngine.Input.GetMouseButtonDown(0);
 			if (UnityEngine.Input.GetMouseButtonUp(0)) {
-				UnityEngine.Vector2 mousePosition = UnityEngine.Input.mousePosition;
-				this.doTouchSelect(mousePosition, UnityEngine.TouchPhase.Ended);
+				this.doTouchSelect(UnityEngine.Input.mousePosition, UnityEngine.TouchPhase.Ended);
 			} else if (UnityEngine.Input.GetMouseButton(0)) {
-				UnityEngine.Vector2 mousePosition2 = UnityEngine.Input.mousePosition;
-				this.doTouchSelect(mousePosition2, (!mouseButtonDown) ? UnityEngine.TouchPhase.Moved : UnityEngine.TouchPhase.Began);
+				this.doTouchSelect(UnityEngine.Input.mousePosition, (!mouseButtonDown) ? UnityEngine.TouchPhase.Moved : UnityEngine.TouchPhase.Began);
 			}
 		}
 	}
@@ -271,14 +266,14 @@ public class HelpPage : BodyPage
 			textdrawn = false;
 		}
 		UnityEngine.GUI.BeginGroup(this.dialog_rect);
-		UnityEngine.Rect screenRect = new UnityEngine.Rect(this.itm_dialog_rect.x, this.itm_dialog_rect.y + this.dialog_y, this.itm_dialog_rect.width, this.itm_dialog_rect.height);
-		UnityEngine.GUI.BeginGroup(screenRect);
-		UnityEngine.Rect position;
+		UnityEngine.Rect itm_rect = new UnityEngine.Rect(this.itm_dialog_rect.x, this.itm_dialog_rect.y + this.dialog_y, this.itm_dialog_rect.width, this.itm_dialog_rect.height);
+		UnityEngine.GUI.BeginGroup(itm_rect);
+		UnityEngine.Rect row_rect;
 		for (int i = 0; i < this.help_txt.Count; i++) {
-			int num = (i + 1 < MAX_GROUP) ? (i + 1) : (MAX_GROUP - 1);
-			position = this.grp_rect[num];
-			position.height -= this.dialog_y;
-			UnityEngine.GUI.BeginGroup(position);
+			int grp_idx = (i + 1 < MAX_GROUP) ? (i + 1) : (MAX_GROUP - 1);
+			row_rect = this.grp_rect[grp_idx];
+			row_rect.height -= this.dialog_y;
+			UnityEngine.GUI.BeginGroup(row_rect);
 			this.help_list[i].open_btn.draw();
 			UnityEngine.GUI.EndGroup();
 		}
@@ -287,9 +282,9 @@ public class HelpPage : BodyPage
 		if (this.itm_dialog_rect.height > this.dialog_rect.height) {
 			UnityEngine.GUI.BeginGroup(this.grp_rect[4]);
 			UnityEngine.GUI.DrawTexture(this.scrollview_bg_rect, this.scrollview_bg);
-			UnityEngine.Rect position2 = this.scrollview_btn_rect;
-			position2.y = this.scrollview_bg_rect.y + (this.scrollview_bg_rect.height - this.scrollview_btn_rect.height) * (this.dialog_y / this.max_dialog_y);
-			UnityEngine.GUI.DrawTexture(position2, this.scrollview_btn);
+			UnityEngine.Rect thumb_rect = this.scrollview_btn_rect;
+			thumb_rect.y = this.scrollview_bg_rect.y + (this.scrollview_bg_rect.height - this.scrollview_btn_rect.height) * (this.dialog_y / this.max_dialog_y);
+			UnityEngine.GUI.DrawTexture(thumb_rect, this.scrollview_btn);
 			UnityEngine.GUI.EndGroup();
 		}
 	}
