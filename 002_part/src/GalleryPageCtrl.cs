@@ -64,33 +64,31 @@ public class GalleryPage : BodyPage
 		this.scrollview_bg = (UnityEngine.Resources.Load("GUIs/title/backgrounds/scrollview_bg") as UnityEngine.Texture2D);
 		this.scrollview_btn = (UnityEngine.Resources.Load("GUIs/title/buttons/scrollview_btn") as UnityEngine.Texture2D);
 		this.story_list = new System.Collections.Generic.List<GalleryItemData>();
-		System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
-		// The button image index list[j] keeps the story's original slot, so the images stay
+		System.Collections.Generic.List<int> story_slots = new System.Collections.Generic.List<int>();
+		// The button image index story_slots[j] keeps the story's original slot, so the images stay
 		// matched when some stories are locked.
 		for (int i = 0; i < 10; i++) {
 			if (UserDataCtrl.getStory(this.story_name[i])) {
 				GalleryItemData item = new GalleryItemData();
 				item.story_name = this.story_name[i];
 				this.story_list.Add(item);
-				list.Add(i);
+				story_slots.Add(i);
 			}
 		}
 		this.max_y = this.ht - 200f - (float)(this.story_list.Count * 85);
-		float y = 80f;
-		float num = 20f;
-		UnityEngine.Rect pos_rect = new UnityEngine.Rect((this.wt - 565f) * 0.5f, num, 565f, 170f);
+		UnityEngine.Rect pos_rect = new UnityEngine.Rect((this.wt - 565f) * 0.5f, 20f, 565f, 170f);
 		for (int j = 0; j < this.story_list.Count; j++) {
-			GalleryItemData item2 = this.story_list[j];
-			item2.open_btn = new AniButton();
+			GalleryItemData item = this.story_list[j];
+			item.open_btn = new AniButton();
 			// Rows are 165 units apart, e.g. row 2 starts at 20 + 165 * 2 = 350.
-			pos_rect.y = num + (y + 85f) * (float)j;
+			pos_rect.y = 20f + (80f + 85f) * (float)j;
 			UnityEngine.Texture2D tex;
-			tex = (UnityEngine.Resources.Load("GUIs/GalleryData/title/h" + list[j]) as UnityEngine.Texture2D);
+			tex = (UnityEngine.Resources.Load("GUIs/GalleryData/title/h" + story_slots[j]) as UnityEngine.Texture2D);
 			if (tex == null) {
 				tex = (UnityEngine.Resources.Load("GUIs/GalleryData/title/h0") as UnityEngine.Texture2D);
 			}
-			item2.open_btn.init(tex, pos_rect, this.sdp);
-			this.story_list[j] = item2;
+			item.open_btn.init(tex, pos_rect, this.sdp);
+			this.story_list[j] = item;
 		}
 		// The content height ends just below the last row; it is computed after the loop because
 		// it depends on the final pos_rect.
@@ -105,8 +103,8 @@ public class GalleryPage : BodyPage
 		// Zero or positive when everything fits. The scrolling code below only runs when the
 		// content is taller, which keeps this divisor negative.
 		this.max_dialog_y = this.dialog_rect.height - this.itm_dialog_rect.height;
-		float num2 = this.label_size / (float)UnityEngine.Screen.height;
-		this.detail_rect = this.fixSize((this.wt - 500f) * 0.5f, 210f, 500f * num2, 650f * num2);
+		float label_scale = this.label_size / (float)UnityEngine.Screen.height;
+		this.detail_rect = this.fixSize((this.wt - 500f) * 0.5f, 210f, 500f * label_scale, 650f * label_scale);
 		this.isLoading = false;
 	}
 	
@@ -140,20 +138,17 @@ public class GalleryPage : BodyPage
 			if (touchCount > 0) {
 				for (int j = 0; j < touchCount; j++) {
 					UnityEngine.Touch touch = UnityEngine.Input.GetTouch(j);
-					UnityEngine.Vector2 position = touch.position;
-					this.doTouchSelect(position, touch.phase);
+					this.doTouchSelect(touch.position, touch.phase);
 				}
 			}
 		} else {
 			bool mouseButtonDown = UnityEngine.Input.GetMouseButtonDown(0);
 			if (UnityEngine.Input.GetMouseButtonUp(0)) {
-				UnityEngine.Vector2 mousePosition = UnityEngine.Input.mousePosition;
-				this.doTouchSelect(mousePosition, UnityEngine.TouchPhase.Ended);
+				this.doTouchSelect(UnityEngine.Input.mousePosition, UnityEngine.TouchPhase.Ended);
 			} else if (UnityEngine.Input.GetMouseButton(0)) {
-				UnityEngine.Vector2 mousePosition2 = UnityEngine.Input.mousePosition;
 				// The mouse is mapped onto touch phases so that desktop builds share the touch
 				// logic.
-				this.doTouchSelect(mousePosition2, (!mouseButtonDown) ? UnityEngine.TouchPhase.Moved : UnityEngine.TouchPhase.Began);
+				this.doTouchSelect(UnityEngine.Input.mousePosition, (!mouseButtonDown) ? UnityEngine.TouchPhase.Moved : UnityEngine.TouchPhase.Began);
 			}
 		}
 	}
@@ -232,17 +227,17 @@ public class GalleryPage : BodyPage
 		}
 		UnityEngine.GUI.color = new UnityEngine.Color(1f, 1f, 1f, alpha);
 		UnityEngine.GUI.BeginGroup(this.dialog_rect);
-		UnityEngine.Rect screenRect = new UnityEngine.Rect(this.itm_dialog_rect.x, this.itm_dialog_rect.y + this.dialog_y, this.itm_dialog_rect.width, this.itm_dialog_rect.height);
-		UnityEngine.GUI.BeginGroup(screenRect);
-		UnityEngine.Rect position;
+		UnityEngine.Rect itm_rect = new UnityEngine.Rect(this.itm_dialog_rect.x, this.itm_dialog_rect.y + this.dialog_y, this.itm_dialog_rect.width, this.itm_dialog_rect.height);
+		UnityEngine.GUI.BeginGroup(itm_rect);
+		UnityEngine.Rect row_rect;
 		for (int i = 0; i < this.story_list.Count; i++) {
 			// Each button uses the group rect of the next index, capped at MAX_GROUP - 1.
-			int num = (i + 1 < MAX_GROUP) ? (i + 1) : (MAX_GROUP - 1);
-			position = this.grp_rect[num];
+			int grp_idx = (i + 1 < MAX_GROUP) ? (i + 1) : (MAX_GROUP - 1);
+			row_rect = this.grp_rect[grp_idx];
 			// The clip group is extended by the scroll offset so that rows scrolled up into view
 			// are not cut off.
-			position.height -= this.dialog_y;
-			UnityEngine.GUI.BeginGroup(position);
+			row_rect.height -= this.dialog_y;
+			UnityEngine.GUI.BeginGroup(row_rect);
 			this.story_list[i].open_btn.draw();
 			UnityEngine.GUI.EndGroup();
 		}
@@ -251,9 +246,9 @@ public class GalleryPage : BodyPage
 		if (this.itm_dialog_rect.height > this.dialog_rect.height) {
 			UnityEngine.GUI.BeginGroup(this.grp_rect[4]);
 			UnityEngine.GUI.DrawTexture(this.scrollview_bg_rect, this.scrollview_bg);
-			UnityEngine.Rect position2 = this.scrollview_btn_rect;
-			position2.y = this.scrollview_bg_rect.y + (this.scrollview_bg_rect.height - this.scrollview_btn_rect.height) * (this.dialog_y / this.max_dialog_y);
-			UnityEngine.GUI.DrawTexture(position2, this.scrollview_btn);
+			UnityEngine.Rect thumb_rect = this.scrollview_btn_rect;
+			thumb_rect.y = this.scrollview_bg_rect.y + (this.scrollview_bg_rect.height - this.scrollview_btn_rect.height) * (this.dialog_y / this.max_dialog_y);
+			UnityEngine.GUI.DrawTexture(thumb_rect, this.scrollview_btn);
 			UnityEngine.GUI.EndGroup();
 		}
 	}
