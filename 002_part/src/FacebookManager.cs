@@ -249,13 +249,13 @@ public class FacebookManager : MonoBehaviour
             else
             {
 				//각국가 스테이지 3개
-				int num = icon.GetAREA * 3 + icon.GetSUBAREA;
+				int sub_slot = icon.GetAREA * 3 + icon.GetSUBAREA;
 				
 				// The sub-area slot is country*3+area; a slot past SubStopPoint leaves the icon
 				// where it was.
-				if( num < SubStopPoint.Length )
+				if( sub_slot < SubStopPoint.Length )
 				{
-                icon.GetFrame().transform.position = SubStopPoint[num] + 
+                icon.GetFrame().transform.position = SubStopPoint[sub_slot] + 
                                                                 new Vector3( 1.3f, 0f, 0f ) * icon.Shift_no_SubArea - MapScrollOffset;
 				icon.GetFrame().transform.localScale = Vec3Scale(0.7f);
 
@@ -291,16 +291,16 @@ public class FacebookManager : MonoBehaviour
     }
     
 	//받아온 국가의 번호를 다시 찾는부분?
-	public int C_Location(int num)
+	public int C_Location(int stage_ix)
     {
-        return num / 36;
+        return stage_ix / 36;
     }
-    public int S_Location(int num)
+    public int S_Location(int stage_ix)
     {
-        return ( num / 12 ) % 3;
+        return ( stage_ix / 12 ) % 3;
     }
-    public int St_Location(int num)
+    public int St_Location(int stage_ix)
     {
-        return num % 12;
+        return stage_ix % 12;
     }
 }
