@@ -33,9 +33,9 @@ public abstract class FacebookPage
 	{
 	}
 	
-	public virtual void Init(int num, int target, UnityEngine.Texture2D photo)
+	public virtual void Init(int lastclearstageIdx, int target, UnityEngine.Texture2D photo)
 	{
-		this.lastclearStage_num = num;
+		this.lastclearStage_num = lastclearstageIdx;
 		// Location runs before the Point table is built because the country-specific overrides
 		// below depend on Country_num.
 		this.Location(this.lastclearStage_num);
@@ -89,11 +89,11 @@ public abstract class FacebookPage
 	/// The flat stage index packs 3 areas of 12 stages per country, e.g. 50 gives country 1, area
 	/// 1, stage 2.
 	/// </summary>
-	public void Location(int num)
+	public void Location(int stage_ix)
 	{
-		this.Country_num = num / 36;
-		this.Area_num = num / 12 % 3;
-		this.Stage_num = num % 12;
+		this.Country_num = stage_ix / 36;
+		this.Area_num = stage_ix / 12 % 3;
+		this.Stage_num = stage_ix % 12;
 	}
 	
 	public int GetLookArea()
