@@ -86,10 +86,10 @@ public class FacebookStagePage : FacebookPage
 	/// Returns true when there is nothing to animate or the walk has arrived, and false while the
 	/// marker is still moving.
 	/// </summary>
-	public bool Moveto(int num)
+	public bool Moveto(int target_stage)
 	{
-		if (num == this.Stage_num) {
-			if (num == 0 || num == this.GetStageCount() - 1) {
+		if (target_stage == this.Stage_num) {
+			if (target_stage == 0 || target_stage == this.GetStageCount() - 1) {
 				return true;
 			}
 		}
@@ -101,13 +101,13 @@ public class FacebookStagePage : FacebookPage
 		if (this.Area_num != UserDataCtrl.current_subarea_no) {
 			return true;
 		}
-		if (num <= this.Stage_num) {
+		if (target_stage <= this.Stage_num) {
 			return true;
 		}
 		// Motion advances only while that same area is on screen, so scrolling away pauses the
 		// walk.
-		if (this.GetLookArea() == this.Country_num && this.GetLookSubArea() == this.Area_num && num <= this.GetStageCount() - 1) {
-			this.Destination_Pos = this.Point[num];
+		if (this.GetLookArea() == this.Country_num && this.GetLookSubArea() == this.Area_num && target_stage <= this.GetStageCount() - 1) {
+			this.Destination_Pos = this.Point[target_stage];
 			if (this.Destination_Pos != this.Start_Pos) {
 				this.addTime += UnityEngine.Time.deltaTime;
 				this.ani_time -= UnityEngine.Time.deltaTime;
