@@ -119,13 +119,13 @@ public class FacebookAreaPage : MonoBehaviour
         return Player_Photo;
     }
     
-    public void Location(int num)
+    public void Location(int stage_ix)
     {
         // A stage index packs country, area and stage: 36 stages per country, 3 areas of 12, e.g.
         // 50 gives country 1, area 1, stage 2.
-        Country_num = num / 36;
-		Area_num = ( num / 12 ) % 3;
-        Stage_num = num % 12;
+        Country_num = stage_ix / 36;
+		Area_num = ( stage_ix / 12 ) % 3;
+        Stage_num = stage_ix % 12;
     }
     
     public int Shift_no_Area
