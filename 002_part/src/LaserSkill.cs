@@ -9,11 +9,11 @@ public class LaserSkill : ShootSkill
 	public override void initFireball()
 	{
 		// The first beam goes to the main target; extra targets get their own copies below.
-		GameObject gameObject = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
+		GameObject beam = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
 		// Thin along x and scaled 0.3 on y and z, so the beam's cross-section is set here, not in
 		// the prefab.
-		gameObject.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
-		fireball = gameObject.GetComponent<HeroAttack>();
+		beam.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
+		fireball = beam.GetComponent<HeroAttack>();
 		fireball.transform.parent = attacker.gobj.transform;
 		// Launch height comes from getStartHt so subclasses can raise the beam without copying
 		// this method.
@@ -23,7 +23,7 @@ public class LaserSkill : ShootSkill
 		fireball.attacker = attacker;
 		// LookAt runs after parenting and positioning, so the aim is taken from the final spawn
 		// point.
-		gameObject.transform.LookAt(target.gobj.transform.position);
+		beam.transform.LookAt(target.gobj.transform.position);
 		if (numTargets <= 1)
 		{
 			return;
@@ -32,15 +32,15 @@ public class LaserSkill : ShootSkill
 		// otherFireball.
 		for (int i = 0; i < numTargets - 1; i++)
 		{
-			GameObject gameObject2 = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
-			gameObject2.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
-			otherFireball[i] = gameObject2.GetComponent<HeroAttack>();
+			GameObject extraBeam = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
+			extraBeam.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
+			otherFireball[i] = extraBeam.GetComponent<HeroAttack>();
 			otherFireball[i].transform.parent = attacker.gobj.transform;
 			otherFireball[i].transform.localPosition = new Vector3(0f, getStartHt(), 0.02999979f);
 			otherFireball[i].tgt_v = GetTargetTransform(otherTargets[i]).position;
 			otherFireball[i].target = otherTargets[i];
 			otherFireball[i].attacker = attacker;
-			gameObject2.transform.LookAt(otherTargets[i].gobj.transform.position);
+			extraBeam.transform.LookAt(otherTargets[i].gobj.transform.position);
 		}
 	}
 
