@@ -8,9 +8,9 @@ public class AlienLaserSkill : ShootSkill
 	public override void initFireball()
 	{
 		// The main beam aims at the primary target; any extras are added in the loop below.
-		GameObject gameObject = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
-		gameObject.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
-		fireball = gameObject.GetComponent<HeroAttack>();
+		GameObject beam = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
+		beam.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
+		fireball = beam.GetComponent<HeroAttack>();
 		fireball.transform.parent = attacker.gobj.transform;
 		// Height is written in directly here, not read from a getStartHt hook.
 		fireball.transform.localPosition = new Vector3(0f, 1.755882f, 0.02999979f);
@@ -18,7 +18,7 @@ public class AlienLaserSkill : ShootSkill
 		fireball.target = target;
 		fireball.attacker = attacker;
 		// Aiming runs after positioning, so the beam points from its real spawn point.
-		gameObject.transform.LookAt(target.gobj.transform.position);
+		beam.transform.LookAt(target.gobj.transform.position);
 		if (numTargets <= 1)
 		{
 			return;
@@ -27,15 +27,15 @@ public class AlienLaserSkill : ShootSkill
 		// otherFireball.
 		for (int i = 0; i < numTargets - 1; i++)
 		{
-			GameObject gameObject2 = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
-			gameObject2.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
-			otherFireball[i] = gameObject2.GetComponent<HeroAttack>();
+			GameObject extraBeam = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
+			extraBeam.transform.localScale = new Vector3(0.03f, 0.3f, 0.3f);
+			otherFireball[i] = extraBeam.GetComponent<HeroAttack>();
 			otherFireball[i].transform.parent = attacker.gobj.transform;
 			otherFireball[i].transform.localPosition = new Vector3(0f, 1.755882f, 0.02999979f);
 			otherFireball[i].tgt_v = GetTargetTransform(otherTargets[i]).position;
 			otherFireball[i].target = otherTargets[i];
 			otherFireball[i].attacker = attacker;
-			gameObject2.transform.LookAt(otherTargets[i].gobj.transform.position);
+			extraBeam.transform.LookAt(otherTargets[i].gobj.transform.position);
 		}
 	}
 
