@@ -26,8 +26,8 @@ public class FireLineSkill : SongwaveSkill
 	/// </summary>
 	public virtual void initFireball()
 	{
-		GameObject gameObject = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
-		fireball = gameObject.GetComponent<HeroAttack>();
+		GameObject wave = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
+		fireball = wave.GetComponent<HeroAttack>();
 		fireball.transform.parent = attacker.gobj.transform;
 		fireball.transform.localPosition = new Vector3(0f, 1.755882f, 0.02999979f);
 		// Turned 90 degrees about x so the flame runs flat instead of upright.
@@ -45,8 +45,8 @@ public class FireLineSkill : SongwaveSkill
 		// otherTargets.
 		for (int i = 0; i < numTargets - 1; i++)
 		{
-			GameObject gameObject2 = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
-			otherFireball[i] = gameObject2.GetComponent<HeroAttack>();
+			GameObject extraWave = Object.Instantiate(GamePrefabController.Load(getPrefabname())) as GameObject;
+			otherFireball[i] = extraWave.GetComponent<HeroAttack>();
 			otherFireball[i].transform.parent = attacker.gobj.transform;
 			otherFireball[i].transform.localPosition = new Vector3(0f, 1.755882f, 0.02999979f);
 			otherFireball[i].transform.localEulerAngles = new Vector3(90f, 0f, 0f);
