@@ -59,15 +59,15 @@ public abstract class SkillBase
 	public virtual Transform GetTargetTransform(CharBase target)
 	{
 		// Find checks only direct children; target and its gobj must not be null.
-		Transform transform = target.gobj.transform.Find("Bip001");
-		if (transform != null)
+		Transform bone = target.gobj.transform.Find("Bip001");
+		if (bone != null)
 		{
-			return transform;
+			return bone;
 		}
-		transform = target.gobj.transform.Find("Dummy001");
-		if (transform != null)
+		bone = target.gobj.transform.Find("Dummy001");
+		if (bone != null)
 		{
-			return transform;
+			return bone;
 		}
 		return target.gobj.transform;
 	}
