@@ -222,8 +222,8 @@ public class ShootSkill : SkillBase
 			}
 			attacker.gobj.transform.position += speed * Time.deltaTime;
 			{
-				int num = (attacker.getCharType() == CHAR_TYPE.CAT)? 1: 1;
-				attacker.animate(num, 0.0f);
+				int moveAnimIdx = (attacker.getCharType() == CHAR_TYPE.CAT)? 1: 1;
+				attacker.animate(moveAnimIdx, 0.0f);
 			}
 			attacker.updateHp();
 			if( sk_timer >= MOVE_TIME)
