@@ -257,11 +257,11 @@ public class csound
 		}
 	}
 	
-	public static void AllPause(bool flag)
+	public static void AllPause(bool pause)
 	{
 	}
 	
-	public static void CoverClosed(bool flag)
+	public static void CoverClosed(bool closed)
 	{
 	}
 
