@@ -15,8 +15,8 @@ public class CheeseTicketData : ItemData
 		// Integer Range excludes the max, so 10..300; times 10 gives 100..3000.
 		int rndnum = Random.Range(MIN_CHEESE, MAX_CHEESE);
 
-		int num = rndnum * MIN_CHEESE;
-		UserDataCtrl.addCheese (num);
+		int cheese = rndnum * MIN_CHEESE;
+		UserDataCtrl.addCheese (cheese);
 		return true;
 	}
 }
