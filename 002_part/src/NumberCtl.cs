@@ -249,11 +249,11 @@ public class NumberCtl : SpriteManagerBehaviour {
 	
 		
 	
-	void SetScoreNumber(Sprite sprite, int place, int i, int nx) {
+	void SetScoreNumber(Sprite sprite, int place, int digit, int row) {
 		// NUMBER0_RIVTN7 (30) is the glyph width in the texture; each row is 50 pixels tall, and
 		// row 0 starts at y 50.
 		sprite.RePositionUVs(
-			spriteManager.PixelCoordToUVCoord(i * NUMBER0_RIVTN7 , nx * 50 + 50),
+			spriteManager.PixelCoordToUVCoord(digit * NUMBER0_RIVTN7 , row * 50 + 50),
 			spriteManager.PixelSpaceToUVSpace(NUMBER0_RIVTN7, 50)
 		);
 		spriteManager.UpdateUV(sprite);
