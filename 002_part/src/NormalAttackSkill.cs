@@ -195,8 +195,8 @@ public class NormalAttackSkill : SkillBase {
 			
 			speed.y += GRAVITY * Time.deltaTime;
 			attacker.gobj.transform.position += speed * Time.deltaTime;
-			int di = attacker.getCharType()==CHAR_TYPE.MOUSE ? 1 : 1 ;
-			attacker.animate( di );
+			int dashAnimIdx = attacker.getCharType()==CHAR_TYPE.MOUSE ? 1 : 1 ;
+			attacker.animate( dashAnimIdx );
 			attacker.updateHp();
 			// Clamps the arc so the attacker never sinks below attackHt.
 			if( attacker.gobj.transform.position.y < attackHt ) {
