@@ -153,8 +153,8 @@ public class TripleSlashSkill : NormalAttackSkill
 				{
 					// Both branches pick animation 1, so the character type does not change the
 					// result.
-					int num = (attacker.getCharType() == CHAR_TYPE.CAT)? 1: 1;
-					attacker.animate( num, 0.0f);
+					int dashAnimIdx = (attacker.getCharType() == CHAR_TYPE.CAT)? 1: 1;
+					attacker.animate( dashAnimIdx, 0.0f);
 				}
 				attacker.updateHp();
 				// Keeps the falling attacker from sinking below attackHt.
