@@ -682,12 +682,12 @@ public int selected_unit = -1;
 		case PAGE_STATE.IDLE:
 				int	i;
 				if	(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
-					int num = Input.touchCount;
-					if	(num > 0) {
+					int touchCount = Input.touchCount;
+					if	(touchCount > 0) {
 						Touch	t;	
 						Vector2	p;
 						
-						for	(i = 0; i < num; i++){
+						for	(i = 0; i < touchCount; i++){
 						
 							t	= Input.GetTouch(i); 
 							p	= t.position; 
@@ -1401,17 +1401,17 @@ public int selected_unit = -1;
 		// countdown timer
 		
 		int timerRemain		= 480 - UserDataCtrl.energy_timer_second;
-		int sec1			= timerRemain / 60;
-		int sec2			= timerRemain % 60;
+		int minutes		= timerRemain / 60;
+		int seconds		= timerRemain % 60;
 		
-		if( sec2 >= 10 )
+		if( seconds >= 10 )
 		{
-			txt	= sec1.ToString() + ":" + sec2.ToString();
+			txt	= minutes.ToString() + ":" + seconds.ToString();
 		}
 		else
 		{			
 			
-			txt	= sec1.ToString() + ":0" + sec2.ToString();
+			txt	= minutes.ToString() + ":0" + seconds.ToString();
 		}
 		// The timer is shown only while energy is below the maximum; it is computed every frame
 		// regardless.
