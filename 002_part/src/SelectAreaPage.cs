@@ -606,15 +606,15 @@ public class SelectAreaPage : BodyPage
 		{
 			GUI.DrawTexture(scrollview_bg_rect, scrollview_bg);
 
-			// Example: content 900 high and a visible area of 600 gives i = 300. At scrollY = -150
-			// the thumb sits halfway down the track.
+			// Example: content 900 high and a visible area of 600 gives scrollRange = 300. At
+			// scrollY = -150 the thumb sits halfway down the track.
 			float showAreaH = scrollR.height * sdp;
 			// No thumb is drawn when everything fits, which also avoids dividing by zero.
 			if (maxScrollY > showAreaH)
 			{
-				float i = maxScrollY - showAreaH;
+				float scrollRange = maxScrollY - showAreaH;
 				Rect scrollButtonR = scrollview_button_rect;
-				scrollButtonR.y = scrollview_bg_rect.y - ((scrollview_bg_rect.height - scrollview_button_rect.height) * (scrollY / i));
+				scrollButtonR.y = scrollview_bg_rect.y - ((scrollview_bg_rect.height - scrollview_button_rect.height) * (scrollY / scrollRange));
 				GUI.DrawTexture(scrollButtonR, scrollview_btn);
 			}
 		}
