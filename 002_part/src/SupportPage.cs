@@ -395,19 +395,19 @@ public class SupportPage : BodyPage
 	}
 	
 	/// <summary>
-	/// Expects "code:count". A missing count throws on str[1], and a code below zero counts as
+	/// Expects "code:count". A missing count throws on parts[1], and a code below zero counts as
 	/// rejected.
 	/// </summary>
 	public void SerialCodeCallback(string itemdesc)
 	{
 	
-		string[] str = itemdesc.Split(":"[0]);
+		string[] parts = itemdesc.Split(":"[0]);
 		int code = -1;
 		int num = 1;
 		// If parsing fails, TryParse sets the value to 0, so a non-numeric code is set back to
 		// -1.
-		if (!int.TryParse(str[0], out code)) code = -1;
-		int.TryParse(str[1], out num);
+		if (!int.TryParse(parts[0], out code)) code = -1;
+		int.TryParse(parts[1], out num);
 		
 		if (code < 0)
 		{
