@@ -122,7 +122,7 @@ public class SetupPage : BodyPage {
 		float hp_t = 0;
 		// Total turns start from the stage's own turn count read by selectJeweldisp, so this line
 		// must run after the jewel setup above.
-		int T = puzzle_turns;
+		int turn_t = puzzle_turns;
 		int agi_t = 0;
 		for ( int i=0; i<MAX_SLOT; i++ ) {
 			udata[i] = new UnitDialogData();
@@ -144,7 +144,7 @@ public class SetupPage : BodyPage {
 				atk_t += md.getAttackPower(mu.level);
 				def_t += md.getDef(mu.level);
 				hp_t += md.getMaxHP(mu.level);
-				T += t;
+				turn_t += t;
 				// mouseEN is a field that only ever grows here; Start is expected to run once per
 				// page instance, or the cost would be counted twice.
 				mouseEN += md.getEnergy(mu.level);
@@ -198,7 +198,7 @@ public class SetupPage : BodyPage {
 		group_bg_rect = fixSize( (wt-614)*0.5f, 312+move_y, 614, 130 );
 		
 		en = calDigit( totalEN );
-		turn = calDigit( T );
+		turn = calDigit( turn_t );
 		// Attack and HP are shown times ten and truncated, keeping one decimal place as a whole
 		// number; 12.34 shows as 123.
 		atk = calDigit( (int)(atk_t*10) );
@@ -450,7 +450,7 @@ public class SetupPage : BodyPage {
 	public void JewelDraw(){
 	
 	float scale = 0.99f;
-	int num = 0;
+	int col = 0;
 	int line = 0;
 	
 	
@@ -460,28 +460,28 @@ public class SetupPage : BodyPage {
 	
 			switch( i ) {
 			case 0:
-				num = 0;
+				col = 0;
 						line = 0;
 						break;
 					case 1:
-						num = 1;
+						col = 1;
 						line = 1;
 						break;
 					case 2:
-						num = 1;
+						col = 1;
 						line = 0;
 						break;
 					case 3:
-						num = 0;
+						col = 0;
 						line = 1;
 						break;
 					case 4:
-						num = 2;
+						col = 2;
 						line = 1;
 						break;
 					}
 			
-			float x = (jewel_tex[0].width*scale+11)*num;
+			float x = (jewel_tex[0].width*scale+11)*col;
 			float y = (jewel_tex[0].height*scale +1)*line ;
 			
 			if(line==1){
@@ -497,7 +497,7 @@ public class SetupPage : BodyPage {
 				float baseY = 0;
 			
 				if(line==1) baseX = -1;
-				if(line==1 && num == 0)baseY = -1;
+				if(line==1 && col == 0)baseY = -1;
 				float pposY= 2.9f;
 				if (UserDataCtrl.game_event == null ){
 					pposY= 0;
@@ -511,8 +511,8 @@ public class SetupPage : BodyPage {
 	
 	public void star(){
 	// Index into the 24 sub-area textures loaded in Start.
-	int num_star = UserDataCtrl.current_area_no*3+UserDataCtrl.current_subarea_no;
-	   GUI.DrawTexture(fixSize((wt-subStagename_tex[num_star].width)/2, 225-15, subStagename_tex[num_star].width, subStagename_tex[num_star].height), subStagename_tex[num_star]);
+	int subarea_idx = UserDataCtrl.current_area_no*3+UserDataCtrl.current_subarea_no;
+	   GUI.DrawTexture(fixSize((wt-subStagename_tex[subarea_idx].width)/2, 225-15, subStagename_tex[subarea_idx].width, subStagename_tex[subarea_idx].height), subStagename_tex[subarea_idx]);
 			for (int i=0; i<3; i++){
 				if(num_stars<=i){
 					continue;
@@ -707,12 +707,12 @@ public class SetupPage : BodyPage {
 			// Warns when a chosen unit's element has no jewel on this stage; boss stages skip the
 			// check.
 			if(!UserDataCtrl.isBossStage && hasBadElement()) {
-				CommonDialog com2 = CommonDialog.CreateDialog(547, 518);
-				com2.Set2Buttons2(Resources.Load("GUIs/title/buttons/deckselect_popup_bt01") as Texture2D,
+				CommonDialog com = CommonDialog.CreateDialog(547, 518);
+				com.Set2Buttons2(Resources.Load("GUIs/title/buttons/deckselect_popup_bt01") as Texture2D,
 						         Resources.Load("GUIs/title/buttons/deckselect_popup_bt02") as Texture2D,
 						         3.0f, ("ChangeToDeckPage"),("ChangeToBattlePage"), 240);
-				com2.deleg = this.gameObject;
-				com2.SetMessage(Resources.Load("GUIs/title/txt/deckselect_popup_text") as Texture2D, false);
+				com.deleg = this.gameObject;
+				com.SetMessage(Resources.Load("GUIs/title/txt/deckselect_popup_text") as Texture2D, false);
 				TitleSceneCtrl.inst.isDialog = true;
 			}else {
 				ChangeToBattlePage();
@@ -737,7 +737,7 @@ public class SetupPage : BodyPage {
 	}
 	
 	private bool hasBadElement() {
-		bool flg = false;
+		bool hasBad = false;
 		// Only slots 0..3 are checked here; the leader slot is covered by the selected hero below.
 		for ( int i=0; i<4; i++ ) {
 			MouseUnit mu = MouseInventory.getAreaSelectedMouse( i );
@@ -746,7 +746,7 @@ public class SetupPage : BodyPage {
 				// Out-of-range elements are ignored and never count as unsuitable.
 				if( element >=0 && element < jeweldisp.Length) { 
 					if(!jeweldisp[element]){
-						flg = true;
+						hasBad = true;
 						break;
 					}
 				}
@@ -758,11 +758,11 @@ public class SetupPage : BodyPage {
 			int element = hu.getElement();
 			if( element >=0 && element < jeweldisp.Length) { 
 				if(!jeweldisp[element]){
-					flg = true;
+					hasBad = true;
 				}
 			}
 		}
 		
-		return flg;
+		return hasBad;
 	}
 }
