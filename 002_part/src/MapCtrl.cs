@@ -253,7 +253,7 @@ public class MapCtrl : MonoBehaviour
 		else
 		{
             // Mouse input is mapped onto touch phases so one handler serves both.
-            bool tf = Input.GetMouseButtonDown(0);
+            bool isDown = Input.GetMouseButtonDown(0);
 			if (Input.GetMouseButtonUp(0))
 			{
 				Vector2 touch = Input.mousePosition;
@@ -262,7 +262,7 @@ public class MapCtrl : MonoBehaviour
 			else if(Input.GetMouseButton(0))
 			{
 				Vector2 touch = Input.mousePosition;
-				doTouchSelect(touch,tf?TouchPhase.Began:TouchPhase.Moved);
+				doTouchSelect(touch,isDown?TouchPhase.Began:TouchPhase.Moved);
 			}
 		}
 
@@ -599,7 +599,7 @@ public class MapCtrl : MonoBehaviour
 
 	private CountryData newCountryData(string name, Vector3 pos, Vector3 dpos, int country_no)
 	{
-		GameObject goj = GameObject.Find("map/" + name);
+		GameObject country_obj = GameObject.Find("map/" + name);
 
 		CountryData cdata = new CountryData();
 		cdata.name = name;
@@ -619,15 +619,15 @@ public class MapCtrl : MonoBehaviour
 			cdata.spot_col.Add(c);
 		}
 
-		StopPointList.Add(goj.transform.position);
+		StopPointList.Add(country_obj.transform.position);
 
 		cdata.lock_obj = Instantiate(area_lock, Vector3.zero, Quaternion.identity) as GameObject;
-		cdata.lock_obj.transform.parent = goj.transform;
+		cdata.lock_obj.transform.parent = country_obj.transform;
 		cdata.lock_obj.transform.localPosition = new Vector3(0, 0.3f, 0);
 		cdata.lock_obj.transform.localEulerAngles = new Vector3(90.0f, 180.0f, 0);
 		cdata.lock_obj.transform.localScale = new Vector3(0.0018f, 0.0018f, 0.0018f);
-		cdata.road_obj = goj.transform.Find("obj/way").gameObject;
-		cdata.mark_obj = goj.transform.Find("obj/mark").gameObject;
+		cdata.road_obj = country_obj.transform.Find("obj/way").gameObject;
+		cdata.mark_obj = country_obj.transform.Find("obj/mark").gameObject;
 
 		// A country is locked until the previous country is cleared. Country 0 is always open.
 		cdata.isLock = (country_no == 0) ? false : (UserDataCtrl.getAreaStat(country_no - 1) == STAGE_STAT.NOT_CLEAR);
@@ -908,11 +908,11 @@ public class MapCtrl : MonoBehaviour
 		AreaData aa = cc.area_data[sa];
 		aa.lock_obj.SetActiveRecursively(true);
 		aa.ani_obj.SetActiveRecursively(false);
-		Material m1 = Resources.Load("map/model/Materials/catpawlock") as Material;
+		Material lockedPaw = Resources.Load("map/model/Materials/catpawlock") as Material;
 		unlockPaw = Resources.Load("map/model/Materials/catpaw") as Material;
 		for (int i = 0; i < aa.footprints.Length; i++)
 		{
-			aa.footprints[i].renderer.material = m1;
+			aa.footprints[i].renderer.material = lockedPaw;
 		}
 
 		unlockCountry = c;
