@@ -65,11 +65,11 @@ private   bool        gotReward;
  /// count and uses it.
  /// </summary>
  public static LoginBonus CreateDialog(int days){
-     GameObject obj = new GameObject("login_bonus");
-    LoginBonus cls = obj.AddComponent<LoginBonus>();
-    cls.consecutive_days = days;
-    cls.Init();
-    return cls;
+     GameObject host = new GameObject("login_bonus");
+    LoginBonus bonus = host.AddComponent<LoginBonus>();
+    bonus.consecutive_days = days;
+    bonus.Init();
+    return bonus;
 }
 
     void Init() {
