@@ -162,8 +162,8 @@ public class NativeAPI {
 
 	public static string UrlEncode(string s)
 	{
-		string text = WWW.EscapeURL( s );
-		return text.Replace( "+", "%20" );
+		string escaped = WWW.EscapeURL( s );
+		return escaped.Replace( "+", "%20" );
 	}
 
 	public static void RequestStoreData()
