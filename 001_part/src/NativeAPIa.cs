@@ -46,7 +46,7 @@ public class NativeAPIa : MonoBehaviour {
 		// Reads the static field mUnityGameActivity that holds the activity instance. The type
 		// descriptor must match the field's declared class exactly.
 		IntPtr fieldID = AndroidJNI.GetStaticFieldID(cls, "mUnityGameActivity", "L"+pkgName+"/CustomUnitySDKActivity;");
-		IntPtr val = AndroidJNI.GetStaticObjectField(cls, fieldID);
+		IntPtr activity = AndroidJNI.GetStaticObjectField(cls, fieldID);
 		// Each signature string must match the Java declaration exactly, or the lookup yields no
 		// usable method ID.
 		ptr_displayLoading = AndroidJNI.GetMethodID(cls, "displayLoading", "(Z)V");
@@ -72,7 +72,7 @@ public class NativeAPIa : MonoBehaviour {
 
 		// A global reference keeps the activity object valid for JNI calls made long after Init
 		// returns.
-		unityApp = AndroidJNI.NewGlobalRef(val);
+		unityApp = AndroidJNI.NewGlobalRef(activity);
 	}
 	
 	public static void DisplayLoading(bool show)
