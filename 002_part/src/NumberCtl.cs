@@ -101,7 +101,7 @@ public class NumberCtl : SpriteManagerBehaviour {
 					countSeDelay -= Time.deltaTime;
 					if(countSeDelay <= 0.0f){
 						countSeDelay = 0.3f;
-						csound.SeReq(MAX_NUMBERS);
+						csound.SeReq(36);
 					}
 					
 			        // Clamping only catches overshoot from below, so a negative countNinc with
@@ -220,9 +220,9 @@ public class NumberCtl : SpriteManagerBehaviour {
 			d = (int)Mathf.Pow(10, (maxdig - 1) );
 
 		while(d > 0){
-			// NUMBER0_JEWELPOW3 is 10 here, so this loop counts decimal digits and pushes the
-			// rightmost position out one spacing per digit.
-			d /= NUMBER0_JEWELPOW3;
+			// This loop counts decimal digits and pushes the rightmost position out one spacing per
+			// digit.
+			d /= 10;
 			dig++;
 			p.x += num0[id].xspacing;
 		}
@@ -237,9 +237,9 @@ public class NumberCtl : SpriteManagerBehaviour {
 		// Sprite 0 holds the ones digit at the rightmost spot; each higher digit sits one spacing
 		// further left.
 		for(i = 0; i < dig; i++){
-			SetScoreNumber(num0[id].sprite[i], i, d % NUMBER0_JEWELPOW3, row);
+			SetScoreNumber(num0[id].sprite[i], i, d % 10, row);
 			SetSpriteOffset(num0[id].sprite[i], p.x - num0[id].xspacing * i, p.y, num0[id].size/sdp, num0[id].size*YASP/sdp);
-			d /= NUMBER0_JEWELPOW3;
+			d /= 10;
 		}
 		
 		for(i = dig; i < num0[id].maxdig; i++){
@@ -250,11 +250,11 @@ public class NumberCtl : SpriteManagerBehaviour {
 		
 	
 	void SetScoreNumber(Sprite sprite, int place, int digit, int row) {
-		// NUMBER0_RIVTN7 (30) is the glyph width in the texture; each row is 50 pixels tall, and
+		// Glyphs are 30 pixels wide in the texture; each row is 50 pixels tall, and
 		// row 0 starts at y 50.
 		sprite.RePositionUVs(
-			spriteManager.PixelCoordToUVCoord(digit * NUMBER0_RIVTN7 , row * 50 + 50),
-			spriteManager.PixelSpaceToUVSpace(NUMBER0_RIVTN7, 50)
+			spriteManager.PixelCoordToUVCoord(digit * 30 , row * 50 + 50),
+			spriteManager.PixelSpaceToUVSpace(30, 50)
 		);
 		spriteManager.UpdateUV(sprite);
 	}
