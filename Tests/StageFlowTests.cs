@@ -549,6 +549,8 @@ public class StageFlowTests
 				play.Idle();
 			}
 			Assert.Equal(PAGE_INDEX.SELECT_MOUSE, TitleSceneCtrl.currentPage);
+			Rect lesson = GUI.lastFrame.Last(d => d.what.EndsWith("tutorial/title2_2")).screen;
+			Assert.True(lesson.y >= 0 && lesson.yMax <= Screen.height, lesson.ToString());
 			// The deck's four mice come first, then the ones kept aside.
 			GUIDraw[] mice = GUI.lastFrame.Where(d => d.what.StartsWith("GUIs/MouseData/MouseIcons/")).ToArray();
 			GUIDraw cook = mice.Single(d => d.what.EndsWith("Cook"));
