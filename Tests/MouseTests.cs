@@ -201,6 +201,21 @@ public class MouseTests
 	}
 
 	[Fact]
+	public void SellingOneOfASavedStackKeepsTheOthers()
+	{
+		using (Play play = Play.Title(() => Heroes("3*2*2*1")))
+		{
+			Go(play, TAB_X, TAB_Y);
+			Go(play, 457, 743);
+			play.Tap(94, 226);
+			play.Tap(502, 675);
+			play.Tap(442, 676);
+			Assert.Equal(1, PlayerPrefs.GetInt("HERO_COUNT"));
+			Assert.Equal("3*2*1*1", PlayerPrefs.GetString("HERO_0"));
+		}
+	}
+
+	[Fact]
 	public void SellingWithNoHeroChosenOpensNothing()
 	{
 		using (Play play = Play.Title(() => Heroes("3*2*1*1")))

@@ -116,16 +116,20 @@ public class HeroInventory
 	}
 	
 	/// <summary>
-	/// A saved stack of n is expanded into n references to the same object, each with amount 1; the
-	/// inventory is saved again only when a stack was split.
+	/// A saved stack of n is expanded into n units of its own, each with amount 1; the inventory is
+	/// saved again only when a stack was split.
 	/// </summary>
 	public void insertLoadedHero(HeroUnit mu)
 	{
 		int amount = mu.amount;
-		mu.amount = 1;
 		for(int i=0; i < amount; i++)
 		{
-			hero_list.Add(mu);
+			HeroUnit u = new HeroUnit();
+			u.data_idx = mu.data_idx;
+			u.level = mu.level;
+			u.amount = 1;
+			u.cMotivation = mu.cMotivation;
+			hero_list.Add(u);
 		}
 		if(amount>1)
 		{
