@@ -498,13 +498,13 @@ public class SelectStagePage : BodyPage {
 			StringReader lavelReader = new StringReader(lavelAsset.text);
 
 			string line;
+			// Both numbers are reset once for the file, so a meta without a remjewel line shows
+			// all five jewels.
+			DrawJewel_num2 = -1;
+			DrawJewel_num = -1;
 			while((line = lavelReader.ReadLine()) != null)
 			{
 				string[] words = line.Split("=".ToCharArray());
-				// Both numbers are reset for each line, so only a remjewel line that is the last
-				// line in the file keeps its values.
-				DrawJewel_num2 = -1;
-				DrawJewel_num = -1;
 				if (cr == null) {
 					cr = new Dictionary<string, int> (1);
 					cr.Add ("remjewel", 0);
