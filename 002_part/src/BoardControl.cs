@@ -60,12 +60,11 @@ public class BoardControl : SpriteManagerBehaviour {
 		base.Init();
 		gameMain = GameObject.Find ("control");
 		
-		// The alternate textures are loaded only when no shader was assigned in the inspector.
 		if(shader == null){
 			shader = Resources.Load("shaders/Sprite") as Shader;
-            RedBoardTex = Resources.Load("tex/boardRed") as Texture2D;
-            FreezeBoardTex = Resources.Load("tex/boardfreeze") as Texture2D;
 		}
+        RedBoardTex = Resources.Load("tex/boardRed") as Texture2D;
+        FreezeBoardTex = Resources.Load("tex/boardfreeze") as Texture2D;
 		
 		mat = new Material(shader);
 		mat.SetTexture("_MainTex", BoardTex);
