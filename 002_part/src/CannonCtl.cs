@@ -27,13 +27,14 @@ public class CannonCtl : HeroAttack {
 		startz = transform.position.z;
 		isReady = false;
 		arrow.SetActiveRecursively(true);
-		moveTo = tgt_v-transform.position;
-		moveTo.Normalize();
 		transform.LookAt(tgt_v);
         // The shift is about 50/50, left or right by sidedist along the facing direction. The
-        // distance is measured after the shift, so the offset launch point is included.
+        // direction and the distance are measured after the shift, so the ball flies from the
+        // offset launch point onto the target.
         if(Random.Range(0,100)>50) transform.position = transform.position + (transform.right * sidedist);
         else transform.position = transform.position - (transform.right * sidedist);
+		moveTo = tgt_v-transform.position;
+		moveTo.Normalize();
         totdist = Vector3.Distance(tgt_v, 
 			transform.position);
 		distTrav = 0;
