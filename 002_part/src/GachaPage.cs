@@ -252,11 +252,10 @@ public class GachaPage : SlidingPages {
                                 GachaPhase++;
                             }
                             GUI.DrawTexture(fixSize(19,337,585,495), Cake);
-                            if (Timer>5) {
-                                // Here the white fade starts at 5 s and saturates at 5.5, so the
-                                // flashes after that sit under a full white overlay until the
-                                // reward.
-                                Color c = new Color(1,1,1,(float)(Timer-5)/0.5f);
+                            if (Timer>9.5) {
+                                // White fades in over the last half second, as in a single
+                                // draw: full at 10, just as GachaPhase advances.
+                                Color c = new Color(1,1,1,(float)(Timer-9.5)/0.5f);
                                 GUI.color = c;
                                 GUI.DrawTexture(ScreenRect,white);
                                 GUI.color = Color.white;
