@@ -43,8 +43,17 @@ public class ItemIconCtrl : SpriteManagerBehaviour {
 	void Update () {
 		if (GameUICtl.itemMenuOpen)
 		{
+			// Runs once when the menu opens: the icons of the items in stock are shown.
 			if (!isHide)
 			{
+				for (int i=0; i<ItemIcons.Length; i++)
+				{
+					ItemProp itm = ItemInventory.inst.getItemProp((WEAPON_INDEX)i);
+					if (itm.count > 0)
+					{
+						setItemNumber(ItemIcons[i].sp, 0, i);
+					}
+				}
 				isHide = true;
 			}
 		}
