@@ -131,7 +131,12 @@ public class ShopTests
 	{
 		using (Play play = Title(0, 0))
 		{
-			Shop(play, HUB_CHEESE);
+			Go(play, TAB_SHOP, TABS_Y);
+			play.Tap(HUB_X, HUB_CHEESE);
+			// The scroll bar slides in with the last row, not ahead of it.
+			play.Until(() => GUI.lastFrame.Any(d => d.what.EndsWith("scrollview_bg") && d.screen.x == 620));
+			Assert.All(GUI.lastFrame.Where(d => d.what.EndsWith("cheese_item_dlg_bg")), d => Assert.Equal(130, d.screen.x));
+			play.Idle();
 			// The catalogue's prices (data/item/cheese_items_android has 100, 300, 600, 1200 ...).
 			Assert.Equal("100", Number(452));
 			Assert.Equal("250", Number(608));

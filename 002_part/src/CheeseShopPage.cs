@@ -340,7 +340,7 @@ public class CheeseShopPage : BodyPage {
 		GUI.EndGroup();
 			
 			if(itm_dialog_rect.height > dialog_rect.height){
-					GUI.BeginGroup(grp_rect[4]);
+					GUI.BeginGroup(grp_rect[MAX_GROUP-1]);
 				GUI.DrawTexture(scrollview_bg_rect,scrollview_bg);
 		    		Rect btn_scroll_rect = scrollview_btn_rect;
 				btn_scroll_rect.y = scrollview_bg_rect.y+(scrollview_bg_rect.height-scrollview_btn_rect.height)*(dialog_y/max_dialog_y);

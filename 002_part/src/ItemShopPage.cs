@@ -399,7 +399,7 @@ public class ItemShopPage : BodyPage
         // doTouchSelect.
         if (itm_dialog_rect.height > dialog_rect.height)
         {
-            GUI.BeginGroup(grp_rect[4]);
+            GUI.BeginGroup(grp_rect[MAX_GROUP-1]);
             GUI.DrawTexture(scrollview_bg_rect, scrollview_bg);
             Rect r = scrollview_btn_rect;
             r.y = scrollview_bg_rect.y + (scrollview_bg_rect.height - scrollview_btn_rect.height) * (dialog_y / max_dialog_y);

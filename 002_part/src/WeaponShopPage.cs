@@ -396,7 +396,7 @@ public class WeaponShopPage : BodyPage
         GUI.EndGroup();
         if (itm_dialog_rect.height > dialog_rect.height)
         {
-            GUI.BeginGroup(grp_rect[4]);
+            GUI.BeginGroup(grp_rect[MAX_GROUP-1]);
             GUI.DrawTexture(scrollview_bg_rect,this.scrollview_bg);
             Rect scr_rec = this.scrollview_btn_rect;
             scr_rec.y = this.scrollview_bg_rect.y + (this.scrollview_bg_rect.height - this.scrollview_btn_rect.height) * (this.dialog_y / this.max_dialog_y);
